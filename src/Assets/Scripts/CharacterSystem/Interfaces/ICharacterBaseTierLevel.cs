@@ -1,0 +1,6 @@
+public interface ICharacterBaseTierLevel
+{
+    CharacterBaseScriptable CharacterBase { get; }
+    int StarTier { get; }
+    int Level { get; }
+}

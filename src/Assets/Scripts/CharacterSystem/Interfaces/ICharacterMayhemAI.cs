@@ -1,0 +1,7 @@
+public interface ICharacterMayhemAI
+{
+    bool StartsInMayhemMode { get; }
+    int MayhemPointsPerTurn { get; }
+    ICombatMatchAI MayhemMatchAI { get; }
+    ICharacterColourPreference MayhemColourPreferenceOverride { get; }
+}

@@ -1,0 +1,8 @@
+using DALRARA.SwitchBlade.Util;
+
+public interface ICharacterProgress
+{
+    IObservableValue<int> StarTier { get; }
+    IObservableValue<int> Level { get; }    
+    IObservableValue<int> XP { get; }
+}

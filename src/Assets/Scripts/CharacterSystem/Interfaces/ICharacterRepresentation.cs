@@ -1,0 +1,5 @@
+public interface ICharacterRepresentation
+{
+    string LocalizedName { get; }
+    ICharacterBase CharacterBase { get; }
+}

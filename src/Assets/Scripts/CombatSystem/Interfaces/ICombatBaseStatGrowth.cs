@@ -1,0 +1,4 @@
+public interface ICombatBaseStatGrowth
+{
+    int StatValueAtLevel(CombatBaseStatScriptable combatBaseStat, int level);
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface ICombatColourIconMapper
+{
+    Sprite GetIconForDamageType(DamageType damageType);
+}

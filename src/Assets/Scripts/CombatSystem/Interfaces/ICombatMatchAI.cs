@@ -1,0 +1,7 @@
+public interface ICombatMatchAI
+{
+    int MinMatchesPerRound { get; }
+    int MaxMatchesPerRound { get; }
+    int MinTilePerMatch { get; }
+    int MaxTilePerMatch { get; }
+}

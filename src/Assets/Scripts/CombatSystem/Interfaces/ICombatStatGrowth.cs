@@ -1,0 +1,4 @@
+public interface ICombatStatGrowth
+{
+    float GrowthAmount { get; }
+}

@@ -1,0 +1,4 @@
+public interface ICombatWeaponProvider
+{
+    CombatWeaponArt CombatWeapon { get; }
+}

@@ -1,0 +1,4 @@
+public interface IDefenceSystemInfo
+{
+    int DefenceForDamageType(DamageType damageType);
+}

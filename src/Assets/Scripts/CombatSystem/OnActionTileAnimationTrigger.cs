@@ -1,0 +1,15 @@
+using DALRARA.SwitchBlade;
+using UnityEngine;
+
+public class OnActionTileAnimationTrigger: MonoBehaviour, IActionResponder {
+
+    [SwitchBladeInject]
+    MMMTile tile;
+
+    [SerializeField]
+    string trigger;
+
+    public void DispatchEvent(ISwitchBladeWrapper provider = null) {
+        this.tile.animator.SetTrigger(trigger);
+    }
+}

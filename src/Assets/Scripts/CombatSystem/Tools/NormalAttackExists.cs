@@ -1,0 +1,8 @@
+using DALRARA.SwitchBlade;
+using UnityEngine;
+
+public class NormalAttackExists: SwitchBladeInitializableBehaviour {
+
+    [SwitchBladeInject]
+    AttackRhythmSystem attackRhythmSystem;
+}

@@ -1,0 +1,6 @@
+public interface IDeltaDNAConfigMapper
+{
+    string EnvironmentKey { get; }
+    string CollectURL { get; }
+    string EngageURL { get; }
+}

@@ -1,0 +1,7 @@
+using DeltaDNA;
+using DALRARA.SwitchBlade.IAP;
+
+public interface IDeltaDNAPurchasedProductBuilder
+{
+    void AddReceivedProducts(Product productToAddTo, IPurchasedProduct purchasedProduct);
+}

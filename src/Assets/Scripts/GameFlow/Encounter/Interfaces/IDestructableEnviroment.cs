@@ -1,0 +1,8 @@
+using DALRARA.SwitchBlade.Util.Promise;
+
+public interface IDestructableEnviroment 
+{
+    void DestroyEnviroment();
+
+    IPromise EnviromentDestroyedPromise { get; }
+}

@@ -1,0 +1,6 @@
+using DALRARA.SwitchBlade.Util;
+
+public interface IDispatcherCondition
+{
+    IObservableValue<bool> ObservableCondition { get; }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UICamera : MonoBehaviour
+{
+	public Camera Camera;
+}

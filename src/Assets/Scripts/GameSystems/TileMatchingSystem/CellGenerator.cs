@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
+{
+    public class CellGenerator : MonoBehaviour
+    {
+    }
+}

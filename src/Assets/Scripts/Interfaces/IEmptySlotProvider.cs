@@ -1,0 +1,4 @@
+public interface IEmptySlotProvider
+{
+	EmptySlotProfile EmptySlotProfile { get; }
+}

@@ -1,0 +1,7 @@
+public interface IEncounterSource
+{
+    GameMode GameMode { get; }
+
+    RenroRiaSceneSetting SceneToAdvanceTo { get; }
+    RenroRiaSceneSetting SceneToAbortTo { get; }
+}

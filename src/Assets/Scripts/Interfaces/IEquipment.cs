@@ -1,0 +1,4 @@
+public interface IEquipment
+{
+    ObjectResource_GameObject EquipmentLogic { get; }
+}

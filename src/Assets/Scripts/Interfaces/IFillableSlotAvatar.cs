@@ -1,0 +1,5 @@
+public interface IFillableSlotAvatar
+{
+    void ReturnToPool();
+    bool FullyLoaded { get; }
+}

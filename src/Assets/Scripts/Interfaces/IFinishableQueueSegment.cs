@@ -1,0 +1,4 @@
+public interface IFinishableQueueSegment : IQueueSegment
+{
+    void FinishSegment();
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IFocusInfoPanel
+{
+    void ConfigurePanel(ISelectableElement withElement);
+    void ReturnToPool();
+}

@@ -1,0 +1,4 @@
+public interface IGalaxyProgressSaveInterface
+{
+    void SaveChangesToGalaxy(string galaxyId);
+} 

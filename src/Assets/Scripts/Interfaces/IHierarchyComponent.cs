@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IHierarchyComponent
+{
+    void HierarchyChanged(HierarchyComponentEvent evt);
+}

@@ -1,0 +1,8 @@
+using DALRARA.SwitchBlade.Util.Lenses;
+
+public interface IInputBlockingOverlay
+{
+	bool IsBlocking { get; }
+
+	ILens RequestBlockInput();
+}

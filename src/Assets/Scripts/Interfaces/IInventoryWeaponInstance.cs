@@ -1,0 +1,7 @@
+public interface IInventoryWeaponInstance
+{
+    IWeaponRepresentation Representation { get; }
+    IWeaponProgress Progress { get; }
+    IInventoryItemInformation ItemInformation { get; }
+    IWeaponInformation WeaponInformation { get; }
+}

@@ -1,0 +1,4 @@
+public interface ILotteryReward
+{
+    float PercentChance { get; }
+}

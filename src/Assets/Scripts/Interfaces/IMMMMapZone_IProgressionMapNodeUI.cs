@@ -1,0 +1,9 @@
+using UnityEngine;
+using DALRARA.SwitchBlade.Util;
+using DALRARA.SwitchBlade.Util.CoroutineManagement;
+
+public interface IProgressionMapNodeUI
+{
+    void Show(WorldMapNodeState state);
+    void ReturnToPool();
+}

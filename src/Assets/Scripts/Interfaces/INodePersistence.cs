@@ -1,0 +1,6 @@
+public interface INodePersistence
+{
+    WorldMapNodeSave GetExistingNodeSave(string zoneId, string nodeId);
+
+    WorldMapNodeSave CreateNodeSave(string zoneId, string nodeId);
+}

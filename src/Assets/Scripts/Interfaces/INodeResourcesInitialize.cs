@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface INodeResourcesInitialize
+{
+    Mesh MeshHexPlaceholderGizmo { get; }
+    MMMMapZone PrefabZone { get; }
+    MMMMapNodeEncounter PrefabEncounterNode { get; }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IPanel
+{
+    void SetSequence(bool setTo);
+    void SetDive(bool setTo);
+}

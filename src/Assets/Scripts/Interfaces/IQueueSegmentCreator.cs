@@ -1,0 +1,4 @@
+public interface IQueueSegmentCreator
+{
+    IQueueSegment RequestQueueSegment();
+}

@@ -1,0 +1,6 @@
+using DALRARA.SwitchBlade.Util.Promise;
+
+public interface IQueueSegmentLifetime
+{
+    IPromise SegmentFinished { get; }
+}

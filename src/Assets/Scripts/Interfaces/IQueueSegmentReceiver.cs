@@ -1,0 +1,4 @@
+public interface IQueueSegmentReceiver
+{
+    void AddSegment(IQueueSegment segment);
+}

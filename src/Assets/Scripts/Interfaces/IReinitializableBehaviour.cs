@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public interface IReinitializableBehaviour : IInitializableBehaviour
+{
+    void Reinitialize();
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface ISelectionButtonInfo
+{
+    void Configure(ISelectableElement withElement);
+    void ReturnToPool();
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface ISoundEffectPlayer
+{
+    void PlaySoundEffect(AudioClip clip);
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IStarTierProvider
+{
+    event System.Action<int> OnTierUpdate;
+    int Current { get;}
+}

@@ -1,0 +1,4 @@
+public interface IStringConstructor
+{
+    string GenerateString();
+}

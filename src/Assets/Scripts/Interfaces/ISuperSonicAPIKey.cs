@@ -1,0 +1,4 @@
+public interface ISuperSonicAPIKey
+{
+    string APIKey { get; }
+}

@@ -1,0 +1,4 @@
+public interface ISuperSonicUserID
+{
+    string UserID { get; }
+}

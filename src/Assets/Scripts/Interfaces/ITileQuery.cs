@@ -1,0 +1,6 @@
+using DALRARA.SwitchBlade.GameSystems.TileMatchingSystem;
+
+internal interface ITileQuery
+{
+    bool IsMayhemTile(Tile tile);
+}

@@ -1,0 +1,6 @@
+using DALRARA.SwitchBlade.GameSystems.TileMatchingSystem;
+
+public interface ITileTapMessaging
+{
+    event TileTappedDelegate OnTileTappedHandler;
+}

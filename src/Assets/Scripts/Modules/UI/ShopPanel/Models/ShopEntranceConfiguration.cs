@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+
+
+[Serializable]
+public class ShopEntranceConfiguration
+{
+    public string StoreTabOverride;
+    public string StorePurchaseIdOverride;
+    public FeaturedStoreItemOrigin FeatureStoreItemOrigin;
+}

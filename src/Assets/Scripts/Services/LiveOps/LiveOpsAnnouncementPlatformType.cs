@@ -1,0 +1,8 @@
+public enum LiveOpsAnnouncementPlatform
+{
+    iOS,
+    Android,
+    WebGL,
+    Windows,
+    OSX
+}

@@ -1,0 +1,7 @@
+public enum LiveOpsAnnouncementType
+{
+    GoToIAPStore,
+    GoToUrl,
+    DismissWithNoAction,
+    GoToNavigationPanel
+}

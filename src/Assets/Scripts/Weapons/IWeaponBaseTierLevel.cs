@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public interface IWeaponBaseTierLevel
+{
+    WeaponBaseScriptable WeaponBase { get; }
+
+    int StarTier { get; }
+
+    int Level { get; }
+}

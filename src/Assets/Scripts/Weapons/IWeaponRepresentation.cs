@@ -1,0 +1,6 @@
+public interface IWeaponRepresentation {
+
+	string LocalizedName { get; }
+
+	IWeaponBase WeaponBase { get; }
+}

@@ -1,0 +1,8 @@
+public interface IWeaponTemplate
+{
+    IWeaponBase weaponBase { get; }
+
+    int StarTier { get; }
+
+    int Level { get; }
+}

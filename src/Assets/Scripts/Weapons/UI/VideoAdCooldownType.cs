@@ -1,0 +1,6 @@
+public enum VideoAdCooldownType
+{
+    CoinRewardCooldown,
+    SpaceBucksRewardCooldown,
+    CrystalRewardCooldown,
+}

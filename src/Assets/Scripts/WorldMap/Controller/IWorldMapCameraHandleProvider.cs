@@ -1,0 +1,8 @@
+public interface IWorldMapCameraHandleProvider {
+
+	WorldMapPlanetaryCamera PlanetaryCameraHandle { get; }
+
+	WorldMapPlanetaryCamera PlanetaryFocusCameraHandle { get; }
+
+	InteractiveCamera NodeCameraHandle { get; }
+}

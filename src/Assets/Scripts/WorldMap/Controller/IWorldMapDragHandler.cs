@@ -1,0 +1,6 @@
+using UnityEngine.EventSystems;
+
+public interface IWorldMapDragHandler {
+
+	void HandleGUITouch (PointerEventData eventData);
+}

@@ -1,0 +1,4 @@
+public interface IWorldMapNodeActionPriorityProvider {
+
+	int PopNextNodeActionPriority();
+}

@@ -1,0 +1,10 @@
+using DALRARA.SwitchBlade.Util.Promise;
+
+public interface IWorldMapSequenceItem {
+
+	IPromise PromiseOnStart { get; }
+
+	IPromise PromiseOnFinish { get; }
+
+	void Finish();
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IWorldMapTouchQuerier {
+
+	Vector3 GetScrollPlanePosition (Vector2 screenPos);
+}

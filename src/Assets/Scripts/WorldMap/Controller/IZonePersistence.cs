@@ -1,0 +1,6 @@
+public interface IZonePersistence {
+	
+	WorldMapZoneSave GetExistingZoneSave (string zoneId);
+
+	WorldMapZoneSave CreateZoneSave (string zoneId);
+}

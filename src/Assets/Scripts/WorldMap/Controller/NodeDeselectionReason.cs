@@ -1,0 +1,7 @@
+public enum NodeDeselectionReason
+{
+	TappedOnEmptySpace,
+	TappedOnInvalidNode,
+	DismissedByUI,
+	SelectedNewNode
+}

@@ -1,0 +1,6 @@
+public interface IUIItemResource {
+
+	string AvatarResourcePath { get; }
+
+	string ComplexAssetPath { get; }
+}

@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public interface ITutorialPhaseGenerator {
+
+	IList<TutorialPhase> GeneratePhases ();
+}

@@ -1,0 +1,4 @@
+public interface ITutorialRequirementDescriptor {
+
+	bool IsSufficientForPhaseCompletion { get; }
+}

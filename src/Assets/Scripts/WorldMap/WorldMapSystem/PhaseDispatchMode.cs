@@ -1,0 +1,4 @@
+public enum PhaseDispatchMode {
+	DispatchOppositeTargetPhase,
+	DispatchOnTargetPhase
+}

@@ -1,0 +1,5 @@
+public struct QuickPlayEncounterConfig
+{
+    public float Difficulty;
+    public int MaxOpponents;
+}

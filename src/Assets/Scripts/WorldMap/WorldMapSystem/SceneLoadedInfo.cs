@@ -1,0 +1,5 @@
+public struct SceneLoadedInfo
+{
+    public string sceneName;
+    public float loadDuration;
+}

@@ -1,0 +1,4 @@
+public static class WorldMapActionPriority
+{
+	public const int ZoneTransition = 100;
+}

@@ -1,0 +1,6 @@
+public enum WorldMapNodeState {
+	Locked,
+	UnlockedUnvisited,
+	UnlockedVisited,
+	Complete
+}

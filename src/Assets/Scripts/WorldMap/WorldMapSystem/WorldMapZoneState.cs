@@ -1,0 +1,5 @@
+public enum WorldMapZoneState
+{
+	Locked,
+	Unlocked
+}

@@ -1,0 +1,15 @@
+using ES2.UI;
+using DALRARA.SwitchBlade;
+using UnityEngine;
+
+public class OnActionLoadScene : MonoBehaviour, IActionResponder
+{
+    [SerializeField]
+    string SceneToLoad;
+    [SwitchBladeInject]
+    AsyncLoadManager loadManager;
+    
+    public void DispatchEvent(ISwitchBladeWrapper provider = null) {
+        loadManager.TryLoadSceneAsync(this.SceneToLoad);
+    }
+}

@@ -1,0 +1,17 @@
+using DALRARA.SwitchBlade;
+using UnityEngine;
+using ES2.UI;
+
+public class OnActionSetPendingNavigableFocus : MonoBehaviour, IActionResponder
+{
+    [SerializeField]
+    NavigablePanelScriptable setTo;
+
+    [SwitchBladeInject]
+    PendingMenuManager pendingNavigableManager;
+
+    public void DispatchEvent(ISwitchBladeWrapper provider = null)
+    {
+        pendingNavigableManager.SetFocus(this.setTo);
+    }
+}

@@ -1,0 +1,7 @@
+using DALRARA.SwitchBlade;
+using UnityEngine;
+using Zenject;
+
+public class CombatEnvironment : MonoBehaviour
+{
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Battlehub.RTEditor
+{
+    /// <summary>
+    /// Notifies about runtime selection change
+    /// </summary>
+    public delegate void RuntimeSelectionChanged(Object[] unselectedObjects);
+}

@@ -1,0 +1,7 @@
+namespace Battlehub.RTHandles
+{
+    public interface IGL
+    {
+        void Draw();
+    }
+}

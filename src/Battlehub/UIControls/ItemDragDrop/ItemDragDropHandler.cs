@@ -1,0 +1,10 @@
+namespace Battlehub.UIControls
+{
+    public enum ItemDropAction
+    {
+        None,
+        SetLastChild,
+        SetPrevSibling,
+        SetNextSibling
+    }
+}

@@ -1,0 +1,4 @@
+public enum IronSourceBannerPosition {
+	TOP = 1,
+	BOTTOM = 2
+}

@@ -1,0 +1,8 @@
+using DALRARA.SwitchBlade.Util;
+
+public enum TurnPhaseType {
+	BeginPrepare,
+	EndPrepare,
+	BeginExecute,
+	EndExecute
+}

@@ -1,0 +1,3 @@
+public interface ITweenableValue {
+    void SetTweenAmount(float t);
+}

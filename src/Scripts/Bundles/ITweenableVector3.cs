@@ -1,0 +1,7 @@
+using UnityEngine;
+
+
+public interface ITweenableVector3
+{
+    Vector3 Vector { get; set; }
+}

@@ -1,0 +1,8 @@
+public interface IWeakAssetReference
+{
+    bool HasAssetPath { get; }
+    
+    string AbsoluteAssetPath { get; }
+
+    string AssetGUI { get; }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public struct MMMCellScreenLocation
+{
+    Vector3 centerPosition;
+    Vector3 bottomLeftPosition;
+    Vector3 topRightPosition;
+}

@@ -1,0 +1,5 @@
+public enum ShopFeatureMode
+{
+    RealCurrency,
+    VirtalCurrency
+}

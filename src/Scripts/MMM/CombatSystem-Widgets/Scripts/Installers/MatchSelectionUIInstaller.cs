@@ -1,0 +1,9 @@
+using Zenject;
+
+public class MatchSelectionUIInstaller : MonoInstaller<MatchSelectionUIInstaller>
+{
+	public override void InstallBindings()
+	{
+		Container.Bind<CombatCharacterSelectionUI.Factory>().AsSingle();
+	}
+}

@@ -1,0 +1,3 @@
+using Zenject;
+
+public class MMMTileFactory : Zenject.Factory<UnityEngine.Transform, MMMTileCreationInformation, MMMTile> {}

@@ -1,0 +1,9 @@
+namespace Assets.SimpleAndroidNotifications
+{
+    public enum NotificationExecuteMode
+    {
+        Schedule,
+        Exact,
+        ExactAndAllowWhileIdle
+    }
+}

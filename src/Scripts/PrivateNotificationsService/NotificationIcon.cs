@@ -1,0 +1,7 @@
+namespace Assets.SimpleAndroidNotifications
+{
+    public enum NotificationIcon
+    {
+        Bell
+    }
+}

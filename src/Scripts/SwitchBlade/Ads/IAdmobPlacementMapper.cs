@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace DALRARA.SwitchBlade.Ads
+{
+    public interface IAdmobPlacementMapper
+    {
+		string AdUnitIdForPlacement (string placement);
+
+        IEnumerable<string> AllPlacements { get; }
+    }
+}

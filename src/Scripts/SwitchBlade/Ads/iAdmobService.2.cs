@@ -1,0 +1,9 @@
+using GoogleMobileAds.Api;
+
+namespace DALRARA.SwitchBlade.Ads
+{
+    internal interface iAdMobRewardService
+    {
+        void AdMobReward(Reward r);
+    }
+}

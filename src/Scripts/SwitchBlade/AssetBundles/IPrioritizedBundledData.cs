@@ -1,0 +1,9 @@
+namespace DALRARA.SwitchBlade.AssetBundles
+{
+    public interface IPrioritizedBundledData
+	{
+		string Identifier { get; }
+
+		int Priority { get; }
+	}
+}

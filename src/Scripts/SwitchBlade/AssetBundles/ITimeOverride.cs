@@ -1,0 +1,9 @@
+using System;
+
+namespace DALRARA.SwitchBlade.AssetBundles
+{
+    public interface ITimeOverride
+    {
+        DateTime? DateTimeOverride { get; }
+    }
+}

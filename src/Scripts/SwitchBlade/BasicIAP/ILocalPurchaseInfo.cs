@@ -1,0 +1,8 @@
+namespace DALRARA.SwitchBlade.IAP
+{
+    public interface ILocalPurchaseInfo
+    {
+        string Sku { get; }
+        PurchaseDurability Durability { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace DALRARA.SwitchBlade.IAP
+{
+    public interface IPurchaseCompleteProcessor
+    {
+        void ProcessPurchase(IPurchasedProduct product);
+    }
+}

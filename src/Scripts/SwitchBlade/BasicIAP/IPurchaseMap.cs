@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace DALRARA.SwitchBlade.IAP
+{
+    public interface IPurchaseMap
+    {
+        IEnumerable<string> AllAvailablePurchaseSkus { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace DALRARA.SwitchBlade.IAP
+{
+    public interface IPurchaseProcessor
+    {
+        void PurchaseProduct(string transaction);
+    }
+}

@@ -1,0 +1,8 @@
+namespace DALRARA.SwitchBlade.IAP
+{
+    public interface IPurchasedAndroidProduct : IPurchasedProduct
+    {
+        string PurchaseReceiptData { get; }
+        string PurchaseReceiptSignature { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace DALRARA.SwitchBlade.IAP
+{
+    public interface IPurchasediOSProduct : IPurchasedProduct
+    {
+        string AppReceipt {get;}
+    }
+}

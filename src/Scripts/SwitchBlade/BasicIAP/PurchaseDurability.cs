@@ -1,0 +1,9 @@
+namespace DALRARA.SwitchBlade.IAP
+{
+    public enum PurchaseDurability
+    {
+        Consumable,
+        NonConsumable,
+        Subscription
+    }
+}

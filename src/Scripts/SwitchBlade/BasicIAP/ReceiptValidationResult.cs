@@ -1,0 +1,9 @@
+namespace DALRARA.SwitchBlade.IAP
+{
+    public enum LocalReceiptValidationResult
+    {
+        NoValidationPerformed,
+        ValidationOK,
+        ValidationFailed
+    }
+}

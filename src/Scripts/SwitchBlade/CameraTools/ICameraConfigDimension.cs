@@ -1,0 +1,9 @@
+namespace DALRARA.SwitchBlade.CameraTools
+{
+    public interface ICameraConfigDimension
+    {
+        float SmoothTime { get; }
+
+        float MaxVelocity { get; }
+    }
+}

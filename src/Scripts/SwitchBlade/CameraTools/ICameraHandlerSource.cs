@@ -1,0 +1,7 @@
+namespace DALRARA.SwitchBlade.CameraTools
+{
+    public interface ICameraHandlerSource
+    {
+        CameraHandler CameraHandler { get; }
+    }
+}

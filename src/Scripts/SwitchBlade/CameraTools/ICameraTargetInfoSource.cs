@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace DALRARA.SwitchBlade.CameraTools
+{
+    public interface ICameraTargetInfoSource
+    {
+        CameraTargetInfo TargetInfo { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace DALRARA.SwitchBlade
+{
+    public interface IPropertySource<T>
+    {
+        bool TryGetProperty(out T result);
+    }
+}

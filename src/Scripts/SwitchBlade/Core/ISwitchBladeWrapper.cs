@@ -1,0 +1,7 @@
+namespace DALRARA.SwitchBlade
+{
+    public interface ISwitchBladeWrapper
+    {
+        bool TryResolve<T>(out T result, bool optional = true, object identifier = null);
+    }
+}

@@ -1,0 +1,9 @@
+namespace DALRARA.SwitchBlade.Dialog
+{
+    public enum DialogQueueState
+    {
+        Hidden,
+        Visible,
+        BecomingHidden
+    }
+}

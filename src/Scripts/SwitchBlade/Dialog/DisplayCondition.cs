@@ -1,0 +1,9 @@
+namespace DALRARA.SwitchBlade.Dialog
+{
+    public enum DisplayCondition
+    {
+        OrientedRight,
+        PausesGame,
+        BlocksAdvancement
+    }
+}

@@ -1,0 +1,9 @@
+using DALRARA.SwitchBlade.Util.Lenses;
+
+namespace DALRARA.SwitchBlade.Dialog
+{
+    public interface ICharacterFocusSystem
+    {
+        ILens TryFocusCharacter(CharacterPortraitId id);
+    }
+}

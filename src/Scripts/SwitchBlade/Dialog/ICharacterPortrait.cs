@@ -1,0 +1,9 @@
+namespace DALRARA.SwitchBlade.Dialog
+{
+    public interface ICharacterPortrait
+    {
+        void ChangeOrientation(bool orientedRight);
+
+        void Finish();
+    }
+}

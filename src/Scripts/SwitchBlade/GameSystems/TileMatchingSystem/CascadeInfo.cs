@@ -1,0 +1,10 @@
+namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
+{
+    public enum CascadeDirection
+    {
+        Left,
+        Right,
+        Up,
+        Down
+    }
+}

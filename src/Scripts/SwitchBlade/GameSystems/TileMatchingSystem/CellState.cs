@@ -1,0 +1,22 @@
+namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
+{
+    public enum CellState
+    {
+        idle,
+        recieving,
+        recieved,
+        settling
+    }
+
+    public enum CellType
+    {
+        space,
+        block
+    }
+
+    public enum GridCellType
+    {
+        invalid,
+        valid
+    }
+}

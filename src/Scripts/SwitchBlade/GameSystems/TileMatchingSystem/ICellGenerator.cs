@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
+{
+    public interface ICellGenerator
+    {
+        GameObject GenerateCellBack(CellType CellType);
+    }
+}

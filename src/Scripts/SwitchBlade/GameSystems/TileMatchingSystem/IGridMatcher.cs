@@ -1,0 +1,7 @@
+namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
+{
+    public interface IGridMatcher
+    {
+        void MatchTiles();
+    }
+}

@@ -1,0 +1,7 @@
+namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
+{
+    public interface IMatchLogic
+    {
+        CellMatchInformation CheckMatch(Cell cell, Grid grid, ITileMatchComparison tileMatchComparison);
+    }
+}

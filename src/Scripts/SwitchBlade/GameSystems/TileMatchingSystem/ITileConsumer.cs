@@ -1,0 +1,7 @@
+namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
+{
+    public interface ITileConsumer
+    {
+        void ConsumeTile(Tile tile);
+    }
+}

@@ -1,0 +1,4 @@
+namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
+{
+    public delegate void SelfPreMatchDelegate(Tile tile);
+}

@@ -1,0 +1,8 @@
+namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
+{
+    public enum TileMoveMode
+    {
+        linear,
+        smooth
+    }
+}

@@ -1,0 +1,7 @@
+namespace DALRARA.SwitchBlade.GoogleAnalytics
+{
+    public interface IGoogleAnalyticsConfigMapper : IGoogleAnalyticsTrackingCodeMapper
+    {
+        string BundleVersion { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace DALRARA.SwitchBlade.GoogleAnalytics
+{
+    public interface IStandardGoogleAnalyticsConfig
+    {
+        bool ShouldAppendHostUrlToProductName { get; }
+	}
+}

@@ -1,0 +1,8 @@
+using System;
+
+public interface IUISlotProvider {
+
+	event Action<IUISlot> OnSlotUpdate;
+    
+    IUISlot CurrentSlot { get; }
+}

@@ -1,0 +1,4 @@
+public interface IWeaponInformation {
+
+	string Owner { get; }
+}

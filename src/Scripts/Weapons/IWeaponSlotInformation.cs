@@ -1,0 +1,8 @@
+public interface IWeaponSlotInformation {
+	
+	IWeaponTemplate WeaponTemplate { get; }
+
+	WeaponType WeaponType { get; }
+
+	DamageType DamageType { get; }
+}

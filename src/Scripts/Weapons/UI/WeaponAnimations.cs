@@ -1,0 +1,6 @@
+public enum WeaponAnimations {
+	WeaponInIdle,
+	WeaponOutIdle,
+	WeaponAnimateOut,
+	WeaponAnimateIn
+}

@@ -1,0 +1,10 @@
+public enum WeaponType
+{
+	ability,
+	weapon,
+	passive,
+	ultimate,
+	permanent,
+	disabled,
+	any
+}

@@ -1,0 +1,4 @@
+public interface IWorldMapSaveDataChangedDelegate {
+
+	void SaveDataMadeDirty();
+}

@@ -1,0 +1,5 @@
+public struct RewardInformation
+{
+	public IFixedRewards fixedReward;
+	public ILotteryRewards lotteryReward;
+}

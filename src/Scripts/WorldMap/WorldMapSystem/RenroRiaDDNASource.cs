@@ -1,0 +1,4 @@
+public enum RenroRiaDDNASource {
+	Dev = 0,
+	Live = 1
+}

@@ -1,0 +1,5 @@
+public enum SnitchLevel {
+
+	LooseLips,
+	TightLips
+}

@@ -1,0 +1,7 @@
+public enum StatBagType {
+	CurrentFighter,
+	CurrentTeam,
+	EntireEncounter,
+	OpposingFighter,
+	OpposingTeam
+}

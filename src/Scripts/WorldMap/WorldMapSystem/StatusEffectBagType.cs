@@ -1,0 +1,7 @@
+public enum StatusEffectBagType {
+	CurrentFighter,
+	CurrentTeam,
+	EntireEncounter,
+	OpposingFighter,
+	OpposingTeam
+}

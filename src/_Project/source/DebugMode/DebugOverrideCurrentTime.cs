@@ -1,0 +1,23 @@
+using System;
+
+using UnityEngine;
+using Zenject;
+
+public class DebugOverrideCurrentTime : MonoBehaviour
+{
+	[SwitchBladeInject]
+	private TimePicker timePicker;
+
+	public DateTime? TimeOverride
+	{
+		get
+		{
+			if (!timePicker.IsSetToNow)
+			{
+				return timePicker.PickedTime.Current;
+			}
+
+			return null;
+		}
+	}
+}

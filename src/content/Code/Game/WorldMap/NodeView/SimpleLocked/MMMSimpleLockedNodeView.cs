@@ -1,0 +1,6 @@
+using DALRARA.SwitchBlade;
+using UnityEngine;
+
+public class MMMSimpleLockedNodeView : SwitchBladeInitializableBehaviour
+{
+}
