@@ -1,0 +1,187 @@
+// Stand-in for TextMeshPro (TMPro): text components, input field and dropdown keep their text and settings, nothing is laid out or drawn.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    public enum TextAlignmentOptions
+    {
+        TopLeft = 257,
+        Top = 258,
+        TopRight = 260,
+        Left = 513,
+        Center = 514,
+        Right = 516,
+        BottomLeft = 1025,
+        Bottom = 1026,
+        BottomRight = 1028
+    }
+
+    [Serializable]
+    public struct VertexGradient
+    {
+        public Color topLeft;
+        public Color topRight;
+        public Color bottomLeft;
+        public Color bottomRight;
+
+        public VertexGradient(Color color0, Color color1, Color color2, Color color3)
+        {
+            topLeft = color0;
+            topRight = color1;
+            bottomLeft = color2;
+            bottomRight = color3;
+        }
+    }
+
+    public abstract class TMP_Text : MaskableGraphic
+    {
+        [SerializeField]
+        protected string m_text = string.Empty;
+
+        [SerializeField]
+        protected TextAlignmentOptions m_textAlignment = TextAlignmentOptions.TopLeft;
+
+        [SerializeField]
+        protected VertexGradient m_fontColorGradient;
+
+        [SerializeField]
+        protected Material m_sharedMaterial;
+
+        public virtual string text
+        {
+            get { return m_text; }
+            set { m_text = value ?? string.Empty; }
+        }
+
+        public TextAlignmentOptions alignment
+        {
+            get { return m_textAlignment; }
+            set { m_textAlignment = value; }
+        }
+
+        public VertexGradient colorGradient
+        {
+            get { return m_fontColorGradient; }
+            set { m_fontColorGradient = value; }
+        }
+
+        public Material fontSharedMaterial
+        {
+            get { return m_sharedMaterial; }
+            set { m_sharedMaterial = value; }
+        }
+    }
+
+    public class TextMeshProUGUI : TMP_Text
+    {
+    }
+
+    public class TMP_InputField : Selectable
+    {
+        [Serializable]
+        public class OnChangeEvent : UnityEvent<string>
+        {
+        }
+
+        [SerializeField]
+        private string m_Text = string.Empty;
+
+        [SerializeField]
+        private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+
+        public OnChangeEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
+            set { m_OnValueChanged = value; }
+        }
+
+        public string text
+        {
+            get { return m_Text; }
+            set
+            {
+                string next = value ?? string.Empty;
+                if (m_Text == next)
+                {
+                    return;
+                }
+                m_Text = next;
+                m_OnValueChanged.Invoke(m_Text);
+            }
+        }
+    }
+
+    public class TMP_Dropdown : Selectable
+    {
+        [Serializable]
+        public class OptionData
+        {
+            [SerializeField]
+            private string m_Text;
+
+            public OptionData(string text)
+            {
+                m_Text = text;
+            }
+
+            public string text
+            {
+                get { return m_Text; }
+                set { m_Text = value; }
+            }
+        }
+
+        [Serializable]
+        public class DropdownEvent : UnityEvent<int>
+        {
+        }
+
+        [SerializeField]
+        private List<OptionData> m_Options = new List<OptionData>();
+
+        [SerializeField]
+        private int m_Value;
+
+        [SerializeField]
+        private DropdownEvent m_OnValueChanged = new DropdownEvent();
+
+        public List<OptionData> options
+        {
+            get { return m_Options; }
+            set { m_Options = value; }
+        }
+
+        public DropdownEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
+            set { m_OnValueChanged = value; }
+        }
+
+        public int value
+        {
+            get { return m_Value; }
+            set
+            {
+                int clamped = m_Options.Count == 0 ? 0 : Mathf.Clamp(value, 0, m_Options.Count - 1);
+                if (m_Value == clamped)
+                {
+                    return;
+                }
+                m_Value = clamped;
+                m_OnValueChanged.Invoke(m_Value);
+            }
+        }
+
+        public void AddOptions(List<string> options)
+        {
+            foreach (string option in options)
+            {
+                m_Options.Add(new OptionData(option));
+            }
+        }
+    }
+}
