@@ -53,7 +53,7 @@ namespace UnityEngine
 
         public static bool isMobilePlatform
         {
-            get { return false; }
+            get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; }
         }
 
         public static bool isWebPlayer
@@ -61,10 +61,7 @@ namespace UnityEngine
             get { return false; }
         }
 
-        public static RuntimePlatform platform
-        {
-            get { return RuntimePlatform.LinuxPlayer; }
-        }
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
 
         public static string version { get; set; } = "1.0.0";
         public static string identifier { get; set; } = "com.dalrara.renroria";

@@ -81,6 +81,7 @@ namespace UnityEngine
             Resources.ClearCache();
             SceneManager.ClearEvents();
             Application.persistentDataPath = persistentDataPath;
+            Application.platform = RuntimePlatform.LinuxPlayer;
         }
 
         public static void Step()
