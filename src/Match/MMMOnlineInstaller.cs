@@ -4,6 +4,7 @@ using SwitchBlade.Online;
 using SwitchBlade.Online.AWS;
 using UnityEngine;
 using Zenject;
+using DALRARA.SwitchBlade;
 
 public class MMMOnlineInstaller : Installer<MMMOnlineInstaller>
 {

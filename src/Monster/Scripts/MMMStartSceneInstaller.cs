@@ -3,6 +3,7 @@ using DALRARA.SwitchBlade.LocalizationTools;
 using UnityEngine;
 using Zenject;
 using Zenject.SwitchBladeExtras;
+using DALRARA.SwitchBlade;
 
 public class MMMStartSceneInstaller : MonoInstaller<MMMStartSceneInstaller>
 {

@@ -1,5 +1,6 @@
 using DALRARA.SwitchBlade.Util;
 using UnityEngine;
+using DALRARA.SwitchBlade;
 
 public class CombatDebug : SwitchBladeInitializableBehaviour
 {

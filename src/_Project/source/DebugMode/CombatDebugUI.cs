@@ -4,6 +4,7 @@ using DALRARA.SwitchBlade.Util;
 using DALRARA.SwitchBlade.Util.Lenses;
 using UnityEngine;
 using UnityEngine.UI;
+using DALRARA.SwitchBlade;
 
 public class CombatDebugUI : SwitchBladeInitializableBehaviour {
 

@@ -17,6 +17,7 @@ using UnityEngine;
 
 using Zenject;
 using SwitchBlade.Online;
+using DALRARA.SwitchBlade;
 
 /// <summary>
 /// Debug Configuration menu provides buttons to launch into a given quickplay configuration.

@@ -8,6 +8,7 @@ using SwitchBlade.Online;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Zenject;
+using DALRARA.SwitchBlade;
 
 public class DebugLaunchMenu : MonoBehaviour
 {

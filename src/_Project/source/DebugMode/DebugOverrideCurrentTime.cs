@@ -2,6 +2,7 @@ using System;
 
 using UnityEngine;
 using Zenject;
+using DALRARA.SwitchBlade;
 
 public class DebugOverrideCurrentTime : MonoBehaviour
 {

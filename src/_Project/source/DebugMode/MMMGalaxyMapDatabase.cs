@@ -3,6 +3,7 @@ using DALRARA.SwitchBlade.AssetBundles;
 using System.Collections.Generic;
 
 using UnityEngine;
+using DALRARA.SwitchBlade;
 
 /// <summary>
 /// Provides configuration for the Galaxy Map.

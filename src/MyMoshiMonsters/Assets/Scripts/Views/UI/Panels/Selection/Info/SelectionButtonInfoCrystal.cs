@@ -4,6 +4,7 @@ using System;
 using Zenject;
 using UnityEngine.UI;
 using TMPro;
+using DALRARA.SwitchBlade;
 
 public class SelectionButtonInfoCrystal : MonoBehaviour, ISelectionButtonInfo
 {
