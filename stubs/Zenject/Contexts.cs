@@ -75,6 +75,7 @@ namespace Zenject
         }
     }
 
+    [DefaultExecutionOrder(-9999)]
     public class SceneContext : Context
     {
         public bool autoRun = true;
@@ -153,35 +154,13 @@ namespace Zenject
         {
             if (autoRun)
             {
-                SceneManager.sceneLoaded += OnSceneLoaded;
-            }
-        }
-
-        private void Start()
-        {
-            if (autoRun)
-            {
                 Run();
             }
         }
 
         private void OnDestroy()
         {
-            SceneManager.sceneLoaded -= OnSceneLoaded;
             running.Remove(this);
-        }
-
-        private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
-        {
-            if (scene != gameObject.scene)
-            {
-                return;
-            }
-            SceneManager.sceneLoaded -= OnSceneLoaded;
-            if (autoRun)
-            {
-                Run();
-            }
         }
 
         private sealed class PendingLoad

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Audio
 {
-    public class AudioMixer : Object
+    public class AudioMixer : ScriptableObject
     {
         private readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
         private readonly Dictionary<string, AudioMixerSnapshot> snapshots = new Dictionary<string, AudioMixerSnapshot>();

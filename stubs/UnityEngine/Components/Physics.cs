@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's colliders, rigidbodies, collisions and 2D queries: components keep their state, no physics is simulated and queries hit nothing.
+// Stand-in for UnityEngine's colliders, rigidbodies, collisions and 2D queries: components keep their state, no physics is simulated, 2D ray queries hit box colliders.
 namespace UnityEngine
 {
     public enum ForceMode
@@ -103,6 +103,23 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
+        internal virtual bool ContainsLocalPoint(Vector2 point)
+        {
+            return false;
+        }
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size { get; set; } = Vector2.one;
+
+        public Vector2 offset { get; set; }
+
+        internal override bool ContainsLocalPoint(Vector2 point)
+        {
+            Vector2 local = point - offset;
+            return System.Math.Abs(local.x) <= size.x / 2f && System.Math.Abs(local.y) <= size.y / 2f;
+        }
     }
 
     public class Collision
@@ -134,7 +151,26 @@ namespace UnityEngine
     {
         public static RaycastHit2D[] GetRayIntersectionAll(Ray ray, float distance, int layerMask)
         {
-            return new RaycastHit2D[0];
+            var hits = new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<float, Collider2D>>();
+            foreach (Collider2D collider in Object.FindObjectsOfType<Collider2D>())
+            {
+                if (!collider.isActiveAndEnabled || (layerMask & (1 << collider.gameObject.layer)) == 0 || ray.direction.z == 0f)
+                {
+                    continue;
+                }
+                float along = (collider.transform.position.z - ray.origin.z) / ray.direction.z;
+                if (along < 0f || along > distance)
+                {
+                    continue;
+                }
+                Vector3 local = collider.transform.InverseTransformPoint(ray.origin + ray.direction * along);
+                if (collider.ContainsLocalPoint(new Vector2(local.x, local.y)))
+                {
+                    hits.Add(new System.Collections.Generic.KeyValuePair<float, Collider2D>(along, collider));
+                }
+            }
+            hits.Sort((a, b) => a.Key.CompareTo(b.Key));
+            return hits.ConvertAll(h => new RaycastHit2D { collider = h.Value }).ToArray();
         }
 
         public static bool IsTouching(Collider2D collider1, Collider2D collider2)

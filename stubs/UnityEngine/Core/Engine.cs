@@ -299,16 +299,25 @@ namespace UnityEngine
 
         internal static void ActivateHierarchy(GameObject root)
         {
-            foreach (GameObject go in Descendants(root))
+            ActivateScene(new[] { root });
+        }
+
+        internal static void ActivateScene(IEnumerable<GameObject> roots)
+        {
+            List<Component> components = roots.SelectMany(Descendants)
+                .Where(go => go.IsLive && go.activeInHierarchy)
+                .SelectMany(go => go.components)
+                .ToList();
+            foreach (Component c in components.OrderBy(ExecutionOrder))
             {
-                if (go.IsLive && go.activeInHierarchy)
-                {
-                    foreach (Component c in go.components.ToArray())
-                    {
-                        Wake(c);
-                    }
-                }
+                Wake(c);
             }
+        }
+
+        private static int ExecutionOrder(Component component)
+        {
+            DefaultExecutionOrder order = (DefaultExecutionOrder)Attribute.GetCustomAttribute(component.GetType(), typeof(DefaultExecutionOrder));
+            return order == null ? 0 : order.order;
         }
 
         internal static void ActiveStateChanged(GameObject go, List<GameObject> activeBefore)

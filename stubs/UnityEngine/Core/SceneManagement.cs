@@ -287,10 +287,7 @@ namespace UnityEngine.SceneManagement
             {
                 SetActiveScene(scene.Handle);
             }
-            foreach (Transform root in scene.roots.ToList())
-            {
-                Engine.ActivateHierarchy(root.gameObject);
-            }
+            Engine.ActivateScene(scene.roots.Select(t => t.gameObject).ToList());
             sceneLoaded?.Invoke(scene.Handle, load.mode);
         }
     }

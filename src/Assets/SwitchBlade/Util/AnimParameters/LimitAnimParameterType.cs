@@ -1,0 +1,8 @@
+namespace DALRARA.SwitchBlade.Util.AnimParameters
+{
+	public enum LimitAnimParameterType
+	{
+		Bool,
+		Trigger,
+	}
+}

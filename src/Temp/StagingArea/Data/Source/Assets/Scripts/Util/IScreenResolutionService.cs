@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace DALRARA.SwitchBlade.Util {
+	public interface IScreenResolutionService {
+
+		Resolution TargetScreenResolution { get; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace DALRARA.SwitchBlade.Util.SceneInfo {
+
+	public interface ISceneInfo {
+		string AssetPath { get; }
+		string RuntimePath { get; }
+	}
+}
