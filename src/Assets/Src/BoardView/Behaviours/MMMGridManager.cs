@@ -101,7 +101,7 @@ public class MMMGridManager : SwitchBladeInitializableBehaviour, IGridInfo, IGri
             for (int j = 0; j < gameBoardHeight; ++j)
             {
                 cell = gameBoard[i, j];
-                if (!cell.cellTile.IsEmpty() && cell.cellTile.TileOccupant.TileID.Equals(id.ID))
+                if (!cell.cellTile.IsEmpty() && cell.cellTile.TileOccupant.TileID.ID.Equals(id.ID))
                 {
                     cell.cellTile.TileOccupant.MatchTile("Finish");
                 }

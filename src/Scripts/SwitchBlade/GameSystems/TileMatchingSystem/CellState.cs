@@ -11,7 +11,8 @@ namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
     public enum CellType
     {
         space,
-        block
+        block,
+        Normal = space
     }
 
     public enum GridCellType

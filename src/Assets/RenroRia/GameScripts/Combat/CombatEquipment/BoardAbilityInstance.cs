@@ -9,7 +9,7 @@ public class BoardAbilityInstance
 
     public DamageType Colour { get; private set; }
     public int Cost { get; private set; }
-    public TORRADORTileData TileToSpawn { get; private set; }
+    public MMMTileData TileToSpawn { get; private set; }
 
     public int CurrentPower 
     {
@@ -62,7 +62,7 @@ public class BoardAbilityInstance
 
     public class BoardEquipmentInfo
     {
-        public TORRADORTileData tileToSpawn;
+        public MMMTileData tileToSpawn;
         public CombatEquipmentInstance combatEquipmentInstance;
     }
 

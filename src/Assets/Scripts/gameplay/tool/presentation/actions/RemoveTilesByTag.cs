@@ -1,6 +1,5 @@
 using DALRARA.SwitchBlade;
 using UnityEngine;
-using ES2.UI;
 using DALRARA.SwitchBlade.GameSystems.TileMatchingSystem;
 
 public class RemoveTilesByTag : SwitchBladeInitializableBehaviour, IActionResponder

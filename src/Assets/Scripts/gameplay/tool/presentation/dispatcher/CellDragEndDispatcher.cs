@@ -1,4 +1,3 @@
-using ES2.Directors;
 using DALRARA.SwitchBlade.GameSystems.TileMatchingSystem;
 using DALRARA.SwitchBlade;
 using UnityEngine;

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Match/TileVisualizer")]
+public class TileVisualizerScriptable : ScriptableObject
+{
+    public GameObject TilePrefab;
+}

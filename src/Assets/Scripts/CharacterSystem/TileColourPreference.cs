@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class TileColourPreference
+{
+    public DamageType Colour;
+    public float Weight;
+}

@@ -1,0 +1,10 @@
+public class CombatEquipmentInstance
+{
+    public class CombatWeaponInstanceFactory
+    {
+        public CombatEquipmentInstance Create()
+        {
+            return new CombatEquipmentInstance();
+        }
+    }
+}

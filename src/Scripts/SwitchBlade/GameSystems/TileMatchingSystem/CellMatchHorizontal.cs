@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+
+namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
+{
+    //A run of three or more matching tiles starting at the cell
+    public class CellMatchHorizontal : IMatchLogic
+    {
+        public CellMatchInformation CheckMatch(Cell cell, Grid grid, ITileMatchComparison tileMatchComparison)
+        {
+            var cells = new List<Cell>();
+            var origin = cell.CellTile;
+            var coordinate = cell.CellCoordinate;
+            var current = cell;
+            while (current != null && current.CanMatch() && tileMatchComparison.Matches(origin, current.CellTile))
+            {
+                cells.Add(current);
+                coordinate = new GridCoordinate(coordinate.x + 1, coordinate.y + 0);
+                current = grid.GetCell(coordinate);
+            }
+            return new CellMatchInformation(cells.Count >= 3, origin, cells);
+        }
+    }
+}

@@ -1,0 +1,73 @@
+namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
+{
+    public class CascadeInfo
+    {
+        //The cell whose tile falls into the empty cell; null when a new tile must come in from outside the board
+        public Cell SourceCell;
+        //Where a new tile enters when there is no source cell
+        public GridCoordinate EntryCoordinate;
+        //A tile on the way cannot fall now; try again later
+        public bool Blocked;
+    }
+
+    public class GridCascadeLogic : IGridCascadeLogic
+    {
+        private CascadeDirection direction;
+
+        public GridCascadeLogic(CascadeDirection direction)
+        {
+            this.direction = direction;
+        }
+
+        public CascadeDirection Direction => direction;
+
+        //Step towards where tiles come from (opposite to the fall direction)
+        public GridCoordinate SourceStep
+        {
+            get
+            {
+                switch (direction)
+                {
+                    case CascadeDirection.Left:
+                        return new GridCoordinate(1, 0);
+                    case CascadeDirection.Right:
+                        return new GridCoordinate(-1, 0);
+                    case CascadeDirection.Up:
+                        return new GridCoordinate(0, -1);
+                    default:
+                        return new GridCoordinate(0, 1);
+                }
+            }
+        }
+
+        public CascadeInfo GetNextCascade(Cell cell, GridBehaviour gridBehaviour)
+        {
+            var step = SourceStep;
+            var info = new CascadeInfo();
+            var coordinate = cell.CellCoordinate;
+            while (true)
+            {
+                coordinate = new GridCoordinate(coordinate.x + step.x, coordinate.y + step.y);
+                var source = gridBehaviour.Grid.GetCell(coordinate);
+                if (source == null)
+                {
+                    info.EntryCoordinate = coordinate;
+                    return info;
+                }
+                if (source.CellType != CellType.Normal || !source.HasTile())
+                {
+                    continue;
+                }
+                if (source.cellTile.TileCascadable())
+                {
+                    info.SourceCell = source;
+                }
+                else
+                {
+                    info.Blocked = true;
+                }
+                return info;
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
+{
+    public interface IArtPrefabFactory
+    {
+        GameObject Create(Transform parent);
+    }
+}
