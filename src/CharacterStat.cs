@@ -82,7 +82,7 @@ public class CharacterStat
     && IncludeStatChangeReasons.Contains(x.StatChangeReason)
     );
     var totalMultiplierBonuses = 1 + multiplierStats.Sum(x => x.bonusAmount);
-    var flatStats = BonusStat.Where(x => x.StatBonusType == StatBonusType.Flat
+    var flatStats = BonusStat.Where(x => x.StatBonusType == StatBonusType.Addition
       && IncludeStatChangeReasons.Contains(x.StatChangeReason)
     );
     var flatIncrease = flatStats.Sum(x => x.bonusAmount);
@@ -95,7 +95,7 @@ public class CharacterStat
     && !IncludeStatChangeReasons.Contains(x.StatChangeReason)
     );
     var totalMultiplierBonuses = 1 + multiplierStats.Sum(x => x.bonusAmount);
-    var flatStats = BonusStat.Where(x => x.StatBonusType == StatBonusType.Flat
+    var flatStats = BonusStat.Where(x => x.StatBonusType == StatBonusType.Addition
       && !IncludeStatChangeReasons.Contains(x.StatChangeReason)
     );
     var flatIncrease = flatStats.Sum(x => x.bonusAmount);

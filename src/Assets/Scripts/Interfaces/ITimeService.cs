@@ -8,5 +8,5 @@ public interface ITimeService
     event TimeChangedDelegate TimeChanged;
 
     string FormatForText(float timeInSeconds, bool shorten);
-    string FormatForText(TimeSpan t, bool shorten);
+    string FormatForText(TimeSpan t, bool appendSeconds);
 }

@@ -58,7 +58,7 @@ public class NavigablePlayPanel : NavigablePanel
     private TutorialTracker tracker;
 
     [SwitchBladeInjectOptional]
-    private ReleaseBuildService.IReleaseBuildService releaseBuildService;
+    private DALRARA.SwitchBlade.Util.ReleaseBuildService.IReleaseBuildService releaseBuildService;
 
     public string panelLocalizedId { get { return "Play"; } }
 

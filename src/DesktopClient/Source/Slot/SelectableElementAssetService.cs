@@ -62,6 +62,16 @@ public class SelectableElementAssetService
         return null;
     }
 
+    public ISelectionButtonInfo CreateSelectionButtonInfo(ISelectableElement element, RectTransform parent)
+    {
+        return CreateSelectionButtonInfo(element, parent, null, false);
+    }
+
+    public IFillableSlotAvatar CreateAvatar(ISelectableElement element, RectTransform parent)
+    {
+        return CreateAvatar(element, parent, null, false);
+    }
+
     public ISelectionButtonInfo CreateSelectionButtonInfo(ISelectableElement element, RectTransform parent, CanvasCameraDepthHandler depthHandler, bool highRes = true)
     {
         switch (GetSelectionType(element.GetType()))

@@ -4,7 +4,6 @@ using System.Linq;
 using DALRARA;
 using DALRARA.SwitchBlade.Util.Lenses;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 
 public class RewardManager
 {

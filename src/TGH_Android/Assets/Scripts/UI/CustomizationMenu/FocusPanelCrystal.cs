@@ -39,7 +39,7 @@ public class FocusPanelCrystal : FocusPanel {
     private GameConstantsScriptable gameConstants;
 
     [SwitchBladeInject]
-    private TORRADORWaterfallAdManager torradorAdManager;
+    private MMMWaterfallAdManager torradorAdManager;
 
     [SwitchBladeInject]
     private AudioPlayer audioPlayer;

@@ -24,7 +24,7 @@ public class FocusPanelWeapon : FocusPanel, IStarTierProvider {
     private DamageTileMap damageMap;
 
     [SwitchBladeInject]
-    TORRADORLocalizationHelper localizationHelper;
+    MMMLocalizationHelper localizationHelper;
 
     public int Current {
         get {

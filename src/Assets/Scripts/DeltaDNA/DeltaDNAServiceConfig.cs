@@ -1,0 +1,4 @@
+public class DeltaDNAServiceConfig
+{
+    public bool ResetUserId;
+}

@@ -1,0 +1,64 @@
+using DALRARA.SwitchBlade;
+using DALRARA.SwitchBlade.Dialog;
+using DALRARA.SwitchBlade.LocalizationTools;
+using UnityEngine;
+using UnityEngine.UI;
+using Zenject;
+
+/// <summary>
+/// Installs the game's dialog front end beside a DialogQueueInstaller: the dialog service, character names from
+/// localisation and character portraits from their avatar art.
+/// </summary>
+public class RenroRiaDialogInstaller : MonoInstaller<RenroRiaDialogInstaller>
+{
+	public string NameCategory = "characters";
+	public string PortraitResourceFolder = "Avatars/Characters/";
+
+	public override void InstallBindings()
+	{
+		Container.Bind<RenroRiaDialogService>().AsSingle();
+
+		Container.BindFactory<CharacterPortraitId, string, DialogNameDisplayer.NameFactory>()
+			.FromMethod((cont, id) => cont.Resolve<LocalizationService>().GetLocalizedString(id.CharacterId, NameCategory));
+
+		Container.BindFactory<RectTransform, CharacterPortraitId, ICharacterPortrait, DialogPortraitDisplayer.ArtFactory>()
+			.FromMethod((cont, parent, id) =>
+			{
+				var show = cont.TryResolve<ShowPortraitsInDialog>();
+				if (show != null && !show.ShowPortraits)
+					return null;
+				var sprite = Resources.Load<Sprite>(PortraitResourceFolder + id.CharacterId);
+				if (sprite == null)
+					return null;
+				var portraitObject = new GameObject(id.CharacterId);
+				portraitObject.transform.SetParent(parent, false);
+				var image = portraitObject.AddComponent<Image>();
+				image.preserveAspect = true;
+				image.sprite = sprite;
+				parent.gameObject.SetActive(true);
+				var portrait = new ImagePortrait(image);
+				portrait.ChangeOrientation(id.OrientedRight);
+				return portrait;
+			});
+	}
+
+	private class ImagePortrait : ICharacterPortrait
+	{
+		private readonly Image image;
+
+		public ImagePortrait(Image image)
+		{
+			this.image = image;
+		}
+
+		public void ChangeOrientation(bool orientedRight)
+		{
+			image.transform.localScale = new Vector3(orientedRight ? -1 : 1, 1, 1);
+		}
+
+		public void Finish()
+		{
+			Object.Destroy(image.gameObject);
+		}
+	}
+}

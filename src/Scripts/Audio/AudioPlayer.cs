@@ -1,0 +1,109 @@
+using System.Collections.Generic;
+using DALRARA.SwitchBlade;
+using DALRARA.SwitchBlade.Util.Lenses;
+using UnityEngine;
+
+public class AudioPlayer : SwitchBladeBehaviour
+{
+	private readonly Dictionary<AudioMixerGroup, AudioSource> groupSources = new Dictionary<AudioMixerGroup, AudioSource> ();
+	private readonly Dictionary<AudioSource, AudioMixerGroup> loopingSources = new Dictionary<AudioSource, AudioMixerGroup> ();
+	private readonly List<Lens> gameplayMutes = new List<Lens> ();
+	private readonly List<Lens> musicMutes = new List<Lens> ();
+	private AudioSource musicSource;
+
+	private AudioSource MusicSource {
+		get {
+			if (musicSource == null) {
+				musicSource = gameObject.AddComponent<AudioSource> ();
+				UpdateVolumes ();
+			}
+			return musicSource;
+		}
+	}
+
+	private AudioSource SourceFor (AudioMixerGroup group)
+	{
+		AudioSource source;
+		if (!groupSources.TryGetValue (group, out source)) {
+			source = gameObject.AddComponent<AudioSource> ();
+			groupSources [group] = source;
+			UpdateVolumes ();
+		}
+		return source;
+	}
+
+	public void PlayClip (AudioClip clip, AudioMixerGroup group)
+	{
+		if (clip != null) {
+			SourceFor (group).PlayOneShot (clip);
+		}
+	}
+
+	public Lens PlayLoopingClip (AudioClip clip, AudioMixerGroup group)
+	{
+		var source = gameObject.AddComponent<AudioSource> ();
+		source.clip = clip;
+		source.loop = true;
+		loopingSources [source] = group;
+		UpdateVolumes ();
+		source.Play ();
+
+		var lens = new Lens ();
+		lens.Always (() => {
+			loopingSources.Remove (source);
+			if (source != null) {
+				source.Stop ();
+				Destroy (source);
+			}
+		});
+		return lens;
+	}
+
+	public void PlayMusic (AudioClip clip, bool loop)
+	{
+		MusicSource.Stop ();
+		MusicSource.clip = clip;
+		MusicSource.loop = loop;
+		MusicSource.Play ();
+	}
+
+	public Lens RequestGameplayMuteLens ()
+	{
+		return MuteLens (gameplayMutes);
+	}
+
+	public Lens RequestBackgroudMusicMuteLens ()
+	{
+		return MuteLens (musicMutes);
+	}
+
+	private Lens MuteLens (List<Lens> mutes)
+	{
+		var lens = new Lens ();
+		mutes.Add (lens);
+		lens.Always (() => {
+			mutes.Remove (lens);
+			UpdateVolumes ();
+		});
+		UpdateVolumes ();
+		return lens;
+	}
+
+	private void UpdateVolumes ()
+	{
+		foreach (var pair in groupSources) {
+			pair.Value.volume = VolumeFor (pair.Key);
+		}
+		foreach (var pair in loopingSources) {
+			pair.Key.volume = VolumeFor (pair.Value);
+		}
+		if (musicSource != null) {
+			musicSource.volume = musicMutes.Count > 0 ? 0f : 1f;
+		}
+	}
+
+	private float VolumeFor (AudioMixerGroup group)
+	{
+		return group == AudioMixerGroup.Gameplay && gameplayMutes.Count > 0 ? 0f : 1f;
+	}
+}

@@ -1,0 +1,7 @@
+namespace DALRARA.SwitchBlade.MarketplaceVersioning
+{
+    public interface IRuntimeBuildVersion
+    {
+        string BuildVersionString { get; }
+    }
+}

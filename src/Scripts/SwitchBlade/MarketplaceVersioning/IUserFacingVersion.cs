@@ -1,0 +1,9 @@
+namespace DALRARA.SwitchBlade.MarketplaceVersioning
+{
+    public interface IUserFacingVersion
+    {
+        int MajorVersion { get; }
+        int MinorVersion { get; }
+        int MaintenanceReleaseVersion { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace SwitchBlade.Online
+{
+	public enum OnlineServiceEndPoint
+	{
+		Sandbox,
+		Staging,
+		Production
+	}
+}

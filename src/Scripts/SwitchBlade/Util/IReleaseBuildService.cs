@@ -1,0 +1,7 @@
+namespace DALRARA.SwitchBlade.Util.ReleaseBuildService
+{
+    public interface IReleaseBuildService
+    {
+        bool IsReleaseBuild { get; }
+    }
+}

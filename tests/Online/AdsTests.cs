@@ -1,0 +1,68 @@
+using DALRARA.SwitchBlade.Ads;
+using DALRARA.SwitchBlade.Ads.SuperSonic;
+using DALRARA.SwitchBlade.AssetBundles;
+using DALRARA.SwitchBlade.WarpPipe;
+using DALRARA.SwitchBlade.WaterfallAds;
+using GoogleMobileAds.Api;
+using Xunit;
+using Zenject;
+
+public class AdsTests : EngineTest
+{
+    public AdsTests()
+    {
+        MobileAds.Reset();
+        IronSource.Reset();
+    }
+
+    private static MMMWaterfallAdManager Build(string countryCode)
+    {
+        var container = new DiContainer();
+        WarpPipeZenjectInstaller.Install(container);
+        if (countryCode != null)
+        {
+            container.Bind<GeographicLocation>().FromInstance(new GeographicLocation(countryCode));
+        }
+        Installer<ZenjectAdMobInstaller>.Install(container);
+        container.Bind<IAdmobPlacementMapper>().To<DFPPlacementMapper>().AsSingle();
+        container.Bind<MMMWaterfallAdManager>().AsSingle().NonLazy();
+        container.Bind<WaterfallAdsService>().AsSingle();
+        container.Bind<IWaterfallAdsService>().To<WaterfallAdsService>().FromResolve();
+        container.Bind<IAdServer>().WithId("admob").To<AdmobAdServer>().AsSingle();
+        container.Bind<IAdServer>().WithId("superSonic").To<SuperSonicAdServer>().AsSingle();
+        container.Bind<MMMAdPlacements>().AsSingle();
+        container.Bind<ISuperSonicAPIKey>().To<MMMSuperSonicAPIKey>().AsSingle();
+        container.Bind<ISuperSonicUserID>().To<MMMSuperSonicUserID>().AsSingle();
+        Installer<ZenjectSupersonicInstaller>.Install(container);
+        return container.Resolve<MMMWaterfallAdManager>();
+    }
+
+    [Fact]
+    public void RewardedVideoComesFromTheFirstServerWithAFill()
+    {
+        var ads = Build("US");
+        Assert.True(ads.RewardedVideoIsAvailable(AdPlacement.store_rewarded_video));
+
+        AdServerInfo shown = null;
+        ads.DisplayPlacement(AdPlacement.store_rewarded_video).Done(info => shown = info);
+
+        Assert.True(shown.IsRewarded);
+        Assert.Equal("Virtual Item", shown.RewardedInfo.item);
+        Assert.Equal(1, shown.RewardedInfo.amount);
+    }
+
+    [Fact]
+    public void PlacementOutsideAcceptedCountriesOrWithoutFillFails()
+    {
+        var abroad = Build("BR");
+        Assert.False(abroad.PlacementAvailable(AdPlacement.battle_end_win_rewarded_video));
+        Assert.True(abroad.DisplayPlacement(AdPlacement.battle_end_win_rewarded_video).IsRejected());
+        Assert.False(Build(null).RewardedVideoIsAvailable(AdPlacement.battle_end_win_rewarded_video));
+
+        IronSource.FailToLoad = true;
+        var noFill = Build("US");
+        Assert.False(noFill.RewardedVideoIsAvailable(AdPlacement.battle_end_win_rewarded_video));
+        Assert.True(noFill.DisplayPlacement(AdPlacement.battle_end_win_rewarded_video).IsRejected());
+        Assert.True(noFill.DisplayPlacement("unknown_placement").IsRejected());
+    }
+}
