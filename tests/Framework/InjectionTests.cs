@@ -22,12 +22,12 @@ public class InjectionTests : EngineTest
             context.AddComponent<SceneContext>();
             target = new GameObject("Target");
             target.SetActive(false);
-            EnableComponentOnAction responder = new GameObject("Responder").AddComponent<EnableComponentOnAction>();
-            responder.Object = target;
-            responder.RevertOnExit = true;
-            context.AddComponent<ResponderInstaller>().Responder = responder;
+            context.AddComponent<ResponderInstaller>();
             dispatcher = new GameObject("Dispatcher").AddComponent<BaseDispatcher>();
             dispatcher.transform.SetParent(context.transform);
+            EnableComponentOnAction responder = dispatcher.gameObject.AddComponent<EnableComponentOnAction>();
+            responder.Object = target;
+            responder.RevertOnExit = true;
             probe = new GameObject("Probe").AddComponent<Probe>();
         });
         SceneManager.LoadSceneAsync("Injection", LoadSceneMode.Single);
@@ -35,18 +35,18 @@ public class InjectionTests : EngineTest
     }
 
     [Fact]
-    public void SceneContextInjectsThenInitializesOnceAndReportsEachEnable()
+    public void SceneContextInjectsThenInitializesOnceAndReportsEachLaterEnable()
     {
         LoadScene();
         Assert.NotNull(probe.Dispatcher);
         Assert.Null(probe.Missing);
         Assert.Equal(1, probe.InitializedCount);
-        Assert.Equal(1, probe.EnabledCount);
+        Assert.Equal(0, probe.EnabledCount);
         probe.enabled = false;
         probe.enabled = true;
         probe.Initialize();
         Assert.Equal(1, probe.InitializedCount);
-        Assert.Equal(2, probe.EnabledCount);
+        Assert.Equal(1, probe.EnabledCount);
     }
 
     [Fact]
@@ -85,11 +85,9 @@ public class InjectionTests : EngineTest
 
     private class ResponderInstaller : MonoInstaller
     {
-        public EnableComponentOnAction Responder;
-
         public override void InstallBindings()
         {
-            Container.Bind<IActionResponder>().FromInstance(Responder);
+            Installer<ActionResponderSystemBaseInstaller>.Install(Container);
             ZenjectDispatcherInstaller.Install(Container);
         }
     }

@@ -5,7 +5,6 @@ namespace DALRARA.SwitchBlade
     public abstract class SwitchBladeInitializableBehaviour : SwitchBladeBehaviour, IInitializableBehaviour
     {
         private bool isInjected;
-        private bool hasBeenEnabled;
 
         public bool IsInitialized { get; private set; }
 
@@ -29,10 +28,6 @@ namespace DALRARA.SwitchBlade
 
             IsInitialized = true;
             Initialized();
-            if (hasBeenEnabled && isActiveAndEnabled)
-            {
-                InitializedThenEnabled();
-            }
         }
 
         protected virtual void Initialized()
@@ -45,7 +40,6 @@ namespace DALRARA.SwitchBlade
 
         protected virtual void OnEnable()
         {
-            hasBeenEnabled = true;
             if (IsInitialized)
             {
                 InitializedThenEnabled();
