@@ -28,6 +28,7 @@ public class MMMStartSceneInstaller : MonoInstaller<MMMStartSceneInstaller>
 			}
 		}
 
+		Installer<DALRARA.SwitchBlade.WarpPipe.WarpPipeZenjectInstaller>.Install(Container);
 		Container.Bind<IDeltaDNAConfigMapper>().To<RenroRiaDeltaDNAMapper>().AsSingle();
 		Container.Bind<DeltaDNAService>().AsSingle().NonLazy();
 		Zenject.Installer<ZenjectLocalizationMappingInstaller>.Install(Container);

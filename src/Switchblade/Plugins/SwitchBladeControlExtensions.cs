@@ -80,12 +80,10 @@ namespace DALRARA.SwitchBlade
 			}
 
 			DiContainer container = FindContainer (behaviour.gameObject);
-			if (container == null)
+			if (container != null)
 			{
-				Snitch.LogWarning ("InjectFields: no context container found for '" + behaviour.name + "'", behaviour);
-				return;
+				container.Inject (behaviour);
 			}
-			container.Inject (behaviour);
 		}
 
 		private static DiContainer FindContainer(GameObject o)

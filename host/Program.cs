@@ -1,0 +1,83 @@
+// The host example: plays the engine's part. It builds each scene's root objects as the scene assets would, loads SceneStart and runs frames.
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Zenject;
+
+public static class Program
+{
+    private const int MaxFrames = 30 * 120;
+
+    public static int Main(string[] args)
+    {
+        Application.persistentDataPath = args.Length > 0 ? args[0] : Path.Combine(Path.GetTempPath(), "renroria-save");
+        ServeLiveOps();
+        SequencePanelAnimations();
+
+        SceneRegistry.Register("SceneStart", BuildStart);
+        SceneRegistry.Register("SceneLiveOps", scene => Context("MMMLiveOpsInstaller"));
+        SceneRegistry.Register("SceneDDNASegments", scene => Context("MMMDDNASegmentsInstaller"));
+        SceneRegistry.Register("SceneBootstrap", scene => Context("RenroRiaBootstrapInstaller"));
+        SceneRegistry.Register("SceneMenu", scene => Context("MMMMenuInstaller"));
+        SceneRegistry.Register("SceneWorldMap", scene => Context("MMMWorldMapSceneInstaller"));
+        SceneRegistry.Register("SceneMatchGame", scene => Context("MMMMatchInstaller"));
+
+        SceneManager.LoadScene("SceneStart");
+        bool started = Engine.RunUntil(() => SceneManager.GetActiveScene().name != "SceneStart", MaxFrames);
+        Console.WriteLine(started
+            ? "Started: the first game scene is " + SceneManager.GetActiveScene().name
+            : "The start stopped before the first game scene; the active scene is " + SceneManager.GetActiveScene().name);
+        return started ? 0 : 1;
+    }
+
+    private static void BuildStart(Scene scene)
+    {
+        SceneContext context = new GameObject("SceneContext").AddComponent<SceneContext>();
+        context.autoRun = false;
+        LoadingPanel loadingPanel = new GameObject("LoadingPanel").AddComponent<LoadingPanel>();
+        loadingPanel.PanelAnimator = loadingPanel.gameObject.AddComponent<Animator>();
+        MMMStartSceneInstaller installer = context.gameObject.AddComponent<MMMStartSceneInstaller>();
+        Serialized(installer, "loadingPanel", loadingPanel);
+        context.Installers.Add(installer);
+        SceneStart start = new GameObject("SceneStart").AddComponent<SceneStart>();
+        start.loadingPanel = loadingPanel;
+        start.sceneContext = context;
+    }
+
+    private static void Context(string installerName)
+    {
+        GameObject root = new GameObject("SceneContext");
+        root.AddComponent<SceneContext>();
+        Type installer = typeof(SceneStart).Assembly.GetType(installerName);
+        if (installer != null)
+        {
+            root.AddComponent(installer);
+        }
+    }
+
+    private static void Serialized(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+    }
+
+    private static void ServeLiveOps()
+    {
+        string manifests = Path.Combine(Application.persistentDataPath, "manifest");
+        Directory.CreateDirectory(manifests);
+        File.Copy(Path.Combine(Application.streamingAssetsPath, "liveops.json"), Path.Combine(manifests, "mmm"), true);
+        WWW.MapFolder("https://api-stg.studio.example/manifest/", manifests);
+        WWW.MapFolder("https://mmm-cdn-stg.studio.example/", Path.Combine(Application.streamingAssetsPath, "LiveOpsCDN"));
+    }
+
+    private static void SequencePanelAnimations()
+    {
+        RuntimeAnimatorController panels = RuntimeAnimatorController.Shared;
+        panels.AddState("SequencePanelInactive");
+        panels.AddState("SequencePanelActive");
+        panels.SetDefaultState(0, "SequencePanelInactive");
+        panels.AddTransition(null, "Active", true, "SequencePanelActive");
+        panels.AddTransition(null, "Active", false, "SequencePanelInactive");
+    }
+}
