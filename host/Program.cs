@@ -25,7 +25,7 @@ public static class Program
         SceneRegistry.Register("SceneMatchGame", scene => Context("MMMMatchInstaller"));
 
         SceneManager.LoadScene("SceneStart");
-        bool started = Engine.RunUntil(() => SceneManager.GetActiveScene().name != "SceneStart", MaxFrames);
+        bool started = Engine.RunUntil(() => SceneManager.GetActiveScene().IsValid() && SceneManager.GetActiveScene().name != "SceneStart", MaxFrames);
         Console.WriteLine(started
             ? "Started: the first game scene is " + SceneManager.GetActiveScene().name
             : "The start stopped before the first game scene; the active scene is " + SceneManager.GetActiveScene().name);
