@@ -12,7 +12,18 @@ public static class Program
 
     public static int Main(string[] args)
     {
-        Application.persistentDataPath = args.Length > 0 ? args[0] : Path.Combine(Path.GetTempPath(), "renroria-save");
+        Setup(args.Length > 0 ? args[0] : Path.Combine(Path.GetTempPath(), "renroria-save"));
+        SceneManager.LoadScene("SceneStart");
+        bool started = Engine.RunUntil(() => SceneManager.GetActiveScene().IsValid() && SceneManager.GetActiveScene().name != "SceneStart", MaxFrames);
+        Console.WriteLine(started
+            ? "Started: the first game scene is " + SceneManager.GetActiveScene().name
+            : "The start stopped before the first game scene; the active scene is " + SceneManager.GetActiveScene().name);
+        return started ? 0 : 1;
+    }
+
+    public static void Setup(string saveFolder)
+    {
+        Application.persistentDataPath = saveFolder;
         ServeLiveOps();
         SequencePanelAnimations();
 
@@ -23,13 +34,6 @@ public static class Program
         SceneRegistry.Register("SceneMenu", scene => Context("MMMMenuInstaller"));
         SceneRegistry.Register("SceneWorldMap", scene => Context("MMMWorldMapSceneInstaller"));
         SceneRegistry.Register("SceneMatchGame", scene => Context("MMMMatchInstaller"));
-
-        SceneManager.LoadScene("SceneStart");
-        bool started = Engine.RunUntil(() => SceneManager.GetActiveScene().IsValid() && SceneManager.GetActiveScene().name != "SceneStart", MaxFrames);
-        Console.WriteLine(started
-            ? "Started: the first game scene is " + SceneManager.GetActiveScene().name
-            : "The start stopped before the first game scene; the active scene is " + SceneManager.GetActiveScene().name);
-        return started ? 0 : 1;
     }
 
     private static void BuildStart(Scene scene)
@@ -74,6 +78,7 @@ public static class Program
     private static void SequencePanelAnimations()
     {
         RuntimeAnimatorController panels = RuntimeAnimatorController.Shared;
+        panels.Clear();
         panels.AddState("SequencePanelInactive");
         panels.AddState("SequencePanelActive");
         panels.SetDefaultState(0, "SequencePanelInactive");
