@@ -1,5 +1,6 @@
 // The host example: plays the engine's part. It builds each scene's root objects as the scene assets would, loads SceneStart and runs frames.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -12,8 +13,19 @@ public static class Program
 
     public static int Main(string[] args)
     {
-        Setup(args.Length > 0 ? args[0] : Path.Combine(Path.GetTempPath(), "renroria-save"));
-        SceneManager.LoadScene("SceneStart");
+        bool debugLaunch = Array.IndexOf(args, "--debug-launch") >= 0;
+        string saveFolder = Array.Find(args, a => !a.StartsWith("--"));
+        Setup(saveFolder ?? Path.Combine(Path.GetTempPath(), "renroria-save"));
+        if (debugLaunch)
+        {
+            SceneManager.LoadScene("SceneDebugLaunch");
+            Engine.Run(2);
+            UnityEngine.Object.FindObjectOfType<DebugLaunchMenu>().Launch();
+        }
+        else
+        {
+            SceneManager.LoadScene("SceneStart");
+        }
         bool started = Engine.RunUntil(() => SceneManager.GetActiveScene().IsValid() && SceneManager.GetActiveScene().name != "SceneStart", MaxFrames);
         Console.WriteLine(started
             ? "Started: the first game scene is " + SceneManager.GetActiveScene().name
@@ -27,6 +39,7 @@ public static class Program
         ServeLiveOps();
         SequencePanelAnimations();
 
+        SceneRegistry.Register("SceneDebugLaunch", BuildDebugLaunch);
         SceneRegistry.Register("SceneStart", BuildStart);
         SceneRegistry.Register("SceneLiveOps", scene => Context("MMMLiveOpsInstaller"));
         SceneRegistry.Register("SceneDDNASegments", scene => Context("MMMDDNASegmentsInstaller"));
@@ -48,6 +61,21 @@ public static class Program
         SceneStart start = new GameObject("SceneStart").AddComponent<SceneStart>();
         start.loadingPanel = loadingPanel;
         start.sceneContext = context;
+    }
+
+    private static void BuildDebugLaunch(Scene scene)
+    {
+        SceneBindings bindings = new GameObject("SceneContext").AddComponent<SceneBindings>();
+        bindings.gameObject.AddComponent<SceneContext>();
+        GameObject menu = new GameObject("DebugLaunchMenu");
+        menu.AddComponent<DebugLaunchMenu>();
+        foreach (Type type in new[] { typeof(DebugSelectJsonSource), typeof(DebugSelectAssetBundleSource), typeof(DebugSelectLanguage), typeof(DebugSelectDDNASource), typeof(DebugSelectOnlineServiceEndPoint), typeof(DebugConfigureSaveProfile), typeof(DebugConfigureDDNAUser), typeof(TimePicker), typeof(DebugOverrideCurrentTime) })
+        {
+            Component option = new GameObject(type.Name).AddComponent(type);
+            option.transform.SetParent(menu.transform);
+            Placeholders.Fill(option);
+            bindings.Components.Add(option);
+        }
     }
 
     private static void Context(string installerName)
@@ -84,5 +112,18 @@ public static class Program
         panels.SetDefaultState(0, "SequencePanelInactive");
         panels.AddTransition(null, "Active", true, "SequencePanelActive");
         panels.AddTransition(null, "Active", false, "SequencePanelInactive");
+    }
+}
+
+public class SceneBindings : MonoInstaller
+{
+    public List<Component> Components = new List<Component>();
+
+    public override void InstallBindings()
+    {
+        foreach (Component component in Components)
+        {
+            Container.Bind(component.GetType()).FromInstance(component);
+        }
     }
 }

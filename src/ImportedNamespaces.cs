@@ -122,6 +122,10 @@ namespace DALRARA.SwitchBlade.Util.Services
 {
 }
 
+namespace DALRARA.SwitchBlade.Util.TweenActions
+{
+}
+
 namespace DALRARA.SwitchBlade.Util.Zenject
 {
 }
@@ -159,5 +163,13 @@ namespace RenroRiaServerConstants
 }
 
 namespace Stores
+{
+}
+
+namespace UnityEngine.Analytics
+{
+}
+
+namespace UnityEngine.Rendering
 {
 }

@@ -200,6 +200,11 @@ namespace UnityEngine
             return GetComponentsInChildren<T>(false);
         }
 
+        public void GetComponentsInChildren<T>(List<T> results)
+        {
+            GetComponentsInChildren(false, results);
+        }
+
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
         {
             results.Clear();

@@ -4,7 +4,7 @@ using DALRARA.SwitchBlade;
 using DALRARA.SwitchBlade.Util.Lenses;
 using UnityEngine;
 
-public interface INavigablePanel
+public interface INavigablePanel : IPanel
 {
     void SetCurrentSide(int setTo);
     void MakeInactive(bool skipAnimation=false);

@@ -42,7 +42,7 @@ public class BattleEndManager : SwitchBladeInitializableBehaviour
 			var mmmLens = mmmSaveManager.RequestDeferredSave();
 
 			encounterInstance.Resolve(new EncounterResult(encounterOutcome));
-			if (encounterOutcome == EncounterOutcome.AIWin)
+			if (encounterOutcome == EncounterOutcome.withdrew)
 			{
 				mmmLens.Finish();
 				OnBattleEndReward(encounterOutcome, new CollectedRewards());

@@ -9,10 +9,6 @@ using System.Linq;
 using UnityEngine;
 using Zenject;
 
-public interface IRhythmSystemInformationProvider
-{
-    IObservableValue<int> AttacksInQueue { get; }
-}
 
 public struct Attack
 {
@@ -149,7 +145,7 @@ public class AttackRhythmSystem : SwitchBladeInitializableBehaviour, IRhythmSyst
     {
         state = AttackRhythmState.Charging;
         GameObject queueSegmentCreatorPrefab = instantiator.InstantiatePrefab(this.PunchInStart);
-        QueueSystemSegment newQueueSegment = queueSegmentHelper.CreateQueueSegmentFromGameObject(queueSegmentCreatorPrefab);
+        QueueSystemSegment newQueueSegment = queueSegmentHelper.CreateQueueSegmentFromGameObject(queueSegmentCreatorPrefab, 0);
         GameObject.Destroy(queueSegmentCreatorPrefab);
 
         characterSystem.PerformCommand(newQueueSegment);
@@ -169,8 +165,8 @@ public class AttackRhythmSystem : SwitchBladeInitializableBehaviour, IRhythmSyst
         Snitch.Log("Starting Punch Loop");
         state = AttackRhythmState.Attacking;
 
-        var speedLens = characterSpeedSystem.RequestSpeedChangeLens();
-        var environmentZoomLens = environmentManager.CurrentCombatEnvironmentFacade.Current.CombatEnvironmentCameraController.RequestZoomLens();
+        var speedLens = characterSpeedSystem.RequestSpeedChangeLens(0);
+        var environmentZoomLens = environmentManager.CurrentCombatEnvironmentFacade.Current.CombatEnvironmentCameraController.RequestZoomLens(0, 0);
 
         speedLens.SpeedValue = 2;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public interface IDepthPanel 
+public interface IDepthPanel : IPanel
 {
     event System.Action OnSelectionListModification;
 

@@ -25,5 +25,6 @@ public class Currency
     public int Amount
     {
         get { return amount; }
+        set { amount = value; }
     }
 }

@@ -6,11 +6,6 @@ using Lean.Touch;
 using System;
 using UnityEngine.EventSystems;
 
-public interface IWorldMapDragHandler
-{
-    void HandleGUITouch(PointerEventData eventData);
-}
-
 public class WorldMapTouchTranslator : SwitchBladeInitializableBehaviour, IWorldMapDragHandler
 {
     // Injection

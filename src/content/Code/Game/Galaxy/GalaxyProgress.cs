@@ -100,8 +100,10 @@ public class GalaxyProgress : IZonePersistence, INodePersistence, IWorldMapSaveD
 
   public void ClearAllProgress()
   {
-    saveStructure.ClearAllProgress();
     backingDict.Clear();
+    saveStructure.ClearAllProgress();
+    pendingEncounterResultDicts = null;
+    ConstructInternalsFromBackingDict();
 
     zoneIdToFocusOn = null;
     nodeIdToFocusOn = null;

@@ -13,7 +13,7 @@ public class GalaxyProgressManager : IGalaxyProgressSaveInterface
     this.saveManager = saveManager;
     progressDict = new Dictionary<string, GalaxyProgress>();
 
-    rootSaveDict = saveManager.ReadGalaxyProgressionDict();
+    rootSaveDict = GalaxyProgressSaveFormat.FromSave(saveManager.ReadGalaxyProgressionDict());
     foreach (KeyValuePair<string, object> entry in rootSaveDict)
     {
       IDictionary<string, object> progressDict = entry.Value as IDictionary<string, object>;
@@ -26,7 +26,7 @@ public class GalaxyProgressManager : IGalaxyProgressSaveInterface
 
   void IGalaxyProgressSaveInterface.SaveChangesToGalaxy(string galaxyId)
   {
-    saveManager.WriteGalaxyProgressionDict(rootSaveDict);
+    saveManager.WriteGalaxyProgressionDict(GalaxyProgressSaveFormat.ToSave(rootSaveDict));
   }
 
   public GalaxyProgress GetExistingGalaxyProgress(string galaxyId)

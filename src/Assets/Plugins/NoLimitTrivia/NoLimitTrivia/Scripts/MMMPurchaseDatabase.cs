@@ -552,7 +552,7 @@ public class VirtualCurrencyPurchaseInfo {
 			);
 		}
 			
-		LocalizedCost = (CostType == CurrencyType.Basic ? "<style=\"BasicCurrency\">" : "<style=\"PremiumCurrency\">") + CostAmount.ToString() + "</style>";
+		LocalizedCost = (CostType == CurrencyType.BasicCurrency ? "<style=\"BasicCurrency\">" : "<style=\"PremiumCurrency\">") + CostAmount.ToString() + "</style>";
     }
 
     public string Id {

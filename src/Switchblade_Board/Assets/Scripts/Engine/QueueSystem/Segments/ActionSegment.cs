@@ -11,6 +11,11 @@ public class ActionSegment : InstantSegment
 		this.action = action;
 	}
 
+	public ActionSegment ( System.Action action )
+		: this ( action, new QueueSegmentInfo ( false, false, false, 0 ) )
+	{
+	}
+
 	public override string SegmentName
 	{
 		get

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DALRARA.SwitchBlade.Util.Promise;
 
-public class ConcurrentQueueSegments : BaseSegment
+public class ConcurrentQueueSegments : BaseSegment, IQueueSegment
 {
     private readonly List<IQueueSegment> queueSegments;
     private readonly IPromise segmentFinished;
@@ -11,7 +11,7 @@ public class ConcurrentQueueSegments : BaseSegment
     {
         this.queueSegments = queueSegments.ToList();
         this.segmentFinished = Deferred.When(this.queueSegments.Select(x => x.SegmentFinished));
-        this.segmentFinished.DebugObject = this;
+        ((Deferred)this.segmentFinished).DebugObject = this;
     }
 
     public IPromise SegmentFinished => this.segmentFinished;

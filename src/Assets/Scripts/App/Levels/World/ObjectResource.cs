@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class ObjectResource<T> where T : UnityEngine.Object
+{
+    [SerializeField]
+    private string path;
+}

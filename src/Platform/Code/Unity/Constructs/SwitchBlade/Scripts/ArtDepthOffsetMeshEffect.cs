@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ArtDepthOffsetMeshEffect : MonoBehaviour {
+
+	public float Distance;
+}

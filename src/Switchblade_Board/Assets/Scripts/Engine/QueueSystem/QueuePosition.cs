@@ -1,0 +1,4 @@
+public static class QueuePosition
+{
+	public const int BEHIND_HIGH = 1;
+}

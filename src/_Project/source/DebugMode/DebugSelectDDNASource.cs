@@ -1,0 +1,7 @@
+public class DebugSelectDDNASource : DebugSelectEnum<RenroRiaDDNASource>
+{
+	public RenroRiaDDNASource? SourceOverride
+	{
+		get { return Selected; }
+	}
+}

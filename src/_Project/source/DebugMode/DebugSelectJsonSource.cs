@@ -1,0 +1,9 @@
+using DALRARA.SwitchBlade.AssetBundles;
+
+public class DebugSelectJsonSource : DebugSelectEnum<LiveOpsManifestSource>
+{
+	public LiveOpsManifestSource? BundleMode
+	{
+		get { return Selected; }
+	}
+}

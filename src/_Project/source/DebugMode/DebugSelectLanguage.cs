@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DebugSelectLanguage : DebugSelectEnum<SystemLanguage>
+{
+	public SystemLanguage? LanguageOverride
+	{
+		get { return Selected; }
+	}
+}

@@ -1,0 +1,9 @@
+using SwitchBlade.Online;
+
+public class DebugSelectOnlineServiceEndPoint : DebugSelectEnum<OnlineServiceEndPoint>
+{
+	public OnlineServiceEndPoint? EndPoint
+	{
+		get { return Selected; }
+	}
+}
