@@ -43,7 +43,7 @@ public static class Program
         SceneRegistry.Register("SceneStart", BuildStart);
         SceneRegistry.Register("SceneLiveOps", scene => Context("MMMLiveOpsInstaller"));
         SceneRegistry.Register("SceneDDNASegments", scene => Context("MMMDDNASegmentsInstaller"));
-        SceneRegistry.Register("SceneBootstrap", scene => Context("RenroRiaBootstrapInstaller"));
+        SceneRegistry.Register("SceneBootstrap", scene => Context("RenroRiaBootstrapInstaller").ScriptableObjectInstallers.Add(Resources.Load<ScriptableObjectInstaller>("Installers/TutorialInstaller")));
         SceneRegistry.Register("SceneMenu", scene => Context("MMMMenuInstaller"));
         SceneRegistry.Register("SceneWorldMap", scene => Context("MMMWorldMapSceneInstaller"));
         SceneRegistry.Register("SceneMatchGame", scene => Context("MMMMatchInstaller"));
@@ -78,15 +78,16 @@ public static class Program
         }
     }
 
-    private static void Context(string installerName)
+    private static SceneContext Context(string installerName)
     {
         GameObject root = new GameObject("SceneContext");
-        root.AddComponent<SceneContext>();
+        SceneContext context = root.AddComponent<SceneContext>();
         Type installer = typeof(SceneStart).Assembly.GetType(installerName);
         if (installer != null)
         {
             root.AddComponent(installer);
         }
+        return context;
     }
 
     private static void Serialized(object target, string field, object value)

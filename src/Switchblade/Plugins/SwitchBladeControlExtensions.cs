@@ -3,16 +3,8 @@ using Zenject;
 
 namespace DALRARA.SwitchBlade
 {
-	/// <summary>
-	/// Provides the gameplay-side control extensions for gameobjects and behaviours: initialization, injection and destruction.
-	/// </summary>
 	public static class SwitchBladeControlExtensions
 	{
-		/// <summary>
-		/// Initializes every initializable behaviour on the gameobject and its children.
-		/// </summary>
-		/// <param name="o">The root gameobject.</param>
-		/// <param name="includeInactive">Whether behaviours on inactive children are initialized too (needed before activating an inactive object).</param>
 		public static void InitializeChildren(this GameObject o, bool includeInactive = true)
 		{
 			if (!o)
@@ -27,10 +19,6 @@ namespace DALRARA.SwitchBlade
 			}
 		}
 
-		/// <summary>
-		/// Readies a reused (pooled) gameobject for another use: reinitializable behaviours that were already initialized
-		/// reset their state, and any behaviour not yet initialized is initialized.
-		/// </summary>
 		public static void ReinitializeChildren(this GameObject o)
 		{
 			if (!o)
@@ -54,9 +42,6 @@ namespace DALRARA.SwitchBlade
 			}
 		}
 
-		/// <summary>
-		/// Removes a gameobject from play: it is deactivated at once (so gameplay no longer sees it this frame) and destroyed at the end of the frame.
-		/// </summary>
 		public static void GameplayDestroy(this GameObject o)
 		{
 			if (!o)
@@ -68,10 +53,6 @@ namespace DALRARA.SwitchBlade
 			Object.Destroy (o);
 		}
 
-		/// <summary>
-		/// Injects the behaviour's [SwitchBladeInject] members from the container of the context it lives in:
-		/// its GameObjectContext, else its scene's SceneContext.
-		/// </summary>
 		public static void InjectFields(this MonoBehaviour behaviour)
 		{
 			if (!behaviour)

@@ -5,10 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
 
-/// <summary>
-/// Installs the game's dialog front end beside a DialogQueueInstaller: the dialog service, character names from
-/// localisation and character portraits from their avatar art.
-/// </summary>
 public class RenroRiaDialogInstaller : MonoInstaller<RenroRiaDialogInstaller>
 {
 	public string NameCategory = "characters";

@@ -3,9 +3,6 @@ using DALRARA.SwitchBlade.Dialog;
 using DALRARA.SwitchBlade.Util.Promise;
 using UnityEngine;
 
-/// <summary>
-/// Starts the localized dialog chain of a key ("x_01", "x_02", ...) on the scene's dialog queue.
-/// </summary>
 public class RenroRiaDialogService
 {
 	private readonly DialogQueue queue;
@@ -46,9 +43,6 @@ public class RenroRiaDialogService
 	}
 }
 
-/// <summary>
-/// Whether the dialog shows character portraits in this scene (the battle shows the character itself instead).
-/// </summary>
 public class ShowPortraitsInDialog
 {
 	public bool ShowPortraits = true;

@@ -56,9 +56,6 @@ public class MutableEncounterInstance : IEncounterInstance
     }
 }
 
-/// <summary>
-/// Holds the encounter that the next battle scene plays.
-/// </summary>
 public class PendingEncounterManager
 {
     public IEncounterInstance PendingEncounter { get; private set; }

@@ -1,6 +1,3 @@
-/// <summary>
-/// The dialog keys an encounter plays when its combat starts and when it is won.
-/// </summary>
 public class EncounterDialogInformation
 {
     public EncounterDialogInformation(string startCombatDialogId, string winCombatDialogId)

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using DALRARA.SwitchBlade;
 using UnityEngine;
 
-/// <summary>
-/// The tutorial's phases as data: each phase names its requirement descriptors in order.
-/// </summary>
 public class TutorialPhasesDescriptor : MonoBehaviour, ITutorialPhaseGenerator
 {
 	[Serializable]

@@ -6,16 +6,8 @@ using System.Text;
 
 namespace DALRARA.SwitchBlade.MiniJSON
 {
-	/// <summary>
-	/// A small JSON reader and writer.
-	/// Deserialize gives Dictionary&lt;string, object&gt; for objects, List&lt;object&gt; for arrays, long or double for numbers,
-	/// string, bool and null. Serialize writes those (and any IDictionary, IEnumerable, number or string) back out.
-	/// </summary>
 	public static class Json
 	{
-		/// <summary>
-		/// Parses a JSON string. Returns null if the text is not valid JSON.
-		/// </summary>
 		public static object Deserialize(string json)
 		{
 			if (json == null)
@@ -37,9 +29,6 @@ namespace DALRARA.SwitchBlade.MiniJSON
 			return result;
 		}
 
-		/// <summary>
-		/// Writes an object graph as a JSON string.
-		/// </summary>
 		public static string Serialize(object obj)
 		{
 			StringBuilder builder = new StringBuilder ();
@@ -378,7 +367,6 @@ namespace DALRARA.SwitchBlade.MiniJSON
 			}
 		}
 
-		// Whole values keep a fraction so they read back as double, not long. JSON has no NaN or infinity: those become null.
 		private static void SerializeFloatingPoint(string text, bool notFinite, StringBuilder builder)
 		{
 			if (notFinite)

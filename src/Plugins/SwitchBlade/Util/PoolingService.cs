@@ -4,10 +4,6 @@ using UnityEngine;
 
 namespace DALRARA.SwitchBlade.Util
 {
-	/// <summary>
-	/// Pools components by the factory that creates them (and an optional pool id).
-	/// Released objects are deactivated and kept under this service's transform until claimed again.
-	/// </summary>
 	public class PoolingService : MonoBehaviour
 	{
 		private sealed class PoolKey : IEquatable<PoolKey>
@@ -49,9 +45,6 @@ namespace DALRARA.SwitchBlade.Util
 		private Dictionary<PoolKey, List<Component>> available = new Dictionary<PoolKey, List<Component>> ();
 		private Dictionary<Component, PoolKey> origins = new Dictionary<Component, PoolKey> ();
 
-		/// <summary>
-		/// Makes sure at least count objects from this factory are waiting in the pool.
-		/// </summary>
 		public void Warm<T>(Func<T> create, int count = 1, object poolId = null) where T : Component
 		{
 			PoolKey key = new PoolKey (create, poolId);
@@ -68,9 +61,6 @@ namespace DALRARA.SwitchBlade.Util
 			}
 		}
 
-		/// <summary>
-		/// Takes an object from the pool (or creates one), parents it and activates it.
-		/// </summary>
 		public T Claim<T>(Func<T> create, Transform parent) where T : Component
 		{
 			T claimed = Take (create, null);
@@ -79,9 +69,6 @@ namespace DALRARA.SwitchBlade.Util
 			return claimed;
 		}
 
-		/// <summary>
-		/// Takes an object from the pool (or creates one), parents it at the given local position and activates it.
-		/// </summary>
 		public T Claim<T>(Func<T> create, Transform parent, Vector3 localPosition, object poolId = null) where T : Component
 		{
 			T claimed = Take (create, poolId);
@@ -91,18 +78,11 @@ namespace DALRARA.SwitchBlade.Util
 			return claimed;
 		}
 
-		/// <summary>
-		/// Takes an object from the pool (or creates one), unparented at the given position, and activates it.
-		/// </summary>
 		public T Claim<T>(Func<T> create, Vector3 position, object poolId = null) where T : Component
 		{
 			return Claim (create, null, position, poolId);
 		}
 
-		/// <summary>
-		/// Returns a claimed object to its pool: it is deactivated and kept under the service until claimed again.
-		/// Objects the pool did not create are destroyed.
-		/// </summary>
 		public void Release<T>(T toRelease, object poolId = null) where T : Component
 		{
 			if (toRelease == null)

@@ -3,9 +3,6 @@ using Zenject;
 
 namespace DALRARA.SwitchBlade
 {
-    /// <summary>
-    /// Marks a field, property or constructor parameter to be filled from the container of the object's context.
-    /// </summary>
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Parameter, AllowMultiple = false)]
     public class SwitchBladeInjectAttribute : InjectAttributeBase
     {
@@ -19,9 +16,6 @@ namespace DALRARA.SwitchBlade
         }
     }
 
-    /// <summary>
-    /// Like SwitchBladeInject, but leaves the member at its default when nothing is bound for it.
-    /// </summary>
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Parameter, AllowMultiple = false)]
     public class SwitchBladeInjectOptionalAttribute : InjectAttributeBase
     {

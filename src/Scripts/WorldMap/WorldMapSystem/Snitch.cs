@@ -1,12 +1,7 @@
 using System;
 using UnityEngine;
 
-/// <summary>
-/// The game's log. Everything goes out through UnityEngine.Debug, filtered by LogType (as Unity's logger filters)
-/// and by SnitchLevel: with TightLips only warnings and errors are told.
-/// </summary>
 public static class Snitch {
-
 	private static LogType logType = LogType.Log;
 	private static SnitchLevel snitchLevel = SnitchLevel.LooseLips;
 
@@ -30,7 +25,6 @@ public static class Snitch {
 		}
 	}
 
-	// The message is only built when it will be told.
 	public static void Log(Func<string> message) {
 		if (WillTell(LogType.Log)) {
 			Debug.Log(message());

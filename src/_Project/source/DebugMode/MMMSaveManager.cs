@@ -4,9 +4,6 @@ using DALRARA.SwitchBlade.Util.Lenses;
 using DALRARA.SwitchBlade.Utilities;
 using SwitchBlade.Core.Data;
 
-/// <summary>
-/// Owns the game's save file: one data container of named sections, written through the redundant save stack.
-/// </summary>
 public class MMMSaveManager : IByteBufferDeserializeValidator
 {
 	private const string kAnalyticsKey = "analytics";
@@ -41,9 +38,6 @@ public class MMMSaveManager : IByteBufferDeserializeValidator
 		return true;
 	}
 
-	/// <summary>
-	/// Holds back writes until every requested lens is finished, then writes once.
-	/// </summary>
 	public ILens RequestDeferredSave()
 	{
 		var lens = deferredSaves.CreateLens();

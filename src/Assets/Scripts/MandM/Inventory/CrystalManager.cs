@@ -1,8 +1,5 @@
 using System;
 
-/// <summary>
-/// Answers the unlock state of owned crystals from the time service: remaining time, readiness and the price to skip the wait.
-/// </summary>
 public class CrystalManager
 {
     private readonly ITimeService timeService;

@@ -43,8 +43,6 @@ public class Inventory
         }
     }
 
-    // MARK: - Wallet
-
     public int GetCurrency(CurrencyType type)
     {
         int amount;
@@ -94,8 +92,6 @@ public class Inventory
             items.AddStandardCurrency(amount);
         }
     }
-
-    // MARK: - Characters
 
     public string AddCharacter(EconTransaction transaction, ICharacterBase characterBase, int level, int starTier)
     {
@@ -197,9 +193,6 @@ public class Inventory
         return character;
     }
 
-    /// <summary>
-    /// Adds XP and levels the character up while it has enough; returns the XP actually given (none past the max level).
-    /// </summary>
     public int GiveCharacterXP(EconTransaction transaction, string instanceID, int xp)
     {
         var character = FindCharacter(instanceID);
@@ -240,8 +233,6 @@ public class Inventory
             result[i] = i < ordered.Count ? ordered[i] : null;
         }
     }
-
-    // MARK: - Character loadout
 
     public IList<Slot> GetCharacterLoadOut()
     {
@@ -286,8 +277,6 @@ public class Inventory
     {
         return GetEquippedCharacterInstanceIds().Select((id) => (IInventoryCharacterInstance)FindCharacter(id)).ToList();
     }
-
-    // MARK: - Weapons
 
     public string AddWeapon(EconTransaction transaction, IWeaponBase weaponBase, int level, int starTier, bool isNew, bool ignoreInventoryLimit)
     {
@@ -373,9 +362,6 @@ public class Inventory
         return weapon;
     }
 
-    /// <summary>
-    /// Puts a weapon into one of a character's weapon slots, taking it out of any slot that held it before.
-    /// </summary>
     public bool EquipWeapon(string characterInstanceID, int slotIndex, string weaponInstanceID)
     {
         var character = FindCharacter(characterInstanceID);
@@ -403,8 +389,6 @@ public class Inventory
         WriteToSaveFile();
         return true;
     }
-
-    // MARK: - Crystals
 
     public string AddCrystal(EconTransaction transaction, ICrystalBase crystalBase, bool isReadyToOpen)
     {
@@ -463,9 +447,6 @@ public class Inventory
         return crystals.Count((c) => c.IsNew);
     }
 
-    /// <summary>
-    /// Starts the unlock timer of a crystal and puts it in the unlock slot; one crystal unlocks at a time.
-    /// </summary>
     public bool StartCrystalUnlock(string instanceID, DateTime utcStartDateTime)
     {
         var crystal = FindCrystal(instanceID);
@@ -483,8 +464,6 @@ public class Inventory
     {
         return FindCharacter(instanceID) != null || FindWeapon(instanceID) != null || FindCrystal(instanceID) != null;
     }
-
-    // MARK: - Saving
 
     public void DebugForceClean()
     {

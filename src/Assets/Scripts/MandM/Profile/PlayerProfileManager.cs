@@ -15,9 +15,6 @@ public class PlayerProfileManager
         profile = saveManager.ReadSection(kProfileKey);
     }
 
-    /// <summary>
-    /// Multiplier on the chance of a top star-tier lottery reward; it grows with each lower-tier win and resets on a top-tier win.
-    /// </summary>
     public float TopTierDropRateModifier
     {
         get { return (float)profile.GetDoubleValue(kTopTierDropRateModifierKey, kDefaultTopTierDropRateModifier); }

@@ -3,9 +3,6 @@ using DALRARA.SwitchBlade.Util.Promise;
 
 namespace DALRARA.SwitchBlade.Dialog
 {
-	/// <summary>
-	/// One line of localized dialog, ready to go on the queue it was generated for.
-	/// </summary>
 	public class LocalizedDialogLine
 	{
 		public float? DurationLimitAfterRollout;
@@ -35,7 +32,6 @@ namespace DALRARA.SwitchBlade.Dialog
 
 	public static class LocalizedDialogLineExtensions
 	{
-		/// <summary>Enqueues every line in order; the result starts with the first line and finishes with the last. Null when there are no lines.</summary>
 		public static IPendingDialog Enqueue (this IList<LocalizedDialogLine> lines)
 		{
 			if (lines == null || lines.Count == 0)

@@ -4,9 +4,6 @@ using UnityEngine;
 
 namespace DALRARA.SwitchBlade.Dialog
 {
-	/// <summary>
-	/// Rolls dialog markup text out onto a text component a few characters at a time; markup tags appear whole.
-	/// </summary>
 	public class TextDisplayer : MonoBehaviour
 	{
 		public TMP_Text Text;

@@ -1,7 +1,6 @@
 using System;
 using DALRARA.SwitchBlade.GameSystems.TileMatchingSystem;
 
-//Tiles by row from the bottom (index y * width + x); a missing or null tile is a random one
 [Serializable]
 public class MMMTilePattern
 {

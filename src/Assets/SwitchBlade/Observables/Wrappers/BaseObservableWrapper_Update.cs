@@ -4,11 +4,6 @@ namespace DALRARA.SwitchBlade.Util
 	{
 		private IObservable<TReported> subscribedReporter;
 
-		/// <summary>
-		/// Swaps the wrapped observable, and re-evaluates the reported value.
-		/// </summary>
-		/// <param name="toWrap">The observable to wrap (may be null).</param>
-		/// <param name="forceUpdate">Re-evaluate even if toWrap is already the wrapped observable (e.g. the default value changed).</param>
 		public void UpdateWrappedObservable(IObservable<TObserved> toWrap, bool forceUpdate)
 		{
 			if (!forceUpdate && ReferenceEquals(toWrap, CurrentWrappedObservable))
@@ -42,9 +37,6 @@ namespace DALRARA.SwitchBlade.Util
 			CheckReportedValue();
 		}
 
-		/// <summary>
-		/// Recomputes which observable reports our value, moves the subscription over to it, then checks the reported value.
-		/// </summary>
 		private void UpdateReporter()
 		{
 			IObservable<TReported> newReporter = null;
@@ -61,7 +53,6 @@ namespace DALRARA.SwitchBlade.Util
 					subscribedReporter = null;
 				}
 				CurrentReporter = newReporter;
-				// The wrapped observable is already listened to; only a separate reporter needs its own subscription.
 				if (CurrentReporter != null && !ReferenceEquals(CurrentReporter, CurrentWrappedObservable))
 				{
 					subscribedReporter = CurrentReporter;

@@ -94,7 +94,6 @@ namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
             return selectedLenses.CreateLens();
         }
 
-        //Position of a world point inside this cell: (0,0) bottom left, (1,1) top right
         public Vector2 GetPositionInCell(Vector3 worldPosition)
         {
             Vector3 local = worldPosition - transform.position;

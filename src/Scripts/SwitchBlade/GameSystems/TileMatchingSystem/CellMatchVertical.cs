@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
 {
-    //A run of three or more matching tiles starting at the cell
     public class CellMatchVertical : IMatchLogic
     {
         public CellMatchInformation CheckMatch(Cell cell, Grid grid, ITileMatchComparison tileMatchComparison)

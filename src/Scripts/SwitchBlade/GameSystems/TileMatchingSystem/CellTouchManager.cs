@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
 {
-    //Per pointer touch info while pointers interact with the grid
     public class CellTouchManager
     {
         public Dictionary<int, CellTouchInfo> TouchInfoForID { get; } = new Dictionary<int, CellTouchInfo>();

@@ -2,7 +2,6 @@ using System;
 
 namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
 {
-    //Cell types by row from the bottom (index y * width + x); cells not listed are valid
     [Serializable]
     public class CellTypePattern
     {

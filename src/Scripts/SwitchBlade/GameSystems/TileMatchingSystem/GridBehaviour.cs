@@ -8,7 +8,6 @@ namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
 {
     public class GridBehaviour : MonoBehaviour, IGridMovementManager, IGridMatcher, IGridEvents, IGridManipulation
     {
-        //Cells a tile travels per second while falling or swapping
         private const float tileSpeed = 12f;
 
         public event MatchEventDelegate OnMatchHandler;
@@ -79,7 +78,6 @@ namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
             return tileProducer.RequestTile(parent, exclude);
         }
 
-        //Fills every empty cell, never next to a left or lower neighbour of the same id
         public void PopulateGrid()
         {
             for (int x = 0; x < grid.Width; x++)
@@ -139,7 +137,6 @@ namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
             return false;
         }
 
-        //Swaps the tile of cell1 one step towards cell2; returns the cell the tile is now in, or null
         public Cell RequestMove(Cell cell1, Cell cell2)
         {
             if (grid == null || cell1 == null || cell2 == null || cell1 == cell2 || !cell1.HasTile())

@@ -2,11 +2,8 @@ namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
 {
     public class CascadeInfo
     {
-        //The cell whose tile falls into the empty cell; null when a new tile must come in from outside the board
         public Cell SourceCell;
-        //Where a new tile enters when there is no source cell
         public GridCoordinate EntryCoordinate;
-        //A tile on the way cannot fall now; try again later
         public bool Blocked;
     }
 
@@ -21,7 +18,6 @@ namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
 
         public CascadeDirection Direction => direction;
 
-        //Step towards where tiles come from (opposite to the fall direction)
         public GridCoordinate SourceStep
         {
             get

@@ -5,10 +5,6 @@ using DALRARA.SwitchBlade.Util.Promise;
 
 namespace DALRARA.SwitchBlade.Util
 {
-	/// <summary>
-	/// Tracks the objects in contact with this zone: each entry is reported with a promise that resolves when the contact ends,
-	/// or is rejected with ObjectDestroyedException when the other collider is destroyed first.
-	/// </summary>
 	public abstract class PhysicsZoneHandlerBase<TCollider, TCollision, T> : MonoBehaviour
 		where TCollider : Component
 		where T : class

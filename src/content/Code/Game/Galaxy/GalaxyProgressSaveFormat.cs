@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-/// <summary>
-/// Converts the galaxy progress dictionaries to the plain values the save file holds, and back to the typed
-/// structures the world map save classes read.
-/// </summary>
 public static class GalaxyProgressSaveFormat
 {
   private const string kKeyZones = "zones";

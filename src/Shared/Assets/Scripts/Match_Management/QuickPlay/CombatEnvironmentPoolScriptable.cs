@@ -3,7 +3,6 @@ using UnityEngine;
 
 [CreateAssetMenu(menuName = "Quick Play/Environment Pool")]
 public class CombatEnvironmentPoolScriptable : ScriptableObject {
-
     [SerializeField]
     private List<EnvironmentScriptable> environments = new List<EnvironmentScriptable>();
 

@@ -16,9 +16,6 @@ namespace DALRARA.SwitchBlade.Utilities
         void WriteByteBuffer(string filePath, IByteBuffer buffer);
     }
 
-    /// <summary>
-    /// Reads and writes byte buffers through Easy Save 2, framed with a length and checksum so damaged files are detected.
-    /// </summary>
     public class ES2FileByteBufferReaderWriter : IFileByteBufferReaderWriter
     {
         private static readonly byte[] kMagic = { (byte)'S', (byte)'B', (byte)'S', (byte)'V' };

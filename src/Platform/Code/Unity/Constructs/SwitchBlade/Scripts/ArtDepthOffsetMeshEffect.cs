@@ -1,6 +1,5 @@
 using UnityEngine;
 
 public class ArtDepthOffsetMeshEffect : MonoBehaviour {
-
 	public float Distance;
 }

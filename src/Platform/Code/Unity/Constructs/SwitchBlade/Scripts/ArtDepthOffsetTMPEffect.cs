@@ -1,6 +1,5 @@
 using UnityEngine;
 
 public class ArtDepthOffsetTMPEffect : MonoBehaviour {
-
 	public float Distance;
 }

@@ -1,27 +1,16 @@
-/**
- * ByteBuffer.cs
- * A growable in-memory implementation of a mutable byte buffer
- */
 using System;
 
 namespace SwitchBlade.Core.Data {
   public class ByteBuffer : IMutableByteBuffer {
     private const int DefaultCapacity = 256;
 
-    // Backing storage; only the first _length bytes are data
     private byte[] _bytes;
     private int _length;
 
-    /**
-     * Create an empty buffer
-     */
     public ByteBuffer(int capacity = DefaultCapacity) {
       _bytes = new byte[Math.Max(capacity, 0)];
     }
 
-    /**
-     * Create a buffer holding a copy of the given bytes, e.g. the contents of a file
-     */
     public ByteBuffer(byte[] data) {
       _bytes = new byte[data.Length];
       Buffer.BlockCopy(data, 0, _bytes, 0, data.Length);
@@ -32,10 +21,6 @@ namespace SwitchBlade.Core.Data {
       get { return _length; }
     }
 
-    /**
-     * The data in the buffer. The array is exactly LengthOfData long; it is the buffer's own
-     * storage until the next write, so do not modify it.
-     */
     public byte[] GetAllBytes() {
       if (_bytes.Length != _length) {
         Array.Resize(ref _bytes, _length);

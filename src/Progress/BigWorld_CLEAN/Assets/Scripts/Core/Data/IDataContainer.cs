@@ -1,12 +1,7 @@
-/**
- * IDataContainer.cs
- * Read-only access to a key/value data storage container
- */
 using System.Collections.Generic;
 
 namespace SwitchBlade.Core.Data {
   public interface IDataContainer {
-    // Getters returning defaultValue when the key is missing or holds another type
     bool GetBoolValue(string key, bool defaultValue = false);
     IList<bool> GetBoolListValue(string key, IList<bool> defaultValue = null);
     int GetIntValue(string key, int defaultValue = 0);
@@ -20,7 +15,6 @@ namespace SwitchBlade.Core.Data {
     IDataContainer GetDataContainerValue(string key, IDataContainer defaultValue);
     IList<IDataContainer> GetDataContainerListValue(string key, IList<IDataContainer> defaultValue = null);
 
-    // Getters reporting whether the key holds a value of the requested type
     bool TryGetBoolValue(string key, out bool value);
     bool TryGetBoolListValue(string key, out IList<bool> value);
     bool TryGetIntValue(string key, out int value);
@@ -37,9 +31,6 @@ namespace SwitchBlade.Core.Data {
     IEnumerable<string> GetKeys();
     bool ContainsKey(string key);
 
-    /**
-     * The container as an untyped dictionary (nested containers as nested dictionaries)
-     */
     Dictionary<string, object> ToDictionaryStringObject();
     string ToJSON();
   }

@@ -1,7 +1,3 @@
-/**
- * IMutableDataContainer.cs
- * A key/value data storage container that can be changed and serialized
- */
 using System.Collections.Generic;
 using SwitchBlade.Core.IO.Serialization;
 

@@ -1,6 +1,3 @@
-/// <summary>
-/// A hint from the current tutorial requirement: where the player should go or what the player should do next.
-/// </summary>
 public abstract class TutorialBeg
 {
 }

@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using DALRARA.SwitchBlade.Util;
 
-/// <summary>
-/// A named group of tutorial requirements. It is active while any requirement is available, complete when every
-/// requirement holds or one that suffices for the phase holds, and its current requirement is the first that does not hold.
-/// </summary>
 public class TutorialPhase
 {
 	public TutorialPhase(string phaseName, IList<TutorialRequirement> requirements)

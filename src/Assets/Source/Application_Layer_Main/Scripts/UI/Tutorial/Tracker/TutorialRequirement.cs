@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using DALRARA.SwitchBlade.Util;
 
-/// <summary>
-/// One step of a tutorial phase: it reads the game state to know whether it holds, offers begs while it does not,
-/// and can make the state true when the tutorial is forced to finish.
-/// </summary>
 public abstract class TutorialRequirement
 {
 	protected TutorialRequirement(ITutorialRequirementDescriptor descriptor)

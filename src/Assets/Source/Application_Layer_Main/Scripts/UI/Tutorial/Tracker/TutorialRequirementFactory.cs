@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using Zenject;
 
-/// <summary>
-/// Builds the requirement a descriptor describes: descriptor "XDescriptor" makes requirement "X", with the game's
-/// services injected beside the descriptor.
-/// </summary>
 public class TutorialRequirementFactory
 {
 	public TutorialRequirementFactory(DiContainer container)

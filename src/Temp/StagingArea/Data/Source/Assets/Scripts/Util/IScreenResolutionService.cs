@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace DALRARA.SwitchBlade.Util {
 	public interface IScreenResolutionService {
-
 		Resolution TargetScreenResolution { get; }
 	}
 }

@@ -1,7 +1,6 @@
 using DALRARA.SwitchBlade.Util.Promise;
 
 namespace DALRARA.SwitchBlade.Util {
-
 	public interface ISequenceItem {
 		string ItemName { get; }
 		int OrderInSequence { get; }

@@ -1,5 +1,4 @@
 namespace DALRARA.SwitchBlade.Util.SceneInfo {
-
 	public interface ISceneInfo {
 		string AssetPath { get; }
 		string RuntimePath { get; }
