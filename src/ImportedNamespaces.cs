@@ -170,6 +170,10 @@ namespace UnityEngine.Analytics
 {
 }
 
+namespace UnityEngine.Assertions
+{
+}
+
 namespace UnityEngine.Rendering
 {
 }

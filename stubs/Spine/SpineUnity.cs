@@ -1,4 +1,4 @@
-// Stand-in for Spine's Unity components (skeleton data asset, SkeletonRenderer/SkeletonAnimation, SkeletonGraphic, BoneFollower): the skeleton and animation state are built from the asset's data and advanced each frame; nothing is drawn.
+// Stand-in for Spine's Unity components (skeleton data asset, SkeletonRenderer/SkeletonAnimation, SkeletonGraphic, BoneFollower): the skeleton and animation state are built from the asset's data (a blank asset when none is set) and advanced each frame; nothing is drawn.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -99,11 +99,10 @@ namespace Spine.Unity
             {
                 return;
             }
-            skeleton = null;
             separatorSlots.Clear();
             if (skeletonDataAsset == null)
             {
-                return;
+                skeletonDataAsset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
             }
             skeleton = new Skeleton(skeletonDataAsset.GetSkeletonData(false));
         }
@@ -130,7 +129,7 @@ namespace Spine.Unity
                 return;
             }
             base.Initialize(overwrite);
-            state = valid ? new AnimationState(skeletonDataAsset.GetAnimationStateData()) : null;
+            state = new AnimationState(skeletonDataAsset.GetAnimationStateData());
         }
 
         public virtual void Update()
@@ -140,10 +139,7 @@ namespace Spine.Unity
 
         public virtual void Update(float deltaTime)
         {
-            if (valid)
-            {
-                state.Update(deltaTime * timeScale);
-            }
+            AnimationState.Update(deltaTime * timeScale);
         }
     }
 
@@ -183,11 +179,9 @@ namespace Spine.Unity
             {
                 return;
             }
-            skeleton = null;
-            state = null;
             if (skeletonDataAsset == null)
             {
-                return;
+                skeletonDataAsset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
             }
             skeleton = new Skeleton(skeletonDataAsset.GetSkeletonData(false));
             state = new AnimationState(skeletonDataAsset.GetAnimationStateData());
@@ -200,10 +194,7 @@ namespace Spine.Unity
 
         public virtual void Update(float deltaTime)
         {
-            if (state != null)
-            {
-                state.Update(deltaTime * timeScale);
-            }
+            AnimationState.Update(deltaTime * timeScale);
         }
     }
 

@@ -5,7 +5,7 @@ using Zenject;
 
 public class EncounterTests : EngineTest
 {
-    private static DiContainer Boot()
+    internal static DiContainer Boot()
     {
         var container = PlayerDataBoot.Start();
         Installer<ZenjectLocalizationMappingInstaller>.Install(container);
@@ -21,6 +21,9 @@ public class EncounterTests : EngineTest
         container.Bind<PendingEncounterManager>().AsSingle();
         container.Bind<EncounterFactoryDefault>().AsSingle();
         container.Bind<TeamDifficultyHelper>().AsSingle();
+        container.Bind<EncounterFactoryQuickPlay>().AsSingle();
+        container.Bind<QuickPlaySettingsScriptable>()
+            .FromScriptableObjectResource("ScriptableObjects/QuickPlay/QuickPlaySettings").AsSingle();
         return container;
     }
 
@@ -51,5 +54,39 @@ public class EncounterTests : EngineTest
         encounter.Reject();
         Assert.True(won);
         Assert.True(encounter.CompletionPromise.IsResolved());
+    }
+
+    [Fact]
+    public void QuickPlayEncounterPicksOpponentsFromThePoolAtTheAskedDifficulty()
+    {
+        var container = Boot();
+        var settings = container.Resolve<QuickPlaySettingsScriptable>();
+        var constants = container.Resolve<GameConstantsScriptable>();
+        float teamDifficulty = container.Resolve<TeamDifficultyHelper>().CalculatePlayersApproximateCurrentLoadoutDifficulty();
+        var factory = container.Resolve<EncounterFactoryQuickPlay>();
+
+        IEncounterInstance encounter = factory.Create(new QuickPlayEncounterConfig { Difficulty = teamDifficulty + 12f, MaxOpponents = 2 });
+        container.Resolve<PendingEncounterManager>().SetPendingEncounter(encounter);
+
+        Assert.Equal(GameMode.QuickPlay, encounter.EncounterSource.GameMode);
+        Assert.Equal("menu", encounter.EncounterSource.SceneToAdvanceTo.LevelID);
+        Assert.Equal(teamDifficulty, encounter.LeftTeam.Difficulty);
+        Assert.Equal(teamDifficulty + 12f, encounter.RightTeam.Difficulty);
+        Assert.Equal(2, encounter.RightTeam.Characters.Select(c => c.CharacterRecipe.Representation.CharacterBase).Distinct().Count());
+        foreach (var opponent in encounter.RightTeam.Characters)
+        {
+            var template = settings.CharacterPool.Characters.Single(t => t.CharacterBase == opponent.CharacterRecipe.Representation.CharacterBase);
+            int level = System.Math.Max(1, constants.GetCharacterLevelForDifficultyRating(teamDifficulty + 12f) + template.CharacterArchtype.CharacterLevelOffset);
+            Assert.Equal(level, opponent.CharacterRecipe.Progress.Level.Current);
+            Assert.NotNull(opponent.CombatAI);
+            Assert.Equal(template.WeaponLoadout.Count, opponent.CharacterRecipe.Equipment.EquippedWeapons.Count);
+        }
+        Assert.Equal(System.Math.Round(constants.FallbackFixedReward.XPReward * settings.expMultiplier), encounter.FixedRewards.XPReward);
+        Assert.Equal(constants.FallbackFixedReward.CurrencyRewards[0].Amount * settings.currencyMultiplier, encounter.FixedRewards.CurrencyRewards[0].Amount);
+        Assert.Equal(100, constants.FallbackFixedReward.CurrencyRewards[0].Amount);
+        Assert.Same(settings.LotteryRewardsPerMatch, encounter.LotteryRewards);
+
+        Assert.Equal(settings.CharacterPool.Characters.Count, factory.Create(new QuickPlayEncounterConfig { Difficulty = 1f, MaxOpponents = 10 }).RightTeam.Characters.Count);
+        Assert.Single(factory.Create(new QuickPlayEncounterConfig { Difficulty = 1f, MaxOpponents = 0 }).RightTeam.Characters);
     }
 }

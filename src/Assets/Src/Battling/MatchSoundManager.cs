@@ -104,7 +104,7 @@ public class MatchSoundManager : SwitchBladeInitializableBehaviour
         {
             audioPlayer.PlayClip(aiLosesCharacterClip, AudioMixerGroup.Gameplay);
         }
-        else if (combatTeam.TeamType == TeamType.User)
+        else if (combatTeam.TeamType == TeamType.Player)
         {
             audioPlayer.PlayClip(playerLosesCharacterClip, AudioMixerGroup.Gameplay);
         }
@@ -116,7 +116,7 @@ public class MatchSoundManager : SwitchBladeInitializableBehaviour
         {
             audioPlayer.PlayClip(noTeamWinClip, AudioMixerGroup.Menu);
         }
-        else if (winningTeam.TeamType == TeamType.User)
+        else if (winningTeam.TeamType == TeamType.Player)
         {
             audioPlayer.PlayClip(playerWinClip, AudioMixerGroup.Gameplay);
             audioPlayer.PlayMusic(victoryMusic, false);

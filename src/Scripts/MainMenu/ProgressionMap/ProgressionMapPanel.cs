@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Slot = IInventory.Slot;
+using Slot = global::Slot;
 using TMPro;
 using Zenject;
 
