@@ -127,6 +127,9 @@ namespace UnityEngine
 
     internal static class DataFiles
     {
+        [ThreadStatic]
+        internal static GameObject PrefabRoot;
+
         public static Object Read(string json, Type requested, string assetName)
         {
             using (JsonDocument document = JsonDocument.Parse(json, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }))
@@ -156,6 +159,20 @@ namespace UnityEngine
                 ScriptableObject.Enable(instance);
                 return instance;
             }
+        }
+
+        private static Object InPrefab(string path, Type type)
+        {
+            Transform target = path.Length == 0 ? PrefabRoot.transform : PrefabRoot.transform.Find(path);
+            if (target == null)
+            {
+                return null;
+            }
+            if (type == typeof(GameObject))
+            {
+                return target.gameObject;
+            }
+            return typeof(Component).IsAssignableFrom(type) ? target.GetComponent(type) : null;
         }
 
         private static Type TypeOf(JsonElement element)
@@ -214,7 +231,12 @@ namespace UnityEngine
             }
             if (typeof(Object).IsAssignableFrom(type))
             {
-                return value.ValueKind == JsonValueKind.String ? Resources.Load(value.GetString(), type) : null;
+                if (value.ValueKind != JsonValueKind.String)
+                {
+                    return null;
+                }
+                string path = value.GetString();
+                return PrefabRoot != null && path.StartsWith("./") ? InPrefab(path.Substring(2), type) : Resources.Load(path, type);
             }
             if (type.IsArray)
             {
@@ -260,6 +282,29 @@ namespace UnityEngine
 
         internal static GameObject FromData(JsonElement data, string name)
         {
+            List<KeyValuePair<Component, JsonElement>> components = new List<KeyValuePair<Component, JsonElement>>();
+            GameObject root = Build(data, name, components);
+            DataFiles.PrefabRoot = root;
+            try
+            {
+                foreach (KeyValuePair<Component, JsonElement> pair in components)
+                {
+                    DataFiles.Populate(pair.Key, pair.Value);
+                }
+            }
+            finally
+            {
+                DataFiles.PrefabRoot = null;
+            }
+            foreach (KeyValuePair<Component, JsonElement> pair in components)
+            {
+                Placeholders.Fill(pair.Key);
+            }
+            return root;
+        }
+
+        private static GameObject Build(JsonElement data, string name, List<KeyValuePair<Component, JsonElement>> components)
+        {
             JsonElement value;
             GameObject go = Blank(data.TryGetProperty("name", out value) ? value.GetString() : name);
             if (data.TryGetProperty("active", out value) && value.ValueKind == JsonValueKind.False)
@@ -271,16 +316,14 @@ namespace UnityEngine
                 foreach (JsonElement entry in value.EnumerateArray())
                 {
                     Type type = TypeLookup.Find(entry.GetProperty("$type").GetString());
-                    Component component = go.AddComponent(type);
-                    DataFiles.Populate(component, entry);
-                    Placeholders.Fill(component);
+                    components.Add(new KeyValuePair<Component, JsonElement>(go.AddComponent(type), entry));
                 }
             }
             if (data.TryGetProperty("$children", out value))
             {
                 foreach (JsonElement child in value.EnumerateArray())
                 {
-                    FromData(child, "Child").transform.SetParent(go.transform, false);
+                    Build(child, "Child", components).transform.SetParent(go.transform, false);
                 }
             }
             return go;
