@@ -80,7 +80,7 @@ public class OnActionSpawnCombatLogic : SwitchBladeInitializableBehaviour, IActi
                 foreach (var queueSegment in multipleQueues) {
                     sequentialQueue.AddQueueSegment(queueSegment);
                 }
-                return new QueueSystemSegment(sequentialQueue, "combat logic " + gameObject.name);
+                return new QueueSystemSegment(sequentialQueue, "combat logic " + gameObject.name, 0);
             }
         } else {
             if (resultSequence != null)

@@ -512,7 +512,7 @@ public class TurnPhaseSequencer : SwitchBladeInitializableBehaviour
             segmentVisual = visual;
         }
 
-        var segment = ownerTeam.GenerateCombatSequenceSegment(new CombatSequenceConfig(owner, gameObject, segmentVisual));
+        var segment = ownerTeam.GenerateCombatSequenceSegment(new CombatSequenceConfig(owner, gameObject, segmentVisual, false));
         
         phaseToAddTo.AddSegmentToQueueSystem(segment);
     }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using DALRARA.SwitchBlade;
 using UnityEngine;
-using ES2.UI;
 
 public class OnActionActivateRandomGameObject : SwitchBladeInitializableBehaviour, IActionResponder {
 

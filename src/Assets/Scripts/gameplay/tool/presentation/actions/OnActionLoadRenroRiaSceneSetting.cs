@@ -1,4 +1,3 @@
-using ES2.UI;
 using DALRARA.SwitchBlade;
 using UnityEngine;
 

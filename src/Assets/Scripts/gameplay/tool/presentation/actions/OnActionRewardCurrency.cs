@@ -1,5 +1,3 @@
-using ES2.Extensions;
-using ES2.UI;
 using DALRARA.SwitchBlade;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using DALRARA.SwitchBlade;
 using UnityEngine;
-using ES2.UI;
 
 public class OnActionSetPendingNavigableFocus : MonoBehaviour, IActionResponder
 {

@@ -1,7 +1,7 @@
 using System;
 using DALRARA.SwitchBlade.Util.Promise;
 
-public class DeferredQueueSegment : BaseSegment
+public class DeferredQueueSegment : BaseSegment, IQueueSegment
 {
     private readonly QueueSegmentInfo  segmentInfo;
 
