@@ -2,6 +2,7 @@ using System.Linq;
 using DALRARA.SwitchBlade.SaveLoad;
 using DALRARA.SwitchBlade.AnalyticsService;
 using DeltaDNA;
+using UnityEngine;
 using Xunit;
 using Zenject;
 
@@ -79,6 +80,37 @@ public class AnalyticsTests : EngineTest
         Assert.Equal(50, events[2].Parameters["currencyAmount"]);
         Assert.Equal("shop_video", events[3].Parameters["adPlacementID"]);
         Assert.Equal(100, events[4].Parameters["currencyAmount"]);
+    }
+
+    [Fact]
+    public void GlobalAnalyticsAddsTheWalletTopCharactersAndTutorialState()
+    {
+        DiContainer bootstrap = PlayerDataBoot.Start();
+        bootstrap.Bind<IDeltaDNAConfigMapper>().To<RenroRiaDeltaDNAMapper>().AsSingle();
+        bootstrap.Bind<DeltaDNAService>().AsSingle();
+        MMMAnalyticsContextInstaller.Install(bootstrap, MMMAnalyticsContexts.Global.ContextName);
+        bootstrap.Bind<IAnalyticsEventReporter>().To<MMMAnalyticsReporter>().AsSingle();
+        bootstrap.Bind<AnalyticsDataManager>().To<AnalyticsDataManager>().AsSingle();
+        GameObject phases = new GameObject("Phases");
+        phases.SetActive(false);
+        MMMTutorialInstaller tutorial = ScriptableObject.CreateInstance<MMMTutorialInstaller>();
+        tutorial.tutorialPhases = phases.AddComponent<TutorialPhasesDescriptor>();
+        bootstrap.Inject(tutorial);
+        tutorial.InstallBindings();
+        bootstrap.Bind<GlobalAnalytics>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+        bootstrap.Resolve<GlobalAnalytics>();
+        bootstrap.Resolve<DeltaDNAService>();
+        Engine.Run(2);
+
+        Inventory inventory = bootstrap.Resolve<Inventory>();
+        bootstrap.Resolve<AnalyticsEventFactory>().Create(MMMAnalyticsEvents.ScreenView).Report();
+
+        GameEvent sent = DDNA.Instance.RecordedEvents.Last();
+        Assert.Equal(inventory.GetCurrency(CurrencyType.BasicCurrency), sent.Parameters["walletCurrencyStandard"]);
+        Assert.Equal(inventory.GetCurrency(CurrencyType.PremiumCurrency), sent.Parameters["walletCurrencyPremium"]);
+        Assert.Equal(inventory.GetNumOwnedCharacters(), sent.Parameters["numOwnedCharacters"]);
+        Assert.Equal(1f, sent.Parameters["avgLevelTop4Characters"]);
+        Assert.Equal(false, sent.Parameters["inTutorial"]);
     }
 
     private static AnalyticsDataManager StartAnalyticsData()
