@@ -44,6 +44,7 @@ public static class Program
         SceneRegistry.Register("SceneLiveOps", scene => Context("MMMLiveOpsInstaller"));
         SceneRegistry.Register("SceneDDNASegments", scene => Context("MMMDDNASegmentsInstaller"));
         SceneRegistry.Register("SceneBootstrap", scene => Context("RenroRiaBootstrapInstaller").ScriptableObjectInstallers.Add(Resources.Load<ScriptableObjectInstaller>("Installers/TutorialInstaller")));
+        SceneRegistry.Register("SceneDebugConfiguration", scene => Context(null).gameObject.AddComponent<DebugConfigurationMenu>());
         SceneRegistry.Register("SceneMenu", scene => Context("MMMMenuInstaller"));
         SceneRegistry.Register("SceneWorldMap", scene => Context("MMMWorldMapSceneInstaller"));
         SceneRegistry.Register("SceneMatchGame", scene => Context("MMMMatchInstaller"));
@@ -82,7 +83,7 @@ public static class Program
     {
         GameObject root = new GameObject("SceneContext");
         SceneContext context = root.AddComponent<SceneContext>();
-        Type installer = typeof(SceneStart).Assembly.GetType(installerName);
+        Type installer = installerName == null ? null : typeof(SceneStart).Assembly.GetType(installerName);
         if (installer != null)
         {
             root.AddComponent(installer);

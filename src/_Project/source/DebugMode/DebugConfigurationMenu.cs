@@ -155,7 +155,7 @@ public class DebugConfigurationMenu : MonoBehaviour
 
 		Snitch.Log(() => "Granting weapons: " + scriptableDatabase.AllWeaponBaseList.Select(o => o.Key).Aggregate((o1, o2) => o1 + ", " + o2));
 
-		rewardManager.GetRewards(fixedRewards);
-		rewardManager.CollectRewards();
+		rewardManager.GetRewards(fixedRewards, null);
+		rewardManager.CollectRewards(null);
 	}
 }
