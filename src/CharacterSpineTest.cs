@@ -1,3 +1,4 @@
+using Spine;
 using Spine.Unity;
 using Spine.Unity.Modules.AttachmentTools;
 using UnityEngine;

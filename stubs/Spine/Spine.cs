@@ -71,6 +71,7 @@ namespace Spine
         }
 
         public SlotData Data { get; private set; }
+        public Attachment Attachment { get; set; }
     }
 
     public class SkeletonData
@@ -342,9 +343,27 @@ namespace Spine
         public bool FlipY { get; set; }
         public bool IsSetupPose { get; private set; } = true;
 
+        public Skin Skin { get; set; }
+
         public Slot FindSlot(string slotName)
         {
             return slots.Find(s => s.Data.Name == slotName);
+        }
+
+        public int FindSlotIndex(string slotName)
+        {
+            return slots.FindIndex(s => s.Data.Name == slotName);
+        }
+
+        public void SetAttachment(string slotName, string attachmentName)
+        {
+            int index = FindSlotIndex(slotName);
+            Attachment attachment = index < 0 || Skin == null ? null : Skin.GetAttachment(index, attachmentName);
+            if (attachment == null)
+            {
+                throw new System.Exception("Attachment not found: " + attachmentName + ", for slot: " + slotName);
+            }
+            slots[index].Attachment = attachment;
         }
 
         public void SetToSetupPose()

@@ -96,17 +96,50 @@ namespace UnityEngine
 
     public sealed class MaterialPropertyBlock
     {
-        private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        private readonly Dictionary<int, object> values = new Dictionary<int, object>();
 
         public void SetColor(string name, Color value)
         {
-            values[name] = value;
+            SetColor(Shader.PropertyToID(name), value);
+        }
+
+        public void SetColor(int nameID, Color value)
+        {
+            values[nameID] = value;
+        }
+
+        public void SetFloat(int nameID, float value)
+        {
+            values[nameID] = value;
+        }
+
+        public void SetVector(int nameID, Vector4 value)
+        {
+            values[nameID] = value;
+        }
+
+        public Color GetColor(int nameID)
+        {
+            object value;
+            return values.TryGetValue(nameID, out value) ? (Color)value : default(Color);
+        }
+
+        public float GetFloat(int nameID)
+        {
+            object value;
+            return values.TryGetValue(nameID, out value) ? (float)value : 0f;
+        }
+
+        public Vector4 GetVector(int nameID)
+        {
+            object value;
+            return values.TryGetValue(nameID, out value) ? (Vector4)value : Vector4.zero;
         }
 
         internal void CopyTo(MaterialPropertyBlock target)
         {
             target.values.Clear();
-            foreach (KeyValuePair<string, object> pair in values)
+            foreach (KeyValuePair<int, object> pair in values)
             {
                 target.values[pair.Key] = pair.Value;
             }
@@ -176,9 +209,19 @@ namespace UnityEngine
             }
         }
 
+        public Material sharedMaterial
+        {
+            get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
+        }
+
         public void SetPropertyBlock(MaterialPropertyBlock properties)
         {
             (properties ?? new MaterialPropertyBlock()).CopyTo(block);
+        }
+
+        public void GetPropertyBlock(MaterialPropertyBlock dest)
+        {
+            block.CopyTo(dest);
         }
 
         private void Instance()

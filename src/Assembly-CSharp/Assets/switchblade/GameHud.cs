@@ -94,6 +94,16 @@ public class GameHud : SwitchBladeInitializableBehaviour
         return newLens;
     }
 
+    public GameHUDLens RequestLens(BankCurrencyPanel.PanelStyle style)
+    {
+        return RequestLens((int)style, true, true);
+    }
+
+    public CurrencyDisplayLens RequestCurrencyDisplayLens(BankCurrencyPanel.PanelStyle style, int subtractFromTotal, CurrencyType fromType)
+    {
+        return RequestCurrencyDisplayLens((int)style, subtractFromTotal, fromType, false);
+    }
+
     public CurrencyDisplayLens RequestCurrencyDisplayLens(int priority, int subtractFromTotal, CurrencyType fromType, bool jumpTo)
     {
         Initialize();

@@ -46,7 +46,7 @@ public class ProgressionMapNodeDebugPanel : SwitchBladeInitializableBehaviour {
                 var encounter = selectedNode as MMMNodeViewEncounter;
                 var rewardInfo = nodeRewardGenerator.GenerateRewardInformation(zone.ZoneData, encounter.EncounterNode.EncounterData, true);
                 rewardManager.GetRewards(rewardInfo.fixedReward, rewardInfo.lotteryReward, null);
-                rewardManager.CollectRewards(null, rewardSource: 40, loadout: inventory.GetEquippedCharacterInstanceIds());
+                rewardManager.CollectRewards(null, 40, inventory.GetEquippedCharacterInstanceIds());
             }
 
             // Complete the node.

@@ -224,7 +224,7 @@ public class NavOverlay : SwitchBladeInitializableBehaviour
         return thisLens;
     }
 
-    public NavTrayButtonFocusLens RequestButton(int Priority, NavigablePanelScriptable Target)
+    public NavTrayButtonFocusLens RequestButton(int Priority, NavigablePanelScriptable Target = null)
     {
         Initialize();
         NavTrayButtonFocusLens lens = trayFocusLenses.CreateLens();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using DALRARA.SwitchBlade;
 using UnityEngine;
 using Zenject;
@@ -27,6 +28,15 @@ public class PointyFinger : MonoBehaviour
             finger.Canvas.sortingOrder = layer;
             finger.target = target;
             finger.Follow();
+            return finger;
+        }
+
+        public PointyFinger Create(Camera camera, List<RectTransform> targets, int layer)
+        {
+            var finger = Create(targets.ConvertAll(t => t.position).ToArray(), true);
+            finger.Canvas.renderMode = RenderMode.ScreenSpaceCamera;
+            finger.Canvas.worldCamera = camera;
+            finger.Canvas.sortingOrder = layer;
             return finger;
         }
 

@@ -32,7 +32,7 @@ public class CombatDebugUI : SwitchBladeInitializableBehaviour {
     }
     public void ChargeCharacter()
     {
-        List<BoardAbilityInstance> abilityInstances = teamFacade.CombatTeam
+        IList<BoardAbilityInstance> abilityInstances = teamFacade.CombatTeam
             .ObservableCurrentCombatCharacterInstance.Current
             .BoardAbilityInstances;
 

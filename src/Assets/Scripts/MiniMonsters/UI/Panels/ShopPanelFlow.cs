@@ -908,7 +908,7 @@ public class ShopPanelFlow : DepthPanel
 
         modal.ClosePurchaseModalWithSuccess();
 
-        rewardManager.GetRewards(virtualPurchase.PurchaseInfo.FixedRewards);
+        rewardManager.GetRewards(virtualPurchase.PurchaseInfo.FixedRewards, null);
         CollectedRewards collected = rewardManager.CollectRewards(econTransaction, 0);
 
         if (featureStoreItemOrigin != null)
@@ -931,7 +931,7 @@ public class ShopPanelFlow : DepthPanel
     private IPromise PostRewardedVideoAction(RewardedVideoInShop rewardedVideo, FeaturedStoreItemOrigin? featuredStoreItemOrigin, Lens toFinish = null)
     {
         EconTransaction econTransaction = econTransactionFactory.Create();
-        rewardManager.GetRewards(rewardedVideo.RewardedVideoInShopInfo.FixedRewards);
+        rewardManager.GetRewards(rewardedVideo.RewardedVideoInShopInfo.FixedRewards, null);
         CollectedRewards collected = rewardManager.CollectRewards(econTransaction, 0);
 
         econTransactionAnalyticsReporter.ReportRewardedAdTransaction(econTransaction, "store_reward_video", true);
@@ -1102,7 +1102,7 @@ public class ShopPanelFlow : DepthPanel
 
     private IEnumerable<IAvatarLocator> GenerateLocators(IEnumerable<object> fixedRewards)
     {
-        return SelectRewards(fixedRewards,
+        return SelectRewards<IAvatarLocator>(fixedRewards,
             c => new ResourceAvatarLocator(scriptableDatabase.GetCharacterBase(c.characterId).AvatarResourcePath),
             w => new ResourceAvatarLocator(scriptableDatabase.GetWeaponBase(w.weaponId).AvatarResourcePath),
             c => new ResourceAvatarLocator(scriptableDatabase.GetCrystalBase(c.crystalId).AvatarResourcePath),

@@ -154,7 +154,7 @@ public class ShopPurchaseModal : SwitchBladeInitializableBehaviour
             overrideLens.Finish();
             overrideLens = null;
         }
-        overrideLens = navOverlay.RequestTray(10);
+        overrideLens = navOverlay.RequestTray(10, false, false);
 
         int iter = Mathf.Max(config.AvatarLocators.Count, AvatarSlots.Count);
         for (int i = 0; i < iter; i++)

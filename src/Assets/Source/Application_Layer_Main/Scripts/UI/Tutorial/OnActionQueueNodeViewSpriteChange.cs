@@ -14,7 +14,7 @@ public class OnActionQueueNodeViewSpriteChange : MonoBehaviour, IQueueableAction
 
     public void DispatchEvent(NodeDispatchTrigger trigger, IPriorityActionQueue actionQueue, ISwitchBladeWrapper provider = null)
     {
-        if (trigger == NodeDispatchTrigger.Init || actionQueue == null)
+        if (trigger == NodeDispatchTrigger.InitialState || actionQueue == null)
         {
             imageToChange.sprite = destinationSprite;
         }

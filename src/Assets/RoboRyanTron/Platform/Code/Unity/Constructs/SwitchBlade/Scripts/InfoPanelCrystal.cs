@@ -21,8 +21,8 @@ public class InfoPanelCrystal : DepthPanel
 			IInstantiator instantiator,
 			BackButton.Factory backButtonFactory,
 			PoolingService pool,
-			[Inject(Id = "Pool")] Transform poolRoot,
-			[Inject(Id = "Game")] PanelNavigationController navController)
+			Transform poolRoot,
+			PanelNavigationController navController)
 		{
 			this.instantiator = instantiator;
 			this.backButtonFactory = backButtonFactory;

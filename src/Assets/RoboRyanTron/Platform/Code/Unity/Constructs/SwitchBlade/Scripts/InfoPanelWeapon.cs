@@ -20,8 +20,8 @@ public class InfoPanelWeapon : DepthPanel, IStarTierProvider
 			IInstantiator instantiator,
 			BackButton.Factory backButtonFactory,
 			PoolingService pool,
-			[Inject(Id = "Pool")] Transform poolRoot,
-			[Inject(Id = "Game")] PanelNavigationController navController)
+			Transform poolRoot,
+			PanelNavigationController navController)
 		{
 			this.instantiator = instantiator;
 			this.backButtonFactory = backButtonFactory;

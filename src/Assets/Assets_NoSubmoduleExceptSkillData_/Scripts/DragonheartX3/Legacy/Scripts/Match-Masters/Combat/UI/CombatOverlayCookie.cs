@@ -23,7 +23,7 @@ public class CombatOverlayCookie : SwitchBladeInitializableBehaviour {
 	}
 
 	void TurnManager_OnActiveTeamChange(ICombatTeam team, int turnNumber) {
-		if (combatSystem.CombatTurnManager.ActiveTeamFacade == teamFacade && teamFacade.CombatTeam.TeamType == TeamType.PlayerTeam) {
+		if (combatSystem.CombatTurnManager.ActiveTeamFacade == teamFacade && teamFacade.CombatTeam.TeamType == TeamType.Player) {
 			maskImage.enabled = true;
 		} else {
 			maskImage.enabled = false;

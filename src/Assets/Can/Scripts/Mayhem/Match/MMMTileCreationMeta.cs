@@ -1,0 +1,6 @@
+public class MMMTileCreationMeta
+{
+    public CharacterController Owner;
+    public CombatEquipmentInstance CombatEquipmentInstance;
+    public MMMTileData TileData;
+}

@@ -1,0 +1,9 @@
+using DALRARA.SwitchBlade.Util;
+
+namespace DALRARA.SwitchBlade.Sorting
+{
+    public interface ISortingLayerProvider
+    {
+        IObservableValue<int> SortingLayerId { get; }
+    }
+}

@@ -1,0 +1,6 @@
+public class TutorialRequirementCompleteWorldMapNodeDescriptor : BaseTutorialRequirementDescriptor
+{
+	public WorldMapGalaxyScriptable Galaxy;
+	public WorldMapZoneScriptable Zone;
+	public BaseWorldMapNodeScriptable Node;
+}

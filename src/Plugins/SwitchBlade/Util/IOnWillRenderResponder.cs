@@ -1,0 +1,7 @@
+namespace DALRARA.SwitchBlade.Util
+{
+	public interface IOnWillRenderResponder
+	{
+		void OnWillRender();
+	}
+}

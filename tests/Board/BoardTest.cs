@@ -1,0 +1,159 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using DALRARA.SwitchBlade.GameSystems.TileMatchingSystem;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Zenject;
+
+//The match scene's board bindings (as MMMMatchInstaller gives them) beside the game's MMMGridInstaller
+public class BoardSceneTestInstaller : MonoInstaller
+{
+    public MMMTileManager TileManager;
+
+    public override void InstallBindings()
+    {
+        Container.Bind<GridCascadeLogic>().To<GridCascadeLogic>().AsSingle().WithArguments(CascadeDirection.Down);
+        Container.Bind<MMMTileManager>().FromInstance(TileManager);
+        Container.Bind<ITileProducer>().To<MMMTileManager>().FromResolve();
+        Container.Bind<ITileConsumer>().To<MMMTileManager>().FromResolve();
+        Container.Bind<ITileTapMessaging>().To<MMMTileManager>().FromResolve();
+        Container.Bind<CombatEquipmentInstance.CombatWeaponInstanceFactory>().AsSingle();
+        Container.Bind<IGridInfo>().To<MMMGridManager>().FromComponentInHierarchy();
+        Container.Bind<IGridAction>().To<MMMGridManager>().FromComponentInHierarchy();
+    }
+}
+
+public abstract class BoardTest : EngineTest
+{
+    protected static readonly string[] Colours = { "Red", "Green", "Purple", "Blue" };
+
+    protected readonly GameObjectContext Context;
+    protected readonly MMMGridManager GridManager;
+    protected readonly MMMTileManager TileManager;
+    protected readonly CellDragHandler DragHandler;
+    protected readonly Camera Camera;
+
+    protected BoardTest()
+    {
+        var cameraObject = new GameObject("Camera");
+        cameraObject.tag = "MainCamera";
+        Camera = cameraObject.AddComponent<Camera>();
+        Camera.orthographic = true;
+        Camera.orthographicSize = 4;
+        cameraObject.transform.position = new Vector3(2.5f, 2.5f, -10);
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+
+        var root = new GameObject("Board");
+        var gridObject = new GameObject("Grid");
+        gridObject.transform.SetParent(root.transform, false);
+        TileManager = gridObject.AddComponent<MMMTileManager>();
+        Set(TileManager, "tiles", Colours.Select(Data).ToList());
+        Set(TileManager, "mayhemTile", Data("Mayhem"));
+        GridManager = gridObject.AddComponent<MMMGridManager>();
+        GridManager.spacing = 1;
+        GridManager.gridCamera = Camera;
+        GridManager.defaultGridPattern = Resources.Load<GridCellPattern>("Board/DefaultGridPattern");
+        DragHandler = gridObject.AddComponent<CellDragHandler>();
+        Set(DragHandler, "cellLayerMask", (LayerMask)(1 << LayerMask.NameToLayer("Cell")));
+        Set(GridManager, "cellDragHandler", DragHandler);
+
+        Context = root.AddComponent<GameObjectContext>();
+        var sceneInstaller = root.AddComponent<BoardSceneTestInstaller>();
+        sceneInstaller.TileManager = TileManager;
+        root.AddComponent<MMMGridInstaller>();
+        Context.Construct(new DiContainer());
+        Engine.Step();
+    }
+
+    protected GridBehaviour Grid => GridManager.GetComponent<GridBehaviour>();
+
+    protected static MMMTileData Data(string colour)
+    {
+        return Resources.Load<MMMTileData>("Tiles/Data/" + colour + "Tile");
+    }
+
+    protected static void Set(object target, string field, object value)
+    {
+        var type = target.GetType();
+        FieldInfo info = null;
+        while (info == null && type != null)
+        {
+            info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            type = type.BaseType;
+        }
+        info.SetValue(target, value);
+    }
+
+    //A 6x6 board without runs: colour (x + 2y) % 4, with the given cells overridden
+    protected static MMMTilePattern Pattern(params (int x, int y, string colour)[] overrides)
+    {
+        var pattern = new MMMTilePattern { width = 6, height = 6, tiles = new MMMTileData[36] };
+        for (int i = 0; i < 36; i++)
+        {
+            pattern.tiles[i] = Data(Colours[(i % 6 + 2 * (i / 6)) % 4]);
+        }
+        foreach (var o in overrides)
+        {
+            pattern.tiles[o.y * 6 + o.x] = o.colour == null ? null : Data(o.colour);
+        }
+        return pattern;
+    }
+
+    protected Cell CellAt(int x, int y)
+    {
+        return Grid.GetCell(x, y);
+    }
+
+    protected string IdAt(int x, int y)
+    {
+        return CellAt(x, y).CellTile.TileID.ID;
+    }
+
+    protected PointerEventData Pointer(int x, int y)
+    {
+        var data = new PointerEventData(EventSystem.current);
+        data.pointerId = 1;
+        data.position = GridManager.GetCellScreenLocation(new GridCoordinate(x, y));
+        data.pressPosition = data.position;
+        return data;
+    }
+
+    protected void Drag(int fromX, int fromY, int toX, int toY)
+    {
+        var press = Pointer(fromX, fromY);
+        DragHandler.OnInitializePotentialDrag(press);
+        DragHandler.OnBeginDrag(press);
+        var move = Pointer(toX, toY);
+        move.pressPosition = press.position;
+        DragHandler.OnDrag(move);
+        Engine.Step();
+        DragHandler.OnEndDrag(move);
+    }
+
+    protected bool Settle()
+    {
+        bool settled = false;
+        Grid.BoardSettled().Done(() => settled = true);
+        Engine.RunUntil(() => settled, 600);
+        return settled;
+    }
+
+    protected void AssertFullAndWithoutRuns()
+    {
+        for (int x = 0; x < 6; x++)
+        {
+            for (int y = 0; y < 6; y++)
+            {
+                Xunit.Assert.True(CellAt(x, y).HasTile());
+            }
+        }
+        foreach (IMatchLogic matcher in new IMatchLogic[] { new CellMatchHorizontal(), new CellMatchVertical() })
+        {
+            foreach (var cell in Grid.Grid.GameBoard)
+            {
+                Xunit.Assert.False(matcher.CheckMatch(cell, Grid.Grid, new MMMTileComparison()).AllMatched);
+            }
+        }
+    }
+}

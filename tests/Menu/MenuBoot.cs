@@ -1,0 +1,84 @@
+using System.Collections.Generic;
+using System.Linq;
+using DALRARA.SwitchBlade.AnalyticsService;
+using DALRARA.SwitchBlade.LocalizationTools;
+using DALRARA.SwitchBlade.Ads;
+using DALRARA.SwitchBlade.Ads.SuperSonic;
+using DALRARA.SwitchBlade.WarpPipe;
+using DALRARA.SwitchBlade.WaterfallAds;
+using DeltaDNA;
+using UnityEngine;
+using Zenject;
+
+// The bootstrap's menu services as RenroRiaBootstrapInstaller and MMMStartSceneInstaller bind them, and SceneMenu built on them with MMMMenuInstaller.
+public static class MenuBoot
+{
+    public static DiContainer Bootstrap()
+    {
+        var container = PlayerDataBoot.Start();
+        Installer<ZenjectLocalizationMappingInstaller>.Install(container);
+        container.Bind<ILanguageService>().To<SystemLanguageService>().AsSingle();
+        Installer<ZenjectLocalizationResourcesInstaller>.Install(container);
+        container.Bind<MMMLocalizationHelper>().AsSingle();
+        container.Bind<ILocalizationXMLParser>().To<GeneralLocalizationXMLParser>().AsSingle();
+        container.Bind<ILocalizationAssetLocationMapper>().FromInstance(new LocalizationMapper("Localization"));
+        container.Bind<IDeltaDNAConfigMapper>().To<RenroRiaDeltaDNAMapper>().AsSingle();
+        container.Bind<DeltaDNAService>().AsSingle();
+        MMMAnalyticsContextInstaller.Install(container, MMMAnalyticsContexts.Global.ContextName);
+        container.Bind<IAnalyticsEventReporter>().To<MMMAnalyticsReporter>().AsSingle();
+        container.Bind<AnalyticsDataManager>().To<AnalyticsDataManager>().AsSingle();
+        container.Bind<List<NavigablePanelScriptable>>().FromMethod(
+            (c) => Resources.LoadAll<NavigablePanelScriptable>("ScriptableObjects/NavigablePanels")
+                .OrderBy((s) => s.SortingIndex)
+                .ToList()).AsSingle();
+        container.Bind<RenroRiaSceneDatabase>().AsSingle();
+        container.Bind<MMMNavigablePanelDatabase>().AsSingle();
+        container.Bind<MMMAnnouncementDatabase>().AsSingle();
+        container.Bind<AsyncLoadManager>().FromNewComponentOnNewGameObject().AsSingle();
+        container.Bind<InterfaceAnimationSpeedController>().FromNewComponentOnNewGameObject().AsSingle();
+        container.Bind<PendingMenuManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+        container.Bind<CanvasCameraDepthManager>().FromNewComponentOnNewGameObject().AsSingle();
+        container.Bind<UICamera>().FromComponentInNewPrefabResource("Prefabs/UICamera").AsSingle().NonLazy();
+        container.Bind<BackButtonController>().FromNewComponentOnNewGameObject().AsSingle();
+        container.Bind<PointyFinger.Factory>().AsSingle();
+        container.Bind<ResourcesService>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+        container.Bind<AudioManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+        container.Bind<AudioPlayer>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+        container.Bind<ReverseMaskContainer.Factory>().AsSingle();
+        WarpPipeZenjectInstaller.Install(container);
+        Installer<ZenjectAdMobInstaller>.Install(container);
+        container.Bind<IAdmobPlacementMapper>().To<DFPPlacementMapper>().AsSingle();
+        container.Bind<MMMWaterfallAdManager>().AsSingle();
+        container.Bind<WaterfallAdsService>().AsSingle();
+        container.Bind<IWaterfallAdsService>().To<WaterfallAdsService>().FromResolve();
+        container.Bind<IAdServer>().WithId("admob").To<AdmobAdServer>().AsSingle();
+        container.Bind<IAdServer>().WithId("superSonic").To<SuperSonicAdServer>().AsSingle();
+        container.Bind<MMMAdPlacements>().AsSingle();
+        container.Bind<ISuperSonicAPIKey>().To<MMMSuperSonicAPIKey>().AsSingle();
+        container.Bind<ISuperSonicUserID>().To<MMMSuperSonicUserID>().AsSingle();
+        Installer<ZenjectSupersonicInstaller>.Install(container);
+        GameObject phases = new GameObject("Phases");
+        phases.SetActive(false);
+        MMMTutorialInstaller tutorial = ScriptableObject.CreateInstance<MMMTutorialInstaller>();
+        tutorial.tutorialPhases = phases.AddComponent<TutorialPhasesDescriptor>();
+        container.Inject(tutorial);
+        tutorial.InstallBindings();
+        LoadingPanel loadingPanel = new GameObject("LoadingPanel").AddComponent<LoadingPanel>();
+        loadingPanel.PanelAnimator = loadingPanel.gameObject.AddComponent<Animator>();
+        container.Bind<LoadingPanel>().FromInstance(loadingPanel);
+        container.Bind<ILoadingScreen>().To<LoadingPanel>().FromResolve();
+        return container;
+    }
+
+    public static GameObjectContext Menu(DiContainer bootstrap)
+    {
+        var root = new GameObject("SceneMenu");
+        var navigation = new GameObject("PanelNavigationController");
+        navigation.transform.SetParent(root.transform, false);
+        var installer = root.AddComponent<MMMMenuInstaller>();
+        installer.PanelNavigationController = navigation.AddComponent<PanelNavigationController>();
+        var context = root.AddComponent<GameObjectContext>();
+        context.Construct(bootstrap);
+        return context;
+    }
+}
