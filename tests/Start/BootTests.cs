@@ -3,6 +3,7 @@ using DALRARA.SwitchBlade.Util.Lenses;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using Zenject;
 
 public class BootTests : EngineTest
 {
@@ -32,6 +33,50 @@ public class BootTests : EngineTest
         Assert.False(SceneManager.GetSceneByName("SceneLiveOps").IsValid());
         Assert.False(SceneManager.GetSceneByName("SceneDDNASegments").IsValid());
         Assert.True(Object.FindObjectOfType<LoadingPanel>().IsOffscreen);
+    }
+
+    [Fact]
+    public void AFreshSaveOpensTheMenuAndAnOpenTutorialPhaseFocusesItsTab()
+    {
+        SceneManager.LoadScene("SceneStart");
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneMenu", 900));
+        Assert.True(Object.FindObjectOfType<TutorialTracker>().IsComplete.Current);
+        SceneContext bootstrap = System.Array.Find(Object.FindObjectsOfType<SceneContext>(), c => c.gameObject.scene.name == "SceneBootstrap");
+        bootstrap.Container.Resolve<Inventory>().EquipCharacter(1, null);
+
+        Engine.Reset(DataPath);
+        Program.Setup(DataPath);
+        SceneManager.LoadScene("SceneStart");
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneMenu", 900));
+        TutorialTracker tutorial = Object.FindObjectOfType<TutorialTracker>();
+        Assert.False(tutorial.IsComplete.Current);
+        Assert.Equal("Team", tutorial.GetActiveBeg<TutorialBegNavigateToMenuTab>().Tab.name);
+    }
+
+    [Fact]
+    public void StartingAfterTheTutorialFinishesEveryPhaseAndOpensTheMenu()
+    {
+        Launch(new DebugLaunchConfig { SaveProfileOption = DebugSaveProfileOption.StartAfterTutorial });
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneMenu", 900));
+        TutorialTracker tutorial = Object.FindObjectOfType<TutorialTracker>();
+        Assert.True(tutorial.IsComplete.Current);
+        Assert.Null(tutorial.GetActiveBeg<TutorialBegNavigateToScene>());
+    }
+
+    [Fact]
+    public void TheDebugConfigurationSceneOverridesTheFirstGameScene()
+    {
+        Launch(new DebugLaunchConfig { RequestedMoreOptions = true });
+        Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<DebugConfigurationMenu>() != null, 900));
+        Object.FindObjectOfType<DebugConfigurationMenu>().UnlockAndLaunchIntoDebugMap();
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneWorldMap", 900));
+        Assert.False(SceneManager.GetSceneByName("SceneDebugConfiguration").IsValid());
+    }
+
+    private static void Launch(DebugLaunchConfig config)
+    {
+        new Zenject.ZenjectSceneLoader(new Zenject.DiContainer()).LoadSceneAsync("SceneStart", LoadSceneMode.Single,
+            container => container.Bind<DebugLaunchConfig>().FromInstance(config).WhenInjectedInto(typeof(MMMStartSceneInstaller)));
     }
 
     [Fact]

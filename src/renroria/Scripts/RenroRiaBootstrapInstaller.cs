@@ -71,6 +71,7 @@ public class RenroRiaBootstrapInstaller : MonoInstaller<RenroRiaBootstrapInstall
         Container.Bind<MMMPurchaseCompensator>().AsSingle();
         Installer<ZenjectIAPInstaller>.Install(Container);
 
+        Container.Bind<DALRARA.SwitchBlade.Mobile.IGooglePlayApiKeySource>().To<MMMGooglePlayApiKeySource>().AsSingle();
         Container.Bind<IAppsFlyerConfigMapper>().To<RenroRiaAppsFlyerMapper>().AsSingle();
         Installer<AppsFlyerZenjectInstaller>.Install(Container);
 
