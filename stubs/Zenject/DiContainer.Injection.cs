@@ -94,7 +94,7 @@ namespace Zenject
             return component;
         }
 
-        internal GameObject InstantiatePrefabInternal(Object prefab, Transform parentTransform, Type componentType, List<TypedArg> args, out Component target)
+        internal GameObject InstantiatePrefabInternal(Object prefab, Transform parentTransform, Type componentType, List<TypedArg> args, out Component target, Action<object> onCreated = null)
         {
             Transform finalParent;
             GameObject holder;
@@ -105,6 +105,7 @@ namespace Zenject
                 if (componentType != null)
                 {
                     target = FindOrAddComponent(clone, componentType);
+                    onCreated?.Invoke(target);
                 }
                 AddContextForLooseInstallers(clone);
                 InjectGameObjectTree(clone, target, args, null);
@@ -117,10 +118,10 @@ namespace Zenject
             return clone;
         }
 
-        private object InstantiatePrefabForComponentInternal(Object prefab, Transform parentTransform, Type componentType, List<TypedArg> args)
+        private object InstantiatePrefabForComponentInternal(Object prefab, Transform parentTransform, Type componentType, List<TypedArg> args, Action<object> onCreated = null)
         {
             Component target;
-            InstantiatePrefabInternal(prefab, parentTransform, componentType, args, out target);
+            InstantiatePrefabInternal(prefab, parentTransform, componentType, args, out target, onCreated);
             return target;
         }
 

@@ -251,9 +251,9 @@ namespace Zenject
                 case ProviderKind.NewComponentSibling:
                     return ProvideNewSibling(concrete, args, request, onCreated);
                 case ProviderKind.ComponentInNewPrefab:
-                    return One(InstantiatePrefabForComponentInternal(binding.Prefab, binding.Parent, concrete, args));
+                    return One(InstantiatePrefabForComponentInternal(binding.Prefab, binding.Parent, concrete, args, onCreated));
                 case ProviderKind.ComponentInNewPrefabResource:
-                    return One(InstantiatePrefabForComponentInternal(LoadPrefab(binding.ResourcePath, concrete), binding.Parent, concrete, args));
+                    return One(InstantiatePrefabForComponentInternal(LoadPrefab(binding.ResourcePath, concrete), binding.Parent, concrete, args, onCreated));
                 case ProviderKind.ComponentInHierarchy:
                     return FindInHierarchy(concrete, binding.Predicate, binding.IncludeInactive);
                 case ProviderKind.ComponentInParents:

@@ -45,6 +45,16 @@ public static class MenuBoot
         container.Bind<AudioManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
         container.Bind<AudioPlayer>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
         container.Bind<ReverseMaskContainer.Factory>().AsSingle();
+        container.Bind<PendingEncounterManager>().AsSingle();
+        container.Bind<EncounterFactoryDefault>().AsSingle();
+        container.Bind<EncounterFactoryQuickPlay>().AsSingle();
+        container.Bind<MMMGalaxyMapDatabase>().AsSingle();
+        container.Bind<GalaxyProgressManager>().AsSingle();
+        container.Bind<PendingGalaxyManager>().AsSingle();
+        container.Bind<NodeRewardGenerator>().AsSingle();
+        container.Bind<QuickPlaySettingsScriptable>()
+            .FromScriptableObjectResource("ScriptableObjects/QuickPlay/QuickPlaySettings").AsSingle();
+        container.Bind<TeamDifficultyHelper>().AsSingle();
         WarpPipeZenjectInstaller.Install(container);
         Installer<ZenjectAdMobInstaller>.Install(container);
         container.Bind<IAdmobPlacementMapper>().To<DFPPlacementMapper>().AsSingle();
