@@ -115,73 +115,7 @@ namespace TMPro
         }
     }
 
-    public class TMP_Dropdown : Selectable
+    public class TMP_Dropdown : UnityEngine.UI.Dropdown
     {
-        [Serializable]
-        public class OptionData
-        {
-            [SerializeField]
-            private string m_Text;
-
-            public OptionData(string text)
-            {
-                m_Text = text;
-            }
-
-            public string text
-            {
-                get { return m_Text; }
-                set { m_Text = value; }
-            }
-        }
-
-        [Serializable]
-        public class DropdownEvent : UnityEvent<int>
-        {
-        }
-
-        [SerializeField]
-        private List<OptionData> m_Options = new List<OptionData>();
-
-        [SerializeField]
-        private int m_Value;
-
-        [SerializeField]
-        private DropdownEvent m_OnValueChanged = new DropdownEvent();
-
-        public List<OptionData> options
-        {
-            get { return m_Options; }
-            set { m_Options = value; }
-        }
-
-        public DropdownEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
-        }
-
-        public int value
-        {
-            get { return m_Value; }
-            set
-            {
-                int clamped = m_Options.Count == 0 ? 0 : Mathf.Clamp(value, 0, m_Options.Count - 1);
-                if (m_Value == clamped)
-                {
-                    return;
-                }
-                m_Value = clamped;
-                m_OnValueChanged.Invoke(m_Value);
-            }
-        }
-
-        public void AddOptions(List<string> options)
-        {
-            foreach (string option in options)
-            {
-                m_Options.Add(new OptionData(option));
-            }
-        }
     }
 }
