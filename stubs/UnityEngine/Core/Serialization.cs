@@ -139,7 +139,7 @@ namespace UnityEngine
                 {
                     return null;
                 }
-                if (requested == typeof(GameObject) || typeof(Component).IsAssignableFrom(requested))
+                if (requested == typeof(GameObject) || typeof(Component).IsAssignableFrom(requested) || (requested == typeof(Object) && root.TryGetProperty("$components", out _)))
                 {
                     JsonElement components;
                     if (root.TryGetProperty("$components", out components))
@@ -284,6 +284,7 @@ namespace UnityEngine
         {
             List<KeyValuePair<Component, JsonElement>> components = new List<KeyValuePair<Component, JsonElement>>();
             GameObject root = Build(data, name, components);
+            GameObject outer = DataFiles.PrefabRoot;
             DataFiles.PrefabRoot = root;
             try
             {
@@ -294,7 +295,7 @@ namespace UnityEngine
             }
             finally
             {
-                DataFiles.PrefabRoot = null;
+                DataFiles.PrefabRoot = outer;
             }
             foreach (KeyValuePair<Component, JsonElement> pair in components)
             {

@@ -38,6 +38,11 @@ namespace DALRARA.SwitchBlade
         {
         }
 
+        protected void InitializeAndEnable()
+        {
+            InitializedThenEnabled();
+        }
+
         protected virtual void OnEnable()
         {
             if (IsInitialized)

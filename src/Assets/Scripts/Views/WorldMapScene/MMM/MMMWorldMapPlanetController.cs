@@ -1,3 +1,4 @@
+using System.Collections;
 using DALRARA.SwitchBlade;
 using DALRARA.SwitchBlade.Util.Promise;
 using UnityEngine;
@@ -9,6 +10,9 @@ public class MMMWorldMapPlanetController : SwitchBladeInitializableBehaviour
 	[SwitchBladeInject]
 	private IWorldMapCameraHandleProvider cameraHandles;
 
+	[SwitchBladeInject]
+	private WorldMapSettingsScriptable settings;
+
 	[SerializeField]
 	private ZoneBackground zoneBackground;
 
@@ -19,8 +23,22 @@ public class MMMWorldMapPlanetController : SwitchBladeInitializableBehaviour
 	{
 		Initialize();
 		CurrentZone = zone;
-		OrbitTo(t);
-		return new Deferred().Resolve();
+		var transition = new Deferred();
+		StartCoroutine(TransitionIn(fromBeginning ? 1.0f - t : t, t, transition));
+		return transition;
+	}
+
+	private IEnumerator TransitionIn(float fromT, float toT, Deferred transition)
+	{
+		float seconds = settings.PlanetTransitionInSeconds;
+		for (float elapsed = 0.0f; elapsed < seconds; elapsed += Time.deltaTime)
+		{
+			float eased = settings.PlanetTransitionInEaseCurve != null ? settings.PlanetTransitionInEaseCurve.Evaluate(elapsed / seconds) : elapsed / seconds;
+			OrbitTo(Mathf.Lerp(fromT, toT, eased));
+			yield return null;
+		}
+		OrbitTo(toT);
+		transition.Resolve();
 	}
 
 	public void OrbitTo(float t)

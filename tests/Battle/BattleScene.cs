@@ -1,0 +1,108 @@
+using System.Linq;
+using System.Reflection;
+using DALRARA.SwitchBlade.CameraTools;
+using DALRARA.SwitchBlade.GameSystems.TileMatchingSystem;
+using DALRARA.SwitchBlade.Util;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Zenject;
+
+// The match scene's combat bindings as MMMMatchInstaller gives them, over the menu bootstrap and the board of BoardSceneTestInstaller.
+public class BattleSceneTestInstaller : MonoInstaller
+{
+    public IEncounterInstance Encounter;
+    public Camera CombatCamera;
+
+    public override void InstallBindings()
+    {
+        Container.Bind<AssetRetrievalServiceConfig>().FromInstance(new AssetRetrievalServiceConfig("LiveOps/LiveConfigs"));
+        Container.Bind<IAssetRetrievalService>().To<AssetRetrievalService>().AsSingle();
+        Container.Bind<IEncounterInstance>().FromInstance(Encounter);
+        Container.BindFactory<Transform, EncounterTeam, TeamType, Direction, TeamFacade, MMMCombatTeamInstaller.CustomCombatTeamFactory>()
+            .FromFactory<MMMCombatTeamInstaller.CombatTeamFactory>();
+        Container.Bind<EnvironmentManager>().FromNewComponentOnNewGameObject().AsSingle();
+        Container.Bind<CombatEnvironmentInstaller.CombatEnvironmentFactory>().AsSingle();
+        Container.Bind(typeof(MMMTileManager).Assembly.GetType("ITileQuery")).To(typeof(MMMTileManager)).FromResolve();
+        Container.Bind<CombatSystem>().FromFactory<CombatSystem.Factory>().AsSingle();
+        Container.Bind<RewardVideoModalDefeat.Factory>().AsSingle();
+        Container.Bind<CombatPlayerRoundSelectionUI.Factory>().AsSingle();
+        Container.Bind<QueueSegmentHelper>().AsSingle();
+        Container.Bind<BasicDamageTypes>().To<BasicDamageTypes>().AsSingle();
+        Container.Bind<TimeDilationManager>().FromNewComponentOnNewGameObject().AsSingle();
+        Container.Bind<CombatPauseGameService>().FromNewComponentOnNewGameObject().AsSingle();
+        Container.Bind<IPauseGameService>().To<CombatPauseGameService>().FromNewComponentOnNewGameObject().AsSingle();
+        MMMAnalyticsContextInstaller.Install(Container, "battle");
+        var director = new GameObject("CombatDirector (idle)");
+        director.SetActive(false);
+        var idleDirector = director.AddComponent<CombatDirector>();
+        Container.Bind<CombatDirector>().FromMethod(c => idleDirector);
+        Container.Bind<PoolingService>().FromNewComponentOnNewGameObject().AsSingle();
+        Container.Bind<ICombatColourIconMapper>().FromInstance(gameObject.AddComponent<CombatColourIconMapper>());
+        Container.Bind<MatchCameraProvider>().FromInstance(gameObject.AddComponent<MatchCameraProvider>());
+        Container.Bind<CharacterTurnControllerSettings>().FromInstance(new CharacterTurnControllerSettings());
+        Container.Bind<PausePanel>().FromComponentInNewPrefabResource("Prefabs/UI/PausePanel").AsSingle();
+        Container.Bind<BattleHUD>().FromComponentInNewPrefabResource("Prefabs/UI/BattleHUD").AsSingle();
+        Container.Bind<ICameraHandlerSource>()
+            .FromMethod(c => new CameraSource { CameraHandler = c.Container.InstantiateComponent<CameraHandler>(CombatCamera.gameObject) })
+            .AsSingle();
+        Container.Bind<ChaseCamera.Factory>().AsSingle();
+    }
+}
+
+public static class BattleScene
+{
+    public static DiContainer Bootstrap()
+    {
+        var container = MenuBoot.Bootstrap();
+        Installer<CharacterInstanceRecipeFactoryInstaller>.Install(container);
+        Installer<CombatCharacterInstanceRecipeFactoryInstaller>.Install(container);
+        Installer<WeaponInstanceRecipeFactoryInstaller>.Install(container);
+        return container;
+    }
+
+    public static GameObjectContext Build(DiContainer bootstrap, IEncounterInstance encounter)
+    {
+        var cameraObject = new GameObject("CombatCamera");
+        cameraObject.tag = "MainCamera";
+        var camera = cameraObject.AddComponent<Camera>();
+        camera.orthographic = true;
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+
+        var root = new GameObject("Battle");
+        var gridObject = new GameObject("Grid");
+        gridObject.transform.SetParent(root.transform, false);
+        var tileManager = gridObject.AddComponent<MMMTileManager>();
+        Set(tileManager, "tiles", new[] { "Red", "Green", "Purple", "Blue" }.Select(Tile).ToList());
+        Set(tileManager, "mayhemTile", Tile("Mayhem"));
+        var gridManager = gridObject.AddComponent<MMMGridManager>();
+        gridManager.spacing = 1;
+        gridManager.gridCamera = camera;
+        gridManager.defaultGridPattern = Resources.Load<GridCellPattern>("Board/DefaultGridPattern");
+        var dragHandler = gridObject.AddComponent<CellDragHandler>();
+        Set(gridManager, "cellDragHandler", dragHandler);
+
+        var context = root.AddComponent<GameObjectContext>();
+        root.AddComponent<BoardSceneTestInstaller>().TileManager = tileManager;
+        root.AddComponent<MMMGridInstaller>();
+        var battle = root.AddComponent<BattleSceneTestInstaller>();
+        battle.Encounter = encounter;
+        battle.CombatCamera = camera;
+        context.Construct(bootstrap);
+        return context;
+    }
+
+    static MMMTileData Tile(string colour)
+    {
+        return Resources.Load<MMMTileData>("Tiles/Data/" + colour + "Tile");
+    }
+
+    static void Set(object target, string field, object value)
+    {
+        var type = target.GetType();
+        while (type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null)
+        {
+            type = type.BaseType;
+        }
+        type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+    }
+}

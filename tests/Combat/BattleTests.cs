@@ -1,0 +1,23 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class BattleTests : EngineTest
+{
+    [Fact]
+    public void BattleFromAnEncounterBuildsBothTeamsThroughTheTeamFactory()
+    {
+        var bootstrap = BattleScene.Bootstrap();
+        IEncounterInstance encounter = bootstrap.Resolve<EncounterFactoryDefault>().Create();
+        var context = BattleScene.Build(bootstrap, encounter);
+        var combat = context.Container.Resolve<CombatSystem>();
+
+        Assert.Equal(encounter.LeftTeam.Characters.Count, combat.LeftTeamFacade.CombatTeam.GetAllCombatCharacters().Count());
+        Assert.Equal(encounter.RightTeam.Characters.Count, combat.RightTeamFacade.CombatTeam.GetAllCombatCharacters().Count());
+        Assert.Equal(TeamType.Player, combat.LeftTeamFacade.CombatTeam.TeamType);
+        Assert.Equal(TeamType.AI, combat.RightTeamFacade.CombatTeam.TeamType);
+        Assert.NotNull(combat.LeftTeamFacade.CombatTeam.CurrentCombatCharacter);
+        Assert.False(combat.LeftTeamFacade.CombatTeam.IsTeamDead() || combat.RightTeamFacade.CombatTeam.IsTeamDead());
+        Assert.True(combat.StartCombat().IsPending());
+    }
+}
