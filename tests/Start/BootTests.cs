@@ -73,6 +73,41 @@ public class BootTests : EngineTest
         Assert.False(SceneManager.GetSceneByName("SceneDebugConfiguration").IsValid());
     }
 
+    [Fact]
+    public void TheDebugConfigurationSceneLaunchesTheMenuAQuickplayBattleAndUnlocksTheWeapons()
+    {
+        Assert.Equal("SceneMenu", DebugConfigurationChoice(menu => menu.Launch()));
+        Assert.Equal("SceneMatchGame", DebugConfigurationChoice(menu => menu.LaunchIntoQuickplay()));
+
+        int before = 0;
+        int after = 0;
+        DiContainer bootstrap = null;
+        DebugConfigurationChoice(menu =>
+        {
+            bootstrap = System.Array.Find(Object.FindObjectsOfType<SceneContext>(), c => c.gameObject.scene.name == "SceneBootstrap").Container;
+            before = bootstrap.Resolve<Inventory>().GetAllWeapons().Count;
+            menu.UnlockAllWeapons();
+            after = bootstrap.Resolve<Inventory>().GetAllWeapons().Count;
+        });
+        int grantable = 0;
+        foreach (WeaponBaseScriptable weapon in bootstrap.Resolve<RenroRiaScriptableDatabase>().AllWeaponBaseList.Values)
+        {
+            grantable += weapon.RewardTag.Contains(WeaponRewardTag.PermanentWeapon) ? 0 : 1;
+        }
+        Assert.Equal(grantable, after - before);
+    }
+
+    private string DebugConfigurationChoice(System.Action<DebugConfigurationMenu> choose)
+    {
+        Engine.Reset(DataPath);
+        Program.Setup(DataPath);
+        Launch(new DebugLaunchConfig { RequestedMoreOptions = true });
+        Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<DebugConfigurationMenu>() != null, 900));
+        choose(Object.FindObjectOfType<DebugConfigurationMenu>());
+        Engine.RunUntil(() => SceneManager.GetActiveScene().name != "SceneStart", 900);
+        return SceneManager.GetActiveScene().name;
+    }
+
     private static void Launch(DebugLaunchConfig config)
     {
         new Zenject.ZenjectSceneLoader(new Zenject.DiContainer()).LoadSceneAsync("SceneStart", LoadSceneMode.Single,
