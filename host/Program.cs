@@ -46,7 +46,7 @@ public static class Program
         SceneRegistry.Register("SceneBootstrap", scene => Context("RenroRiaBootstrapInstaller").ScriptableObjectInstallers.Add(Resources.Load<ScriptableObjectInstaller>("Installers/TutorialInstaller")));
         SceneRegistry.Register("SceneDebugConfiguration", scene => Context(null).gameObject.AddComponent<DebugConfigurationMenu>());
         SceneRegistry.Register("SceneMenu", scene => Context("MMMMenuInstaller"));
-        SceneRegistry.Register("SceneWorldMap", scene => Context("MMMWorldMapSceneInstaller"));
+        SceneRegistry.Register("SceneWorldMap", scene => UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/WorldMap/SceneWorldMap")));
         SceneRegistry.Register("SceneMatchGame", scene => Context("MMMMatchInstaller"));
     }
 

@@ -116,4 +116,36 @@ public class BoardScriptingTests : BoardTest
         DragHandler.OnPointerClick(touch);
         Assert.Null(tapped);
     }
+
+    [Fact]
+    public void PointyFingerWalksItsCellsAndTheReverseMaskOpensOverItsCells()
+    {
+        GridManager.InitializeGrid(Pattern());
+        Context.Container.Bind<PointyFinger.Factory>().AsSingle();
+        Context.Container.Bind<ReverseMaskContainer.Factory>().AsSingle();
+        Vector3 start = GridManager.GetCellScreenLocation(new GridCoordinate(0, 0), CellScreenPositionLocation.Center);
+        Vector3 end = GridManager.GetCellScreenLocation(new GridCoordinate(3, 0), CellScreenPositionLocation.Center);
+        var finger = Scripted<GridPointyFingerConfig>(c =>
+        {
+            Set(c, "PointyFingerGridCoords", new System.Collections.Generic.List<GridCoordinate> { new GridCoordinate(0, 0), new GridCoordinate(3, 0) });
+            Set(c, "Loop", false);
+        });
+        PointyFinger hand = Object.FindObjectOfType<PointyFinger>();
+        Assert.Equal(start, hand.Hand.position);
+        Engine.RunFor(3f);
+        Assert.Equal(end, hand.Hand.position);
+        finger.gameObject.SetActive(false);
+        Engine.Step();
+        Assert.Null(Object.FindObjectOfType<PointyFinger>());
+
+        var mask = Scripted<ReverseMaskConfig>(c =>
+        {
+            Set(c, "bottomLeftGrid", new GridCoordinate(1, 1));
+            Set(c, "topRightGrid", new GridCoordinate(2, 3));
+            Context.Container.Inject(c);
+        });
+        Rect opened = Object.FindObjectOfType<ReverseMask>().ScreenRect;
+        Assert.Equal(GridManager.GetCellScreenLocation(new GridCoordinate(1, 1), CellScreenPositionLocation.BottomLeft).x, opened.xMin, 3);
+        Assert.Equal(GridManager.GetCellScreenLocation(new GridCoordinate(2, 3), CellScreenPositionLocation.TopRight).y, opened.yMax, 3);
+    }
 }

@@ -46,8 +46,6 @@ public static class WorldMapScene
 
     public static DiContainer Load(DiContainer boot)
     {
-        System.IO.File.WriteAllText("/tmp/mapscene/log.txt", "");
-        Application.logMessageReceived += (m, st, t) => System.IO.File.AppendAllText("/tmp/mapscene/log.txt", t + ": " + m + " " + st + "\n"); //DBG
         SceneRegistry.Register("SceneWorldMap", scene => Object.Instantiate(Resources.Load<GameObject>("Prefabs/WorldMap/SceneWorldMap")));
         new ZenjectSceneLoader(boot).LoadScene("SceneWorldMap", LoadSceneMode.Additive, null, LoadSceneRelationship.Child);
         Engine.Run(3);
