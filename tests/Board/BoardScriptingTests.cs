@@ -148,4 +148,26 @@ public class BoardScriptingTests : BoardTest
         Assert.Equal(GridManager.GetCellScreenLocation(new GridCoordinate(1, 1), CellScreenPositionLocation.BottomLeft).x, opened.xMin, 3);
         Assert.Equal(GridManager.GetCellScreenLocation(new GridCoordinate(2, 3), CellScreenPositionLocation.TopRight).y, opened.yMax, 3);
     }
+
+    [Fact]
+    public void RemovingAnOwnersTilesTakesOnlyThose()
+    {
+        GridManager.InitializeGrid(Pattern());
+        GameObject ownerObject = new GameObject("Owner");
+        ownerObject.SetActive(false);
+        CharacterController owner = ownerObject.AddComponent<CharacterController>();
+        TileManager.ForceNextTile(new MMMTileCreationMeta { TileData = Data("Mayhem"), Owner = owner });
+        var byId = Scripted<RemoveTilesByID>();
+        Set(byId, "tileID", Data("Blue").TileID);
+        byId.DispatchEvent();
+        Engine.Step();
+        Assert.True(Settle());
+        System.Func<int> owned = () => Grid.Grid.GameBoard.Cast<Cell>().Count(c => c.HasTile() && ((MMMTile)c.CellTile).characterOwner == owner);
+        Assert.Equal(1, owned());
+
+        GridManager.RemoveAllTilesOfCharacter(owner);
+        Assert.True(Settle());
+        Assert.Equal(0, owned());
+        AssertFullAndWithoutRuns();
+    }
 }
