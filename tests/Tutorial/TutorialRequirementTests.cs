@@ -1,0 +1,82 @@
+using UnityEngine;
+using Xunit;
+
+public class TutorialRequirementTests : EngineTest
+{
+    [Fact]
+    public void CompleteNodeRequirementIsMetByTheNodeAndSatisfyingCompletesTheWayThere()
+    {
+        var container = Boot();
+        var galaxy = container.Resolve<MMMGalaxyMapDatabase>().GetGalaxyForId("MainStory");
+        var descriptor = ScriptableObject.CreateInstance<TutorialRequirementCompleteWorldMapNodeDescriptor>();
+        descriptor.Galaxy = galaxy;
+        descriptor.Zone = galaxy.Zones[0];
+        descriptor.Node = galaxy.Zones[0].Nodes[1];
+
+        var requirement = (TutorialRequirementCompleteWorldMapNode)container.Resolve<TutorialRequirementFactory>().Create(descriptor);
+        Assert.Equal("zone01_node02", requirement.NodeId);
+        Assert.NotNull(requirement.GetBeg<TutorialBegCompleteWorldMapEncounter>());
+        requirement.UpdateSatisfaction();
+        Assert.False(requirement.IsSatisfied.Current);
+
+        requirement.ForceSatisfy();
+        var progress = container.Resolve<GalaxyProgressManager>().GetOrCreateGalaxyProgress("MainStory");
+        Assert.Equal(WorldMapNodeState.Complete, progress.GetExistingNodeSave("zone01", "zone01_node01").State);
+        Assert.Equal(WorldMapNodeState.Complete, progress.GetExistingNodeSave("zone01", "zone01_node02").State);
+        Assert.Null(progress.GetExistingNodeSave("zone01", "zone01_node03"));
+        requirement.UpdateSatisfaction();
+        Assert.True(requirement.IsSatisfied.Current);
+    }
+
+    [Fact]
+    public void CrystalTeamAndZoneRequirementsFollowTheGameStateAndSatisfyingMakesItSo()
+    {
+        var container = Boot();
+        var factory = container.Resolve<TutorialRequirementFactory>();
+        var inventory = container.Resolve<Inventory>();
+
+        var crystal = ScriptableObject.CreateInstance<TutorialRequirementOpenCrystalDescriptor>();
+        crystal.CrystalBase = Resources.Load<CrystalBaseScriptable>("ScriptableObjects/Inventory/Crystals/crystal_common");
+        inventory.AddCrystal(null, crystal.CrystalBase, true);
+        var open = factory.Create(crystal);
+        open.UpdateSatisfaction();
+        Assert.False(open.IsSatisfied.Current);
+        open.ForceSatisfy();
+        open.UpdateSatisfaction();
+        Assert.True(open.IsSatisfied.Current);
+        Assert.Empty(inventory.GetAllCrystals());
+
+        var team = ScriptableObject.CreateInstance<TutorialRequirementEquipNumCharactersDescriptor>();
+        team.NumCharactersToEquip = 2;
+        inventory.EquipCharacter(1, null);
+        var equip = factory.Create(team);
+        equip.UpdateSatisfaction();
+        Assert.False(equip.IsSatisfied.Current);
+        equip.ForceSatisfy();
+        equip.UpdateSatisfaction();
+        Assert.True(equip.IsSatisfied.Current);
+        Assert.Equal(2, inventory.GetNumEquippedCharacters());
+
+        var galaxy = container.Resolve<MMMGalaxyMapDatabase>().GetGalaxyForId("MainStory");
+        var zone = ScriptableObject.CreateInstance<TutorialRequirementUnlockWorldMapZoneDescriptor>();
+        zone.Galaxy = galaxy;
+        zone.Zone = galaxy.Zones[1];
+        var unlock = factory.Create(zone);
+        unlock.UpdateSatisfaction();
+        Assert.False(unlock.IsSatisfied.Current);
+        unlock.ForceSatisfy();
+        unlock.UpdateSatisfaction();
+        Assert.True(unlock.IsSatisfied.Current);
+    }
+
+    private static Zenject.DiContainer Boot()
+    {
+        var container = EncounterTests.Boot();
+        container.Bind<MMMNavigablePanelDatabase>().AsSingle();
+        container.Bind<MMMGalaxyMapDatabase>().AsSingle();
+        container.Bind<GalaxyProgressManager>().AsSingle();
+        container.Bind<NodeRewardGenerator>().AsSingle();
+        container.Bind<TutorialRequirementFactory>().AsSingle();
+        return container;
+    }
+}
