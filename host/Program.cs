@@ -26,7 +26,7 @@ public static class Program
         {
             SceneManager.LoadScene("SceneStart");
         }
-        bool started = Engine.RunUntil(() => SceneManager.GetActiveScene().IsValid() && SceneManager.GetActiveScene().name != "SceneStart", MaxFrames);
+        bool started = Engine.RunUntil(() => SceneManager.GetActiveScene().IsValid() && SceneManager.GetActiveScene().name != "SceneStart" && SceneManager.GetActiveScene().name != "SceneDebugLaunch", MaxFrames);
         Console.WriteLine(started
             ? "Started: the first game scene is " + SceneManager.GetActiveScene().name
             : "The start stopped before the first game scene; the active scene is " + SceneManager.GetActiveScene().name);
