@@ -21,6 +21,9 @@ public class BattleSceneTestInstaller : MonoInstaller
         Container.BindFactory<Transform, EncounterTeam, TeamType, Direction, TeamFacade, MMMCombatTeamInstaller.CustomCombatTeamFactory>()
             .FromFactory<MMMCombatTeamInstaller.CombatTeamFactory>();
         Container.Bind<EnvironmentManager>().FromNewComponentOnNewGameObject().AsSingle();
+        var frameFactory = typeof(MMMMatchInstaller).GetNestedType("CustomAspectCorrectedFrameFactory", BindingFlags.NonPublic);
+        Container.BindFactory<RectTransform, RectTransform, AspectCorrectedFrameFactory>()
+            .FromMethod((c, frame) => ((IFactory<RectTransform, RectTransform>)c.Instantiate(frameFactory)).Create(frame));
         Container.Bind<CombatEnvironmentInstaller.CombatEnvironmentFactory>().AsSingle();
         Container.Bind(typeof(MMMTileManager).Assembly.GetType("ITileQuery")).To(typeof(MMMTileManager)).FromResolve();
         Container.Bind<CombatSystem>().FromFactory<CombatSystem.Factory>().AsSingle();
@@ -84,6 +87,7 @@ public static class BattleScene
         var context = root.AddComponent<GameObjectContext>();
         root.AddComponent<BoardSceneTestInstaller>().TileManager = tileManager;
         root.AddComponent<MMMGridInstaller>();
+        root.AddComponent<MatchSelectionUIInstaller>();
         var battle = root.AddComponent<BattleSceneTestInstaller>();
         battle.Encounter = encounter;
         battle.CombatCamera = camera;

@@ -20,4 +20,24 @@ public class BattleTests : EngineTest
         Assert.False(combat.LeftTeamFacade.CombatTeam.IsTeamDead() || combat.RightTeamFacade.CombatTeam.IsTeamDead());
         Assert.True(combat.StartCombat().IsPending());
     }
+
+    [Fact]
+    public void AnIdlePlayerLosesTheBattleToTheAITurnsAttacks()
+    {
+        var bootstrap = BattleScene.Bootstrap();
+        IEncounterInstance encounter = bootstrap.Resolve<EncounterFactoryQuickPlay>().Create(new QuickPlayEncounterConfig { Difficulty = 1f, MaxOpponents = 1 });
+        var context = BattleScene.Build(bootstrap, encounter);
+        var combat = context.Container.Resolve<CombatSystem>();
+        context.Container.Resolve<IGridAction>().InitializeGrid(null);
+        Engine.Step();
+
+        var outcome = combat.StartCombat();
+        Engine.RunUntil(() => !outcome.IsPending(), 18000);
+
+        Assert.True(outcome.IsResolved());
+        Assert.Equal(EncounterOutcome.loss, outcome.Result);
+        Assert.True(combat.LeftTeamFacade.CombatTeam.IsTeamDead());
+        Assert.False(combat.RightTeamFacade.CombatTeam.IsTeamDead());
+        Assert.True(combat.CombatTurnManager.ObservableRoundNumber.Current > 1);
+    }
 }

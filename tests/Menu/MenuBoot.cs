@@ -75,9 +75,21 @@ public static class MenuBoot
         tutorial.InstallBindings();
         LoadingPanel loadingPanel = new GameObject("LoadingPanel").AddComponent<LoadingPanel>();
         loadingPanel.PanelAnimator = loadingPanel.gameObject.AddComponent<Animator>();
+        loadingPanel.PanelAnimator.runtimeAnimatorController = SequencePanelRules();
         container.Bind<LoadingPanel>().FromInstance(loadingPanel);
         container.Bind<ILoadingScreen>().To<LoadingPanel>().FromResolve();
         return container;
+    }
+
+    public static RuntimeAnimatorController SequencePanelRules()
+    {
+        RuntimeAnimatorController rules = new RuntimeAnimatorController();
+        rules.AddState("SequencePanelInactive");
+        rules.AddState("SequencePanelActive");
+        rules.SetDefaultState(0, "SequencePanelInactive");
+        rules.AddTransition(null, "Active", true, "SequencePanelActive");
+        rules.AddTransition(null, "Active", false, "SequencePanelInactive");
+        return rules;
     }
 
     public static GameObjectContext Menu(DiContainer bootstrap)
@@ -90,5 +102,26 @@ public static class MenuBoot
         var context = root.AddComponent<GameObjectContext>();
         context.Construct(bootstrap);
         return context;
+    }
+}
+
+// Menu tests run with the menu panels' animator rules on the shared controller (navigable panels and the depth panels' default states).
+public abstract class MenuTest : EngineTest
+{
+    protected MenuTest()
+    {
+        RuntimeAnimatorController rules = RuntimeAnimatorController.Shared;
+        rules.Clear();
+        rules.AddTransition("NavigablePanelInActive", "Active", true, "NavigablePanelActive");
+        rules.AddTransition("NavigablePanelActive", "Active", false, "NavigablePanelInActive");
+        rules.AddTransition("", "Active", true, "InfoPanelActive");
+        rules.AddTransition("InfoPanelInactive", "Active", true, "InfoPanelActive");
+        rules.AddTransition("InfoPanelActive", "Active", false, "InfoPanelInactive");
+    }
+
+    public override void Dispose()
+    {
+        RuntimeAnimatorController.Shared.Clear();
+        base.Dispose();
     }
 }

@@ -1,0 +1,144 @@
+using System.Collections.Generic;
+using System.Linq;
+using DALRARA.SwitchBlade.Util.Lenses;
+using UnityEngine;
+using Xunit;
+using Zenject;
+
+public class InventoryUITests : MenuTest
+{
+    private static DiContainer MenuContainer()
+    {
+        return MenuBoot.Menu(MenuBoot.Bootstrap()).Container;
+    }
+
+    [Fact]
+    public void TeamSlotEquipsIntoTheLoadoutAndWeaponSlotsFollowTheInventory()
+    {
+        var container = MenuContainer();
+        var inventory = container.Resolve<Inventory>();
+        var database = container.Resolve<RenroRiaScriptableDatabase>();
+        var ui = container.Resolve<InventoryUI>();
+        string legend = inventory.AddCharacter(null, database.GetCharacterBase("hero_legend"), 3, 4);
+        string sword = inventory.AddWeapon(null, database.GetWeaponBase("red_sword"), 1, 2, true, false);
+
+        var loadout = ui.GetCharacterLoadOut();
+        Assert.Same(loadout, ui.GetCharacterLoadOut());
+        Assert.Same(loadout[1], loadout[0].NextSlot);
+        Assert.Same(loadout[loadout.Count - 1], loadout[0].PreviousSlot);
+        int changes = 0;
+        loadout[2].SlotChanged += () => changes++;
+        var characters = ui.GetAllCharacters();
+        var legendLens = characters.First((c) => c.Data.InstanceID == legend);
+        loadout[2].SetElement(legendLens);
+        Assert.Equal(1, changes);
+        Assert.Equal(legend, inventory.GetCharacterLoadOut()[2].SlottedItem);
+        Assert.Equal(legend, loadout[2].Element.Data.InstanceID);
+        Assert.Same(loadout[2], ui.GetWrappedSlottedItem(legend));
+        Assert.True(legendLens.Data.InUse);
+
+        var blue = characters.First((c) => c.Data.InstanceID == inventory.GetAllCharacters()[0].ItemInformation.InstanceID);
+        var weaponSlot = (UIWeaponSlot)((SelectableCharacterWrapper)blue.Data).GetWeaponLoadOut()[1];
+        Assert.Equal(WeaponType.weapon, weaponSlot.WeaponType);
+        Assert.True(ui.GetWrappedItem(sword).Data.ValidateSubCategory(weaponSlot));
+        weaponSlot.SetElement(ui.GetWrappedItem(sword));
+        Assert.True(inventory.IsWeaponEquipped(sword));
+        var slotted = (UIWeaponSlot)ui.GetWrappedSlottedItem(sword);
+        Assert.Equal(sword, slotted.Element.Data.InstanceID);
+        slotted.SetElement(null);
+        Assert.False(inventory.IsWeaponEquipped(sword));
+        Assert.Null(ui.GetWrappedSlottedItem(sword));
+        Assert.Null(ui.GetWrappedItem("missing"));
+
+        foreach (var lens in characters)
+        {
+            lens.Finish();
+        }
+    }
+
+    [Fact]
+    public void SortMetricsOrderTheWrappedItems()
+    {
+        var container = MenuContainer();
+        var inventory = container.Resolve<Inventory>();
+        var database = container.Resolve<RenroRiaScriptableDatabase>();
+        var ui = container.Resolve<InventoryUI>();
+        string legend = inventory.AddCharacter(null, database.GetCharacterBase("hero_legend"), 2, 5);
+        string first = inventory.GetAllCharacters()[0].ItemInformation.InstanceID;
+        inventory.LevelCharacter(null, first, 7);
+        inventory.FlagCharacterAsOld(first);
+        var slot = ui.GetCharacterLoadOut()[0];
+
+        List<string> Order<T>() where T : ISelectionSortingMetric
+        {
+            return container.Resolve<T>().GetSortedElements(ui.GetAllCharacters(), slot).Select((e) => e.Data.InstanceID).ToList();
+        }
+
+        Assert.Equal(legend, Order<SelectionSortingByStarRating>()[0]);
+        Assert.Equal(first, Order<SelectionSortingByLevel>()[0]);
+        Assert.NotEqual(first, Order<SelectionSortingByNew>()[0]);
+        Assert.NotEqual(legend, Order<SelectionSortingByEquipped>()[0]);
+    }
+
+    [Fact]
+    public void BreadcrumbsCountNewItemsLessTheOverrides()
+    {
+        var container = MenuContainer();
+        var inventory = container.Resolve<Inventory>();
+        var database = container.Resolve<RenroRiaScriptableDatabase>();
+        var ui = container.Resolve<InventoryUI>();
+        var breadcrumbs = container.Resolve<BreadcrumbManager>();
+        int startCharacters = breadcrumbs.GetObservable(BreadcrumbType.CHARACTER).Current;
+        string crystal = inventory.AddCrystal(null, database.GetCrystalBase("crystal_common"), false);
+        inventory.AddWeapon(null, database.GetWeaponBase("red_sword"), 1, 1, true, false);
+        breadcrumbs.UpdateTotals();
+        Assert.Equal(1, breadcrumbs.GetObservable(BreadcrumbType.CRYSTAL).Current);
+        Assert.Equal(1, breadcrumbs.GetObservable(BreadcrumbType.WEAPON).Current);
+
+        var crystalLens = ui.GetWrappedItem(crystal);
+        Lens hold = breadcrumbs.RequestOverrideLens(crystalLens.Data);
+        Assert.Equal(0, breadcrumbs.GetObservable(BreadcrumbType.CRYSTAL).Current);
+        hold.Finish();
+        Assert.Equal(1, breadcrumbs.GetObservable(BreadcrumbType.CRYSTAL).Current);
+
+        crystalLens.Data.FlagAsOld();
+        foreach (var lens in ui.GetAllCharacters())
+        {
+            lens.Data.FlagAsOld();
+        }
+        breadcrumbs.UpdateTotals();
+        Assert.Equal(0, breadcrumbs.GetObservable(BreadcrumbType.CRYSTAL).Current);
+        Assert.True(startCharacters > 0);
+        Assert.Equal(0, breadcrumbs.GetObservable(BreadcrumbType.CHARACTER).Current);
+    }
+
+    [Fact]
+    public void CrystalSlotStartsTheTimerAndOpeningRunsTheCrystalSequence()
+    {
+        var container = MenuContainer();
+        var inventory = container.Resolve<Inventory>();
+        var database = container.Resolve<RenroRiaScriptableDatabase>();
+        var time = container.Resolve<ITimeService>();
+        var ui = container.Resolve<InventoryUI>();
+        string crystal = inventory.AddCrystal(null, database.GetCrystalBase("crystal_common"), false);
+        var slot = ui.GetCrystalLoadOut();
+        Assert.Null(slot.Element);
+        int changes = 0;
+        slot.SlotChanged += () => changes++;
+        slot.SetElement(ui.GetWrappedItem(crystal));
+        Assert.Equal(1, changes);
+        var wrapper = (SelectableCrystalWrapper)slot.Element.Data;
+        Assert.True(inventory.StartCrystalUnlock(crystal, time.CurrentUTCDateTime));
+        Assert.InRange(wrapper.GetRemainingTime(), 3500f, 3600f);
+        Assert.Same(slot, ui.GetWrappedSlottedItem(crystal));
+
+        int coins = inventory.GetCurrency(CurrencyType.BasicCurrency);
+        int characters = inventory.GetAllCharacters().Count;
+        wrapper.OpenCrystal(null);
+        Assert.Null(inventory.GetCrystal(crystal));
+        Assert.Equal(coins + 50, inventory.GetCurrency(CurrencyType.BasicCurrency));
+        Assert.Equal(characters + 1, inventory.GetAllCharacters().Count);
+        Engine.Step();
+        Assert.NotNull(Object.FindObjectOfType<UnlockPanel>());
+    }
+}

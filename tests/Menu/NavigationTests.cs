@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class NavigationTests : MenuTest
+{
+    [Fact]
+    public void PanelsFollowTheDataTheTrayChangesPanelAndAPendingFocusOpensItsPanel()
+    {
+        var errors = new List<string>();
+        Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception || t == LogType.Error) errors.Add(m + st); };
+        var bootstrap = MenuBoot.Bootstrap();
+        var panels = bootstrap.Resolve<List<NavigablePanelScriptable>>();
+        Assert.Equal(new[] { "Home", "Play", "Team", "Shop", "Options" }, panels.Select((p) => p.name));
+        bootstrap.Resolve<PendingMenuManager>().SetFocus(panels[2]);
+
+        var menu = MenuBoot.Menu(bootstrap);
+        var controller = menu.Container.Resolve<PanelNavigationController>();
+        Assert.True(Engine.RunUntil(() => controller.NavOverlay != null && !controller.NonInteractive, 300));
+
+        Assert.True(errors.Count == 0, string.Join("\n", errors));
+        Assert.Same(controller.GetPanel(panels[2]), controller.CurrentPanel);
+        var built = controller.GetComponentsInChildren<INavigablePanel>(true).Select((p) => ((Component)p).transform)
+            .OrderBy((t) => t.GetSiblingIndex()).ToList();
+        Assert.Equal(panels.Select((p) => ((Component)controller.GetPanel(p)).transform), built);
+
+        var homeButton = controller.NavOverlay.GetTrayButtonTransform(panels[0]).GetComponent<NavigationTrayButton>();
+        homeButton.Button.onClick.Invoke();
+        Assert.Same(controller.GetPanel(panels[0]), controller.CurrentPanel);
+        Assert.True(controller.NonInteractive);
+        Assert.True(Engine.RunUntil(() => !controller.NonInteractive, 300));
+    }
+}
