@@ -25,6 +25,9 @@ public class MMMWorldMapScrollingController : SwitchBladeInitializableBehaviour
     NodeSelectedSignal signalNodeSelected;
 
     [SwitchBladeInject]
+    ZoneTransitionInFinishedSignal signalZoneTransitionFinished;
+
+    [SwitchBladeInject]
     ProgressionMapPanel uiPanel;
 
     [SwitchBladeInject]
@@ -45,11 +48,13 @@ public class MMMWorldMapScrollingController : SwitchBladeInitializableBehaviour
     protected override void InitializedThenEnabled()
     {
         signalNodeSelected += OnNodeSelected;
+        OnTransitionIntoZoneFinished += signalZoneTransitionFinished.Fire;
     }
 
     void OnDisable()
     {
         signalNodeSelected -= OnNodeSelected;
+        OnTransitionIntoZoneFinished -= signalZoneTransitionFinished.Fire;
     }
 
     #endregion
