@@ -37,7 +37,7 @@ public static class Program
     {
         Application.persistentDataPath = saveFolder;
         ServeLiveOps();
-        SequencePanelAnimations();
+        MenuPanelAnimations();
 
         SceneRegistry.Register("SceneDebugLaunch", BuildDebugLaunch);
         SceneRegistry.Register("SceneStart", BuildStart);
@@ -45,7 +45,7 @@ public static class Program
         SceneRegistry.Register("SceneDDNASegments", scene => Context("MMMDDNASegmentsInstaller"));
         SceneRegistry.Register("SceneBootstrap", scene => Context("RenroRiaBootstrapInstaller").ScriptableObjectInstallers.Add(Resources.Load<ScriptableObjectInstaller>("Installers/TutorialInstaller")));
         SceneRegistry.Register("SceneDebugConfiguration", scene => Context(null).gameObject.AddComponent<DebugConfigurationMenu>());
-        SceneRegistry.Register("SceneMenu", scene => Context("MMMMenuInstaller"));
+        SceneRegistry.Register("SceneMenu", BuildMenu);
         SceneRegistry.Register("SceneWorldMap", scene => UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/WorldMap/SceneWorldMap")));
         SceneRegistry.Register("SceneMatchGame", scene => Context("MMMMatchInstaller"));
     }
@@ -56,12 +56,21 @@ public static class Program
         context.autoRun = false;
         LoadingPanel loadingPanel = new GameObject("LoadingPanel").AddComponent<LoadingPanel>();
         loadingPanel.PanelAnimator = loadingPanel.gameObject.AddComponent<Animator>();
+        loadingPanel.PanelAnimator.runtimeAnimatorController = SequencePanelAnimations();
         MMMStartSceneInstaller installer = context.gameObject.AddComponent<MMMStartSceneInstaller>();
         Serialized(installer, "loadingPanel", loadingPanel);
         context.Installers.Add(installer);
         SceneStart start = new GameObject("SceneStart").AddComponent<SceneStart>();
         start.loadingPanel = loadingPanel;
         start.sceneContext = context;
+    }
+
+    private static void BuildMenu(Scene scene)
+    {
+        SceneContext context = Context("MMMMenuInstaller");
+        GameObject navigation = new GameObject("PanelNavigationController");
+        navigation.transform.SetParent(context.transform, false);
+        context.GetComponent<MMMMenuInstaller>().PanelNavigationController = navigation.AddComponent<PanelNavigationController>();
     }
 
     private static void BuildDebugLaunch(Scene scene)
@@ -105,15 +114,26 @@ public static class Program
         WWW.MapFolder("https://mmm-cdn-stg.studio.example/", Path.Combine(Application.streamingAssetsPath, "LiveOpsCDN"));
     }
 
-    private static void SequencePanelAnimations()
+    public static RuntimeAnimatorController SequencePanelAnimations()
+    {
+        RuntimeAnimatorController panel = new RuntimeAnimatorController();
+        panel.AddState("SequencePanelInactive");
+        panel.AddState("SequencePanelActive");
+        panel.SetDefaultState(0, "SequencePanelInactive");
+        panel.AddTransition(null, "Active", true, "SequencePanelActive");
+        panel.AddTransition(null, "Active", false, "SequencePanelInactive");
+        return panel;
+    }
+
+    private static void MenuPanelAnimations()
     {
         RuntimeAnimatorController panels = RuntimeAnimatorController.Shared;
         panels.Clear();
-        panels.AddState("SequencePanelInactive");
-        panels.AddState("SequencePanelActive");
-        panels.SetDefaultState(0, "SequencePanelInactive");
-        panels.AddTransition(null, "Active", true, "SequencePanelActive");
-        panels.AddTransition(null, "Active", false, "SequencePanelInactive");
+        panels.AddTransition("NavigablePanelInActive", "Active", true, "NavigablePanelActive");
+        panels.AddTransition("NavigablePanelActive", "Active", false, "NavigablePanelInActive");
+        panels.AddTransition("", "Active", true, "InfoPanelActive");
+        panels.AddTransition("InfoPanelInactive", "Active", true, "InfoPanelActive");
+        panels.AddTransition("InfoPanelActive", "Active", false, "InfoPanelInactive");
     }
 }
 

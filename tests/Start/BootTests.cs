@@ -130,6 +130,7 @@ public class BootTests : EngineTest
     {
         LoadingPanel panel = new GameObject("Loading").AddComponent<LoadingPanel>();
         panel.PanelAnimator = panel.gameObject.AddComponent<Animator>();
+        panel.PanelAnimator.runtimeAnimatorController = Program.SequencePanelAnimations();
         ILens first = panel.CreateLens();
         ILens second = panel.CreateLens();
         Engine.Run(3);
