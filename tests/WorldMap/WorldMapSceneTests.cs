@@ -1,6 +1,9 @@
 using DALRARA.SwitchBlade.CameraTools;
 using DALRARA.SwitchBlade.Util.Promise;
+using DALRARA.SwitchBlade.WarpPipe;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 using Zenject;
 
@@ -82,5 +85,167 @@ public class WorldMapSceneTests : EngineTest
         Assert.Equal(NodeDeselectionReason.SelectedNewNode, reason);
         Assert.False(views[0].GetComponentInChildren<FocusCameraHandle>(true).gameObject.activeSelf);
         Assert.Same(views[1], selector.SelectedNode);
+    }
+
+    private static GalaxyProgress Saved()
+    {
+        return WorldMapScene.Boot().Resolve<GalaxyProgressManager>().GetExistingGalaxyProgress("MainStory");
+    }
+
+    [Fact]
+    public void PendingWinsAreAppliedAsQueuedZoneChangeAndNodeCompleteActionsAndTheSaveWaitsForTheQueue()
+    {
+        DiContainer boot = WorldMapScene.Boot();
+        boot.Resolve<GalaxyProgressManager>().GetOrCreateGalaxyProgress("MainStory").PushEncounterResult(new WorldMapEncounterResult("zone01", "zone01_node01", EncounterOutcome.win));
+        DiContainer scene = WorldMapScene.Load(boot);
+        var queue = scene.Resolve<MMMWorldMapActionQueue>();
+        MMMMapZone zone = scene.Resolve<MMMWorldMapInitializer>().GetZone("zone01");
+
+        Assert.True(queue.HasPending || queue.IsExecuting);
+        Assert.NotEqual(WorldMapNodeState.Complete, zone.Nodes[0].State);
+        Engine.RunUntil(() => zone.Nodes[0].State == WorldMapNodeState.Complete, 300);
+        Assert.True(queue.HasPending || queue.IsExecuting);
+        Assert.Null(Saved().GetExistingNodeSave("zone01", "zone01_node01"));
+
+        Engine.RunFor(2f);
+        Assert.False(queue.HasPending || queue.IsExecuting);
+        Assert.Equal(WorldMapNodeState.UnlockedUnvisited, zone.Nodes[1].State);
+        Assert.Equal(WorldMapNodeState.Complete, Saved().GetExistingNodeSave("zone01", "zone01_node01").State);
+        Assert.Null(Saved().PopEncounterResult());
+    }
+
+    [Fact]
+    public void EnteringTheNextZoneUnlocksItsFirstNodeAndDraggingPastTheEdgeFillsTheIndicatorAndMovesBack()
+    {
+        DiContainer boot = WorldMapScene.Boot();
+        GalaxyProgress progress = boot.Resolve<GalaxyProgressManager>().GetOrCreateGalaxyProgress("MainStory");
+        foreach (string nodeId in new[] { "zone01_node01", "zone01_node02", "zone01_node03" })
+        {
+            progress.CreateNodeSave("zone01", nodeId).State = WorldMapNodeState.Complete;
+        }
+        progress.SetNodeToFocusOn("zone02", null);
+        DiContainer scene = WorldMapScene.Load(boot);
+        Engine.RunFor(2f);
+        var map = scene.Resolve<MMMWorldMapInitializer>();
+        var scroll = scene.Resolve<MMMWorldMapScrollingController>();
+        Transform previous = scene.Resolve<ProgressionMapPanel>().ZoneIndicators.transform.Find("Previous");
+        Image midArrow = previous.Find("Arrow2/Fill").GetComponent<Image>();
+        MMMMapZone entered = null;
+        scroll.OnTransitionIntoZoneFinished += (zone) => entered = zone;
+
+        Assert.Equal(WorldMapNodeState.UnlockedUnvisited, map.GetZone("zone02").Nodes[0].State);
+        Assert.Equal(WorldMapNodeState.Locked, map.GetZone("zone02").Nodes[1].State);
+        Assert.Equal(WorldMapNodeState.UnlockedUnvisited, Saved().GetExistingNodeSave("zone02", "zone02_node01").State);
+
+        scroll.StartDrag();
+        scroll.TouchDrag(-0.2f);
+        Engine.Step();
+        float nearFill = midArrow.color.g - midArrow.color.r;
+        Assert.True(nearFill > 0f && nearFill < 1f);
+        Assert.Equal(Color.white, previous.Find("Arrow3/Fill").GetComponent<Image>().color);
+        for (int i = 0; i < 30 && entered == null; i++)
+        {
+            scroll.TouchDrag(-0.2f);
+            Engine.Step();
+            if (i == 2)
+            {
+                Assert.True(midArrow.color.g - midArrow.color.r > nearFill);
+            }
+        }
+        scroll.EndDrag();
+        Engine.RunUntil(() => entered != null, 300);
+
+        Assert.Same(map.GetZone("zone01"), entered);
+    }
+
+    [Fact]
+    public void SelectingANodeOpensThePanelWithItsEnemiesAndRewardsAndTheBattleButtonLoadsItsEncounter()
+    {
+        DiContainer boot = WorldMapScene.Boot();
+        DiContainer scene = WorldMapScene.Load(boot);
+        Engine.RunFor(2f);
+        var panel = scene.Resolve<ProgressionMapPanel>();
+        MMMMapZone zone = scene.Resolve<MMMWorldMapInitializer>().GetZone("zone01");
+        var node = (MMMMapNodeEncounter)zone.Nodes[0];
+        var recipes = boot.Resolve<CombatCharacterInstanceRecipe.FactoryFromCombatTemplate>();
+        MMMNodeViewEncounter view = scene.Resolve<ProgressionMapArea>().NodeLayout.GetComponentInChildren<MMMNodeViewEncounter>();
+
+        view.TrySelecting();
+        Engine.Step();
+        int enemyLevel = recipes.Create(node.EncounterData.DifficultyLevel, node.EncounterData.EnemyInstances[0]).CharacterRecipe.Progress.Level.Current;
+        Assert.Equal(enemyLevel.ToString(), panel.LevelText.text);
+        ProgressionMapPanelRewardComp[] rewards = panel.transform.Find("Rewards").GetComponentsInChildren<ProgressionMapPanelRewardComp>();
+        Assert.Equal(node.RewardInformation.fixedReward.CurrencyRewards.Count, rewards.Length);
+
+        string battle = boot.Resolve<RenroRiaSceneDatabase>().Battle.Scene.RuntimePath;
+        SceneRegistry.Register(battle, s => new GameObject("Battle"));
+        panel.ToBattle();
+        Engine.Run(5);
+        var source = (WorldMapEncounterSource)boot.Resolve<PendingEncounterManager>().PendingEncounter.EncounterSource;
+        Assert.Equal(("zone01", "zone01_node01"), (source.ZoneId, source.NodeId));
+        Assert.Equal(battle, SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void DebugMenusUnlockLockAndCompleteTheZoneAndCompleteOneNodeWithItsRewards()
+    {
+        DiContainer boot = WorldMapScene.Boot();
+        WarpPipeZenjectInstaller.Install(boot);
+        DiContainer scene = WorldMapScene.Load(boot);
+        Engine.RunFor(2f);
+        var panel = scene.Resolve<ProgressionMapPanel>();
+        Transform zoneMenu = panel.transform.Find("DebugZone").GetChild(0);
+        Transform nodeMenu = panel.transform.Find("DebugNode").GetChild(0);
+        MMMMapZone zone = scene.Resolve<MMMWorldMapInitializer>().GetZone("zone01");
+        var inventory = boot.Resolve<Inventory>();
+
+        zoneMenu.Find("DropDown/Unlock").GetComponent<Button>().onClick.Invoke();
+        Assert.All(zone.Nodes, (node) => Assert.Equal(WorldMapNodeState.UnlockedUnvisited, node.State));
+        zoneMenu.Find("DropDown/Lock").GetComponent<Button>().onClick.Invoke();
+        Assert.All(zone.Nodes, (node) => Assert.Equal(WorldMapNodeState.Locked, node.State));
+
+        zone.Nodes[0].BaseNode.Unlock();
+        scene.Resolve<ProgressionMapArea>().NodeLayout.GetComponentInChildren<MMMNodeViewEncounter>().TrySelecting();
+        int coins = inventory.GetCurrency(CurrencyType.BasicCurrency);
+        nodeMenu.Find("Complete").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(WorldMapNodeState.Complete, zone.Nodes[0].State);
+        Assert.True(inventory.GetCurrency(CurrencyType.BasicCurrency) > coins);
+        Assert.Null(scene.Resolve<ISelectedNodeProvider>().SelectedNode);
+
+        zoneMenu.Find("DropDown/Complete").GetComponent<Button>().onClick.Invoke();
+        Assert.All(zone.Nodes, (node) => Assert.Equal(WorldMapNodeState.Complete, node.State));
+        Assert.Equal(WorldMapNodeState.Complete, Saved().GetExistingNodeSave("zone01", "zone01_node03").State);
+    }
+}
+
+public class QuickplayPanelTests : MenuTest
+{
+    [Fact]
+    public void QuickPlayBuildsEasyMediumAndHardOpponentsFromTheTeamsDifficulty()
+    {
+        DiContainer bootstrap = MenuBoot.Bootstrap();
+        Installer<CharacterInstanceRecipeFactoryInstaller>.Install(bootstrap);
+        Installer<CombatCharacterInstanceRecipeFactoryInstaller>.Install(bootstrap);
+        Installer<WeaponInstanceRecipeFactoryInstaller>.Install(bootstrap);
+        GameObjectContext menu = MenuBoot.Menu(bootstrap);
+        var controller = menu.Container.Resolve<PanelNavigationController>();
+        Assert.True(Engine.RunUntil(() => controller.NavOverlay != null && !controller.NonInteractive, 300));
+        float team = bootstrap.Resolve<TeamDifficultyHelper>().CalculatePlayersApproximateCurrentLoadoutDifficulty();
+        SceneRegistry.Register(bootstrap.Resolve<RenroRiaSceneDatabase>().Battle.Scene.RuntimePath, s => new GameObject("Battle"));
+
+        QuickplayPanel panel = menu.Container.Resolve<QuickplayPanel.Factory>().Create(null);
+        Engine.Step();
+        var difficulties = new System.Collections.Generic.List<float>();
+        var levels = new System.Collections.Generic.List<int>();
+        foreach (string name in new[] { "Easy", "Medium", "Hard" })
+        {
+            Transform button = panel.transform.Find(name);
+            levels.Add(int.Parse(button.Find("levelText").GetComponent<TMPro.TextMeshProUGUI>().text));
+            button.Find("button").GetComponent<Button>().onClick.Invoke();
+            difficulties.Add(bootstrap.Resolve<PendingEncounterManager>().PendingEncounter.RightTeam.Difficulty);
+        }
+
+        Assert.Equal(new[] { team - 5, team, team + 5 }, difficulties);
+        Assert.True(levels[0] <= levels[1] && levels[1] <= levels[2] && levels[0] < levels[2]);
     }
 }

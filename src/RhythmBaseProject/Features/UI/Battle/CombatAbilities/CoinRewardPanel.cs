@@ -140,6 +140,7 @@ public class CoinRewardPanel : SequencePanel
         {
             var panelInstance = pool.Claim(Instantiate, poolRoot);
             panelInstance.transform.SetParent(null);
+            panelInstance.Initialize();
             panelInstance.ConfigurePanel(currencies);
             panelInstance.currencyOverrides = lenses;
             panelInstance.LensConfig.gameObject.SetActive(false);

@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using DALRARA.SwitchBlade.Util.Promise;
+using TMPro;
+using UnityEngine;
+using Xunit;
+using Zenject;
+
+// Menu jobs that end in a reward sequence; sequence panels run on the shared rules from any state.
+public abstract class SequenceMenuTest : MenuTest
+{
+    protected SequenceMenuTest()
+    {
+        RuntimeAnimatorController rules = RuntimeAnimatorController.Shared;
+        rules.AddTransition("SequencePanelInactive", "Active", true, "SequencePanelActive");
+        rules.AddTransition("InfoPanelActive", "Active", true, "SequencePanelActive");
+        rules.AddTransition("SequencePanelActive", "Active", false, "SequencePanelInactive");
+        rules.AddTransition("InfoPanelActive", "Active", false, "SequencePanelInactive");
+    }
+
+    protected static DiContainer Menu(out Inventory inventory)
+    {
+        var bootstrap = MenuBoot.Bootstrap();
+        inventory = bootstrap.Resolve<Inventory>();
+        return MenuBoot.Menu(bootstrap).Container;
+    }
+}
+
+public class RewardSequenceTests : SequenceMenuTest
+{
+    [Fact]
+    public void CoinRewardSequenceReleasesTheHudHoldsAndResolvesAtTheEnd()
+    {
+        var errors = new List<string>();
+        Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception || t == LogType.Error) errors.Add(m + st); };
+        var container = Menu(out Inventory inventory);
+        var hud = container.Resolve<GameHud>();
+        hud.Initialize();
+        var display = new GameObject("Coins").AddComponent<CurrencyDisplay>();
+        Placeholders.Fill(display);
+        container.Inject(display);
+        display.Initialize();
+        TextMeshProUGUI text = display.GetComponentInChildren<TextMeshProUGUI>();
+        int wallet = inventory.GetCurrency(CurrencyType.BasicCurrency);
+
+        var rewards = new CollectedRewards();
+        rewards.collectedCurrencyReward.Add(new Currency(CurrencyType.BasicCurrency, 100));
+        IPromise done = container.Resolve<SequencePanelService>().RewardSequence(rewards);
+        Assert.Equal((wallet - 100).ToString(), text.text);
+        Assert.True(done.IsPending());
+        Engine.RunUntil(() => !done.IsPending(), 600);
+        Assert.True(errors.Count == 0, string.Join("\n", errors));
+        Assert.True(!done.IsPending());
+        Assert.True(done.IsResolved());
+        Assert.True(Engine.RunUntil(() => text.text == wallet.ToString(), 300));
+    }
+}
