@@ -71,6 +71,9 @@ public static class Program
         GameObject navigation = new GameObject("PanelNavigationController");
         navigation.transform.SetParent(context.transform, false);
         context.GetComponent<MMMMenuInstaller>().PanelNavigationController = navigation.AddComponent<PanelNavigationController>();
+        InputBlockerInstaller codeRedeemBlock = context.gameObject.AddComponent<InputBlockerInstaller>();
+        Serialized(codeRedeemBlock, "identifier", "codeRedeemBlock");
+        Serialized(codeRedeemBlock, "prefabInputBlocker", Resources.Load<InputBlockingOverlay>("Prefabs/UI/InputBlockingOverlay"));
     }
 
     private static void BuildDebugLaunch(Scene scene)
