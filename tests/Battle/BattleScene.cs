@@ -40,6 +40,7 @@ public class BattleSceneTestInstaller : MonoInstaller
         var idleDirector = director.AddComponent<CombatDirector>();
         Container.Bind<CombatDirector>().FromMethod(c => idleDirector);
         Container.Bind<PoolingService>().FromNewComponentOnNewGameObject().AsSingle();
+        Container.Bind<Transform>().FromResolveGetter((PoolingService pool) => pool.transform).AsSingle();
         Container.Bind<ICombatColourIconMapper>().FromInstance(gameObject.AddComponent<CombatColourIconMapper>());
         Container.Bind<MatchCameraProvider>().FromInstance(gameObject.AddComponent<MatchCameraProvider>());
         Container.Bind<CharacterTurnControllerSettings>().FromInstance(new CharacterTurnControllerSettings());
@@ -49,6 +50,24 @@ public class BattleSceneTestInstaller : MonoInstaller
             .FromMethod(c => new CameraSource { CameraHandler = c.Container.InstantiateComponent<CameraHandler>(CombatCamera.gameObject) })
             .AsSingle();
         Container.Bind<ChaseCamera.Factory>().AsSingle();
+        Container.Bind<CanvasCameraDepthHandler>().FromFirstComponentInParents();
+        Container.Bind<GameHud>().FromComponentInNewPrefabResource("Prefabs/UI/GameHud").AsSingle().NonLazy();
+        Container.Bind<BattleResultPanel.Factory>().AsSingle();
+        Container.Bind<CoinRewardPanel.Factory>().AsSingle();
+        Container.Bind<UnlockPanel.Factory>().AsSingle();
+        Container.Bind<InventoryUI>().AsSingle().NonLazy();
+        Container.BindFactory<IInventoryCharacterInstance, SequencePanelService, SelectableCharacterWrapper, SelectableCharacterWrapperFactory>();
+        Container.BindFactory<IInventoryWeaponInstance, SequencePanelService, SelectableWeaponWrapper, SelectableWeaponWrapperFactory>();
+        Container.BindFactory<ICrystalInstance, SequencePanelService, SelectableCrystalWrapper, SelectableCrystalWrapperFactory>();
+        Container.BindFactory<ISlot, UICharacterSlot, UICharacterSlotFactory>();
+        Container.BindFactory<ISlot, UICrystalSlot, UICrystalSlotFactory>();
+        Container.BindFactory<IWeaponSlot, UIWeaponSlot, UIWeaponSlotFactory>();
+        Container.Bind<RewardPanel.Factory>().AsSingle();
+        Container.Bind<CombatShowRewardSequence.Factory>().AsSingle();
+        Container.Bind<SequencePanelService>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+        Container.Bind<BreadcrumbManager>().FromNewComponentOnNewGameObject().AsSingle();
+        Container.Bind<BattleEndManager>().FromNewComponentOnNewGameObject().AsSingle();
+        Container.Bind<CombatCurrencyRewardManager>().To<CombatCurrencyRewardManager>().FromNewComponentOn(gameObject).AsSingle().NonLazy();
     }
 }
 

@@ -31,8 +31,18 @@ public class BattleTests : EngineTest
         context.Container.Resolve<IGridAction>().InitializeGrid(null);
         Engine.Step();
 
+        var grid = (DALRARA.SwitchBlade.GameSystems.TileMatchingSystem.GridBehaviour)context.Container.Resolve<IGridAction>().GridManipulation;
+        var timer = (MatchTimer)combat.LeftTeamFacade.MatchTimer;
+
         var outcome = combat.StartCombat();
-        Engine.RunUntil(() => !outcome.IsPending(), 18000);
+        Engine.RunUntil(() =>
+        {
+            if (timer.TimeLeftNormalized.Current == 1f && !timer.TimerActive)
+            {
+                grid.RequestMove(grid.GetCell(0, 0), grid.GetCell(1, 0));
+            }
+            return !outcome.IsPending();
+        }, 18000);
 
         Assert.True(outcome.IsResolved());
         Assert.Equal(EncounterOutcome.loss, outcome.Result);

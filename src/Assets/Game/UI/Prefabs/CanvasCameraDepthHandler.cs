@@ -16,6 +16,7 @@ public class CanvasCameraDepthHandler : SwitchBladeInitializableBehaviour
         get { return layer; }
         set 
         {
+            Initialize();
             layer = value;
             RefreshBaseLens();
             SetDepth();

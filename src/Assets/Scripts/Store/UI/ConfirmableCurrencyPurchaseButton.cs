@@ -62,6 +62,7 @@ public class ConfirmableCurrencyPurchaseButton : SwitchBladeInitializableBehavio
                 newButton.PriceCompBG.material = null;
             }
 
+            newButton.Initialize();
             newButton.ResetAll();
 
             return newButton;

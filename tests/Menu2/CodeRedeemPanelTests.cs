@@ -1,0 +1,135 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Amazon.APIGateway;
+using TMPro;
+using UnityEngine;
+using Xunit;
+using Zenject;
+
+// SceneMenu as the host builds it: MMMMenuInstaller and the code-redeem input blocker; the bootstrap with its online installer.
+public static class RedeemMenu
+{
+    public static GameObjectContext Menu(DiContainer bootstrap)
+    {
+        Installer<MMMOnlineInstaller>.Install(bootstrap);
+        var root = new GameObject("SceneMenu");
+        var navigation = new GameObject("PanelNavigationController");
+        navigation.transform.SetParent(root.transform, false);
+        var installer = root.AddComponent<MMMMenuInstaller>();
+        installer.PanelNavigationController = navigation.AddComponent<PanelNavigationController>();
+        var block = root.AddComponent<InputBlockerInstaller>();
+        Serialized(block, "identifier", "codeRedeemBlock");
+        Serialized(block, "prefabInputBlocker", Resources.Load<InputBlockingOverlay>("Prefabs/UI/InputBlockingOverlay"));
+        var context = root.AddComponent<GameObjectContext>();
+        context.Construct(bootstrap);
+        return context;
+    }
+
+    private static void Serialized(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+    }
+}
+
+public class CodeRedeemPanelTests : SequenceMenuTest
+{
+    private readonly List<string> errors = new List<string>();
+
+    private CodeRedeemPanel Open(out Inventory inventory)
+    {
+        LocalApiGateway.Reset();
+        Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception || t == LogType.Error) errors.Add(m + st); };
+        var bootstrap = MenuBoot.Bootstrap();
+        inventory = bootstrap.Resolve<Inventory>();
+        var panels = bootstrap.Resolve<List<NavigablePanelScriptable>>();
+        var context = RedeemMenu.Menu(bootstrap);
+        var controller = context.Container.Resolve<PanelNavigationController>();
+        Assert.True(Engine.RunUntil(() => controller.NavOverlay != null && !controller.NonInteractive, 300));
+        var options = (NavigableOptionsPanel)controller.GetPanel(panels.Single((p) => p.name == "Options"));
+        options.Initialize();
+        options.OpenCodeRedeem();
+        var panel = Object.FindObjectOfType<CodeRedeemPanel>();
+        Engine.Run(30);
+        return panel;
+    }
+
+    private static bool Submit(CodeRedeemPanel panel, ConfirmableCurrencyPurchaseButton button, TMP_InputField input, string code)
+    {
+        input.text = code;
+        button.ClickButton();
+        Engine.Run(10);
+        button.ClickButton();
+        bool shown = Engine.RunUntil(() => Object.FindObjectOfType<RewardPanel>() != null, 60);
+        Assert.True(Engine.RunUntil(() => !panel.PanelAnimator.GetBool("Sequence"), 900));
+        Engine.RunFor(1.5f);
+        return shown;
+    }
+
+    private static IEnumerable<string> Messages()
+    {
+        return Object.FindObjectsOfType<MessageModal>().Select((m) => m.GetComponentInChildren<TextMeshProUGUI>().text);
+    }
+
+    [Fact]
+    public void CodesAreUpperCasedGrantedAndShown()
+    {
+        var panel = Open(out Inventory inventory);
+        var input = panel.GetComponentInChildren<TMP_InputField>();
+        var button = panel.GetComponentInChildren<ConfirmableCurrencyPurchaseButton>();
+        CodeRedeemServer.Add("HEROCODE", "character-3-hero_red", "SingleUse", 1);
+        CodeRedeemServer.Add("LUCKYHERO", "character-2", "SingleUse", 1);
+        CodeRedeemServer.Add("CRYSTALS", "crystal-crystal_common", "SingleUse", 1);
+        CodeRedeemServer.Add("ANYCRYSTAL", "crystal", "SingleUse", 1);
+        int characters = inventory.GetNumOwnedCharacters();
+        int crystals = inventory.GetAllCrystals().Count;
+
+        Assert.True(Submit(panel, button, input, "herocode"));
+        Assert.True(errors.Count == 0, string.Join("\n", errors));
+        Assert.Equal(characters + 1, inventory.GetNumOwnedCharacters());
+        Assert.Contains(inventory.GetAllCharacters(), (c) => c.Representation.CharacterBase.BaseID == "hero_red" && c.Progress.StarTier.Current == 3);
+        Assert.Equal(string.Empty, input.text);
+
+        Assert.True(Submit(panel, button, input, "LuckyHero"));
+        Assert.True(Submit(panel, button, input, "crystals"));
+        Assert.True(Submit(panel, button, input, "anycrystal"));
+        Assert.True(errors.Count == 0, string.Join("\n", errors));
+        Assert.Equal(characters + 2, inventory.GetNumOwnedCharacters());
+        Assert.Equal(crystals + 2, inventory.GetAllCrystals().Count);
+        Assert.Empty(Object.FindObjectsOfType<MessageModal>());
+    }
+
+    [Fact]
+    public void IllegalUnknownUsedAndUnreachableCodesEndInAMessage()
+    {
+        var panel = Open(out Inventory inventory);
+        var input = panel.GetComponentInChildren<TMP_InputField>();
+        var button = panel.GetComponentInChildren<ConfirmableCurrencyPurchaseButton>();
+        int characters = inventory.GetNumOwnedCharacters();
+
+        input.text = "hero star";
+        button.ClickButton();
+        Assert.Contains("Codes use only letters and numbers.", Messages());
+        Assert.Equal(0, LocalApiGateway.CallCount);
+        Engine.RunFor(2f);
+
+        Assert.False(Submit(panel, button, input, "nosuchcode"));
+        Assert.Contains("That code is not valid.", Messages());
+        CodeRedeemServer.Add("ONCEONLY", "character-3-hero_red", "SingleUse", 1);
+        Assert.True(Submit(panel, button, input, "ONCEONLY"));
+        Assert.False(Submit(panel, button, input, "ONCEONLY"));
+        Assert.Contains("That code has already been redeemed.", Messages());
+        CodeRedeemServer.Add("NOTHINGHERE", "weapon-3-red_sword", "SingleUse", 1);
+        Assert.False(Submit(panel, button, input, "NOTHINGHERE"));
+        Assert.Contains("The server sent an answer we could not read.", Messages());
+        LocalApiGateway.Reachable = false;
+        Assert.False(Submit(panel, button, input, "WELCOME2017"));
+        Assert.Contains("Could not connect. Please try again later.", Messages());
+        Assert.True(errors.Count == 0, string.Join("\n", errors));
+
+        LocalApiGateway.Reachable = true;
+        Assert.False(Submit(panel, button, input, "HEROSTAR3"));
+        Assert.Contains("The reward for that code could not be found.", Messages());
+        Assert.Equal(characters + 1, inventory.GetNumOwnedCharacters());
+    }
+}
