@@ -1,0 +1,106 @@
+using UnityEngine;
+using Xunit;
+using Zenject;
+
+public class BattleSceneJobTests : EngineTest
+{
+    class Ability : IBoardEquipment
+    {
+        public MMMTileData Tile;
+        public DamageType Colour { get; set; } = DamageType.Red;
+        public int Cost { get; set; } = 10;
+        public MMMTileData TileToSpawn { get { return Tile; } }
+    }
+
+    static CombatSystem QuickPlayBattle(out GameObjectContext context)
+    {
+        var bootstrap = BattleScene.Bootstrap();
+        IEncounterInstance encounter = bootstrap.Resolve<EncounterFactoryQuickPlay>().Create(new QuickPlayEncounterConfig { Difficulty = 1f, MaxOpponents = 1 });
+        context = BattleScene.Build(bootstrap, encounter);
+        var combat = context.Container.Resolve<CombatSystem>();
+        context.Container.Resolve<IGridAction>().InitializeGrid(null);
+        Engine.Step();
+        return combat;
+    }
+
+    static T OnPlayerSide<T>(GameObjectContext battle) where T : DALRARA.SwitchBlade.SwitchBladeInitializableBehaviour
+    {
+        var side = new GameObject("PlayerSide");
+        side.transform.SetParent(battle.transform, false);
+        var context = side.AddComponent<GameObjectContext>();
+        side.AddComponent<MatchCharacterUIInstaller>().teamType = TeamType.Player;
+        context.Construct(battle.Container);
+        var gameObject = new GameObject(typeof(T).Name);
+        gameObject.transform.SetParent(side.transform, false);
+        var component = gameObject.AddComponent<T>();
+        Placeholders.Fill(component);
+        component.Initialize();
+        return component;
+    }
+
+    [Fact]
+    public void DebugChargesAbilitiesAndMayhemDamagesKillsGuardsAndFreezesTheTimer()
+    {
+        GameObjectContext context;
+        var combat = QuickPlayBattle(out context);
+        var facade = combat.LeftTeamFacade;
+        var team = facade.CombatTeam;
+        var debug = OnPlayerSide<CombatDebugUI>(context);
+
+        var tile = ScriptableObject.CreateInstance<MMMTileData>();
+        tile.TileLogic = new GameObject("AbilityLogic");
+        var ability = new BoardAbilityInstance.Factory().Create(team.CurrentAbilityPowerSystem, new Ability { Tile = tile }, null, null);
+        team.CurrentCombatCharacter.BoardAbilityInstances.Add(ability);
+        debug.ChargeCharacter();
+        Assert.Equal(ability.Cost, ability.CurrentPower);
+
+        var mayhem = facade.MayhemSystemInformation.GetMayhemPoints().Current;
+        debug.ChargeMayhem();
+        Assert.True(facade.MayhemSystemInformation.GetMayhemPoints().Current > mayhem);
+
+        var character = team.CurrentCombatCharacter;
+        debug.DamageCharacter();
+        Assert.Equal(character.MaxHealth - Mathf.FloorToInt(character.MaxHealth * 0.2f), character.CurrentHealth.Current);
+
+        debug.GodMode();
+        var health = character.CurrentHealth.Current;
+        debug.KillCharacter();
+        Assert.Equal(health, character.CurrentHealth.Current);
+        debug.GodMode();
+        debug.KillCharacter();
+        Assert.Equal(0, character.CurrentHealth.Current);
+
+        var timer = facade.MatchTimer;
+        debug.ToggleFreezeTimer();
+        Assert.False(timer.TimerActive);
+        var left = timer.TimeLeftNormalized.Current;
+        Engine.RunFor(1f);
+        Assert.Equal(left, timer.TimeLeftNormalized.Current);
+        debug.ToggleFreezeTimer();
+        Assert.Equal(timer.TimeLeftNormalized.Current > 0f, timer.TimerActive);
+    }
+
+    [Fact]
+    public void HealthAndMayhemBarsFollowTheirObservables()
+    {
+        GameObjectContext context;
+        var combat = QuickPlayBattle(out context);
+        var facade = combat.LeftTeamFacade;
+        var health = OnPlayerSide<HealthBar>(context);
+        var mayhem = OnPlayerSide<MayhemBarUI>(context);
+        Engine.Step();
+        Assert.Equal(0f, health.Animator.GetCurrentAnimatorStateInfo(0).normalizedTime, 3);
+        Assert.Equal(facade.MayhemSystemInformation.GetMayhemPoints().Current / (float)facade.MayhemSystemInformation.MaxMayhemPoints, mayhem.mayhemBar.fillAmount, 3);
+
+        var character = facade.CombatTeam.CurrentCombatCharacter;
+        character.DamageCharacter(character.MaxHealth / 2);
+        float lost = 1f - character.CurrentHealth.Current / (float)character.MaxHealth;
+        Assert.Equal(lost, health.Animator.GetCurrentAnimatorStateInfo(0).normalizedTime, 3);
+        Assert.True(health.Animator.GetCurrentAnimatorStateInfo(1).normalizedTime < lost);
+        facade.MayhemSystemInformation.AddPoints(-facade.MayhemSystemInformation.GetMayhemPoints().Current);
+        facade.MayhemSystemInformation.AddPoints(facade.MayhemSystemInformation.MaxMayhemPoints / 4f);
+        Engine.RunFor(0.6f);
+        Assert.Equal(lost, health.Animator.GetCurrentAnimatorStateInfo(1).normalizedTime, 3);
+        Assert.Equal(0.25f, mayhem.mayhemBar.fillAmount, 3);
+    }
+}
