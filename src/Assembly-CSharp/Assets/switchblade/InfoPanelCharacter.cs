@@ -504,6 +504,7 @@ public class InfoPanelCharacter : DepthPanel, IEmptySlotProvider, IStarTierProvi
         {
             var localObj = (InfoPanelCharacter)instantiator.InstantiatePrefabResourceForComponent<DepthPanel>("Prefabs/UI/InfoPanelCharacter");
             localObj.pool = pool;
+            localObj.Initialize();
             localObj.BuildSlots();
             return localObj;
         }

@@ -166,6 +166,7 @@ public class FocusPanelCharacter : FocusPanel, IEmptySlotProvider {
         private IInstantiator instantiator;
         private PoolingService pool;
         private Transform poolRoot;
+        private Transform creationParent;
 
         public Factory(PoolingService pool, IInstantiator instantiator,
             [TORRADORRoot("PoolGameplay_UI_Browser")] Transform poolRoot) {
@@ -175,13 +176,14 @@ public class FocusPanelCharacter : FocusPanel, IEmptySlotProvider {
         }
 
         public FocusPanelCharacter Instantiate() {
-            var newFocus = instantiator.InstantiatePrefabResourceForComponent<FocusPanelCharacter>("Prefabs/UI/FocusPanelCharacter");
+            var newFocus = instantiator.InstantiatePrefabResourceForComponent<FocusPanelCharacter>("Prefabs/UI/FocusPanelCharacter", creationParent);
             newFocus.BuildSlots();
             newFocus.pool = pool;
             return newFocus;
         }
 
         public FocusPanelCharacter Create(FocusComp focusComp, SelectableCharacterWrapper param) {
+            creationParent = focusComp.transform;
             var panel = pool.Claim(Instantiate, poolRoot, Vector3.zero);
             panel.transform.SetParent(null, false);
 

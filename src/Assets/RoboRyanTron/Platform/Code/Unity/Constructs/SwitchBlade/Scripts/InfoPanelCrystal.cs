@@ -55,6 +55,7 @@ public class InfoPanelCrystal : DepthPanel
 
 			var castedResult = (InfoPanelCrystal)result;
 			castedResult.pool = pool;
+			castedResult.Initialize ();
 			//Add the Chance text as a element so we can instantiate more
 			castedResult.currentChanceComps.Add (castedResult.CrystalChanceComp);
 			return castedResult;
