@@ -1,0 +1,120 @@
+using System.Collections.Generic;
+using DALRARA.SwitchBlade;
+using DALRARA.SwitchBlade.IAP;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Zenject;
+
+public class HomeAndShopTests : SequenceMenuTest
+{
+    private readonly List<string> errors = new List<string>();
+
+    private DiContainer Bootstrap()
+    {
+        Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception || t == LogType.Error) errors.Add(m + st); };
+        return MenuBoot.Bootstrap();
+    }
+
+    private static DiContainer OpenMenu(DiContainer bootstrap, out PanelNavigationController controller)
+    {
+        var container = MenuBoot.Menu(bootstrap).Container;
+        controller = container.Resolve<PanelNavigationController>();
+        var navigation = controller;
+        Assert.True(Engine.RunUntil(() => navigation.NavOverlay != null && !navigation.NonInteractive, 300));
+        return container;
+    }
+
+    private static void ConfirmTwice(ConfirmableCurrencyPurchaseButton button)
+    {
+        button.ClickButton();
+        Engine.Run(10);
+        button.ClickButton();
+        Engine.RunFor(1f);
+    }
+
+    [Fact]
+    public void HomeOpensAnUnreadyCrystalForPremiumCurrencyOnlyWhenTheWalletHoldsEnough()
+    {
+        var bootstrap = Bootstrap();
+        var panels = bootstrap.Resolve<List<NavigablePanelScriptable>>();
+        var container = OpenMenu(bootstrap, out PanelNavigationController controller);
+        var inventory = container.Resolve<Inventory>();
+        var ui = container.Resolve<InventoryUI>();
+        var hud = container.Resolve<GameHud>();
+        hud.Initialize();
+        var home = (NavigableHomePanel)controller.GetPanel(panels[0]);
+        string crystal = inventory.AddCrystal(null, container.Resolve<RenroRiaScriptableDatabase>().GetCrystalBase("crystal_common"), false);
+        ui.GetCrystalLoadOut().SetElement(ui.GetWrappedItem(crystal));
+        var wrapper = (SelectableCrystalWrapper)ui.GetCrystalLoadOut().Element.Data;
+        Assert.True(wrapper.GetRemainingTime() > 0);
+        Engine.RunFor(2f);
+        var button = home.PurchaseOpenButtonSlot.GetComponentInChildren<ConfirmableCurrencyPurchaseButton>();
+        int price = wrapper.Price.Current;
+        Assert.True(price > 0);
+
+        inventory.WithdrawCurrency(null, CurrencyType.PremiumCurrency, inventory.GetCurrency(CurrencyType.PremiumCurrency));
+        inventory.DepositCurrency(null, CurrencyType.PremiumCurrency, price - 1);
+        ConfirmTwice(button);
+        Assert.Equal(price - 1, inventory.GetCurrency(CurrencyType.PremiumCurrency));
+        Assert.NotNull(inventory.GetCrystal(crystal));
+        Assert.True(hud.HardCurrencyAnimator.GetBool("Wiggle"));
+        Assert.False(hud.SoftCurrencyAnimator.GetBool("Wiggle"));
+
+        inventory.DepositCurrency(null, CurrencyType.PremiumCurrency, 1);
+        ConfirmTwice(button);
+        Assert.Equal(0, inventory.GetCurrency(CurrencyType.PremiumCurrency));
+        Assert.Null(inventory.GetCrystal(crystal));
+        Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<UnlockPanel>() != null, 120));
+        Assert.True(errors.Count == 0, string.Join("\n", errors));
+    }
+
+    [Fact]
+    public void SendToShopDivesIntoTheShopInTheMenuAndElsewhereSetsTheFocusAndLoadsTheMenu()
+    {
+        UnityPurchasing.Reset();
+        var bootstrap = Bootstrap();
+        bootstrap.Bind<MMMPurchaseDatabase>().AsSingle();
+        bootstrap.Bind<ILocalPurchaseInfoMap>().To<MMMPurchaseDatabase>().AsSingle();
+        bootstrap.Bind<IPurchaseCompensator>().To<MMMPurchaseCompensator>().AsSingle();
+        bootstrap.BindFactory<VirtualCurrencyPurchaseInfo.Config, VirtualCurrencyPurchaseInfo, VirtualCurrencyPurchaseInfo.Factory>().FromNew();
+        bootstrap.Bind<MMMPurchaseCompensator>().AsSingle();
+        Installer<ZenjectIAPInstaller>.Install(bootstrap);
+        bootstrap.BindFactory<RewardedVideoInShopInfo.Config, RewardedVideoInShopInfo, RewardedVideoInShopInfo.Factory>().FromNew();
+        bootstrap.Bind<AdTimerDataSaveManager>().AsSingle().NonLazy();
+        bootstrap.Bind<AdTimerManager>().AsSingle().NonLazy();
+        bootstrap.Bind<DDNAUserInformationPayload>().FromInstance(new DDNAUserInformationPayload(true));
+        var purchases = new GameObject("Purchases").AddComponent<MMMPurchaseInstaller>();
+        bootstrap.Inject(purchases);
+        purchases.InstallBindings();
+
+        var elsewhere = bootstrap.InstantiatePrefabResourceForComponent<GameHud>("Prefabs/UI/GameHud");
+        string menuScene = bootstrap.Resolve<RenroRiaSceneDatabase>().Menu.Scene.RuntimePath;
+        SceneRegistry.Register(menuScene, (scene) => new GameObject("MenuLoaded"));
+        var pending = bootstrap.Resolve<PendingMenuManager>();
+        elsewhere.SendToShopTab("coins");
+        Assert.True(pending.HasPanelFocus);
+        Assert.True(Engine.RunUntil(() => GameObject.Find("MenuLoaded") != null, 600));
+        PendingFocus focus = pending.TryConsumeFocus();
+        Assert.Same(elsewhere.shopPanel, focus.Panel);
+        Assert.Equal("Shop", focus.Panel.name);
+
+        var container = RedeemMenu.Menu(bootstrap).Container;
+        var controller = container.Resolve<PanelNavigationController>();
+        Assert.True(Engine.RunUntil(() => controller.NavOverlay != null && !controller.NonInteractive, 300));
+        var hud = container.Resolve<GameHud>();
+        hud.Initialize();
+        IPanel home = controller.CurrentPanel;
+        hud.SendToShopTab("coins");
+        Engine.RunFor(1f);
+        var shop = Object.FindObjectOfType<ShopPanelFlow>();
+        Assert.NotNull(shop);
+        Assert.Same(shop, controller.CurrentPanel);
+        Assert.True(errors.Count == 0, string.Join("\n", errors));
+        controller.PopPanel();
+        Engine.RunFor(1f);
+        Assert.Same(home, controller.CurrentPanel);
+        Assert.False(shop.gameObject.activeSelf && shop.PanelAnimator.GetBool("Active"));
+    }
+}
