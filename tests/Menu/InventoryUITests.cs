@@ -141,4 +141,32 @@ public class InventoryUITests : MenuTest
         Engine.Step();
         Assert.NotNull(Object.FindObjectOfType<UnlockPanel>());
     }
+
+    [Fact]
+    public void ClosingTheSelectionPanelFlagsItsItemsOldAndSavesTheInventory()
+    {
+        var container = MenuContainer();
+        var navigation = container.Resolve<PanelNavigationController>();
+        Assert.True(Engine.RunUntil(() => navigation.NavOverlay != null && !navigation.NonInteractive, 300));
+        var inventory = container.Resolve<Inventory>();
+        var ui = container.Resolve<InventoryUI>();
+        string sword = inventory.AddWeapon(null, container.Resolve<RenroRiaScriptableDatabase>().GetWeaponBase("red_sword"), 1, 1, true, false);
+        Assert.True(inventory.GetWeapon(sword).ItemInformation.IsNew.Current);
+        var shown = ui.GetAllWeapons();
+        SelectionPanel panel = null;
+        var blue = (SelectableCharacterWrapper)ui.GetWrappedItem(inventory.GetAllCharacters()[0].ItemInformation.InstanceID).Data;
+        panel = container.Resolve<SelectionPanel.Factory>().Create(new SelectionPanelInfo(() => panel.SetActive(false), blue.GetWeaponLoadOut()[1], shown,
+            new EmptySlotProfile() { LocalizedID = "slot_empty_weapon" }, null, null));
+        panel.SetActive(true);
+        Engine.RunFor(1f);
+        Assert.Same(panel, navigation.CurrentPanel);
+        panel.BackButton.Button.onClick.Invoke();
+        Engine.RunFor(1f);
+
+        Assert.NotSame(panel, navigation.CurrentPanel);
+        Assert.All(shown, (w) => Assert.False(w.Data.IsNew));
+        var saved = PlayerDataBoot.Start().Resolve<Inventory>().GetAllWeapons();
+        Assert.Contains(saved, (w) => w.ItemInformation.InstanceID == sword);
+        Assert.All(saved, (w) => Assert.False(w.ItemInformation.IsNew.Current));
+    }
 }
