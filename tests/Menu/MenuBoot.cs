@@ -34,17 +34,7 @@ public static class MenuBoot
         container.Bind<RenroRiaSceneDatabase>().AsSingle();
         container.Bind<MMMNavigablePanelDatabase>().AsSingle();
         container.Bind<MMMAnnouncementDatabase>().AsSingle();
-        container.Bind<AsyncLoadManager>().FromNewComponentOnNewGameObject().AsSingle();
-        container.Bind<InterfaceAnimationSpeedController>().FromNewComponentOnNewGameObject().AsSingle();
-        container.Bind<PendingMenuManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
-        container.Bind<CanvasCameraDepthManager>().FromNewComponentOnNewGameObject().AsSingle();
-        container.Bind<UICamera>().FromComponentInNewPrefabResource("Prefabs/UICamera").AsSingle().NonLazy();
-        container.Bind<BackButtonController>().FromNewComponentOnNewGameObject().AsSingle();
-        container.Bind<PointyFinger.Factory>().AsSingle();
-        container.Bind<ResourcesService>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
-        container.Bind<AudioManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
-        container.Bind<AudioPlayer>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
-        container.Bind<ReverseMaskContainer.Factory>().AsSingle();
+        BindInterfaceServices(container);
         container.Bind<PendingEncounterManager>().AsSingle();
         container.Bind<EncounterFactoryDefault>().AsSingle();
         container.Bind<EncounterFactoryQuickPlay>().AsSingle();
@@ -79,6 +69,21 @@ public static class MenuBoot
         container.Bind<LoadingPanel>().FromInstance(loadingPanel);
         container.Bind<ILoadingScreen>().To<LoadingPanel>().FromResolve();
         return container;
+    }
+
+    public static void BindInterfaceServices(DiContainer container)
+    {
+        container.Bind<AsyncLoadManager>().FromNewComponentOnNewGameObject().AsSingle();
+        container.Bind<InterfaceAnimationSpeedController>().FromNewComponentOnNewGameObject().AsSingle();
+        container.Bind<PendingMenuManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+        container.Bind<CanvasCameraDepthManager>().FromNewComponentOnNewGameObject().AsSingle();
+        container.Bind<UICamera>().FromComponentInNewPrefabResource("Prefabs/UICamera").AsSingle().NonLazy();
+        container.Bind<BackButtonController>().FromNewComponentOnNewGameObject().AsSingle();
+        container.Bind<PointyFinger.Factory>().AsSingle();
+        container.Bind<ResourcesService>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+        container.Bind<AudioManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+        container.Bind<AudioPlayer>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+        container.Bind<ReverseMaskContainer.Factory>().AsSingle();
     }
 
     public static RuntimeAnimatorController SequencePanelRules()

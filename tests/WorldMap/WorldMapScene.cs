@@ -16,17 +16,7 @@ public static class WorldMapScene
         MMMAnalyticsContextInstaller.Install(container, MMMAnalyticsContexts.Global.ContextName);
         container.Bind<IAnalyticsEventReporter>().To<MMMAnalyticsReporter>().AsSingle();
         container.Bind<AnalyticsDataManager>().To<AnalyticsDataManager>().AsSingle();
-        container.Bind<AsyncLoadManager>().FromNewComponentOnNewGameObject().AsSingle();
-        container.Bind<InterfaceAnimationSpeedController>().FromNewComponentOnNewGameObject().AsSingle();
-        container.Bind<PendingMenuManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
-        container.Bind<CanvasCameraDepthManager>().FromNewComponentOnNewGameObject().AsSingle();
-        container.Bind<UICamera>().FromComponentInNewPrefabResource("Prefabs/UICamera").AsSingle().NonLazy();
-        container.Bind<BackButtonController>().FromNewComponentOnNewGameObject().AsSingle();
-        container.Bind<PointyFinger.Factory>().AsSingle();
-        container.Bind<ResourcesService>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
-        container.Bind<AudioManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
-        container.Bind<AudioPlayer>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
-        container.Bind<ReverseMaskContainer.Factory>().AsSingle();
+        MenuBoot.BindInterfaceServices(container);
         container.Bind<EncounterFactoryWorldMap>().AsSingle();
         container.Bind<MMMGalaxyMapDatabase>().AsSingle();
         container.Bind<GalaxyProgressManager>().AsSingle();
