@@ -110,6 +110,7 @@ public class MenuPanelTests : MenuTest
         {
             var panel = (InfoPanelWeapon)assets.CreateInfoPanel(w, () => { });
             Assert.NotEqual(string.Empty, panel.InfoName.text);
+            Assert.Equal("x" + w.Equipment.GetBoardEquipments().Single().Cost, panel.abilityCostText.text);
             return panel.categorySprite.sprite;
         }).ToList();
         Assert.NotNull(categories[0]);

@@ -5,11 +5,11 @@ using UnityEngine;
 public class Equipment : ScriptableObject
 {
 	[SerializeField]
-	private List<ScriptableObject> boardEquipments = new List<ScriptableObject>();
+	private List<MonoBehaviour> boardEquipments = new List<MonoBehaviour>();
 
 	public IEnumerable<IBoardEquipment> GetBoardEquipments()
 	{
-		foreach (ScriptableObject boardEquipment in boardEquipments)
+		foreach (MonoBehaviour boardEquipment in boardEquipments)
 		{
 			IBoardEquipment equipment = boardEquipment as IBoardEquipment;
 			if (equipment != null)
