@@ -47,7 +47,7 @@ public static class Program
         SceneRegistry.Register("SceneDebugConfiguration", scene => Context(null).gameObject.AddComponent<DebugConfigurationMenu>());
         SceneRegistry.Register("SceneMenu", BuildMenu);
         SceneRegistry.Register("SceneWorldMap", scene => UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/WorldMap/SceneWorldMap")));
-        SceneRegistry.Register("SceneMatchGame", scene => Context("MMMMatchInstaller"));
+        SceneRegistry.Register("SceneMatchGame", BuildMatch);
     }
 
     private static void BuildStart(Scene scene)
@@ -71,9 +71,72 @@ public static class Program
         GameObject navigation = new GameObject("PanelNavigationController");
         navigation.transform.SetParent(context.transform, false);
         context.GetComponent<MMMMenuInstaller>().PanelNavigationController = navigation.AddComponent<PanelNavigationController>();
+        context.gameObject.AddComponent<MMMPurchaseInstaller>();
+        Resources.Load<GameObject>("Prefabs/UI/CoinRewardPanel").GetComponent<SequencePanel>().PanelAnimator.runtimeAnimatorController = SequencePanelAnimations();
         InputBlockerInstaller codeRedeemBlock = context.gameObject.AddComponent<InputBlockerInstaller>();
         Serialized(codeRedeemBlock, "identifier", "codeRedeemBlock");
         Serialized(codeRedeemBlock, "prefabInputBlocker", Resources.Load<InputBlockingOverlay>("Prefabs/UI/InputBlockingOverlay"));
+    }
+
+    private static void BuildMatch(Scene scene)
+    {
+        GameObject cameraObject = new GameObject("CombatCamera");
+        cameraObject.tag = "MainCamera";
+        Camera camera = cameraObject.AddComponent<Camera>();
+        camera.orthographic = true;
+        cameraObject.AddComponent<DALRARA.SwitchBlade.CameraTools.CameraConfigComponent>();
+        new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+
+        SceneContext context = Context("MMMMatchInstaller");
+        context.gameObject.AddComponent<MatchSelectionUIInstaller>();
+        context.gameObject.AddComponent<RenroRiaDialogInstaller>();
+        context.Installers.Add(UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI/DialogBox")).GetComponent<DALRARA.SwitchBlade.Dialog.DialogQueueInstaller>());
+        MMMMatchInstaller installer = context.GetComponent<MMMMatchInstaller>();
+        MatchCameraProvider cameras = context.gameObject.AddComponent<MatchCameraProvider>();
+        Serialized(cameras, "battleCamera", camera);
+        Serialized(cameras, "matchCamera", camera);
+
+        GameObject grid = new GameObject("Grid");
+        grid.AddComponent<GameObjectContext>();
+        grid.AddComponent<MMMGridInstaller>();
+        MMMTileManager tiles = grid.AddComponent<MMMTileManager>();
+        Serialized(tiles, "tiles", new List<MMMTileData> { Tile("Red"), Tile("Green"), Tile("Purple"), Tile("Blue") });
+        Serialized(tiles, "mayhemTile", Tile("Mayhem"));
+        MMMGridManager gridManager = grid.AddComponent<MMMGridManager>();
+        gridManager.spacing = 1;
+        gridManager.gridCamera = camera;
+        gridManager.defaultGridPattern = Resources.Load<DALRARA.SwitchBlade.GameSystems.TileMatchingSystem.GridCellPattern>("Board/DefaultGridPattern");
+        Serialized(gridManager, "cellDragHandler", grid.AddComponent<DALRARA.SwitchBlade.GameSystems.TileMatchingSystem.CellDragHandler>());
+
+        Serialized(installer, "combatDirectorPrefab", Resources.Load<GameObject>("Prefabs/CombatSystem/CombatDirector"));
+        Serialized(installer, "combatCameraFocusSystemPrefab", Resources.Load<GameObject>("Prefabs/CombatSystem/CombatCameraFocusSystem"));
+        Serialized(installer, "gridManager", gridManager);
+        Serialized(installer, "tileManager", tiles);
+        MatchGameUI matchGame = new GameObject("MatchGameUI").AddComponent<MatchGameUI>();
+        Placeholders.Fill(matchGame);
+        Serialized(installer, "matchGame", matchGame);
+        Serialized(installer, "playerTurnControllerSettings", new CharacterTurnControllerSettings());
+        Serialized(installer, "CombatCamera", camera);
+        Serialized(installer, "matchCameraProvider", cameras);
+        Serialized(installer, "combatColourIconMapper", context.gameObject.AddComponent<CombatColourIconMapper>());
+
+        RuntimeAnimatorController hud = new RuntimeAnimatorController();
+        hud.SetDefaultState(0, "BattleHUDIdle");
+        hud.AddTransition(null, "Hide", true, "BattleHUDHidden");
+        hud.AddTransition(null, "Hide", false, "BattleHUDIdle");
+        Resources.Load<GameObject>("Prefabs/UI/BattleHUD").GetComponent<Animator>().runtimeAnimatorController = hud;
+        foreach (string panel in new[] { "VersusPanel", "BattleResultPanel", "RewardPanel", "CoinRewardPanel" })
+        {
+            Resources.Load<GameObject>("Prefabs/UI/" + panel).GetComponent<SequencePanel>().PanelAnimator.runtimeAnimatorController = SequencePanelAnimations();
+        }
+        VersusPanel versus = Resources.Load<GameObject>("Prefabs/UI/VersusPanel").GetComponent<VersusPanel>();
+        versus.VersusPanelAnimator.runtimeAnimatorController = new RuntimeAnimatorController();
+        versus.VersusPanelAnimator.runtimeAnimatorController.AddTransition(null, "Active", true, "VersusPanelIn");
+    }
+
+    private static MMMTileData Tile(string colour)
+    {
+        return Resources.Load<MMMTileData>("Tiles/Data/" + colour + "Tile");
     }
 
     private static void BuildDebugLaunch(Scene scene)
@@ -137,6 +200,9 @@ public static class Program
         panels.AddTransition("", "Active", true, "InfoPanelActive");
         panels.AddTransition("InfoPanelInactive", "Active", true, "InfoPanelActive");
         panels.AddTransition("InfoPanelActive", "Active", false, "InfoPanelInactive");
+        panels.AddTransition("", "IsHidden", true, "LiveOpsBannerHidden");
+        panels.AddTransition("LiveOpsBannerHidden", "IsHidden", false, "LiveOpsBannerShown");
+        panels.AddTransition("LiveOpsBannerShown", "IsHidden", true, "LiveOpsBannerHidden");
     }
 }
 

@@ -124,6 +124,12 @@ namespace Zenject
             queue.Add(new PendingLoad { Parent = parent, ExtraBindings = extraBindings });
         }
 
+        internal static void ClearPendingLoads()
+        {
+            pendingLoads.Clear();
+            running.Clear();
+        }
+
         internal static void DropPendingLoad(string sceneName)
         {
             List<PendingLoad> queue;

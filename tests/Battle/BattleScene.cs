@@ -75,11 +75,7 @@ public static class BattleScene
 {
     public static DiContainer Bootstrap()
     {
-        var container = MenuBoot.Bootstrap();
-        Installer<CharacterInstanceRecipeFactoryInstaller>.Install(container);
-        Installer<CombatCharacterInstanceRecipeFactoryInstaller>.Install(container);
-        Installer<WeaponInstanceRecipeFactoryInstaller>.Install(container);
-        return container;
+        return MenuBoot.Bootstrap();
     }
 
     public static GameObjectContext Build(DiContainer bootstrap, IEncounterInstance encounter)

@@ -37,6 +37,7 @@ public class BattleTests : EngineTest
         var outcome = combat.StartCombat();
         Engine.RunUntil(() =>
         {
+            Object.FindObjectOfType<RewardVideoModalDefeat>()?.Decide(false);
             if (timer.TimeLeftNormalized.Current == 1f && !timer.TimerActive)
             {
                 grid.RequestMove(grid.GetCell(0, 0), grid.GetCell(1, 0));

@@ -7,12 +7,7 @@ public class CanvasDepthAndSpeedTests : EngineTest
 {
     private DiContainer BootstrapContainer()
     {
-        var container = new DiContainer();
-        container.Bind<InterfaceAnimationSpeedController>().FromNewComponentOnNewGameObject().AsSingle();
-        container.Bind<CanvasCameraDepthManager>().FromNewComponentOnNewGameObject().AsSingle();
-        container.Bind<UICamera>().FromComponentInNewPrefabResource("Prefabs/UICamera").AsSingle().NonLazy();
-        container.Bind<BackButtonController>().FromNewComponentOnNewGameObject().AsSingle();
-        return container;
+        return PlayerDataBoot.Start();
     }
 
     private static T Add<T>(DiContainer container, GameObject on) where T : DALRARA.SwitchBlade.SwitchBladeInitializableBehaviour

@@ -50,6 +50,8 @@ public class HomeAndShopTests : SequenceMenuTest
         var wrapper = (SelectableCrystalWrapper)ui.GetCrystalLoadOut().Element.Data;
         Assert.True(wrapper.GetRemainingTime() > 0);
         Engine.RunFor(2f);
+        // The price follows the time service, which reports once per wall-clock second.
+        Engine.RunUntil(() => wrapper.Price.Current > 0, 30 * 600);
         var button = home.PurchaseOpenButtonSlot.GetComponentInChildren<ConfirmableCurrencyPurchaseButton>();
         int price = wrapper.Price.Current;
         Assert.True(price > 0);
@@ -75,31 +77,6 @@ public class HomeAndShopTests : SequenceMenuTest
     {
         UnityPurchasing.Reset();
         var bootstrap = Bootstrap();
-        bootstrap.Bind<MMMPurchaseDatabase>().AsSingle();
-        bootstrap.Bind<ILocalPurchaseInfoMap>().To<MMMPurchaseDatabase>().AsSingle();
-        bootstrap.Bind<IPurchaseCompensator>().To<MMMPurchaseCompensator>().AsSingle();
-        bootstrap.BindFactory<VirtualCurrencyPurchaseInfo.Config, VirtualCurrencyPurchaseInfo, VirtualCurrencyPurchaseInfo.Factory>().FromNew();
-        bootstrap.Bind<MMMPurchaseCompensator>().AsSingle();
-        Installer<ZenjectIAPInstaller>.Install(bootstrap);
-        bootstrap.BindFactory<RewardedVideoInShopInfo.Config, RewardedVideoInShopInfo, RewardedVideoInShopInfo.Factory>().FromNew();
-        bootstrap.Bind<AdTimerDataSaveManager>().AsSingle().NonLazy();
-        bootstrap.Bind<AdTimerManager>().AsSingle().NonLazy();
-        bootstrap.Bind<DDNAUserInformationPayload>().FromInstance(new DDNAUserInformationPayload(true));
-        var purchases = new GameObject("Purchases").AddComponent<MMMPurchaseInstaller>();
-        bootstrap.Inject(purchases);
-        purchases.InstallBindings();
-
-        var elsewhere = bootstrap.InstantiatePrefabResourceForComponent<GameHud>("Prefabs/UI/GameHud");
-        string menuScene = bootstrap.Resolve<RenroRiaSceneDatabase>().Menu.Scene.RuntimePath;
-        SceneRegistry.Register(menuScene, (scene) => new GameObject("MenuLoaded"));
-        var pending = bootstrap.Resolve<PendingMenuManager>();
-        elsewhere.SendToShopTab("coins");
-        Assert.True(pending.HasPanelFocus);
-        Assert.True(Engine.RunUntil(() => GameObject.Find("MenuLoaded") != null, 600));
-        PendingFocus focus = pending.TryConsumeFocus();
-        Assert.Same(elsewhere.shopPanel, focus.Panel);
-        Assert.Equal("Shop", focus.Panel.name);
-
         var container = RedeemMenu.Menu(bootstrap).Container;
         var controller = container.Resolve<PanelNavigationController>();
         Assert.True(Engine.RunUntil(() => controller.NavOverlay != null && !controller.NonInteractive, 300));
@@ -116,5 +93,16 @@ public class HomeAndShopTests : SequenceMenuTest
         Engine.RunFor(1f);
         Assert.Same(home, controller.CurrentPanel);
         Assert.False(shop.gameObject.activeSelf && shop.PanelAnimator.GetBool("Active"));
+
+        var elsewhere = bootstrap.InstantiatePrefabResourceForComponent<GameHud>("Prefabs/UI/GameHud");
+        string menuScene = bootstrap.Resolve<RenroRiaSceneDatabase>().Menu.Scene.RuntimePath;
+        SceneRegistry.Register(menuScene, (scene) => new GameObject("MenuLoaded").AddComponent<SceneContext>());
+        var pending = bootstrap.Resolve<PendingMenuManager>();
+        elsewhere.SendToShopTab("coins");
+        Assert.True(pending.HasPanelFocus);
+        Assert.True(Engine.RunUntil(() => GameObject.Find("MenuLoaded") != null, 600));
+        PendingFocus focus = pending.TryConsumeFocus();
+        Assert.Same(elsewhere.shopPanel, focus.Panel);
+        Assert.Equal("Shop", focus.Panel.name);
     }
 }

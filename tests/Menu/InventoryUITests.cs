@@ -118,7 +118,6 @@ public class InventoryUITests : MenuTest
         var container = MenuContainer();
         var inventory = container.Resolve<Inventory>();
         var database = container.Resolve<RenroRiaScriptableDatabase>();
-        var time = container.Resolve<ITimeService>();
         var ui = container.Resolve<InventoryUI>();
         string crystal = inventory.AddCrystal(null, database.GetCrystalBase("crystal_common"), false);
         var slot = ui.GetCrystalLoadOut();
@@ -128,7 +127,6 @@ public class InventoryUITests : MenuTest
         slot.SetElement(ui.GetWrappedItem(crystal));
         Assert.Equal(1, changes);
         var wrapper = (SelectableCrystalWrapper)slot.Element.Data;
-        Assert.True(inventory.StartCrystalUnlock(crystal, time.CurrentUTCDateTime));
         Assert.InRange(wrapper.GetRemainingTime(), 3500f, 3600f);
         Assert.Same(slot, ui.GetWrappedSlottedItem(crystal));
 

@@ -7,28 +7,12 @@ using UnityEngine;
 using Xunit;
 using Zenject;
 
-// SceneMenu as the host builds it: MMMMenuInstaller and the code-redeem input blocker; the bootstrap with its online installer.
+// SceneMenu as the program loads it (the host builds its code-redeem input blocker); the bootstrap holds the online installer.
 public static class RedeemMenu
 {
-    public static GameObjectContext Menu(DiContainer bootstrap)
+    public static SceneContext Menu(DiContainer bootstrap)
     {
-        Installer<MMMOnlineInstaller>.Install(bootstrap);
-        var root = new GameObject("SceneMenu");
-        var navigation = new GameObject("PanelNavigationController");
-        navigation.transform.SetParent(root.transform, false);
-        var installer = root.AddComponent<MMMMenuInstaller>();
-        installer.PanelNavigationController = navigation.AddComponent<PanelNavigationController>();
-        var block = root.AddComponent<InputBlockerInstaller>();
-        Serialized(block, "identifier", "codeRedeemBlock");
-        Serialized(block, "prefabInputBlocker", Resources.Load<InputBlockingOverlay>("Prefabs/UI/InputBlockingOverlay"));
-        var context = root.AddComponent<GameObjectContext>();
-        context.Construct(bootstrap);
-        return context;
-    }
-
-    private static void Serialized(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+        return MenuBoot.Menu(bootstrap);
     }
 }
 

@@ -10,6 +10,12 @@ public abstract class SequenceMenuTest : MenuTest
 {
     protected SequenceMenuTest()
     {
+        SequenceRules();
+    }
+
+    // Program.Setup clears the shared rules, so a test booted through ProgramBoot adds these again after the boot.
+    protected static void SequenceRules()
+    {
         RuntimeAnimatorController rules = RuntimeAnimatorController.Shared;
         rules.AddTransition("SequencePanelInactive", "Active", true, "SequencePanelActive");
         rules.AddTransition("InfoPanelActive", "Active", true, "SequencePanelActive");

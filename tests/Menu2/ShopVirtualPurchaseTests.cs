@@ -1,46 +1,19 @@
 using System.Collections.Generic;
 using System.Linq;
-using DALRARA.SwitchBlade;
-using DALRARA.SwitchBlade.IAP;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using Xunit;
 using Zenject;
 
-public class ShopVirtualPurchaseTests : SequenceMenuTest
+public class ShopVirtualPurchaseTests : EngineTest
 {
     private readonly List<string> errors = new List<string>();
 
     private ShopPanelFlow OpenShop(out Inventory inventory)
     {
-        UnityPurchasing.Reset();
         Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception || t == LogType.Error) errors.Add(m + st); };
-        var bootstrap = MenuBoot.Bootstrap();
-        bootstrap.Bind<MMMPurchaseDatabase>().AsSingle();
-        bootstrap.Bind<ILocalPurchaseInfoMap>().To<MMMPurchaseDatabase>().AsSingle();
-        bootstrap.Bind<IPurchaseCompensator>().To<MMMPurchaseCompensator>().AsSingle();
-        bootstrap.BindFactory<VirtualCurrencyPurchaseInfo.Config, VirtualCurrencyPurchaseInfo, VirtualCurrencyPurchaseInfo.Factory>().FromNew();
-        bootstrap.Bind<MMMPurchaseCompensator>().AsSingle();
-        Installer<ZenjectIAPInstaller>.Install(bootstrap);
-        bootstrap.BindFactory<RewardedVideoInShopInfo.Config, RewardedVideoInShopInfo, RewardedVideoInShopInfo.Factory>().FromNew();
-        bootstrap.Bind<AdTimerDataSaveManager>().AsSingle().NonLazy();
-        bootstrap.Bind<AdTimerManager>().AsSingle().NonLazy();
-        bootstrap.Bind<DDNAUserInformationPayload>().FromInstance(new DDNAUserInformationPayload(true));
-        var purchases = new GameObject("Purchases").AddComponent<MMMPurchaseInstaller>();
-        bootstrap.Inject(purchases);
-        purchases.InstallBindings();
-        inventory = bootstrap.Resolve<Inventory>();
-        var container = RedeemMenu.Menu(bootstrap).Container;
-        var controller = container.Resolve<PanelNavigationController>();
-        Assert.True(Engine.RunUntil(() => controller.NavOverlay != null && !controller.NonInteractive, 300));
-        var shop = container.Resolve<ShopPanelFlow.Factory>().Create(() => { }, new ShopEntranceConfiguration() { StoreTabOverride = "coins", FeatureStoreItemOrigin = FeaturedStoreItemOrigin.NotFeatured });
-        var rules = new RuntimeAnimatorController();
-        rules.AddState("InfoPanelInactive");
-        rules.AddState("InfoPanelActive");
-        rules.SetDefaultState(0, "InfoPanelInactive");
-        rules.AddTransition(null, "Active", true, "InfoPanelActive");
-        rules.AddTransition(null, "Active", false, "InfoPanelInactive");
-        shop.PanelAnimator.runtimeAnimatorController = rules;
+        DiContainer menu = ProgramBoot.ToMenu(DataPath);
+        inventory = menu.Resolve<Inventory>();
+        var shop = menu.Resolve<ShopPanelFlow.Factory>().Create(() => { }, new ShopEntranceConfiguration() { StoreTabOverride = "coins", FeatureStoreItemOrigin = FeaturedStoreItemOrigin.NotFeatured });
         shop.SetActive(true);
         Engine.RunFor(2f);
         return shop;

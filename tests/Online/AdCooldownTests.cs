@@ -26,8 +26,6 @@ public class AdCooldownTests : EngineTest
     {
         var container = PlayerDataBoot.Start();
         container.Rebind<ITimeService>().FromInstance(clock);
-        container.Bind<AdTimerDataSaveManager>().AsSingle().NonLazy();
-        container.Bind<AdTimerManager>().AsSingle().NonLazy();
         return container.Resolve<AdTimerManager>();
     }
 

@@ -17,23 +17,11 @@ public class AdsTests : EngineTest
 
     private static MMMWaterfallAdManager Build(string countryCode)
     {
-        var container = new DiContainer();
-        WarpPipeZenjectInstaller.Install(container);
+        var container = PlayerDataBoot.Start();
         if (countryCode != null)
         {
             container.Bind<GeographicLocation>().FromInstance(new GeographicLocation(countryCode));
         }
-        Installer<ZenjectAdMobInstaller>.Install(container);
-        container.Bind<IAdmobPlacementMapper>().To<DFPPlacementMapper>().AsSingle();
-        container.Bind<MMMWaterfallAdManager>().AsSingle().NonLazy();
-        container.Bind<WaterfallAdsService>().AsSingle();
-        container.Bind<IWaterfallAdsService>().To<WaterfallAdsService>().FromResolve();
-        container.Bind<IAdServer>().WithId("admob").To<AdmobAdServer>().AsSingle();
-        container.Bind<IAdServer>().WithId("superSonic").To<SuperSonicAdServer>().AsSingle();
-        container.Bind<MMMAdPlacements>().AsSingle();
-        container.Bind<ISuperSonicAPIKey>().To<MMMSuperSonicAPIKey>().AsSingle();
-        container.Bind<ISuperSonicUserID>().To<MMMSuperSonicUserID>().AsSingle();
-        Installer<ZenjectSupersonicInstaller>.Install(container);
         return container.Resolve<MMMWaterfallAdManager>();
     }
 

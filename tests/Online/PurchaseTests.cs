@@ -22,21 +22,6 @@ public class PurchaseTests : EngineTest
     private static DiContainer Boot()
     {
         var container = PlayerDataBoot.Start();
-        container.Bind<IDeltaDNAConfigMapper>().To<RenroRiaDeltaDNAMapper>().AsSingle();
-        container.Bind<DeltaDNAService>().AsSingle();
-        Installer<ZenjectLocalizationMappingInstaller>.Install(container);
-        container.Bind<ILanguageService>().To<SystemLanguageService>().AsSingle();
-        Installer<ZenjectLocalizationResourcesInstaller>.Install(container);
-        container.Bind<ILocalizationXMLParser>().To<GeneralLocalizationXMLParser>().AsSingle();
-        container.Bind<ILocalizationAssetLocationMapper>().FromInstance(new LocalizationMapper("Localization"));
-
-        container.Bind<MMMPurchaseDatabase>().AsSingle();
-        container.Bind<ILocalPurchaseInfoMap>().To<MMMPurchaseDatabase>().AsSingle();
-        container.Bind<IPurchaseCompensator>().To<MMMPurchaseCompensator>().AsSingle();
-        container.BindFactory<VirtualCurrencyPurchaseInfo.Config, VirtualCurrencyPurchaseInfo, VirtualCurrencyPurchaseInfo.Factory>().FromNew();
-        container.Bind<MMMPurchaseCompensator>().AsSingle();
-        Installer<ZenjectIAPInstaller>.Install(container);
-        container.BindFactory<RewardedVideoInShopInfo.Config, RewardedVideoInShopInfo, RewardedVideoInShopInfo.Factory>().FromNew();
         container.Resolve<UnityPurchaseService>();
         return container;
     }

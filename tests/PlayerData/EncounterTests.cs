@@ -5,32 +5,10 @@ using Zenject;
 
 public class EncounterTests : EngineTest
 {
-    internal static DiContainer Boot()
-    {
-        var container = PlayerDataBoot.Start();
-        Installer<ZenjectLocalizationMappingInstaller>.Install(container);
-        container.Bind<ILanguageService>().To<SystemLanguageService>().AsSingle();
-        Installer<ZenjectLocalizationResourcesInstaller>.Install(container);
-        container.Bind<MMMLocalizationHelper>().AsSingle();
-        container.Bind<ILocalizationXMLParser>().To<GeneralLocalizationXMLParser>().AsSingle();
-        container.Bind<ILocalizationAssetLocationMapper>().FromInstance(new LocalizationMapper("Localization"));
-        Installer<CharacterInstanceRecipeFactoryInstaller>.Install(container);
-        Installer<CombatCharacterInstanceRecipeFactoryInstaller>.Install(container);
-        Installer<WeaponInstanceRecipeFactoryInstaller>.Install(container);
-        container.Bind<RenroRiaSceneDatabase>().AsSingle().NonLazy();
-        container.Bind<PendingEncounterManager>().AsSingle();
-        container.Bind<EncounterFactoryDefault>().AsSingle();
-        container.Bind<TeamDifficultyHelper>().AsSingle();
-        container.Bind<EncounterFactoryQuickPlay>().AsSingle();
-        container.Bind<QuickPlaySettingsScriptable>()
-            .FromScriptableObjectResource("ScriptableObjects/QuickPlay/QuickPlaySettings").AsSingle();
-        return container;
-    }
-
     [Fact]
     public void DefaultEncounterIsBuiltFromTheLoadoutAndMadePending()
     {
-        var container = Boot();
+        var container = PlayerDataBoot.Start();
         var inventory = container.Resolve<Inventory>();
         var legendBase = container.Resolve<RenroRiaScriptableDatabase>().GetCharacterBase("hero_legend");
         inventory.EquipCharacter(2, inventory.AddCharacter(null, legendBase, 4, 5));
@@ -59,7 +37,7 @@ public class EncounterTests : EngineTest
     [Fact]
     public void QuickPlayEncounterPicksOpponentsFromThePoolAtTheAskedDifficulty()
     {
-        var container = Boot();
+        var container = PlayerDataBoot.Start();
         var settings = container.Resolve<QuickPlaySettingsScriptable>();
         var constants = container.Resolve<GameConstantsScriptable>();
         float teamDifficulty = container.Resolve<TeamDifficultyHelper>().CalculatePlayersApproximateCurrentLoadoutDifficulty();

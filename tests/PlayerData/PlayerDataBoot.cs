@@ -1,29 +1,22 @@
-using DALRARA.SwitchBlade.SaveLoad;
+using UnityEngine;
 using Zenject;
 
-// Binds the player-data services exactly as RenroRiaBootstrapInstaller does.
+// The player-data services as the program's own installers bind them (the start scene's MMMStartSceneInstaller, under it the bootstrap's RenroRiaBootstrapInstaller and tutorial installer), without starting the scenes.
 public static class PlayerDataBoot
 {
     public static DiContainer Start()
     {
-        var container = new DiContainer();
-        container.Bind<ISaveStackConfigMapper>().To<MMMSaveStackConfigMapper>().AsSingle();
-        Installer<EasySave2RedundantSaveStackInstaller>.Install(container);
-        container.Bind<EconTransactionFactory>().AsSingle();
-        container.Bind<GameConstantsScriptable>().FromNewScriptableObjectResource("GameConstants").AsSingle();
-        container.BindInterfacesAndSelfTo<MMMSaveManager>().AsSingle().NonLazy();
-        container.Bind<RenroRiaScriptableDatabase>().AsSingle().NonLazy();
-        container.Bind<InventorySaveManager>().AsSingle().NonLazy();
-        container.Bind<Inventory>().AsSingle().NonLazy();
-        container.Bind<ITimeService>().To<TimeService>().FromNewComponentOnNewGameObject().AsSingle();
-        container.Bind<CrystalManager>().AsSingle().NonLazy();
-        container.Bind<RewardManager>().AsSingle().NonLazy();
-        container.Bind<CharacterStats.Factory>().AsSingle();
-        container.Bind<StartingProfileScriptable>()
-            .FromScriptableObjectResource("ScriptableObjects/Inventory/StartingInventoryProfile")
-            .AsSingle();
-        container.Bind<PreferenceManager>().AsSingle();
-        container.Bind<PlayerProfileManager>().AsSingle();
-        return container;
+        DiContainer start = new DiContainer();
+        Install(start, new GameObject("SceneStart").AddComponent<MMMStartSceneInstaller>());
+        DiContainer bootstrap = new DiContainer(start);
+        Install(bootstrap, new GameObject("SceneBootstrap").AddComponent<RenroRiaBootstrapInstaller>());
+        Install(bootstrap, Resources.Load<ScriptableObjectInstaller>("Installers/TutorialInstaller"));
+        return bootstrap;
+    }
+
+    private static void Install(DiContainer container, IInstaller installer)
+    {
+        container.Inject(installer);
+        installer.InstallBindings();
     }
 }

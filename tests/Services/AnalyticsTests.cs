@@ -8,22 +8,10 @@ using Zenject;
 
 public class AnalyticsTests : EngineTest
 {
-    private static DiContainer Bootstrap()
-    {
-        DiContainer start = new DiContainer();
-        start.Bind<IDeltaDNAConfigMapper>().To<RenroRiaDeltaDNAMapper>().AsSingle();
-        start.Bind<DeltaDNAService>().AsSingle().NonLazy();
-        DiContainer bootstrap = start.CreateSubContainer();
-        MMMAnalyticsContextInstaller.Install(bootstrap, MMMAnalyticsContexts.Global.ContextName);
-        bootstrap.Bind<IAnalyticsEventReporter>().To<MMMAnalyticsReporter>().AsSingle();
-        bootstrap.Bind<EconTransactionFactory>().AsSingle();
-        return bootstrap;
-    }
-
     [Fact]
     public void AnEventCarriesItsContextsParametersToDeltaDNA()
     {
-        DiContainer bootstrap = Bootstrap();
+        DiContainer bootstrap = PlayerDataBoot.Start();
         IAnalyticsEventContext global = bootstrap.Resolve<IAnalyticsEventContext>();
         int reads = 0;
         global.OnWillReadParameters += () => global.SetParam(MMMAnalyticsContexts.GlobalParams.NthBattle, (long)++reads);
@@ -52,7 +40,7 @@ public class AnalyticsTests : EngineTest
     [Fact]
     public void AnEconTransactionIsReportedAsOneCoreEventAndOneEventPerItem()
     {
-        DiContainer bootstrap = Bootstrap();
+        DiContainer bootstrap = PlayerDataBoot.Start();
         bootstrap.Resolve<IAnalyticsEventContext>().SetParam(MMMAnalyticsContexts.GlobalParams.InTutorial, true);
 
         EconTransaction transaction = bootstrap.Resolve<EconTransactionFactory>().Create();
@@ -86,18 +74,6 @@ public class AnalyticsTests : EngineTest
     public void GlobalAnalyticsAddsTheWalletTopCharactersAndTutorialState()
     {
         DiContainer bootstrap = PlayerDataBoot.Start();
-        bootstrap.Bind<IDeltaDNAConfigMapper>().To<RenroRiaDeltaDNAMapper>().AsSingle();
-        bootstrap.Bind<DeltaDNAService>().AsSingle();
-        MMMAnalyticsContextInstaller.Install(bootstrap, MMMAnalyticsContexts.Global.ContextName);
-        bootstrap.Bind<IAnalyticsEventReporter>().To<MMMAnalyticsReporter>().AsSingle();
-        bootstrap.Bind<AnalyticsDataManager>().To<AnalyticsDataManager>().AsSingle();
-        GameObject phases = new GameObject("Phases");
-        phases.SetActive(false);
-        MMMTutorialInstaller tutorial = ScriptableObject.CreateInstance<MMMTutorialInstaller>();
-        tutorial.tutorialPhases = phases.AddComponent<TutorialPhasesDescriptor>();
-        bootstrap.Inject(tutorial);
-        tutorial.InstallBindings();
-        bootstrap.Bind<GlobalAnalytics>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
         bootstrap.Resolve<GlobalAnalytics>();
         bootstrap.Resolve<DeltaDNAService>();
         Engine.Run(2);
@@ -113,27 +89,17 @@ public class AnalyticsTests : EngineTest
         Assert.Equal(false, sent.Parameters["inTutorial"]);
     }
 
-    private static AnalyticsDataManager StartAnalyticsData()
-    {
-        DiContainer container = new DiContainer();
-        container.Bind<ISaveStackConfigMapper>().To<MMMSaveStackConfigMapper>().AsSingle();
-        Installer<EasySave2RedundantSaveStackInstaller>.Install(container);
-        container.BindInterfacesAndSelfTo<MMMSaveManager>().AsSingle().NonLazy();
-        container.Bind<AnalyticsDataManager>().To<AnalyticsDataManager>().AsSingle();
-        return container.Resolve<AnalyticsDataManager>();
-    }
-
     [Fact]
     public void PersistedCountersSurviveARestart()
     {
-        AnalyticsDataManager data = StartAnalyticsData();
+        AnalyticsDataManager data = PlayerDataBoot.Start().Resolve<AnalyticsDataManager>();
         Assert.Equal(0, data.BattleID);
         Assert.Equal(0f, data.AverageTileMatchesPerRound);
         data.BattleID = 7;
         data.RecordBattleTileMatches(2, 9);
         data.RecordBattleTileMatches(2, 3);
 
-        AnalyticsDataManager restarted = StartAnalyticsData();
+        AnalyticsDataManager restarted = PlayerDataBoot.Start().Resolve<AnalyticsDataManager>();
         Assert.Equal(7, restarted.BattleID);
         Assert.Equal(3f, restarted.AverageTileMatchesPerRound);
     }

@@ -68,13 +68,7 @@ public class AudioTests : EngineTest
 
     private static AudioManager StartAudioManager()
     {
-        DiContainer container = new DiContainer();
-        container.Bind<ISaveStackConfigMapper>().To<MMMSaveStackConfigMapper>().AsSingle();
-        Installer<EasySave2RedundantSaveStackInstaller>.Install(container);
-        container.BindInterfacesAndSelfTo<MMMSaveManager>().AsSingle().NonLazy();
-        container.Bind<PreferenceManager>().AsSingle();
-        container.Bind<AudioManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
-        AudioManager manager = container.Resolve<AudioManager>();
+        AudioManager manager = PlayerDataBoot.Start().Resolve<AudioManager>();
         Engine.Step();
         return manager;
     }

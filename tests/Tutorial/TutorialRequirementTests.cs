@@ -6,7 +6,7 @@ public class TutorialRequirementTests : EngineTest
     [Fact]
     public void CompleteNodeRequirementIsMetByTheNodeAndSatisfyingCompletesTheWayThere()
     {
-        var container = Boot();
+        var container = PlayerDataBoot.Start();
         var galaxy = container.Resolve<MMMGalaxyMapDatabase>().GetGalaxyForId("MainStory");
         var descriptor = ScriptableObject.CreateInstance<TutorialRequirementCompleteWorldMapNodeDescriptor>();
         descriptor.Galaxy = galaxy;
@@ -31,7 +31,7 @@ public class TutorialRequirementTests : EngineTest
     [Fact]
     public void CrystalTeamAndZoneRequirementsFollowTheGameStateAndSatisfyingMakesItSo()
     {
-        var container = Boot();
+        var container = PlayerDataBoot.Start();
         var factory = container.Resolve<TutorialRequirementFactory>();
         var inventory = container.Resolve<Inventory>();
 
@@ -67,16 +67,5 @@ public class TutorialRequirementTests : EngineTest
         unlock.ForceSatisfy();
         unlock.UpdateSatisfaction();
         Assert.True(unlock.IsSatisfied.Current);
-    }
-
-    private static Zenject.DiContainer Boot()
-    {
-        var container = EncounterTests.Boot();
-        container.Bind<MMMNavigablePanelDatabase>().AsSingle();
-        container.Bind<MMMGalaxyMapDatabase>().AsSingle();
-        container.Bind<GalaxyProgressManager>().AsSingle();
-        container.Bind<NodeRewardGenerator>().AsSingle();
-        container.Bind<TutorialRequirementFactory>().AsSingle();
-        return container;
     }
 }

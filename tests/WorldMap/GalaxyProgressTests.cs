@@ -7,9 +7,7 @@ public class GalaxyProgressTests : EngineTest
 {
     private static GalaxyProgressManager StartProgress()
     {
-        DiContainer container = PlayerDataBoot.Start();
-        container.Bind<GalaxyProgressManager>().AsSingle();
-        return container.Resolve<GalaxyProgressManager>();
+        return PlayerDataBoot.Start().Resolve<GalaxyProgressManager>();
     }
 
     private static WorldMapZone BuildZone(GalaxyProgress progress, string zoneId, params string[] nodeIds)

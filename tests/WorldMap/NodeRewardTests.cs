@@ -6,8 +6,7 @@ public class NodeRewardTests : EngineTest
     [Fact]
     public void NodeRewardsScaleWithTheHighestEnemyLevelAndGiveTheFirstTimeRewardOnce()
     {
-        var container = EncounterTests.Boot();
-        container.Bind<NodeRewardGenerator>().AsSingle();
+        var container = PlayerDataBoot.Start();
         var generator = container.Resolve<NodeRewardGenerator>();
         var constants = container.Resolve<GameConstantsScriptable>();
         var zone = Resources.Load<WorldMapZoneScriptable>("ScriptableObjects/WorldMap/Zones/zone01");

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using Zenject;
 
-public class WorldMapEncounterTests : EngineTest
+public class WorldMapEncounterTests : MenuTest
 {
     [Fact]
     public void WorldMapEncounterIsBuiltFromTheNodeAndItsResultGoesIntoTheGalaxyProgress()

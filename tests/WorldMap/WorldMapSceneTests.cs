@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 using Zenject;
 
-public class WorldMapSceneTests : EngineTest
+public class WorldMapSceneTests : MenuTest
 {
     private static DiContainer EnterMap()
     {
@@ -35,7 +35,7 @@ public class WorldMapSceneTests : EngineTest
         zone.Nodes[2].BaseNode.Complete();
         Assert.True(nextZoneUnlocked);
 
-        GalaxyProgress saved = WorldMapScene.Boot().Resolve<GalaxyProgressManager>().GetExistingGalaxyProgress("MainStory");
+        GalaxyProgress saved = PlayerDataBoot.Start().Resolve<GalaxyProgressManager>().GetExistingGalaxyProgress("MainStory");
         Assert.Equal("zone01_node03", saved.NodeIdToFocusOn);
         Assert.Equal(WorldMapNodeState.Complete, saved.GetExistingNodeSave("zone01", "zone01_node03").State);
     }
@@ -89,7 +89,7 @@ public class WorldMapSceneTests : EngineTest
 
     private static GalaxyProgress Saved()
     {
-        return WorldMapScene.Boot().Resolve<GalaxyProgressManager>().GetExistingGalaxyProgress("MainStory");
+        return PlayerDataBoot.Start().Resolve<GalaxyProgressManager>().GetExistingGalaxyProgress("MainStory");
     }
 
     [Fact]
@@ -178,7 +178,7 @@ public class WorldMapSceneTests : EngineTest
         Assert.Equal(node.RewardInformation.fixedReward.CurrencyRewards.Count, rewards.Length);
 
         string battle = boot.Resolve<RenroRiaSceneDatabase>().Battle.Scene.RuntimePath;
-        SceneRegistry.Register(battle, s => new GameObject("Battle"));
+        SceneRegistry.Register(battle, s => new GameObject("Battle").AddComponent<SceneContext>());
         panel.ToBattle();
         Engine.Run(5);
         var source = (WorldMapEncounterSource)boot.Resolve<PendingEncounterManager>().PendingEncounter.EncounterSource;
@@ -190,7 +190,6 @@ public class WorldMapSceneTests : EngineTest
     public void DebugMenusUnlockLockAndCompleteTheZoneAndCompleteOneNodeWithItsRewards()
     {
         DiContainer boot = WorldMapScene.Boot();
-        WarpPipeZenjectInstaller.Install(boot);
         DiContainer scene = WorldMapScene.Load(boot);
         Engine.RunFor(2f);
         var panel = scene.Resolve<ProgressionMapPanel>();
@@ -224,14 +223,11 @@ public class QuickplayPanelTests : MenuTest
     public void QuickPlayBuildsEasyMediumAndHardOpponentsFromTheTeamsDifficulty()
     {
         DiContainer bootstrap = MenuBoot.Bootstrap();
-        Installer<CharacterInstanceRecipeFactoryInstaller>.Install(bootstrap);
-        Installer<CombatCharacterInstanceRecipeFactoryInstaller>.Install(bootstrap);
-        Installer<WeaponInstanceRecipeFactoryInstaller>.Install(bootstrap);
-        GameObjectContext menu = MenuBoot.Menu(bootstrap);
+        var menu = MenuBoot.Menu(bootstrap);
         var controller = menu.Container.Resolve<PanelNavigationController>();
         Assert.True(Engine.RunUntil(() => controller.NavOverlay != null && !controller.NonInteractive, 300));
         float team = bootstrap.Resolve<TeamDifficultyHelper>().CalculatePlayersApproximateCurrentLoadoutDifficulty();
-        SceneRegistry.Register(bootstrap.Resolve<RenroRiaSceneDatabase>().Battle.Scene.RuntimePath, s => new GameObject("Battle"));
+        SceneRegistry.Register(bootstrap.Resolve<RenroRiaSceneDatabase>().Battle.Scene.RuntimePath, s => new GameObject("Battle").AddComponent<SceneContext>());
 
         QuickplayPanel panel = menu.Container.Resolve<QuickplayPanel.Factory>().Create(null);
         Engine.Step();

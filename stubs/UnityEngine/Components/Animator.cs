@@ -87,6 +87,33 @@ namespace UnityEngine
             layerCount = 1;
         }
 
+        internal static RuntimeAnimatorController FromData(System.Text.Json.JsonElement data, string assetName)
+        {
+            RuntimeAnimatorController controller = new RuntimeAnimatorController { name = assetName };
+            System.Text.Json.JsonElement value;
+            if (data.TryGetProperty("states", out value))
+            {
+                foreach (System.Text.Json.JsonElement state in value.EnumerateArray())
+                {
+                    System.Text.Json.JsonElement length;
+                    System.Text.Json.JsonElement next;
+                    controller.AddState(state.GetProperty("name").GetString(), state.TryGetProperty("length", out length) ? length.GetSingle() : 1f, state.TryGetProperty("next", out next) ? next.GetString() : null);
+                }
+            }
+            if (data.TryGetProperty("defaultState", out value))
+            {
+                controller.SetDefaultState(0, value.GetString());
+            }
+            if (data.TryGetProperty("transitions", out value))
+            {
+                foreach (System.Text.Json.JsonElement t in value.EnumerateArray())
+                {
+                    controller.AddTransition(t.GetProperty("from").GetString(), t.GetProperty("parameter").GetString(), t.GetProperty("value").GetBoolean(), t.GetProperty("to").GetString());
+                }
+            }
+            return controller;
+        }
+
         internal string DefaultState(int layer)
         {
             string state;

@@ -80,6 +80,7 @@ namespace UnityEngine
             PlayerPrefs.DeleteAll();
             Resources.ClearCache();
             SceneManager.ClearEvents();
+            Zenject.SceneContext.ClearPendingLoads();
             Application.persistentDataPath = persistentDataPath;
             Application.platform = RuntimePlatform.LinuxPlayer;
         }

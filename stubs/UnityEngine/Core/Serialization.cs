@@ -148,6 +148,10 @@ namespace UnityEngine
                     }
                     return null;
                 }
+                if (requested == typeof(RuntimeAnimatorController))
+                {
+                    return RuntimeAnimatorController.FromData(root, assetName);
+                }
                 Type type = TypeOf(root) ?? requested;
                 if (!typeof(ScriptableObject).IsAssignableFrom(type) || type.IsAbstract || !requested.IsAssignableFrom(type))
                 {

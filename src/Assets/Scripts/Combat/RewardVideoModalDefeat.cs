@@ -5,11 +5,26 @@ using Zenject;
 
 public class RewardVideoModalDefeat : SwitchBladeInitializableBehaviour
 {
+    [SwitchBladeInject] private MMMWaterfallAdManager mmmAdManager;
+
     public event Action<bool> OnDecision = (watch) => { };
 
     public void Decide(bool watch)
     {
-        OnDecision(watch);
+        Initialize();
+        if (!watch)
+        {
+            Close(false);
+            return;
+        }
+        mmmAdManager.DisplayPlacement(AdPlacement.battle_end_lose_rewarded_video)
+            .Done(info => Close(true))
+            .Fail(e => Close(false));
+    }
+
+    private void Close(bool revived)
+    {
+        OnDecision(revived);
         Destroy(gameObject);
     }
 

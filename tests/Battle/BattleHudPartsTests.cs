@@ -1,0 +1,172 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Zenject;
+
+public class BattleHudPartsTests : EngineTest
+{
+    class Ability : IBoardEquipment
+    {
+        public MMMTileData Tile;
+        public DamageType Colour { get; set; } = DamageType.Red;
+        public int Cost { get; set; } = 10;
+        public MMMTileData TileToSpawn { get { return Tile; } }
+    }
+
+    // The avatar factory MMMMatchInstaller binds, which the battle test boot leaves out.
+    class HudFactories : MonoInstaller
+    {
+        public override void InstallBindings()
+        {
+            Container.Bind<FillableSlotAvatarSpine.Factory>().AsSingle();
+        }
+    }
+
+    static T Field<T>(object target, string name)
+    {
+        return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+    }
+
+    // Reads an animator data file of src/Resources/Animators: states (name, length), a default state and Bool transitions.
+    public static RuntimeAnimatorController Rules(string name)
+    {
+        var rules = new RuntimeAnimatorController { name = name };
+        using (var data = JsonDocument.Parse(File.ReadAllText(Path.Combine(Resources.RootPath, "Animators", name + ".json"))))
+        {
+            var root = data.RootElement;
+            foreach (var state in root.GetProperty("states").EnumerateArray())
+            {
+                rules.AddState(state.GetProperty("name").GetString(), state.GetProperty("length").GetSingle());
+            }
+            rules.SetDefaultState(0, root.GetProperty("defaultState").GetString());
+            foreach (var t in root.GetProperty("transitions").EnumerateArray())
+            {
+                rules.AddTransition(t.GetProperty("from").GetString(), t.GetProperty("parameter").GetString(), t.GetProperty("value").GetBoolean(), t.GetProperty("to").GetString());
+            }
+        }
+        return rules;
+    }
+
+    public static CombatSystem QuickPlayBattle(out GameObjectContext context)
+    {
+        var bootstrap = BattleScene.Bootstrap();
+        IEncounterInstance encounter = bootstrap.Resolve<EncounterFactoryQuickPlay>().Create(new QuickPlayEncounterConfig { Difficulty = 1f, MaxOpponents = 1 });
+        context = BattleScene.Build(bootstrap, encounter);
+        var combat = context.Container.Resolve<CombatSystem>();
+        context.Container.Resolve<IGridAction>().InitializeGrid(null);
+        Engine.Step();
+        return combat;
+    }
+
+    public static GameObjectContext PlayerSide(GameObjectContext battle)
+    {
+        var side = new GameObject("PlayerSide", typeof(RectTransform));
+        side.transform.SetParent(battle.transform, false);
+        var context = side.AddComponent<GameObjectContext>();
+        side.AddComponent<MatchCharacterUIInstaller>().teamType = TeamType.Player;
+        side.AddComponent<HudFactories>();
+        context.Construct(battle.Container);
+        return context;
+    }
+
+    public static T Part<T>(GameObjectContext side, Action<T> setUp = null) where T : DALRARA.SwitchBlade.SwitchBladeInitializableBehaviour
+    {
+        var gameObject = new GameObject(typeof(T).Name, typeof(RectTransform));
+        gameObject.transform.SetParent(side.transform, false);
+        var component = gameObject.AddComponent<T>();
+        Placeholders.Fill(component);
+        setUp?.Invoke(component);
+        component.Initialize();
+        return component;
+    }
+
+    [Fact]
+    public void TimerAbilityBarAndAttackCounterFollowTheTeam()
+    {
+        GameObjectContext context;
+        var combat = QuickPlayBattle(out context);
+        var facade = combat.LeftTeamFacade;
+        var team = facade.CombatTeam;
+        var side = PlayerSide(context);
+        var tile = ScriptableObject.CreateInstance<MMMTileData>();
+        tile.TileLogic = new GameObject("AbilityLogic");
+        var ability = new BoardAbilityInstance.Factory().Create(team.CurrentAbilityPowerSystem, new Ability { Tile = tile }, null, Resources.Load<Sprite>("Sprites/AbilityIcon"));
+        team.CurrentCombatCharacter.BoardAbilityInstances.Add(ability);
+
+        var timerUI = Part<MatchTimerUI>(side);
+        var bar = Part<AbilityBarUI>(side, b =>
+        {
+            b.abilityIndex = team.CurrentCombatCharacter.BoardAbilityInstances.IndexOf(ability);
+            b.Animator.runtimeAnimatorController = Rules("AbilityComp");
+        });
+        var counter = Part<ChargeUp>(side);
+
+        var timer = (MatchTimer)facade.MatchTimer;
+        timer.SetMatchTime(10f);
+        Engine.RunFor(2f);
+        var left = facade.MatchTimer.TimeLeftNormalized.Current;
+        Assert.InRange(left, 0.75f, 0.85f);
+        Assert.True(Field<Image>(timerUI, "fuseImage").enabled);
+        var timerAnimator = Field<Animator>(timerUI, "timerAnimatior");
+        Assert.True(timerAnimator.GetCurrentAnimatorStateInfo(0).IsName("BattleHudTimer"));
+        Assert.Equal(1f - left, timerAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime, 1);
+        timer.JumpToTime(0f);
+        Assert.False(Field<Image>(timerUI, "fuseImage").enabled);
+
+        Assert.True(bar.Animator.GetCurrentAnimatorStateInfo(0).IsName("AbilityCompActive"));
+        Assert.NotNull(ability.AbilityIcon);
+        Assert.Same(ability.AbilityIcon, bar.abilityBar.sprite);
+        ability.AddPower(5);
+        Engine.RunFor(0.5f);
+        Assert.Equal(0.5f, bar.abilityBar.fillAmount, 3);
+        var hidden = context.Container.Resolve<BattleHUD>().RequestBattleHUDPieceLens(false, false, true, false);
+        Assert.True(bar.Animator.GetCurrentAnimatorStateInfo(0).IsName("AbilityCompInactive"));
+        hidden.Finish();
+        Assert.True(bar.Animator.GetCurrentAnimatorStateInfo(0).IsName("AbilityCompActive"));
+
+        var rhythm = team.CurrentCharacterSystem.AttackRhythmSystem;
+        var text = Field<TMPro.TextMeshProUGUI>(counter, "text");
+        var growth = Field<Transform>(counter, "growthTransform");
+        rhythm.AddAttack(new Attack(DamageType.Red, 3));
+        rhythm.AddAttack(new Attack(DamageType.Blue, 3));
+        Assert.Equal("x2", text.text);
+        Assert.Equal(1.2f, growth.localScale.x, 3);
+        rhythm.ClearAllAttacks();
+        Assert.Equal(string.Empty, text.text);
+        Assert.Equal(1f, growth.localScale.x, 3);
+    }
+
+    [Fact]
+    public void SwitchButtonsSwitchTheCurrentCharacter()
+    {
+        GameObjectContext context;
+        var combat = QuickPlayBattle(out context);
+        var team = combat.LeftTeamFacade.CombatTeam;
+        var characters = team.GetAllCombatCharacters().ToList();
+        Assert.True(characters.Count > 1);
+
+        var round = context.Container.Resolve<CombatPlayerRoundSelectionUI.Factory>().Create();
+        round.StartSelection();
+        Assert.True(Field<Animator>(round, "animator").GetBool("Active"));
+        Field<Button>(round, "switchCharacterButton").onClick.Invoke();
+        Assert.Same(characters[1], team.CurrentCombatCharacter);
+
+        var side = PlayerSide(context);
+        var button = side.Container.Instantiate<CombatCharacterSelectionUI.Factory>().Create(side.transform, characters[0]);
+        Assert.Same(side.transform, button.transform.parent);
+        Field<Button>(button, "button").onClick.Invoke();
+        Assert.Same(characters[0], team.CurrentCombatCharacter);
+
+        var hud = context.Container.Resolve<BattleHUD>();
+        hud.RequestBattleHUDPieceLens(false, false, false, true).Finish();
+        Assert.True(Field<Animator>(round, "animator").GetBool("Active"));
+        characters.Skip(1).ToList().ForEach(c => c.DamageCharacter(c.MaxHealth));
+        hud.RequestBattleHUDPieceLens(false, false, false, false);
+        Assert.False(Field<Animator>(round, "animator").GetBool("Active"));
+    }
+}

@@ -1,0 +1,77 @@
+using System.Linq;
+using DALRARA.SwitchBlade.GameSystems.TileMatchingSystem;
+using DALRARA.SwitchBlade.Util.Promise;
+using UnityEngine;
+using Xunit;
+
+public class ReviveTests : EngineTest
+{
+    CombatSystem combat;
+    GridBehaviour grid;
+
+    IPromise<EncounterOutcome> LoseTheFirstTurn()
+    {
+        var bootstrap = BattleScene.Bootstrap();
+        IEncounterInstance encounter = bootstrap.Resolve<EncounterFactoryQuickPlay>().Create(new QuickPlayEncounterConfig { Difficulty = 1f, MaxOpponents = 1 });
+        var context = BattleScene.Build(bootstrap, encounter);
+        combat = context.Container.Resolve<CombatSystem>();
+        context.Container.Resolve<IGridAction>().InitializeGrid(null);
+        Engine.Step();
+        grid = (GridBehaviour)context.Container.Resolve<IGridAction>().GridManipulation;
+        KillPlayerTeam();
+        var outcome = combat.StartCombat();
+        PlayUntil(() => Object.FindObjectOfType<RewardVideoModalDefeat>() != null || !outcome.IsPending());
+        return outcome;
+    }
+
+    void KillPlayerTeam()
+    {
+        foreach (var character in combat.LeftTeamFacade.CombatTeam.GetAllCombatCharacters())
+        {
+            character.DamageCharacter(character.MaxHealth);
+        }
+    }
+
+    void PlayUntil(System.Func<bool> done)
+    {
+        var timer = (MatchTimer)combat.LeftTeamFacade.MatchTimer;
+        Engine.RunUntil(() =>
+        {
+            if (timer.TimeLeftNormalized.Current == 1f && !timer.TimerActive)
+            {
+                grid.RequestMove(grid.GetCell(0, 0), grid.GetCell(1, 0));
+            }
+            return done();
+        }, 6000);
+    }
+
+    [Fact]
+    public void AcceptingTheAdOnceRevivesTheTeamAndTheSecondDefeatIsALoss()
+    {
+        var outcome = LoseTheFirstTurn();
+        var team = combat.LeftTeamFacade.CombatTeam;
+        Assert.True(team.IsTeamDead());
+        Assert.True(outcome.IsPending());
+
+        Object.FindObjectOfType<RewardVideoModalDefeat>().Decide(true);
+        Assert.False(team.IsTeamDead());
+        Assert.Equal(team.CurrentCombatCharacter.MaxHealth, team.CurrentCombatCharacter.CurrentHealth.Current);
+        Assert.Same(combat.RightTeamFacade, combat.CombatTurnManager.ActiveTeamFacade);
+        Assert.True(outcome.IsPending());
+
+        KillPlayerTeam();
+        PlayUntil(() => !outcome.IsPending());
+        Engine.Step();
+        Assert.Null(Object.FindObjectOfType<RewardVideoModalDefeat>());
+        Assert.Equal(EncounterOutcome.loss, outcome.Result);
+    }
+
+    [Fact]
+    public void DecliningTheAdEndsTheBattleInALoss()
+    {
+        var outcome = LoseTheFirstTurn();
+        Object.FindObjectOfType<RewardVideoModalDefeat>().Decide(false);
+        Assert.True(combat.LeftTeamFacade.CombatTeam.IsTeamDead());
+        Assert.Equal(EncounterOutcome.loss, outcome.Result);
+    }
+}
