@@ -72,7 +72,6 @@ public static class Program
         navigation.transform.SetParent(context.transform, false);
         context.GetComponent<MMMMenuInstaller>().PanelNavigationController = navigation.AddComponent<PanelNavigationController>();
         context.gameObject.AddComponent<MMMPurchaseInstaller>();
-        Resources.Load<GameObject>("Prefabs/UI/CoinRewardPanel").GetComponent<SequencePanel>().PanelAnimator.runtimeAnimatorController = SequencePanelAnimations();
         InputBlockerInstaller codeRedeemBlock = context.gameObject.AddComponent<InputBlockerInstaller>();
         Serialized(codeRedeemBlock, "identifier", "codeRedeemBlock");
         Serialized(codeRedeemBlock, "prefabInputBlocker", Resources.Load<InputBlockingOverlay>("Prefabs/UI/InputBlockingOverlay"));
@@ -119,19 +118,6 @@ public static class Program
         Serialized(installer, "CombatCamera", camera);
         Serialized(installer, "matchCameraProvider", cameras);
         Serialized(installer, "combatColourIconMapper", context.gameObject.AddComponent<CombatColourIconMapper>());
-
-        RuntimeAnimatorController hud = new RuntimeAnimatorController();
-        hud.SetDefaultState(0, "BattleHUDIdle");
-        hud.AddTransition(null, "Hide", true, "BattleHUDHidden");
-        hud.AddTransition(null, "Hide", false, "BattleHUDIdle");
-        Resources.Load<GameObject>("Prefabs/UI/BattleHUD").GetComponent<Animator>().runtimeAnimatorController = hud;
-        foreach (string panel in new[] { "VersusPanel", "BattleResultPanel", "RewardPanel", "CoinRewardPanel" })
-        {
-            Resources.Load<GameObject>("Prefabs/UI/" + panel).GetComponent<SequencePanel>().PanelAnimator.runtimeAnimatorController = SequencePanelAnimations();
-        }
-        VersusPanel versus = Resources.Load<GameObject>("Prefabs/UI/VersusPanel").GetComponent<VersusPanel>();
-        versus.VersusPanelAnimator.runtimeAnimatorController = new RuntimeAnimatorController();
-        versus.VersusPanelAnimator.runtimeAnimatorController.AddTransition(null, "Active", true, "VersusPanelIn");
     }
 
     private static MMMTileData Tile(string colour)
@@ -182,13 +168,7 @@ public static class Program
 
     public static RuntimeAnimatorController SequencePanelAnimations()
     {
-        RuntimeAnimatorController panel = new RuntimeAnimatorController();
-        panel.AddState("SequencePanelInactive");
-        panel.AddState("SequencePanelActive");
-        panel.SetDefaultState(0, "SequencePanelInactive");
-        panel.AddTransition(null, "Active", true, "SequencePanelActive");
-        panel.AddTransition(null, "Active", false, "SequencePanelInactive");
-        return panel;
+        return Resources.Load<RuntimeAnimatorController>("Animators/SequencePanel");
     }
 
     private static void MenuPanelAnimations()

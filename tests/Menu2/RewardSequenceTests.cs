@@ -5,24 +5,9 @@ using UnityEngine;
 using Xunit;
 using Zenject;
 
-// Menu jobs that end in a reward sequence; sequence panels run on the shared rules from any state.
+// Menu jobs that end in a reward sequence.
 public abstract class SequenceMenuTest : MenuTest
 {
-    protected SequenceMenuTest()
-    {
-        SequenceRules();
-    }
-
-    // Program.Setup clears the shared rules, so a test booted through ProgramBoot adds these again after the boot.
-    protected static void SequenceRules()
-    {
-        RuntimeAnimatorController rules = RuntimeAnimatorController.Shared;
-        rules.AddTransition("SequencePanelInactive", "Active", true, "SequencePanelActive");
-        rules.AddTransition("InfoPanelActive", "Active", true, "SequencePanelActive");
-        rules.AddTransition("SequencePanelActive", "Active", false, "SequencePanelInactive");
-        rules.AddTransition("InfoPanelActive", "Active", false, "SequencePanelInactive");
-    }
-
     protected static DiContainer Menu(out Inventory inventory)
     {
         var bootstrap = MenuBoot.Bootstrap();

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Zenject;
 
-public class CrystalAndBattleResultSequenceTests : SequenceMenuTest
+public class CrystalSequenceTests : SequenceMenuTest
 {
     [Fact]
     public void HomeCrystalShowsUnlockRewardAndCoinPanelsReleasingTheHudHoldAndEndingTheSequence()
@@ -12,7 +12,6 @@ public class CrystalAndBattleResultSequenceTests : SequenceMenuTest
         var errors = new List<string>();
         Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception || t == LogType.Error) errors.Add(m + st); };
         DiContainer menu = ProgramBoot.ToMenu(DataPath);
-        SequenceRules();
         var inventory = menu.Resolve<Inventory>();
         var ui = menu.Resolve<InventoryUI>();
         var hud = menu.Resolve<GameHud>();
