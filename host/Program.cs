@@ -89,7 +89,6 @@ public static class Program
         SceneContext context = Context("MMMMatchInstaller");
         context.gameObject.AddComponent<MatchSelectionUIInstaller>();
         context.gameObject.AddComponent<RenroRiaDialogInstaller>();
-        context.Installers.Add(UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI/DialogBox")).GetComponent<DALRARA.SwitchBlade.Dialog.DialogQueueInstaller>());
         MMMMatchInstaller installer = context.GetComponent<MMMMatchInstaller>();
         MatchCameraProvider cameras = context.gameObject.AddComponent<MatchCameraProvider>();
         Serialized(cameras, "battleCamera", camera);
@@ -106,6 +105,7 @@ public static class Program
         gridManager.gridCamera = camera;
         gridManager.defaultGridPattern = Resources.Load<DALRARA.SwitchBlade.GameSystems.TileMatchingSystem.GridCellPattern>("Board/DefaultGridPattern");
         Serialized(gridManager, "cellDragHandler", grid.AddComponent<DALRARA.SwitchBlade.GameSystems.TileMatchingSystem.CellDragHandler>());
+        context.Installers.Add(UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI/DialogBox")).GetComponent<DALRARA.SwitchBlade.Dialog.DialogQueueInstaller>());
 
         Serialized(installer, "combatDirectorPrefab", Resources.Load<GameObject>("Prefabs/CombatSystem/CombatDirector"));
         Serialized(installer, "combatCameraFocusSystemPrefab", Resources.Load<GameObject>("Prefabs/CombatSystem/CombatCameraFocusSystem"));
@@ -117,7 +117,9 @@ public static class Program
         Serialized(installer, "playerTurnControllerSettings", new CharacterTurnControllerSettings());
         Serialized(installer, "CombatCamera", camera);
         Serialized(installer, "matchCameraProvider", cameras);
-        Serialized(installer, "combatColourIconMapper", context.gameObject.AddComponent<CombatColourIconMapper>());
+        CombatColourIconMapper icons = context.gameObject.AddComponent<CombatColourIconMapper>();
+        Placeholders.Fill(icons);
+        Serialized(installer, "combatColourIconMapper", icons);
     }
 
     private static MMMTileData Tile(string colour)

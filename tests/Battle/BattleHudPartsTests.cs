@@ -18,15 +18,6 @@ public class BattleHudPartsTests : EngineTest
         public MMMTileData TileToSpawn { get { return Tile; } }
     }
 
-    // The avatar factory MMMMatchInstaller binds, which the battle test boot leaves out.
-    class HudFactories : MonoInstaller
-    {
-        public override void InstallBindings()
-        {
-            Container.Bind<FillableSlotAvatarSpine.Factory>().AsSingle();
-        }
-    }
-
     static T Field<T>(object target, string name)
     {
         return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
@@ -52,24 +43,22 @@ public class BattleHudPartsTests : EngineTest
         return rules;
     }
 
-    public static CombatSystem QuickPlayBattle(out GameObjectContext context)
+    public static CombatSystem QuickPlayBattle(out SceneContext context)
     {
         var bootstrap = BattleScene.Bootstrap();
         IEncounterInstance encounter = bootstrap.Resolve<EncounterFactoryQuickPlay>().Create(new QuickPlayEncounterConfig { Difficulty = 1f, MaxOpponents = 1 });
         context = BattleScene.Build(bootstrap, encounter);
         var combat = context.Container.Resolve<CombatSystem>();
-        context.Container.Resolve<IGridAction>().InitializeGrid(null);
         Engine.Step();
         return combat;
     }
 
-    public static GameObjectContext PlayerSide(GameObjectContext battle)
+    public static GameObjectContext PlayerSide(Context battle)
     {
         var side = new GameObject("PlayerSide", typeof(RectTransform));
         side.transform.SetParent(battle.transform, false);
         var context = side.AddComponent<GameObjectContext>();
         side.AddComponent<MatchCharacterUIInstaller>().teamType = TeamType.Player;
-        side.AddComponent<HudFactories>();
         context.Construct(battle.Container);
         return context;
     }
@@ -88,7 +77,7 @@ public class BattleHudPartsTests : EngineTest
     [Fact]
     public void TimerAbilityBarAndAttackCounterFollowTheTeam()
     {
-        GameObjectContext context;
+        SceneContext context;
         var combat = QuickPlayBattle(out context);
         var facade = combat.LeftTeamFacade;
         var team = facade.CombatTeam;
@@ -129,6 +118,8 @@ public class BattleHudPartsTests : EngineTest
         hidden.Finish();
         Assert.True(bar.Animator.GetCurrentAnimatorStateInfo(0).IsName("AbilityCompActive"));
 
+        combat.StartCombat();
+        Engine.Step();
         var rhythm = team.CurrentCharacterSystem.AttackRhythmSystem;
         var text = Field<TMPro.TextMeshProUGUI>(counter, "text");
         var growth = Field<Transform>(counter, "growthTransform");
@@ -144,7 +135,7 @@ public class BattleHudPartsTests : EngineTest
     [Fact]
     public void SwitchButtonsSwitchTheCurrentCharacter()
     {
-        GameObjectContext context;
+        SceneContext context;
         var combat = QuickPlayBattle(out context);
         var team = combat.LeftTeamFacade.CombatTeam;
         var characters = team.GetAllCombatCharacters().ToList();

@@ -12,18 +12,17 @@ public class BattleSceneJobTests : EngineTest
         public MMMTileData TileToSpawn { get { return Tile; } }
     }
 
-    static CombatSystem QuickPlayBattle(out GameObjectContext context)
+    static CombatSystem QuickPlayBattle(out SceneContext context)
     {
         var bootstrap = BattleScene.Bootstrap();
         IEncounterInstance encounter = bootstrap.Resolve<EncounterFactoryQuickPlay>().Create(new QuickPlayEncounterConfig { Difficulty = 1f, MaxOpponents = 1 });
         context = BattleScene.Build(bootstrap, encounter);
         var combat = context.Container.Resolve<CombatSystem>();
-        context.Container.Resolve<IGridAction>().InitializeGrid(null);
         Engine.Step();
         return combat;
     }
 
-    static T OnPlayerSide<T>(GameObjectContext battle) where T : DALRARA.SwitchBlade.SwitchBladeInitializableBehaviour
+    static T OnPlayerSide<T>(Context battle) where T : DALRARA.SwitchBlade.SwitchBladeInitializableBehaviour
     {
         var side = new GameObject("PlayerSide");
         side.transform.SetParent(battle.transform, false);
@@ -41,7 +40,7 @@ public class BattleSceneJobTests : EngineTest
     [Fact]
     public void DebugChargesAbilitiesAndMayhemDamagesKillsGuardsAndFreezesTheTimer()
     {
-        GameObjectContext context;
+        SceneContext context;
         var combat = QuickPlayBattle(out context);
         var facade = combat.LeftTeamFacade;
         var team = facade.CombatTeam;
@@ -78,29 +77,5 @@ public class BattleSceneJobTests : EngineTest
         Assert.Equal(left, timer.TimeLeftNormalized.Current);
         debug.ToggleFreezeTimer();
         Assert.Equal(timer.TimeLeftNormalized.Current > 0f, timer.TimerActive);
-    }
-
-    [Fact]
-    public void HealthAndMayhemBarsFollowTheirObservables()
-    {
-        GameObjectContext context;
-        var combat = QuickPlayBattle(out context);
-        var facade = combat.LeftTeamFacade;
-        var health = OnPlayerSide<HealthBar>(context);
-        var mayhem = OnPlayerSide<MayhemBarUI>(context);
-        Engine.Step();
-        Assert.Equal(0f, health.Animator.GetCurrentAnimatorStateInfo(0).normalizedTime, 3);
-        Assert.Equal(facade.MayhemSystemInformation.GetMayhemPoints().Current / (float)facade.MayhemSystemInformation.MaxMayhemPoints, mayhem.mayhemBar.fillAmount, 3);
-
-        var character = facade.CombatTeam.CurrentCombatCharacter;
-        character.DamageCharacter(character.MaxHealth / 2);
-        float lost = 1f - character.CurrentHealth.Current / (float)character.MaxHealth;
-        Assert.Equal(lost, health.Animator.GetCurrentAnimatorStateInfo(0).normalizedTime, 3);
-        Assert.True(health.Animator.GetCurrentAnimatorStateInfo(1).normalizedTime < lost);
-        facade.MayhemSystemInformation.AddPoints(-facade.MayhemSystemInformation.GetMayhemPoints().Current);
-        facade.MayhemSystemInformation.AddPoints(facade.MayhemSystemInformation.MaxMayhemPoints / 4f);
-        Engine.RunFor(0.6f);
-        Assert.Equal(lost, health.Animator.GetCurrentAnimatorStateInfo(1).normalizedTime, 3);
-        Assert.Equal(0.25f, mayhem.mayhemBar.fillAmount, 3);
     }
 }

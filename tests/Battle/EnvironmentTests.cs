@@ -10,7 +10,7 @@ public class EnvironmentTests : EngineTest
     [Fact]
     public void TheEncounterEnvironmentIsBuiltFromItsDataAndAHigherPriorityOneReplacesItUntilFinished()
     {
-        GameObjectContext context;
+        SceneContext context;
         var combat = BattleHudPartsTests.QuickPlayBattle(out context);
         var manager = context.Container.Resolve<EnvironmentManager>();
         var environment = manager.CurrentCombatEnvironmentFacade.Current;
@@ -35,7 +35,7 @@ public class EnvironmentTests : EngineTest
     [Fact]
     public void APieceOfTheEnvironmentIsDestroyedEveryFiveHitsUntilNoneAreLeft()
     {
-        GameObjectContext context;
+        SceneContext context;
         var combat = BattleHudPartsTests.QuickPlayBattle(out context);
         var environment = context.Container.Resolve<EnvironmentManager>().CurrentCombatEnvironmentFacade.Current;
         var pieces = environment.GetComponentsInChildren<DestructableEnvironment>();
@@ -56,7 +56,7 @@ public class EnvironmentTests : EngineTest
     [Fact]
     public void TheOverlayCookieShowsOnThePlayersTurnOverItsCharactersPlace()
     {
-        GameObjectContext context;
+        SceneContext context;
         var combat = BattleHudPartsTests.QuickPlayBattle(out context);
         var cameras = context.Container.Resolve<MatchCameraProvider>(); // the battle camera, as the match scene sets it
         typeof(MatchCameraProvider).GetField("battleCamera", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(cameras, Camera.main);

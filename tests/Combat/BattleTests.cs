@@ -28,7 +28,6 @@ public class BattleTests : EngineTest
         IEncounterInstance encounter = bootstrap.Resolve<EncounterFactoryQuickPlay>().Create(new QuickPlayEncounterConfig { Difficulty = 1f, MaxOpponents = 1 });
         var context = BattleScene.Build(bootstrap, encounter);
         var combat = context.Container.Resolve<CombatSystem>();
-        context.Container.Resolve<IGridAction>().InitializeGrid(null);
         Engine.Step();
 
         var grid = (DALRARA.SwitchBlade.GameSystems.TileMatchingSystem.GridBehaviour)context.Container.Resolve<IGridAction>().GridManipulation;

@@ -10,7 +10,7 @@ using Zenject;
 
 public class CombatResponderTests : EngineTest
 {
-    GameObjectContext context;
+    SceneContext context;
     CombatSystem combat;
 
     CharacterController Owner { get { return combat.LeftTeamFacade.CombatTeam.CurrentCharacterSystem; } }
@@ -22,7 +22,6 @@ public class CombatResponderTests : EngineTest
         IEncounterInstance encounter = bootstrap.Resolve<EncounterFactoryQuickPlay>().Create(new QuickPlayEncounterConfig { Difficulty = 1f, MaxOpponents = 1 });
         context = BattleScene.Build(bootstrap, encounter);
         combat = context.Container.Resolve<CombatSystem>();
-        context.Container.Resolve<IGridAction>().InitializeGrid(null);
         Engine.Step();
     }
 
@@ -172,6 +171,7 @@ public class CombatResponderTests : EngineTest
     public void MayhemRespondersChargeTheTeamsMayhemAndFillItsAttacks()
     {
         Battle();
+        combat.StartCombat();
         var side = new GameObject("PlayerSide");
         side.transform.SetParent(context.transform, false);
         var sideContext = side.AddComponent<GameObjectContext>();

@@ -10,17 +10,20 @@ public class CombatTurnTests : EngineTest
 {
     static CombatSystem QuickPlayBattle()
     {
-        GameObjectContext context;
+        SceneContext context;
         return QuickPlayBattle(out context);
     }
 
-    static CombatSystem QuickPlayBattle(out GameObjectContext context, MMMTilePattern pattern = null)
+    static CombatSystem QuickPlayBattle(out SceneContext context, MMMTilePattern pattern = null)
     {
         var bootstrap = BattleScene.Bootstrap();
         IEncounterInstance encounter = bootstrap.Resolve<EncounterFactoryQuickPlay>().Create(new QuickPlayEncounterConfig { Difficulty = 1f, MaxOpponents = 1 });
         context = BattleScene.Build(bootstrap, encounter);
         var combat = context.Container.Resolve<CombatSystem>();
-        context.Container.Resolve<IGridAction>().InitializeGrid(pattern);
+        if (pattern != null)
+        {
+            context.Container.Resolve<IGridAction>().InitializeGrid(pattern);
+        }
         Engine.Step();
         return combat;
     }
@@ -56,7 +59,7 @@ public class CombatTurnTests : EngineTest
         var tile = ScriptableObject.CreateInstance<MMMTileData>();
         tile.TileLogic = new GameObject("AbilityLogic");
         var ability = new BoardAbilityInstance.Factory().Create(team.CurrentAbilityPowerSystem, new Ability { Tile = tile }, null, null);
-        team.CurrentCombatCharacter.BoardAbilityInstances.Add(ability);
+        team.CurrentCombatCharacter.BoardAbilityInstances.Insert(0, ability);
         var gained = 0;
         team.CurrentAbilityPowerSystem.OnTileColorReceivePower += (colour, amount) =>
         {
@@ -79,7 +82,7 @@ public class CombatTurnTests : EngineTest
     [Fact]
     public void MayhemPointsFillToMayhemWhichSwapsInTheMayhemMatchersAndOutAgain()
     {
-        GameObjectContext context;
+        SceneContext context;
         var combat = QuickPlayBattle(out context);
         Engine.Step();
         var mayhem = (MayhemSystem)combat.LeftTeamFacade.MayhemSystemInformation;
@@ -153,7 +156,7 @@ public class CombatTurnTests : EngineTest
     [Fact]
     public void APlayerMatchAddsAnAttackPowersItsColourAndExtendsTheTimerUntilTimeRunsOut()
     {
-        GameObjectContext context;
+        SceneContext context;
         var combat = QuickPlayBattle(out context, RedRunOneSwapAway());
         Engine.Step();
         var team = combat.LeftTeamFacade.CombatTeam;

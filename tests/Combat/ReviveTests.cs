@@ -15,7 +15,6 @@ public class ReviveTests : EngineTest
         IEncounterInstance encounter = bootstrap.Resolve<EncounterFactoryQuickPlay>().Create(new QuickPlayEncounterConfig { Difficulty = 1f, MaxOpponents = 1 });
         var context = BattleScene.Build(bootstrap, encounter);
         combat = context.Container.Resolve<CombatSystem>();
-        context.Container.Resolve<IGridAction>().InitializeGrid(null);
         Engine.Step();
         grid = (GridBehaviour)context.Container.Resolve<IGridAction>().GridManipulation;
         KillPlayerTeam();

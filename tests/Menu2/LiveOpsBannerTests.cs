@@ -79,4 +79,22 @@ public class LiveOpsBannerTests : MenuTest
         Assert.Contains("Log Application.OpenURL https://example.test/summer-android", log);
         Assert.Same(home, controller.CurrentPanel);
     }
+
+    [Fact]
+    public void AStoreAnnouncementOpensTheShopOnTheTabOfItsPurchaseWithThePurchaseHighlighted()
+    {
+        DiContainer menu = SummerEventMenu();
+        LiveOpsBanner banner = ShownBanner();
+        MMMLiveOpsAnnouncement announcement = menu.Resolve<MMMAnnouncementDatabase>().GetAnnouncement("SummerEvent");
+        announcement.AnnouncementType = LiveOpsAnnouncementType.GoToIAPStore;
+        announcement.NavigationPanel = null;
+        announcement.StorePurchaseIdOverride = "crystal_gems_double";
+
+        banner.Engage();
+        Engine.RunFor(3f);
+        ShopPanelFlow shop = UnityEngine.Object.FindObjectOfType<ShopPanelFlow>();
+        Assert.Same(shop, menu.Resolve<PanelNavigationController>().CurrentPanel);
+        Assert.True(System.Array.Find(shop.GetComponentsInChildren<ShopTabButton>(), b => b.MyScriptable.TabID == "crystals").animator.GetBool("Selected"));
+        Assert.Single(shop.GetComponentsInChildren<ShopPurchasableButton>(), b => b.name.StartsWith("Highlighted"));
+    }
 }

@@ -23,6 +23,7 @@ public class MMMGridInstaller : MonoInstaller
 		Container.Bind<MMMTile.MMMTileCreationFactory>().AsSingle();
 
 		Container.Bind<MMMTile>().FromComponentInParents();
+		Container.Bind<TeamFacade>().FromResolveGetter<CombatSystem>(combatSystem => combatSystem.LeftTeamFacade);
     }
 }
 
