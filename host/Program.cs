@@ -13,20 +13,31 @@ public static class Program
 
     public static int Main(string[] args)
     {
-        bool debugLaunch = Array.IndexOf(args, "--debug-launch") >= 0;
+        bool quickplay = Array.IndexOf(args, "--quickplay") >= 0;
+        bool debugLaunch = quickplay || Array.IndexOf(args, "--debug-launch") >= 0;
         string saveFolder = Array.Find(args, a => !a.StartsWith("--"));
         Setup(saveFolder ?? Path.Combine(Path.GetTempPath(), "renroria-save"));
         if (debugLaunch)
         {
             SceneManager.LoadScene("SceneDebugLaunch");
             Engine.Run(2);
-            UnityEngine.Object.FindObjectOfType<DebugLaunchMenu>().Launch();
+            DebugLaunchMenu menu = UnityEngine.Object.FindObjectOfType<DebugLaunchMenu>();
+            if (quickplay)
+            {
+                menu.More();
+                Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<DebugConfigurationMenu>() != null, MaxFrames);
+                UnityEngine.Object.FindObjectOfType<DebugConfigurationMenu>().LaunchIntoQuickplay();
+            }
+            else
+            {
+                menu.Launch();
+            }
         }
         else
         {
             SceneManager.LoadScene("SceneStart");
         }
-        bool started = Engine.RunUntil(() => SceneManager.GetActiveScene().IsValid() && SceneManager.GetActiveScene().name != "SceneStart" && SceneManager.GetActiveScene().name != "SceneDebugLaunch", MaxFrames);
+        bool started = Engine.RunUntil(() => SceneManager.GetActiveScene().IsValid() && Array.IndexOf(new[] { "SceneStart", "SceneDebugLaunch", "SceneDebugConfiguration" }, SceneManager.GetActiveScene().name) < 0, MaxFrames);
         Console.WriteLine(started
             ? "Started: the first game scene is " + SceneManager.GetActiveScene().name
             : "The start stopped before the first game scene; the active scene is " + SceneManager.GetActiveScene().name);
