@@ -95,7 +95,7 @@ public static class Program
         Camera camera = cameraObject.AddComponent<Camera>();
         camera.orthographic = true;
         cameraObject.AddComponent<DALRARA.SwitchBlade.CameraTools.CameraConfigComponent>();
-        new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+        new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>().gameObject.AddComponent<UnityEngine.EventSystems.StandaloneInputModule>();
 
         SceneContext context = Context("MMMMatchInstaller");
         context.gameObject.AddComponent<MatchSelectionUIInstaller>();
@@ -103,9 +103,12 @@ public static class Program
         MMMMatchInstaller installer = context.GetComponent<MMMMatchInstaller>();
         MatchCameraProvider cameras = context.gameObject.AddComponent<MatchCameraProvider>();
         Serialized(cameras, "battleCamera", camera);
-        Serialized(cameras, "matchCamera", camera);
-
         GameObject grid = new GameObject("Grid");
+        Camera matchCamera = new GameObject("MatchCamera").AddComponent<Camera>();
+        matchCamera.gameObject.AddComponent<UnityEngine.EventSystems.Physics2DPerspectiveRaycaster>();
+        matchCamera.transform.SetParent(grid.transform, false);
+        matchCamera.transform.localPosition = new Vector3(2.5f, 2.5f, -10);
+        Serialized(cameras, "matchCamera", matchCamera);
         grid.AddComponent<GameObjectContext>();
         grid.AddComponent<MMMGridInstaller>();
         MMMTileManager tiles = grid.AddComponent<MMMTileManager>();
@@ -113,9 +116,10 @@ public static class Program
         Serialized(tiles, "mayhemTile", Tile("Mayhem"));
         MMMGridManager gridManager = grid.AddComponent<MMMGridManager>();
         gridManager.spacing = 1;
-        gridManager.gridCamera = camera;
+        gridManager.gridCamera = matchCamera;
         gridManager.defaultGridPattern = Resources.Load<DALRARA.SwitchBlade.GameSystems.TileMatchingSystem.GridCellPattern>("Board/DefaultGridPattern");
         Serialized(gridManager, "cellDragHandler", grid.AddComponent<DALRARA.SwitchBlade.GameSystems.TileMatchingSystem.CellDragHandler>());
+        Serialized(gridManager.CellDragHandler, "cellLayerMask", (LayerMask)(1 << LayerMask.NameToLayer("Cell")));
         context.Installers.Add(UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI/DialogBox")).GetComponent<DALRARA.SwitchBlade.Dialog.DialogQueueInstaller>());
 
         Serialized(installer, "combatDirectorPrefab", Resources.Load<GameObject>("Prefabs/CombatSystem/CombatDirector"));

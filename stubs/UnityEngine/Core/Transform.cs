@@ -10,7 +10,14 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
         internal Transform parentTransform;
 
-        public Vector3 localPosition { get; set; }
+        [SerializeField]
+        private Vector3 m_LocalPosition;
+
+        public Vector3 localPosition
+        {
+            get { return m_LocalPosition; }
+            set { m_LocalPosition = value; }
+        }
         public Quaternion localRotation { get; set; } = Quaternion.identity;
         public Vector3 localScale { get; set; } = Vector3.one;
         public bool hasChanged { get; set; }

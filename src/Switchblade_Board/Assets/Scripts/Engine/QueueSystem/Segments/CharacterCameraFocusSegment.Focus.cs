@@ -29,7 +29,7 @@ public partial class CharacterCameraFocusSegment
         var focusSystem = Object.FindObjectOfType<CombatCameraFocusSystem>();
         if (focusSystem != null)
         {
-            var id = new CharacterPortraitId(characterSystem.CombatCharacterInstance.Representation.CharacterBase.BaseID, characterSystem.Direction == Direction.Right);
+            var id = new CharacterPortraitId(characterSystem.CombatCharacterInstance.Representation.CharacterBase.BaseID, characterSystem.Direction == Direction.Left);
             focusLens = focusSystem.TryFocusCharacter(id);
         }
         segmentFinished.Resolve();

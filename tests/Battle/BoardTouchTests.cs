@@ -1,0 +1,52 @@
+using DALRARA.SwitchBlade.GameSystems.TileMatchingSystem;
+using UnityEngine;
+using Xunit;
+using Zenject;
+
+public class BoardTouchTests : EngineTest
+{
+    public override void Dispose()
+    {
+        RuntimeAnimatorController.Shared.Clear();
+        Input.ResetInput();
+        base.Dispose();
+    }
+
+    [Fact]
+    public void ATouchDraggedAcrossTwoCellsOfTheMatchSceneSwapsTheirTilesAndTheMatchQueuesAnAttack()
+    {
+        MutableEncounterInstance encounter;
+        DiContainer match = MatchBoot.QuickPlay(DataPath, out encounter);
+        bool started = false;
+        match.Resolve<CombatDirector>().OnBattleStart += () => started = true;
+        Assert.True(Engine.RunUntil(() => started, 900));
+
+        // Colour (x + 2y) % 4 without runs; two reds above (1,0) so that moving the red of (0,0) there makes a column of three.
+        string[] colours = { "Red", "Green", "Purple", "Blue" };
+        MMMTilePattern pattern = new MMMTilePattern { width = 6, height = 6, tiles = new MMMTileData[36] };
+        for (int i = 0; i < 36; i++)
+        {
+            pattern.tiles[i] = Resources.Load<MMMTileData>("Tiles/Data/" + colours[(i % 6 + 2 * (i / 6)) % 4] + "Tile");
+        }
+        pattern.tiles[7] = pattern.tiles[13] = pattern.tiles[0];
+        MMMGridManager board = Object.FindObjectOfType<MMMGridManager>();
+        board.PopulateGrid(pattern);
+        GridBehaviour grid = (GridBehaviour)board.GridManipulation;
+        Tile green = grid.GetCell(1, 0).CellTile;
+        AttackRhythmSystem rhythm = match.Resolve<CombatSystem>().LeftTeamFacade.CombatTeam.CurrentCharacterSystem.AttackRhythmSystem;
+        int attacks = 0;
+        rhythm.AttackAdded += () => attacks++;
+
+        Vector2 from = board.GetCellScreenLocation(new GridCoordinate(0, 0)), to = board.GetCellScreenLocation(new GridCoordinate(1, 0));
+        foreach (Touch touch in new[] { new Touch { position = from, phase = TouchPhase.Began }, new Touch { position = to, phase = TouchPhase.Moved }, new Touch { position = to, phase = TouchPhase.Ended } })
+        {
+            Input.SetTouches(touch);
+            Engine.Step();
+        }
+        Input.SetTouches();
+
+        Assert.Same(green, grid.GetCell(0, 0).CellTile);
+        Assert.True(Engine.RunUntil(() => attacks > 0, 300));
+        Assert.Equal(1, attacks);
+    }
+}
