@@ -95,7 +95,9 @@ public class CodeRedeemPanelTests : SequenceMenuTest
         button.ClickButton();
         Assert.Contains("Codes use only letters and numbers.", Messages());
         Assert.Equal(0, LocalApiGateway.CallCount);
+        Object.FindObjectOfType<MessageModal>().Exit();
         Engine.RunFor(2f);
+        Assert.DoesNotContain("Codes use only letters and numbers.", Messages());
 
         Assert.False(Submit(panel, button, input, "nosuchcode"));
         Assert.Contains("That code is not valid.", Messages());
