@@ -46,8 +46,7 @@ public class BattleHudPartsTests : EngineTest
     public static CombatSystem QuickPlayBattle(out SceneContext context)
     {
         var bootstrap = BattleScene.Bootstrap();
-        IEncounterInstance encounter = bootstrap.Resolve<EncounterFactoryQuickPlay>().Create(new QuickPlayEncounterConfig { Difficulty = 1f, MaxOpponents = 1 });
-        context = BattleScene.Build(bootstrap, encounter);
+        context = BattleScene.QuickPlay(bootstrap);
         var combat = context.Container.Resolve<CombatSystem>();
         Engine.Step();
         return combat;

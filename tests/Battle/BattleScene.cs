@@ -14,6 +14,11 @@ public static class BattleScene
         return MenuBoot.Bootstrap();
     }
 
+    public static SceneContext QuickPlay(DiContainer bootstrap)
+    {
+        return Build(bootstrap, bootstrap.Resolve<EncounterFactoryQuickPlay>().Create(new QuickPlayEncounterConfig { Difficulty = 1f, MaxOpponents = 1 }));
+    }
+
     public static SceneContext Build(DiContainer bootstrap, IEncounterInstance encounter)
     {
         MenuBoot.Menu(bootstrap);

@@ -21,8 +21,7 @@ public class AbilityTileTests : EngineTest
     public void PowerReachingTheCostSpawnsTheAbilityTileWhoseTapRunsItsSequenceOnTheEnemy()
     {
         var bootstrap = BattleScene.Bootstrap();
-        IEncounterInstance encounter = bootstrap.Resolve<EncounterFactoryQuickPlay>().Create(new QuickPlayEncounterConfig { Difficulty = 1f, MaxOpponents = 1 });
-        var context = BattleScene.Build(bootstrap, encounter);
+        var context = BattleScene.QuickPlay(bootstrap);
         var combat = context.Container.Resolve<CombatSystem>();
         context.Container.Resolve<IGridAction>().InitializeGrid(BlueRunOneSwapAway());
         Engine.Run(2);

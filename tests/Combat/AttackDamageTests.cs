@@ -8,8 +8,7 @@ public class AttackDamageTests : EngineTest
     public void AnAttackDealsItsColourStatPerTileThroughTheDefenceUnlessDodged()
     {
         var bootstrap = BattleScene.Bootstrap();
-        IEncounterInstance encounter = bootstrap.Resolve<EncounterFactoryQuickPlay>().Create(new QuickPlayEncounterConfig { Difficulty = 1f, MaxOpponents = 1 });
-        var combat = BattleScene.Build(bootstrap, encounter).Container.Resolve<CombatSystem>();
+        var combat = BattleScene.QuickPlay(bootstrap).Container.Resolve<CombatSystem>();
         combat.StartCombat();
         Engine.Step();
         var attacker = combat.LeftTeamFacade.CombatTeam.CurrentCharacterSystem;

@@ -25,8 +25,7 @@ public class BattleTests : EngineTest
     public void AnIdlePlayerLosesTheBattleToTheAITurnsAttacks()
     {
         var bootstrap = BattleScene.Bootstrap();
-        IEncounterInstance encounter = bootstrap.Resolve<EncounterFactoryQuickPlay>().Create(new QuickPlayEncounterConfig { Difficulty = 1f, MaxOpponents = 1 });
-        var context = BattleScene.Build(bootstrap, encounter);
+        var context = BattleScene.QuickPlay(bootstrap);
         var combat = context.Container.Resolve<CombatSystem>();
         Engine.Step();
 

@@ -19,8 +19,7 @@ public class CombatConfigTests : EngineTest
     void Battle()
     {
         var bootstrap = BattleScene.Bootstrap();
-        IEncounterInstance encounter = bootstrap.Resolve<EncounterFactoryQuickPlay>().Create(new QuickPlayEncounterConfig { Difficulty = 1f, MaxOpponents = 1 });
-        context = BattleScene.Build(bootstrap, encounter);
+        context = BattleScene.QuickPlay(bootstrap);
         combat = context.Container.Resolve<CombatSystem>();
         Engine.Step();
     }

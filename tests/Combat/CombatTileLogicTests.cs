@@ -17,8 +17,7 @@ public class CombatTileLogicTests : EngineTest
     void Battle()
     {
         var bootstrap = BattleScene.Bootstrap();
-        IEncounterInstance encounter = bootstrap.Resolve<EncounterFactoryQuickPlay>().Create(new QuickPlayEncounterConfig { Difficulty = 1f, MaxOpponents = 1 });
-        context = BattleScene.Build(bootstrap, encounter);
+        context = BattleScene.QuickPlay(bootstrap);
         combat = context.Container.Resolve<CombatSystem>();
         gridAction = context.Container.Resolve<IGridAction>();
         grid = (GridBehaviour)gridAction.GridManipulation;

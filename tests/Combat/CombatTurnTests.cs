@@ -17,8 +17,7 @@ public class CombatTurnTests : EngineTest
     static CombatSystem QuickPlayBattle(out SceneContext context, MMMTilePattern pattern = null)
     {
         var bootstrap = BattleScene.Bootstrap();
-        IEncounterInstance encounter = bootstrap.Resolve<EncounterFactoryQuickPlay>().Create(new QuickPlayEncounterConfig { Difficulty = 1f, MaxOpponents = 1 });
-        context = BattleScene.Build(bootstrap, encounter);
+        context = BattleScene.QuickPlay(bootstrap);
         var combat = context.Container.Resolve<CombatSystem>();
         if (pattern != null)
         {

@@ -12,8 +12,7 @@ public class ReviveTests : EngineTest
     IPromise<EncounterOutcome> LoseTheFirstTurn()
     {
         var bootstrap = BattleScene.Bootstrap();
-        IEncounterInstance encounter = bootstrap.Resolve<EncounterFactoryQuickPlay>().Create(new QuickPlayEncounterConfig { Difficulty = 1f, MaxOpponents = 1 });
-        var context = BattleScene.Build(bootstrap, encounter);
+        var context = BattleScene.QuickPlay(bootstrap);
         combat = context.Container.Resolve<CombatSystem>();
         Engine.Step();
         grid = (GridBehaviour)context.Container.Resolve<IGridAction>().GridManipulation;

@@ -47,8 +47,7 @@ public class PresentationPieceTests : EngineTest
     public void PressingTheRoundSelectionsSwitchButtonHoldsItsAnimatorPressedUntilReleased()
     {
         var bootstrap = BattleScene.Bootstrap();
-        IEncounterInstance encounter = bootstrap.Resolve<EncounterFactoryQuickPlay>().Create(new QuickPlayEncounterConfig { Difficulty = 1f, MaxOpponents = 1 });
-        SceneContext context = BattleScene.Build(bootstrap, encounter);
+        SceneContext context = BattleScene.QuickPlay(bootstrap);
         var round = context.Container.Resolve<CombatPlayerRoundSelectionUI.Factory>().Create();
         round.StartSelection();
         Transform button = round.transform.Find("SwitchButton");
@@ -63,7 +62,7 @@ public class PresentationPieceTests : EngineTest
     public void TheBattleDialogIgnoresAdvancingForHalfASecondAfterEachPayloadShows()
     {
         var bootstrap = BattleScene.Bootstrap();
-        BattleScene.Build(bootstrap, bootstrap.Resolve<EncounterFactoryQuickPlay>().Create(new QuickPlayEncounterConfig { Difficulty = 1f, MaxOpponents = 1 }));
+        BattleScene.QuickPlay(bootstrap);
         var dialog = Object.FindObjectOfType<DALRARA.SwitchBlade.Dialog.DialogQueue>();
 
         Engine.RunFor(0.3f);

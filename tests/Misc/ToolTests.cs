@@ -121,8 +121,7 @@ public class ToolTests : EngineTest
     public void CharacterAnimationQueueToolQueuesPunchesAndShiftsTheCharactersSpeed()
     {
         DiContainer bootstrap = BattleScene.Bootstrap();
-        IEncounterInstance encounter = bootstrap.Resolve<EncounterFactoryQuickPlay>().Create(new QuickPlayEncounterConfig { Difficulty = 1f, MaxOpponents = 1 });
-        CombatSystem combat = BattleScene.Build(bootstrap, encounter).Container.Resolve<CombatSystem>();
+        CombatSystem combat = BattleScene.QuickPlay(bootstrap).Container.Resolve<CombatSystem>();
         Engine.Step();
         CharacterController character = combat.LeftTeamFacade.CombatTeam.CurrentCharacterSystem;
         CharacterSpeedSystem speed = Context.ContainerFor(character.gameObject).Resolve<CharacterSpeedSystem>();
