@@ -1,8 +1,6 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text.Json;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -21,26 +19,6 @@ public class BattleHudPartsTests : EngineTest
     static T Field<T>(object target, string name)
     {
         return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-    }
-
-    // Reads an animator data file of src/Resources/Animators: states (name, length), a default state and Bool transitions.
-    public static RuntimeAnimatorController Rules(string name)
-    {
-        var rules = new RuntimeAnimatorController { name = name };
-        using (var data = JsonDocument.Parse(File.ReadAllText(Path.Combine(Resources.RootPath, "Animators", name + ".json"))))
-        {
-            var root = data.RootElement;
-            foreach (var state in root.GetProperty("states").EnumerateArray())
-            {
-                rules.AddState(state.GetProperty("name").GetString(), state.GetProperty("length").GetSingle());
-            }
-            rules.SetDefaultState(0, root.GetProperty("defaultState").GetString());
-            foreach (var t in root.GetProperty("transitions").EnumerateArray())
-            {
-                rules.AddTransition(t.GetProperty("from").GetString(), t.GetProperty("parameter").GetString(), t.GetProperty("value").GetBoolean(), t.GetProperty("to").GetString());
-            }
-        }
-        return rules;
     }
 
     public static CombatSystem QuickPlayBattle(out SceneContext context)
@@ -90,7 +68,7 @@ public class BattleHudPartsTests : EngineTest
         var bar = Part<AbilityBarUI>(side, b =>
         {
             b.abilityIndex = team.CurrentCombatCharacter.BoardAbilityInstances.IndexOf(ability);
-            b.Animator.runtimeAnimatorController = Rules("AbilityComp");
+            b.Animator.runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Animators/AbilityComp");
         });
         var counter = Part<ChargeUp>(side);
 

@@ -12,38 +12,14 @@ public class BattleSceneJobTests : EngineTest
         public MMMTileData TileToSpawn { get { return Tile; } }
     }
 
-    static CombatSystem QuickPlayBattle(out SceneContext context)
-    {
-        var bootstrap = BattleScene.Bootstrap();
-        context = BattleScene.QuickPlay(bootstrap);
-        var combat = context.Container.Resolve<CombatSystem>();
-        Engine.Step();
-        return combat;
-    }
-
-    static T OnPlayerSide<T>(Context battle) where T : DALRARA.SwitchBlade.SwitchBladeInitializableBehaviour
-    {
-        var side = new GameObject("PlayerSide");
-        side.transform.SetParent(battle.transform, false);
-        var context = side.AddComponent<GameObjectContext>();
-        side.AddComponent<MatchCharacterUIInstaller>().teamType = TeamType.Player;
-        context.Construct(battle.Container);
-        var gameObject = new GameObject(typeof(T).Name);
-        gameObject.transform.SetParent(side.transform, false);
-        var component = gameObject.AddComponent<T>();
-        Placeholders.Fill(component);
-        component.Initialize();
-        return component;
-    }
-
     [Fact]
     public void DebugChargesAbilitiesAndMayhemDamagesKillsGuardsAndFreezesTheTimer()
     {
         SceneContext context;
-        var combat = QuickPlayBattle(out context);
+        var combat = BattleHudPartsTests.QuickPlayBattle(out context);
         var facade = combat.LeftTeamFacade;
         var team = facade.CombatTeam;
-        var debug = OnPlayerSide<CombatDebugUI>(context);
+        var debug = BattleHudPartsTests.Part<CombatDebugUI>(BattleHudPartsTests.PlayerSide(context));
 
         var tile = ScriptableObject.CreateInstance<MMMTileData>();
         tile.TileLogic = new GameObject("AbilityLogic");

@@ -37,13 +37,7 @@ public class CombatResponderTests : EngineTest
 
     static T Set<T>(T target, string field, object value)
     {
-        var type = target.GetType();
-        while (type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null)
-        {
-            type = type.BaseType;
-        }
-        type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-        return target;
+        return CombatConfigTests.Set(target, field, value);
     }
 
     [Fact]
