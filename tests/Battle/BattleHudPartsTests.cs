@@ -8,14 +8,6 @@ using Zenject;
 
 public class BattleHudPartsTests : EngineTest
 {
-    class Ability : IBoardEquipment
-    {
-        public MMMTileData Tile;
-        public DamageType Colour { get; set; } = DamageType.Red;
-        public int Cost { get; set; } = 10;
-        public MMMTileData TileToSpawn { get { return Tile; } }
-    }
-
     static T Field<T>(object target, string name)
     {
         return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
@@ -61,7 +53,7 @@ public class BattleHudPartsTests : EngineTest
         var side = PlayerSide(context);
         var tile = ScriptableObject.CreateInstance<MMMTileData>();
         tile.TileLogic = new GameObject("AbilityLogic");
-        var ability = new BoardAbilityInstance.Factory().Create(team.CurrentAbilityPowerSystem, new Ability { Tile = tile }, null, Resources.Load<Sprite>("Sprites/AbilityIcon"));
+        var ability = new BoardAbilityInstance.Factory().Create(team.CurrentAbilityPowerSystem, new CombatTurnTests.Ability { Tile = tile }, null, Resources.Load<Sprite>("Sprites/AbilityIcon"));
         team.CurrentCombatCharacter.BoardAbilityInstances.Add(ability);
 
         var timerUI = Part<MatchTimerUI>(side);

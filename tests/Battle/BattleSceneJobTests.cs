@@ -4,14 +4,6 @@ using Zenject;
 
 public class BattleSceneJobTests : EngineTest
 {
-    class Ability : IBoardEquipment
-    {
-        public MMMTileData Tile;
-        public DamageType Colour { get; set; } = DamageType.Red;
-        public int Cost { get; set; } = 10;
-        public MMMTileData TileToSpawn { get { return Tile; } }
-    }
-
     [Fact]
     public void DebugChargesAbilitiesAndMayhemDamagesKillsGuardsAndFreezesTheTimer()
     {
@@ -23,7 +15,7 @@ public class BattleSceneJobTests : EngineTest
 
         var tile = ScriptableObject.CreateInstance<MMMTileData>();
         tile.TileLogic = new GameObject("AbilityLogic");
-        var ability = new BoardAbilityInstance.Factory().Create(team.CurrentAbilityPowerSystem, new Ability { Tile = tile }, null, null);
+        var ability = new BoardAbilityInstance.Factory().Create(team.CurrentAbilityPowerSystem, new CombatTurnTests.Ability { Tile = tile }, null, null);
         team.CurrentCombatCharacter.BoardAbilityInstances.Add(ability);
         debug.ChargeCharacter();
         Assert.Equal(ability.Cost, ability.CurrentPower);

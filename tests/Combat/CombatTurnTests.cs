@@ -27,7 +27,7 @@ public class CombatTurnTests : EngineTest
         return combat;
     }
 
-    class Ability : IBoardEquipment
+    internal class Ability : IBoardEquipment
     {
         public MMMTileData Tile;
         public DamageType Colour { get; set; } = DamageType.Red;
