@@ -83,8 +83,10 @@ public class BattleHudPartsTests : EngineTest
         Engine.RunFor(0.5f);
         Assert.Equal(0.5f, bar.abilityBar.fillAmount, 3);
         var hidden = context.Container.Resolve<BattleHUD>().RequestBattleHUDPieceLens(false, false, true, false);
+        Engine.Step();
         Assert.True(bar.Animator.GetCurrentAnimatorStateInfo(0).IsName("AbilityCompInactive"));
         hidden.Finish();
+        Engine.Step();
         Assert.True(bar.Animator.GetCurrentAnimatorStateInfo(0).IsName("AbilityCompActive"));
 
         combat.StartCombat();

@@ -25,10 +25,12 @@ public class NavigationTests : MenuTest
             .OrderBy((t) => t.GetSiblingIndex()).ToList();
         Assert.Equal(panels.Select((p) => ((Component)controller.GetPanel(p)).transform), built);
 
-        var homeButton = controller.NavOverlay.GetTrayButtonTransform(panels[0]).GetComponent<NavigationTrayButton>();
-        homeButton.Button.onClick.Invoke();
-        Assert.Same(controller.GetPanel(panels[0]), controller.CurrentPanel);
-        Assert.True(controller.NonInteractive);
-        Assert.True(Engine.RunUntil(() => !controller.NonInteractive, 300));
+        foreach (var panel in new[] { panels[0], panels[1], panels[2], panels[0], panels[3], panels[4], panels[1] })
+        {
+            controller.NavOverlay.GetTrayButtonTransform(panel).GetComponent<NavigationTrayButton>().Button.onClick.Invoke();
+            Assert.Same(controller.GetPanel(panel), controller.CurrentPanel);
+            Assert.True(controller.NonInteractive);
+            Assert.True(Engine.RunUntil(() => !controller.NonInteractive, 300), panel.name);
+        }
     }
 }

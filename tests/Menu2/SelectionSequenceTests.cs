@@ -45,6 +45,7 @@ public class SelectionSequenceTests : SequenceMenuTest
         panel.focusComp.FocusSelectMainButton.onClick.Invoke();
         Assert.Null(menu.Resolve<Inventory>().GetCrystal(ready));
         Assert.True(panel.SelectionSlot.IsHolding);
+        Engine.Step();
         Assert.False(panel.IsFullyActive());
         UnlockPanel unlock = null;
         Assert.True(Engine.RunUntil(() => (unlock = Object.FindObjectOfType<UnlockPanel>()) != null && unlock.IsFullyActive(), 120));

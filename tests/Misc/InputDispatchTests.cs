@@ -109,6 +109,7 @@ public class InputDispatchTests : EngineTest
         dispatcher.Dispatch(new BasicActionResponse<IPromise>(exit));
         Assert.True(animator.enabled);
         Assert.True(animator.GetBool("Open"));
+        Engine.Step();
         Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Popped"));
         exit.Resolve();
         Assert.False(animator.GetBool("Open"));

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Animator and its controller types: parameters and per-layer current state are kept, states run for their length in frame time, no blending.
+// Stand-in for UnityEngine's Animator and its controller types: parameters and per-layer current state are kept, states run for their length in frame time and transitions are taken at the frame's animator update, no blending.
 using System;
 using System.Collections.Generic;
 
@@ -204,6 +204,7 @@ namespace UnityEngine
         private readonly Dictionary<int, string> names = new Dictionary<int, string>();
         private readonly HashSet<int> triggers = new HashSet<int>();
         private readonly Dictionary<int, LayerState> layers = new Dictionary<int, LayerState>();
+        private static readonly List<Animator> enabledAnimators = new List<Animator>();
         private float playbackSpeed = 1f;
 
         [SerializeField]
@@ -289,7 +290,6 @@ namespace UnityEngine
         {
             triggers.Add(id);
             values[id] = true;
-            Advance();
         }
 
         public void ResetTrigger(string name)
@@ -311,7 +311,6 @@ namespace UnityEngine
         public void SetBool(int id, bool value)
         {
             values[id] = value;
-            Advance();
         }
 
         public bool GetBool(string name)
@@ -393,8 +392,6 @@ namespace UnityEngine
         {
             LayerState state = Layer(layerIndex);
             Sample(state);
-            Advance();
-            state = Layer(layerIndex);
             return new AnimatorStateInfo(state.name, state.elapsed / LengthOf(state.name));
         }
 
@@ -413,6 +410,14 @@ namespace UnityEngine
             Advance();
         }
 
+        internal static void UpdateEnabled()
+        {
+            foreach (Animator animator in enabledAnimators.ToArray())
+            {
+                animator.Update(0f);
+            }
+        }
+
         public void Rebind()
         {
             values.Clear();
@@ -422,6 +427,19 @@ namespace UnityEngine
 
         public void StopPlayback()
         {
+        }
+
+        private void OnEnable()
+        {
+            if (!enabledAnimators.Contains(this))
+            {
+                enabledAnimators.Add(this);
+            }
+        }
+
+        private void OnDisable()
+        {
+            enabledAnimators.Remove(this);
         }
 
         private int Remember(string name)

@@ -106,6 +106,7 @@ namespace UnityEngine
                 }
             }
             RunCoroutines(false);
+            Animator.UpdateEnabled();
             foreach (MonoBehaviour b in behaviours.ToArray())
             {
                 if (b.started && b.isActiveAndEnabled)
