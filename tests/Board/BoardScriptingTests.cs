@@ -62,6 +62,7 @@ public class BoardScriptingTests : BoardTest
     public void LockedBoardRefusesDragsAndTapsAreCountedAndDispatched()
     {
         GridManager.InitializeGrid(Pattern((1, 0, "Red")));
+        Engine.Step();
         var tile = CellAt(2, 1).CellTile;
         var lockConfig = Scripted<BoardLockConfig>();
         Drag(2, 1, 2, 0);
@@ -94,6 +95,7 @@ public class BoardScriptingTests : BoardTest
     public void CellsMapToScreenAndTouchesToCells()
     {
         GridManager.InitializeGrid(null);
+        Engine.Step();
         var cell = CellAt(4, 2);
         Vector3 centre = GridManager.GetCellScreenLocation(new GridCoordinate(4, 2));
         Assert.Equal(Camera.WorldToScreenPoint(cell.transform.position), centre);

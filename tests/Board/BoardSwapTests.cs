@@ -10,6 +10,7 @@ public class BoardSwapTests : BoardTest
     public void DraggedSwapThatMatchesIsKeptAndMatchedAfterTheDrop()
     {
         GridManager.InitializeGrid(Pattern((1, 0, "Red")));
+        Engine.Step();
         var matches = new List<List<Cell>>();
         GridManager.GridEvents.OnMatchHandler += (cells, ids) => matches.Add(cells.ToList());
         var dragged = CellAt(2, 1).CellTile;
@@ -30,6 +31,7 @@ public class BoardSwapTests : BoardTest
     public void DraggedSwapWithoutMatchIsSwappedBack()
     {
         GridManager.InitializeGrid(Pattern((1, 0, "Red")));
+        Engine.Step();
         var left = CellAt(4, 0).CellTile;
         var right = CellAt(5, 0).CellTile;
         int moves = 0;

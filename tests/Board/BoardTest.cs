@@ -6,24 +6,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Zenject;
 
-//The match scene's board bindings (as MMMMatchInstaller gives them) beside the game's MMMGridInstaller
-public class BoardSceneTestInstaller : MonoInstaller
-{
-    public MMMTileManager TileManager;
-
-    public override void InstallBindings()
-    {
-        Container.Bind<GridCascadeLogic>().To<GridCascadeLogic>().AsSingle().WithArguments(CascadeDirection.Down);
-        Container.Bind<MMMTileManager>().FromInstance(TileManager);
-        Container.Bind<ITileProducer>().To<MMMTileManager>().FromResolve();
-        Container.Bind<ITileConsumer>().To<MMMTileManager>().FromResolve();
-        Container.Bind<ITileTapMessaging>().To<MMMTileManager>().FromResolve();
-        Container.Bind<CombatEquipmentInstance.CombatWeaponInstanceFactory>().AsSingle();
-        Container.Bind<IGridInfo>().To<MMMGridManager>().FromComponentInHierarchy();
-        Container.Bind<IGridAction>().To<MMMGridManager>().FromComponentInHierarchy();
-    }
-}
-
+// The board of SceneMatchGame as quick play loads it, with combat started.
 public abstract class BoardTest : EngineTest
 {
     protected static readonly string[] Colours = { "Red", "Green", "Purple", "Blue" };
@@ -36,34 +19,13 @@ public abstract class BoardTest : EngineTest
 
     protected BoardTest()
     {
-        var cameraObject = new GameObject("Camera");
-        cameraObject.tag = "MainCamera";
-        Camera = cameraObject.AddComponent<Camera>();
-        Camera.orthographic = true;
-        Camera.orthographicSize = 4;
-        cameraObject.transform.position = new Vector3(2.5f, 2.5f, -10);
-        new GameObject("EventSystem").AddComponent<EventSystem>();
-
-        var root = new GameObject("Board");
-        var gridObject = new GameObject("Grid");
-        gridObject.transform.SetParent(root.transform, false);
-        TileManager = gridObject.AddComponent<MMMTileManager>();
-        Set(TileManager, "tiles", Colours.Select(Data).ToList());
-        Set(TileManager, "mayhemTile", Data("Mayhem"));
-        GridManager = gridObject.AddComponent<MMMGridManager>();
-        GridManager.spacing = 1;
-        GridManager.gridCamera = Camera;
-        GridManager.defaultGridPattern = Resources.Load<GridCellPattern>("Board/DefaultGridPattern");
-        DragHandler = gridObject.AddComponent<CellDragHandler>();
-        Set(DragHandler, "cellLayerMask", (LayerMask)(1 << LayerMask.NameToLayer("Cell")));
-        Set(GridManager, "cellDragHandler", DragHandler);
-
-        Context = root.AddComponent<GameObjectContext>();
-        var sceneInstaller = root.AddComponent<BoardSceneTestInstaller>();
-        sceneInstaller.TileManager = TileManager;
-        root.AddComponent<MMMGridInstaller>();
-        Context.Construct(new DiContainer());
+        BattleScene.QuickPlay(BattleScene.Bootstrap()).Container.Resolve<CombatSystem>().StartCombat();
         Engine.Step();
+        GridManager = Object.FindObjectOfType<MMMGridManager>();
+        TileManager = GridManager.GetComponent<MMMTileManager>();
+        DragHandler = GridManager.CellDragHandler;
+        Camera = GridManager.gridCamera;
+        Context = GridManager.GetComponent<GameObjectContext>();
     }
 
     protected GridBehaviour Grid => GridManager.GetComponent<GridBehaviour>();
@@ -116,6 +78,7 @@ public abstract class BoardTest : EngineTest
         data.pointerId = 1;
         data.position = GridManager.GetCellScreenLocation(new GridCoordinate(x, y));
         data.pressPosition = data.position;
+        data.pointerPressRaycast = new RaycastResult { module = Camera.GetComponent<BaseRaycaster>() };
         return data;
     }
 

@@ -250,7 +250,7 @@ public class BoardUtilityTests : BoardTest
     public void BoardDispatchersAnswerTouchesMovesAndSettlingWhileTheCellBackShowsTheSelection()
     {
         GridManager.InitializeGrid(Pattern((1, 0, "Red")));
-        Installer<ActionResponderSystemBaseInstaller>.Install(Context.Container);
+        Engine.Step();
         List<string> log = new List<string>();
         Dispatcher<OnBoardDragEndDispatcher>(log, "touched", "DRAGGING");
         Dispatcher<OnBoardSettledDispatcher>(log, "moved", "UNSETTLED");
@@ -288,7 +288,6 @@ public class BoardUtilityTests : BoardTest
     public void AdjacentMatchDispatcherFiresOnlyWithinItsMatchWindow()
     {
         GridManager.InitializeGrid(Pattern((0, 1, "Red")));
-        Installer<ActionResponderSystemBaseInstaller>.Install(Context.Container);
         Tile neighbour = CellAt(1, 1).CellTile;
         GameObject logic = new GameObject("Logic");
         logic.SetActive(false);
