@@ -21,8 +21,6 @@ public class HomeAndShopTests : SequenceMenuTest
     {
         var container = MenuBoot.Menu(bootstrap).Container;
         controller = container.Resolve<PanelNavigationController>();
-        var navigation = controller;
-        Assert.True(Engine.RunUntil(() => navigation.NavOverlay != null && !navigation.NonInteractive, 300));
         return container;
     }
 
@@ -77,9 +75,8 @@ public class HomeAndShopTests : SequenceMenuTest
     {
         UnityPurchasing.Reset();
         var bootstrap = Bootstrap();
-        var container = RedeemMenu.Menu(bootstrap).Container;
+        var container = MenuBoot.Menu(bootstrap).Container;
         var controller = container.Resolve<PanelNavigationController>();
-        Assert.True(Engine.RunUntil(() => controller.NavOverlay != null && !controller.NonInteractive, 300));
         var hud = container.Resolve<GameHud>();
         hud.Initialize();
         IPanel home = controller.CurrentPanel;

@@ -145,7 +145,6 @@ public class InventoryUITests : MenuTest
     {
         var container = MenuContainer();
         var navigation = container.Resolve<PanelNavigationController>();
-        Assert.True(Engine.RunUntil(() => navigation.NavOverlay != null && !navigation.NonInteractive, 300));
         var inventory = container.Resolve<Inventory>();
         var ui = container.Resolve<InventoryUI>();
         string sword = inventory.AddWeapon(null, container.Resolve<RenroRiaScriptableDatabase>().GetWeaponBase("red_sword"), 1, 1, true, false);

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Zenject;
 
-// The program booted as the host starts it, past the tutorial: Bootstrap() waits in the debug configuration scene with the bootstrap up; Menu() presses its Launch into SceneMenu.
+// The program booted as the host starts it, past the tutorial: Bootstrap() waits in the debug configuration scene with the bootstrap up; Menu() presses its Launch into SceneMenu and waits until its navigation takes input.
 public static class MenuBoot
 {
     private static string setUpFor;
@@ -30,7 +30,10 @@ public static class MenuBoot
     {
         Object.FindObjectOfType<DebugConfigurationMenu>().Launch();
         Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneMenu", 900);
-        return System.Array.Find(Object.FindObjectsOfType<SceneContext>(), c => c.gameObject.scene.name == "SceneMenu");
+        SceneContext menu = System.Array.Find(Object.FindObjectsOfType<SceneContext>(), c => c.gameObject.scene.name == "SceneMenu");
+        PanelNavigationController navigation = menu.Container.Resolve<PanelNavigationController>();
+        Xunit.Assert.True(Engine.RunUntil(() => navigation.NavOverlay != null && !navigation.NonInteractive, 300));
+        return menu;
     }
 }
 

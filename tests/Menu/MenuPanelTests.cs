@@ -20,10 +20,7 @@ public class MenuPanelTests : MenuTest
         Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception || t == LogType.Error) errors.Add(m + st); };
         var bootstrap = MenuBoot.Bootstrap();
         bootstrap.Rebind<IReleaseBuildService>().FromInstance(new ReleaseBuild());
-        var container = MenuBoot.Menu(bootstrap).Container;
-        var controller = container.Resolve<PanelNavigationController>();
-        Assert.True(Engine.RunUntil(() => controller.NavOverlay != null && !controller.NonInteractive, 300));
-        return container;
+        return MenuBoot.Menu(bootstrap).Container;
     }
 
     [Fact]

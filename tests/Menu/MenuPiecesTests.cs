@@ -9,10 +9,7 @@ public class MenuPiecesTests : MenuTest
 {
     private static DiContainer OpenMenu()
     {
-        DiContainer menu = MenuBoot.Menu(MenuBoot.Bootstrap()).Container;
-        var navigation = menu.Resolve<PanelNavigationController>();
-        Assert.True(Engine.RunUntil(() => navigation.NavOverlay != null && !navigation.NonInteractive, 300));
-        return menu;
+        return MenuBoot.Menu(MenuBoot.Bootstrap()).Container;
     }
 
     [Fact]

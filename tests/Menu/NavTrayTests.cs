@@ -11,7 +11,6 @@ public class NavTrayTests : MenuTest
         var bootstrap = MenuBoot.Bootstrap();
         var menu = MenuBoot.Menu(bootstrap);
         var controller = menu.Container.Resolve<PanelNavigationController>();
-        Assert.True(Engine.RunUntil(() => controller.NavOverlay != null && !controller.NonInteractive, 300));
         var panels = bootstrap.Resolve<List<NavigablePanelScriptable>>();
         var overlay = controller.NavOverlay;
         var buttons = panels.Select((p) => overlay.GetTrayButtonTransform(p).GetComponent<NavigationTrayButton>()).ToList();

@@ -17,7 +17,6 @@ public class NavigationTests : MenuTest
 
         var menu = MenuBoot.Menu(bootstrap);
         var controller = menu.Container.Resolve<PanelNavigationController>();
-        Assert.True(Engine.RunUntil(() => controller.NavOverlay != null && !controller.NonInteractive, 300));
 
         Assert.True(errors.Count == 0, string.Join("\n", errors));
         Assert.Same(controller.GetPanel(panels[2]), controller.CurrentPanel);

@@ -7,15 +7,6 @@ using UnityEngine;
 using Xunit;
 using Zenject;
 
-// SceneMenu as the program loads it (the host builds its code-redeem input blocker); the bootstrap holds the online installer.
-public static class RedeemMenu
-{
-    public static SceneContext Menu(DiContainer bootstrap)
-    {
-        return MenuBoot.Menu(bootstrap);
-    }
-}
-
 public class CodeRedeemPanelTests : SequenceMenuTest
 {
     private readonly List<string> errors = new List<string>();
@@ -27,9 +18,8 @@ public class CodeRedeemPanelTests : SequenceMenuTest
         var bootstrap = MenuBoot.Bootstrap();
         inventory = bootstrap.Resolve<Inventory>();
         var panels = bootstrap.Resolve<List<NavigablePanelScriptable>>();
-        var context = RedeemMenu.Menu(bootstrap);
+        var context = MenuBoot.Menu(bootstrap);
         var controller = context.Container.Resolve<PanelNavigationController>();
-        Assert.True(Engine.RunUntil(() => controller.NavOverlay != null && !controller.NonInteractive, 300));
         var options = (NavigableOptionsPanel)controller.GetPanel(panels.Single((p) => p.name == "Options"));
         options.Initialize();
         options.OpenCodeRedeem();

@@ -17,7 +17,6 @@ public class OptionsTests : MenuTest
         var panels = bootstrap.Resolve<List<NavigablePanelScriptable>>();
         container = MenuBoot.Menu(bootstrap).Container;
         var controller = container.Resolve<PanelNavigationController>();
-        Assert.True(Engine.RunUntil(() => controller.NavOverlay != null && !controller.NonInteractive, 300));
         var options = (NavigableOptionsPanel)controller.GetPanel(panels.Single((p) => p.name == "Options"));
         options.Initialize();
         return options;

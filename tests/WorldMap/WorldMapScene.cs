@@ -15,7 +15,6 @@ public static class WorldMapScene
     public static DiContainer Load(DiContainer boot)
     {
         PanelNavigationController navigation = MenuBoot.Menu(boot).Container.Resolve<PanelNavigationController>();
-        Engine.RunUntil(() => navigation.NavOverlay != null && !navigation.NonInteractive, 300);
         NavigablePanelScriptable play = boot.Resolve<List<NavigablePanelScriptable>>().Single(p => p.name == "Play");
         navigation.NavOverlay.GetTrayButtonTransform(play).GetComponent<NavigationTrayButton>().Button.onClick.Invoke();
         Engine.RunUntil(() => !navigation.NonInteractive, 300);

@@ -224,8 +224,6 @@ public class QuickplayPanelTests : MenuTest
     {
         DiContainer bootstrap = MenuBoot.Bootstrap();
         var menu = MenuBoot.Menu(bootstrap);
-        var controller = menu.Container.Resolve<PanelNavigationController>();
-        Assert.True(Engine.RunUntil(() => controller.NavOverlay != null && !controller.NonInteractive, 300));
         float team = bootstrap.Resolve<TeamDifficultyHelper>().CalculatePlayersApproximateCurrentLoadoutDifficulty();
         SceneRegistry.Register(bootstrap.Resolve<RenroRiaSceneDatabase>().Battle.Scene.RuntimePath, s => new GameObject("Battle").AddComponent<SceneContext>());
 
