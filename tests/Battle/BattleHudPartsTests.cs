@@ -13,15 +13,6 @@ public class BattleHudPartsTests : EngineTest
         return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
     }
 
-    public static CombatSystem QuickPlayBattle(out SceneContext context)
-    {
-        var bootstrap = BattleScene.Bootstrap();
-        context = BattleScene.QuickPlay(bootstrap);
-        var combat = context.Container.Resolve<CombatSystem>();
-        Engine.Step();
-        return combat;
-    }
-
     public static GameObjectContext PlayerSide(Context battle)
     {
         var side = new GameObject("PlayerSide", typeof(RectTransform));
@@ -47,7 +38,7 @@ public class BattleHudPartsTests : EngineTest
     public void TimerAbilityBarAndAttackCounterFollowTheTeam()
     {
         SceneContext context;
-        var combat = QuickPlayBattle(out context);
+        var combat = BattleScene.QuickPlayBattle(out context);
         var facade = combat.LeftTeamFacade;
         var team = facade.CombatTeam;
         var side = PlayerSide(context);
@@ -107,7 +98,7 @@ public class BattleHudPartsTests : EngineTest
     public void SwitchButtonsSwitchTheCurrentCharacter()
     {
         SceneContext context;
-        var combat = QuickPlayBattle(out context);
+        var combat = BattleScene.QuickPlayBattle(out context);
         var team = combat.LeftTeamFacade.CombatTeam;
         var characters = team.GetAllCombatCharacters().ToList();
         Assert.True(characters.Count > 1);

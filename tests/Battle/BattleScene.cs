@@ -19,6 +19,14 @@ public static class BattleScene
         return Build(bootstrap, bootstrap.Resolve<EncounterFactoryQuickPlay>().Create(new QuickPlayEncounterConfig { Difficulty = 1f, MaxOpponents = 1 }));
     }
 
+    public static CombatSystem QuickPlayBattle(out SceneContext context)
+    {
+        context = QuickPlay(Bootstrap());
+        CombatSystem combat = context.Container.Resolve<CombatSystem>();
+        Engine.Step();
+        return combat;
+    }
+
     public static SceneContext Build(DiContainer bootstrap, IEncounterInstance encounter)
     {
         MenuBoot.Menu(bootstrap);

@@ -8,7 +8,7 @@ public class BattleSceneJobTests : EngineTest
     public void DebugChargesAbilitiesAndMayhemDamagesKillsGuardsAndFreezesTheTimer()
     {
         SceneContext context;
-        var combat = BattleHudPartsTests.QuickPlayBattle(out context);
+        var combat = BattleScene.QuickPlayBattle(out context);
         var facade = combat.LeftTeamFacade;
         var team = facade.CombatTeam;
         var debug = BattleHudPartsTests.Part<CombatDebugUI>(BattleHudPartsTests.PlayerSide(context));

@@ -15,7 +15,7 @@ public class CameraFocusTests : EngineTest
     public void ViewportFitsTheBattleAreaAboveTheTilesAndTheCameraFramesTakeItsAspect()
     {
         SceneContext context;
-        BattleHudPartsTests.QuickPlayBattle(out context);
+        BattleScene.QuickPlayBattle(out context);
         var camera = context.Container.Resolve<MatchCameraProvider>().CombatCamera;
         var viewport = context.Container.Resolve<CombatViewportAdjuster>();
         var tiles = (RectTransform)context.Container.Resolve<TileBackingUI>().transform.Find("TileArea");
@@ -33,7 +33,7 @@ public class CameraFocusTests : EngineTest
     public void FocusFramesTheTeamsWeaponHidesTheHudAndTheLatestFocusWinsUntilFinished()
     {
         SceneContext context;
-        var combat = BattleHudPartsTests.QuickPlayBattle(out context);
+        var combat = BattleScene.QuickPlayBattle(out context);
         var camera = context.Container.Resolve<MatchCameraProvider>().CombatCamera;
         var focus = context.Container.Resolve<CombatCameraFocusSystem>();
         var hud = context.Container.Resolve<BattleHUD>();
@@ -67,7 +67,7 @@ public class CameraFocusTests : EngineTest
     public void AFocusSegmentFocusesItsOwnTeamsCharacterAndHidesTheHudUntilStopped()
     {
         SceneContext context;
-        var combat = BattleHudPartsTests.QuickPlayBattle(out context);
+        var combat = BattleScene.QuickPlayBattle(out context);
         var hud = context.Container.Resolve<BattleHUD>().GetComponent<Animator>();
         foreach (var facade in new[] { combat.LeftTeamFacade, combat.RightTeamFacade })
         {
@@ -88,7 +88,7 @@ public class CameraFocusTests : EngineTest
     public void AnOffsetSegmentMovesTheCameraByItsOffsetThroughTheManagersChaseCameraThenLetsGo()
     {
         SceneContext context;
-        BattleHudPartsTests.QuickPlayBattle(out context);
+        BattleScene.QuickPlayBattle(out context);
         var camera = context.Container.Resolve<MatchCameraProvider>().CombatCamera;
         var offsets = context.Container.Resolve<CameraOffsetManager>();
         Engine.RunFor(2f);

@@ -11,7 +11,7 @@ public class EnvironmentTests : EngineTest
     public void TheEncounterEnvironmentIsBuiltFromItsDataAndAHigherPriorityOneReplacesItUntilFinished()
     {
         SceneContext context;
-        var combat = BattleHudPartsTests.QuickPlayBattle(out context);
+        var combat = BattleScene.QuickPlayBattle(out context);
         var manager = context.Container.Resolve<EnvironmentManager>();
         var environment = manager.CurrentCombatEnvironmentFacade.Current;
         Assert.True(environment.gameObject.activeInHierarchy);
@@ -36,7 +36,7 @@ public class EnvironmentTests : EngineTest
     public void APieceOfTheEnvironmentIsDestroyedEveryFiveHitsUntilNoneAreLeft()
     {
         SceneContext context;
-        var combat = BattleHudPartsTests.QuickPlayBattle(out context);
+        var combat = BattleScene.QuickPlayBattle(out context);
         var environment = context.Container.Resolve<EnvironmentManager>().CurrentCombatEnvironmentFacade.Current;
         var pieces = environment.GetComponentsInChildren<DestructableEnvironment>();
         Assert.Equal(2, pieces.Length);
@@ -57,7 +57,7 @@ public class EnvironmentTests : EngineTest
     public void TheOverlayCookieShowsOnThePlayersTurnOverItsCharactersPlace()
     {
         SceneContext context;
-        var combat = BattleHudPartsTests.QuickPlayBattle(out context);
+        var combat = BattleScene.QuickPlayBattle(out context);
         var cameras = context.Container.Resolve<MatchCameraProvider>(); // the battle camera, as the match scene sets it
         typeof(MatchCameraProvider).GetField("battleCamera", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(cameras, Camera.main);
         var cookie = BattleHudPartsTests.Part<CombatOverlayCookie>(BattleHudPartsTests.PlayerSide(context));

@@ -9,7 +9,7 @@ public class RoundSelectionTests : EngineTest
     public void ThePlayersRoundSelectionIsInDuringTheTurnAndDestroyedOnceItHasAnimatedOutAfterTheBoardMoves()
     {
         SceneContext context;
-        var combat = BattleHudPartsTests.QuickPlayBattle(out context);
+        var combat = BattleScene.QuickPlayBattle(out context);
         var player = (CharacterTurnController)combat.LeftTeamFacade.CharacterTurnControl;
         var grid = (GridBehaviour)context.Container.Resolve<IGridAction>().GridManipulation;
 

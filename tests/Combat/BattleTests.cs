@@ -24,10 +24,7 @@ public class BattleTests : EngineTest
     [Fact]
     public void AnIdlePlayerLosesTheBattleToTheAITurnsAttacks()
     {
-        var bootstrap = BattleScene.Bootstrap();
-        var context = BattleScene.QuickPlay(bootstrap);
-        var combat = context.Container.Resolve<CombatSystem>();
-        Engine.Step();
+        var combat = BattleScene.QuickPlayBattle(out Zenject.SceneContext context);
 
         var grid = (DALRARA.SwitchBlade.GameSystems.TileMatchingSystem.GridBehaviour)context.Container.Resolve<IGridAction>().GridManipulation;
         var timer = (MatchTimer)combat.LeftTeamFacade.MatchTimer;

@@ -9,7 +9,7 @@ using Zenject;
 
 public class CombatConfigTests : EngineTest
 {
-    Context context;
+    SceneContext context;
     CombatSystem combat;
     GameObject spawned;
 
@@ -18,10 +18,7 @@ public class CombatConfigTests : EngineTest
 
     void Battle()
     {
-        var bootstrap = BattleScene.Bootstrap();
-        context = BattleScene.QuickPlay(bootstrap);
-        combat = context.Container.Resolve<CombatSystem>();
-        Engine.Step();
+        combat = BattleScene.QuickPlayBattle(out context);
     }
 
     internal static T Set<T>(T target, string field, object value)

@@ -18,10 +18,7 @@ public class CombatResponderTests : EngineTest
 
     void Battle()
     {
-        var bootstrap = BattleScene.Bootstrap();
-        context = BattleScene.QuickPlay(bootstrap);
-        combat = context.Container.Resolve<CombatSystem>();
-        Engine.Step();
+        combat = BattleScene.QuickPlayBattle(out context);
     }
 
     // Combat logic spawned for the player's current character as an ability's sequence is.

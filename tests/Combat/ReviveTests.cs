@@ -11,10 +11,7 @@ public class ReviveTests : EngineTest
 
     IPromise<EncounterOutcome> LoseTheFirstTurn()
     {
-        var bootstrap = BattleScene.Bootstrap();
-        var context = BattleScene.QuickPlay(bootstrap);
-        combat = context.Container.Resolve<CombatSystem>();
-        Engine.Step();
+        combat = BattleScene.QuickPlayBattle(out Zenject.SceneContext context);
         grid = (GridBehaviour)context.Container.Resolve<IGridAction>().GridManipulation;
         KillPlayerTeam();
         var outcome = combat.StartCombat();
