@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using Zenject;
 
-public class HomeAndShopTests : SequenceMenuTest
+public class HomeAndShopTests : MenuTest
 {
     private readonly List<string> errors = new List<string>();
 

@@ -6,13 +6,6 @@ using Zenject;
 
 public class HudTests : MenuTest
 {
-    private static DiContainer Menu(out Inventory inventory)
-    {
-        var bootstrap = MenuBoot.Bootstrap();
-        inventory = bootstrap.Resolve<Inventory>();
-        return MenuBoot.Menu(bootstrap).Container;
-    }
-
     [Fact]
     public void StrongestLensSetsVisibilityAndTheDisplayCountsToTheWalletLessHeldAmounts()
     {
@@ -28,11 +21,7 @@ public class HudTests : MenuTest
         low.Finish();
         Assert.True(hud.CanvasGroup.interactable);
 
-        var display = new GameObject("Coins").AddComponent<CurrencyDisplay>();
-        Placeholders.Fill(display);
-        container.Inject(display);
-        display.Initialize();
-        TextMeshProUGUI text = display.GetComponentInChildren<TextMeshProUGUI>();
+        TextMeshProUGUI text = CurrencyDisplayText(container);
         int wallet = inventory.GetCurrency(CurrencyType.BasicCurrency);
         Assert.Equal(wallet.ToString(), text.text);
 

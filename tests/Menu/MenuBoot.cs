@@ -45,6 +45,23 @@ public abstract class MenuTest : EngineTest
         MenuBoot.Setup();
     }
 
+    protected static DiContainer Menu(out Inventory inventory)
+    {
+        DiContainer bootstrap = MenuBoot.Bootstrap();
+        inventory = bootstrap.Resolve<Inventory>();
+        return MenuBoot.Menu(bootstrap).Container;
+    }
+
+    // A coin display placed in the menu, as the HUD carries one.
+    protected static TMPro.TextMeshProUGUI CurrencyDisplayText(DiContainer menu)
+    {
+        CurrencyDisplay display = new GameObject("Coins").AddComponent<CurrencyDisplay>();
+        Placeholders.Fill(display);
+        menu.Inject(display);
+        display.Initialize();
+        return display.GetComponentInChildren<TMPro.TextMeshProUGUI>();
+    }
+
     public override void Dispose()
     {
         RuntimeAnimatorController.Shared.Clear();

@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 using Zenject;
 
-public class CodeRedeemPanelTests : SequenceMenuTest
+public class CodeRedeemPanelTests : MenuTest
 {
     private readonly List<string> errors = new List<string>();
 

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Zenject;
 
-public class CrystalSequenceTests : SequenceMenuTest
+public class CrystalSequenceTests : MenuTest
 {
     [Fact]
     public void HomeCrystalShowsUnlockRewardAndCoinPanelsReleasingTheHudHoldAndEndingTheSequence()

@@ -5,18 +5,7 @@ using UnityEngine;
 using Xunit;
 using Zenject;
 
-// Menu jobs that end in a reward sequence.
-public abstract class SequenceMenuTest : MenuTest
-{
-    protected static DiContainer Menu(out Inventory inventory)
-    {
-        var bootstrap = MenuBoot.Bootstrap();
-        inventory = bootstrap.Resolve<Inventory>();
-        return MenuBoot.Menu(bootstrap).Container;
-    }
-}
-
-public class RewardSequenceTests : SequenceMenuTest
+public class RewardSequenceTests : MenuTest
 {
     [Fact]
     public void CoinRewardSequenceReleasesTheHudHoldsAndResolvesAtTheEnd()
@@ -26,11 +15,7 @@ public class RewardSequenceTests : SequenceMenuTest
         var container = Menu(out Inventory inventory);
         var hud = container.Resolve<GameHud>();
         hud.Initialize();
-        var display = new GameObject("Coins").AddComponent<CurrencyDisplay>();
-        Placeholders.Fill(display);
-        container.Inject(display);
-        display.Initialize();
-        TextMeshProUGUI text = display.GetComponentInChildren<TextMeshProUGUI>();
+        TextMeshProUGUI text = CurrencyDisplayText(container);
         int wallet = inventory.GetCurrency(CurrencyType.BasicCurrency);
 
         var rewards = new CollectedRewards();

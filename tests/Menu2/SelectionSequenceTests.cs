@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using Zenject;
 
-public class SelectionSequenceTests : SequenceMenuTest
+public class SelectionSequenceTests : MenuTest
 {
     private readonly List<string> errors = new List<string>();
 
