@@ -8,8 +8,7 @@ public class WorldMapEncounterTests : MenuTest
     public void WorldMapEncounterIsBuiltFromTheNodeAndItsResultGoesIntoTheGalaxyProgress()
     {
         DiContainer container = WorldMapScene.Boot();
-        DiContainer scene = WorldMapScene.Load(container);
-        Engine.RunFor(2f);
+        DiContainer scene = WorldMapScene.Enter(container);
         GalaxyProgress progress = scene.Resolve<GalaxyProgress>();
         MMMMapZone zone = scene.Resolve<MMMWorldMapInitializer>().GetZone("zone01");
         var node = (MMMMapNodeEncounter)zone.Nodes[2];

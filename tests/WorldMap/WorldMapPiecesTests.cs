@@ -7,13 +7,6 @@ using Zenject;
 
 public class WorldMapPiecesTests : MenuTest
 {
-    private static DiContainer EnterMap()
-    {
-        DiContainer scene = WorldMapScene.Load(WorldMapScene.Boot());
-        Engine.RunFor(2f);
-        return scene;
-    }
-
     private static void RunQueue(DiContainer scene)
     {
         var queue = scene.Resolve<MMMWorldMapActionQueue>();
@@ -23,7 +16,7 @@ public class WorldMapPiecesTests : MenuTest
     [Fact]
     public void UnlockedNodesSwapTheirIconAndUnlockingTheNextZoneUnlocksItsIndicatorThroughTheActionQueue()
     {
-        DiContainer scene = EnterMap();
+        DiContainer scene = WorldMapScene.Enter(WorldMapScene.Boot());
         MMMMapZone zone = scene.Resolve<MMMWorldMapInitializer>().GetZone("zone01");
         MMMNodeViewEncounter[] views = scene.Resolve<ProgressionMapArea>().NodeLayout.GetComponentsInChildren<MMMNodeViewEncounter>();
         System.Func<int, string> icon = (i) => views[i].transform.Find("Icon").GetComponent<Image>().sprite?.name;
@@ -46,7 +39,7 @@ public class WorldMapPiecesTests : MenuTest
     [Fact]
     public void SwipingTheMapScrollsItAndOrbitsThePlanetByItsBackgroundAndTappingEmptySpaceDeselectsTheNode()
     {
-        DiContainer scene = EnterMap();
+        DiContainer scene = WorldMapScene.Enter(WorldMapScene.Boot());
         var camera = (ICameraTargetInfoSource)scene.Resolve<IWorldMapCameraHandleProvider>().NodeCameraHandle;
         var scroll = scene.Resolve<MMMWorldMapScrollingController>();
         MMMNodeViewEncounter view = scene.Resolve<ProgressionMapArea>().NodeLayout.GetComponentInChildren<MMMNodeViewEncounter>();
@@ -79,7 +72,7 @@ public class WorldMapPiecesTests : MenuTest
     [Fact]
     public void SelectingANodeCyclesItsLotteryChancesShowingEachChanceAndItsPossibleRewards()
     {
-        DiContainer scene = EnterMap();
+        DiContainer scene = WorldMapScene.Enter(WorldMapScene.Boot());
         var node = (MMMMapNodeEncounter)scene.Resolve<MMMWorldMapInitializer>().GetZone("zone01").Nodes[0];
         var chances = scene.Resolve<RewardManager>().GetPossibleLotteryChancesAndRewards(node.RewardInformation.lotteryReward);
         Transform lottery = scene.Resolve<ProgressionMapPanel>().transform.Find("Lottery");

@@ -23,4 +23,12 @@ public static class WorldMapScene
         Engine.RunUntil(() => SceneManager.GetActiveScene().name == map, 900);
         return ProgramBoot.Scene(map);
     }
+
+    // Loaded, and its opening run for two seconds.
+    public static DiContainer Enter(DiContainer boot)
+    {
+        DiContainer scene = Load(boot);
+        Engine.RunFor(2f);
+        return scene;
+    }
 }

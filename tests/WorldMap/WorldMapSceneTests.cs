@@ -9,17 +9,10 @@ using Zenject;
 
 public class WorldMapSceneTests : MenuTest
 {
-    private static DiContainer EnterMap()
-    {
-        DiContainer scene = WorldMapScene.Load(WorldMapScene.Boot());
-        Engine.RunFor(2f);
-        return scene;
-    }
-
     [Fact]
     public void CompletingANodeUnlocksTheNextAndTheLastNodeOfAZoneUnlocksTheNextZone()
     {
-        DiContainer scene = EnterMap();
+        DiContainer scene = WorldMapScene.Enter(WorldMapScene.Boot());
         var map = scene.Resolve<MMMWorldMapInitializer>();
         Assert.Equal("MainStory", map.GalaxyId);
         MMMMapZone zone = map.GetZone("zone01");
@@ -43,7 +36,7 @@ public class WorldMapSceneTests : MenuTest
     [Fact]
     public void DraggingPastTheEndShowsTheEdgeIndicatorAndPullsBackOnRelease()
     {
-        DiContainer scene = EnterMap();
+        DiContainer scene = WorldMapScene.Enter(WorldMapScene.Boot());
         var scroll = scene.Resolve<MMMWorldMapScrollingController>();
         Transform indicators = scene.Resolve<ProgressionMapPanel>().ZoneIndicators.transform;
         var previous = indicators.Find("Previous").GetComponent<MMMWorldMapAdvanceZoneIndicator>();
@@ -69,7 +62,7 @@ public class WorldMapSceneTests : MenuTest
     [Fact]
     public void SelectingANodeFocusesItsCameraAndSelectingAnotherResolvesTheFirst()
     {
-        DiContainer scene = EnterMap();
+        DiContainer scene = WorldMapScene.Enter(WorldMapScene.Boot());
         MMMMapZone zone = scene.Resolve<MMMWorldMapInitializer>().GetZone("zone01");
         zone.Nodes[0].BaseNode.Complete();
         MMMNodeViewEncounter[] views = scene.Resolve<ProgressionMapArea>().NodeLayout.GetComponentsInChildren<MMMNodeViewEncounter>();
@@ -124,8 +117,7 @@ public class WorldMapSceneTests : MenuTest
             progress.CreateNodeSave("zone01", nodeId).State = WorldMapNodeState.Complete;
         }
         progress.SetNodeToFocusOn("zone02", null);
-        DiContainer scene = WorldMapScene.Load(boot);
-        Engine.RunFor(2f);
+        DiContainer scene = WorldMapScene.Enter(boot);
         var map = scene.Resolve<MMMWorldMapInitializer>();
         var scroll = scene.Resolve<MMMWorldMapScrollingController>();
         Transform previous = scene.Resolve<ProgressionMapPanel>().ZoneIndicators.transform.Find("Previous");
@@ -162,8 +154,7 @@ public class WorldMapSceneTests : MenuTest
     public void SelectingANodeOpensThePanelWithItsEnemiesAndRewardsAndTheBattleButtonLoadsItsEncounter()
     {
         DiContainer boot = WorldMapScene.Boot();
-        DiContainer scene = WorldMapScene.Load(boot);
-        Engine.RunFor(2f);
+        DiContainer scene = WorldMapScene.Enter(boot);
         var panel = scene.Resolve<ProgressionMapPanel>();
         MMMMapZone zone = scene.Resolve<MMMWorldMapInitializer>().GetZone("zone01");
         var node = (MMMMapNodeEncounter)zone.Nodes[0];
@@ -190,8 +181,7 @@ public class WorldMapSceneTests : MenuTest
     public void DebugMenusUnlockLockAndCompleteTheZoneAndCompleteOneNodeWithItsRewards()
     {
         DiContainer boot = WorldMapScene.Boot();
-        DiContainer scene = WorldMapScene.Load(boot);
-        Engine.RunFor(2f);
+        DiContainer scene = WorldMapScene.Enter(boot);
         var panel = scene.Resolve<ProgressionMapPanel>();
         Transform zoneMenu = panel.transform.Find("DebugZone").GetChild(0);
         Transform nodeMenu = panel.transform.Find("DebugNode").GetChild(0);
