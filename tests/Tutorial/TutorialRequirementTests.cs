@@ -38,34 +38,28 @@ public class TutorialRequirementTests : EngineTest
         var crystal = ScriptableObject.CreateInstance<TutorialRequirementOpenCrystalDescriptor>();
         crystal.CrystalBase = Resources.Load<CrystalBaseScriptable>("ScriptableObjects/Inventory/Crystals/crystal_common");
         inventory.AddCrystal(null, crystal.CrystalBase, true);
-        var open = factory.Create(crystal);
-        open.UpdateSatisfaction();
-        Assert.False(open.IsSatisfied.Current);
-        open.ForceSatisfy();
-        open.UpdateSatisfaction();
-        Assert.True(open.IsSatisfied.Current);
+        UnmetUntilForced(factory.Create(crystal));
         Assert.Empty(inventory.GetAllCrystals());
 
         var team = ScriptableObject.CreateInstance<TutorialRequirementEquipNumCharactersDescriptor>();
         team.NumCharactersToEquip = 2;
         inventory.EquipCharacter(1, null);
-        var equip = factory.Create(team);
-        equip.UpdateSatisfaction();
-        Assert.False(equip.IsSatisfied.Current);
-        equip.ForceSatisfy();
-        equip.UpdateSatisfaction();
-        Assert.True(equip.IsSatisfied.Current);
+        UnmetUntilForced(factory.Create(team));
         Assert.Equal(2, inventory.GetNumEquippedCharacters());
 
         var galaxy = container.Resolve<MMMGalaxyMapDatabase>().GetGalaxyForId("MainStory");
         var zone = ScriptableObject.CreateInstance<TutorialRequirementUnlockWorldMapZoneDescriptor>();
         zone.Galaxy = galaxy;
         zone.Zone = galaxy.Zones[1];
-        var unlock = factory.Create(zone);
-        unlock.UpdateSatisfaction();
-        Assert.False(unlock.IsSatisfied.Current);
-        unlock.ForceSatisfy();
-        unlock.UpdateSatisfaction();
-        Assert.True(unlock.IsSatisfied.Current);
+        UnmetUntilForced(factory.Create(zone));
+    }
+
+    private static void UnmetUntilForced(TutorialRequirement requirement)
+    {
+        requirement.UpdateSatisfaction();
+        Assert.False(requirement.IsSatisfied.Current);
+        requirement.ForceSatisfy();
+        requirement.UpdateSatisfaction();
+        Assert.True(requirement.IsSatisfied.Current);
     }
 }
