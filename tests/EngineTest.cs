@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -27,5 +28,28 @@ public abstract class EngineTest : IDisposable
         catch (IOException)
         {
         }
+    }
+
+    // A field as a scene or prefab fills it in the editor.
+    protected static T Set<T>(T target, string field, object value)
+    {
+        FieldInfo info = FieldOf(target, field);
+        info.SetValue(target, info.FieldType.IsEnum && value is string ? Enum.Parse(info.FieldType, (string)value) : value);
+        return target;
+    }
+
+    protected static T Field<T>(object target, string field)
+    {
+        return (T)FieldOf(target, field).GetValue(target);
+    }
+
+    private static FieldInfo FieldOf(object target, string field)
+    {
+        FieldInfo info = null;
+        for (Type type = target.GetType(); info == null; type = type.BaseType)
+        {
+            info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        }
+        return info;
     }
 }

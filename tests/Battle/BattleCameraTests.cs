@@ -32,7 +32,7 @@ public class BattleCameraTests : EngineTest
         var handleObject = new GameObject("Handle");
         handleObject.SetActive(false);
         var handle = handleObject.AddComponent<RectTransformCameraOverrideHandle>();
-        typeof(RectTransformCameraOverrideHandle).GetField("priority", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(handle, priority);
+        Set(handle, "priority", priority);
         container.Inject(handle);
         handle.SetRectTransformTarget(frame);
         handleObject.SetActive(true);

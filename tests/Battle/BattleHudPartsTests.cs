@@ -8,11 +8,6 @@ using Zenject;
 
 public class BattleHudPartsTests : EngineTest
 {
-    static T Field<T>(object target, string name)
-    {
-        return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-    }
-
     public static GameObjectContext PlayerSide(Context battle)
     {
         var side = new GameObject("PlayerSide", typeof(RectTransform));

@@ -15,11 +15,6 @@ public class BattleHudPrefabTests : EngineTest
         base.Dispose();
     }
 
-    static T Field<T>(object target, string name)
-    {
-        return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-    }
-
     DiContainer Battle(out BattleHUD hud, out TeamFacade player)
     {
         MutableEncounterInstance encounter;
@@ -50,7 +45,7 @@ public class BattleHudPrefabTests : EngineTest
         TeamFacade player;
         DiContainer match = Battle(out hud, out player);
         var red = Icon();
-        typeof(CombatColourIconMapper).GetField("RedIcon", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(match.Resolve<ICombatColourIconMapper>(), red);
+        Set(match.Resolve<ICombatColourIconMapper>(), "RedIcon", red);
         var first = new QueueSegmentVisual { Sprite = Icon() };
         var second = new QueueSegmentVisual { Sprite = Icon() };
 

@@ -5,11 +5,6 @@ using Zenject;
 
 public class BattleHudTests : EngineTest
 {
-    static T Field<T>(object target, string name)
-    {
-        return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-    }
-
     [Fact]
     public void HudLensesShowBlackoutsHideTheHudAndHidePieces()
     {

@@ -138,12 +138,12 @@ public class CharacterPresentationTests : EngineTest
         GameObject holder = new GameObject("Zippan");
         holder.SetActive(false);
         ZippanConfig config = holder.AddComponent<ZippanConfig>();
-        typeof(ZippanConfig).GetField("angle", Private).SetValue(config, 30f);
+        Set(config, "angle", 30f);
         context.Container.Inject(config);
         holder.SetActive(true);
         ZippanPanel panel = Object.FindObjectOfType<ZippanPanel>();
         Assert.Equal(30f, panel.transform.Find("Rotate").localEulerAngles.z, 3);
-        object combatCamera = typeof(MMMMatchInstaller).GetField("CombatCamera", Private).GetValue(Object.FindObjectOfType<MMMMatchInstaller>());
+        object combatCamera = Field<object>(Object.FindObjectOfType<MMMMatchInstaller>(), "CombatCamera");
         Assert.Same(Assert.IsType<Camera>(combatCamera), panel.GetComponent<Canvas>().worldCamera);
         Assert.True(panel.CompletelFadedOut);
 

@@ -59,9 +59,9 @@ public class EnvironmentTests : EngineTest
         SceneContext context;
         var combat = BattleScene.QuickPlayBattle(out context);
         var cameras = context.Container.Resolve<MatchCameraProvider>(); // the battle camera, as the match scene sets it
-        typeof(MatchCameraProvider).GetField("battleCamera", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(cameras, Camera.main);
+        Set(cameras, "battleCamera", Camera.main);
         var cookie = BattleHudPartsTests.Part<CombatOverlayCookie>(BattleHudPartsTests.PlayerSide(context));
-        var mask = (Image)typeof(CombatOverlayCookie).GetField("maskImage", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(cookie);
+        var mask = Field<Image>(cookie, "maskImage");
         Assert.False(mask.enabled);
 
         var turns = combat.CombatTurnManager;

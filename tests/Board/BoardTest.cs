@@ -35,18 +35,6 @@ public abstract class BoardTest : EngineTest
         return Resources.Load<MMMTileData>("Tiles/Data/" + colour + "Tile");
     }
 
-    protected static void Set(object target, string field, object value)
-    {
-        var type = target.GetType();
-        FieldInfo info = null;
-        while (info == null && type != null)
-        {
-            info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            type = type.BaseType;
-        }
-        info.SetValue(target, value);
-    }
-
     //A 6x6 board without runs: colour (x + 2y) % 4, with the given cells overridden
     protected static MMMTilePattern Pattern(params (int x, int y, string colour)[] overrides)
     {

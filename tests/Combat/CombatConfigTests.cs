@@ -21,17 +21,6 @@ public class CombatConfigTests : EngineTest
         combat = BattleScene.QuickPlayBattle(out context);
     }
 
-    internal static T Set<T>(T target, string field, object value)
-    {
-        var type = target.GetType();
-        while (type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null)
-        {
-            type = type.BaseType;
-        }
-        type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-        return target;
-    }
-
     class Probe : MonoBehaviour, IActionResponder
     {
         public static Action During;
@@ -90,7 +79,7 @@ public class CombatConfigTests : EngineTest
         var hud = context.Container.Resolve<BattleHUD>();
         var dilation = context.Container.Resolve<TimeDilationManager>();
         var timer = combat.CombatTurnManager.ActiveTeamFacade.MatchTimer;
-        var stops = (System.Collections.IList)typeof(MatchTimer).GetField("stopTimerLens", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(timer);
+        var stops = Field<System.Collections.IList>(timer, "stopTimerLens");
         var held = stops.Count;
         var tiles = context.Container.Resolve<MMMTileManager>();
         Set(tiles, "mayhemTileChance", 1f);
@@ -137,9 +126,9 @@ public class CombatConfigTests : EngineTest
             Assert.True(hud.ShouldHide.Current);
             var animate = spawned.GetComponentInChildren<CreateEnvironmentConfig>().RequestAnimateEnvironment(new QueueSegmentInfo(), "Quake");
             animate.StartSegment();
-            var animator = (Animator)typeof(MatchEnvironment).GetField("environmentAnimations", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(environments.CurrentCombatEnvironmentFacade.Current.MatchEnvironment);
+            var animator = Field<Animator>(environments.CurrentCombatEnvironmentFacade.Current.MatchEnvironment, "environmentAnimations");
             Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Quake"));
-            dialog = (DALRARA.SwitchBlade.Dialog.IPendingDialog)typeof(BlockedDialogueConfig).GetField("activeDialogue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(spawned.GetComponentInChildren<BlockedDialogueConfig>());
+            dialog = Field<DALRARA.SwitchBlade.Dialog.IPendingDialog>(spawned.GetComponentInChildren<BlockedDialogueConfig>(), "activeDialogue");
             Assert.True(dialog.HasFinished.IsPending());
         });
         Assert.True(dialog.HasFinished.IsResolved());
@@ -225,7 +214,7 @@ public class CombatConfigTests : EngineTest
         Battle();
         var ai = (AITurnController)combat.RightTeamFacade.CharacterTurnControl;
         var manager = combat.CombatTurnManager;
-        typeof(CombatTurnManager).GetField("turnControllerIndex", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, 1);
+        Set(manager, "turnControllerIndex", 1);
         var turn = manager.RunTurn();
         var phases = new System.Collections.Generic.List<TurnPhaseType>();
         Probe.During = () => phases.Add(ai.CurrentOrNextAvailablePhase.Type);

@@ -32,11 +32,6 @@ public class CombatResponderTests : EngineTest
         return logic;
     }
 
-    static T Set<T>(T target, string field, object value)
-    {
-        return CombatConfigTests.Set(target, field, value);
-    }
-
     [Fact]
     public void DamageRespondersHurtTheEnemyAndTheDamageDealtHealsThroughTheVault()
     {

@@ -43,11 +43,6 @@ public class CombatTileLogicTests : EngineTest
         return (MMMTile)grid.GetCell(x, 0).CellTile;
     }
 
-    static T Set<T>(T target, string field, object value)
-    {
-        return CombatConfigTests.Set(target, field, value);
-    }
-
     [Fact]
     public void TileLogicConsumesItsTileOrReplacesItByTheMayhemState()
     {

@@ -86,7 +86,7 @@ public class CombatTurnTests : EngineTest
         Engine.Step();
         var mayhem = (MayhemSystem)combat.LeftTeamFacade.MayhemSystemInformation;
         var grid = (GridBehaviour)context.Container.Resolve<IGridAction>().GridManipulation;
-        var matchers = (List<IMatchLogic>)typeof(GridBehaviour).GetField("matchers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(grid);
+        var matchers = Field<List<IMatchLogic>>(grid, "matchers");
         mayhem.ResetPoints();
         Assert.Equal(MayhemSystemState.attack, mayhem.MayhemState.Current);
 
@@ -106,7 +106,7 @@ public class CombatTurnTests : EngineTest
 
     static CharacterSystemLocation LocationOf(CharacterController character)
     {
-        var lens = (ICombatLocationLens)typeof(CharacterController).GetField("locationLens", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(character);
+        var lens = Field<ICombatLocationLens>(character, "locationLens");
         return lens.ObservableLocation.Current.Location;
     }
 

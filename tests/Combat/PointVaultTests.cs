@@ -49,7 +49,7 @@ public class PointVaultTests : EngineTest
         var host = new GameObject("logic");
         var vault = NewVault(host);
         var condition = host.AddComponent<PointVaultIsEmptyCondition>();
-        typeof(PointVaultIsEmptyCondition).GetField("pointVault", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(condition, vault);
+        Set(condition, "pointVault", vault);
         condition.Initialize();
         Assert.True(condition.ObservableCondition.Current);
 

@@ -17,7 +17,7 @@ public class MenuAnimatorTests : EngineTest
         var buttons = shop.ShopScrollRect.transform.GetChild(0).GetComponentsInChildren<ShopPurchasableButton>().Where(b => b.PurchasablePriceText.text != "").ToList();
         Assert.Equal(4, buttons.Count);
         Assert.All(buttons, b => Assert.True(b.Animator.GetCurrentAnimatorStateInfo(0).IsName("ShopPurchasableButtonIdle"), b.name));
-        Assert.Null(typeof(ShopPanelFlow).GetField("ButtonRebuildRoutine", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(shop));
+        Assert.Null(Field<object>(shop, "ButtonRebuildRoutine"));
     }
 
     [Fact]

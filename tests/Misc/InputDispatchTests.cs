@@ -136,11 +136,6 @@ public class InputDispatchTests : EngineTest
         return config;
     }
 
-    private static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-    }
-
     private class Recorder : MonoBehaviour, IActionResponder
     {
         public readonly List<ISwitchBladeWrapper> Received = new List<ISwitchBladeWrapper>();

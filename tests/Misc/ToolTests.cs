@@ -158,11 +158,6 @@ public class ToolTests : EngineTest
         return go;
     }
 
-    private static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-    }
-
     [Fact]
     public void UiDispatchersReachTheirSiblingResponders()
     {

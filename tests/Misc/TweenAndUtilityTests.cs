@@ -53,7 +53,7 @@ public class TweenAndUtilityTests : EngineTest
         GameObject go = new GameObject("Indicator");
         CanvasGroup group = go.AddComponent<CanvasGroup>();
         MMMWorldMapAdvanceZoneIndicator indicator = go.AddComponent<MMMWorldMapAdvanceZoneIndicator>();
-        typeof(MMMWorldMapAdvanceZoneIndicator).GetField("canvasGroup", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(indicator, group);
+        Set(indicator, "canvasGroup", group);
         Engine.Step();
         Assert.Equal(0f, group.alpha);
 

@@ -13,21 +13,6 @@ using Zenject;
 
 public class UtilityTests : EngineTest
 {
-    private static void Set(object target, string field, object value)
-    {
-        FieldInfo info = null;
-        for (System.Type type = target.GetType(); info == null; type = type.BaseType)
-        {
-            info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-        }
-        info.SetValue(target, info.FieldType.IsEnum && value is string ? System.Enum.Parse(info.FieldType, (string)value) : value);
-    }
-
-    private static T Get<T>(object target, string field)
-    {
-        return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-    }
-
     // A prefab: active itself, under an inactive holder so that only its instances run.
     private static GameObject Prefab(string name)
     {
@@ -58,7 +43,7 @@ public class UtilityTests : EngineTest
         Set(actions.GetComponent<OnActionLoadScene>(), "SceneToLoad", "SceneMenu");
         GameObject mixing = Prefab("Mixing");
         MixerSnapshotConfig snapshot = mixing.AddComponent<MixerSnapshotConfig>();
-        AudioMixer mixer = Get<AudioMixer>(menu.Resolve<AudioManager>(), "mixer");
+        AudioMixer mixer = Field<AudioMixer>(menu.Resolve<AudioManager>(), "mixer");
         Set(snapshot, "snapshot", mixer.FindSnapshot("Paused"));
         Set(snapshot, "priority", 3);
 

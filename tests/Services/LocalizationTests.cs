@@ -32,11 +32,6 @@ public class LocalizationTests : EngineTest
         return bootstrap;
     }
 
-    private static void SetField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-    }
-
     [Fact]
     public void LanguageComesFromTheSystemOrTheOverrideAndStringsFallBackToTheDefaultThenTheKey()
     {
@@ -67,9 +62,9 @@ public class LocalizationTests : EngineTest
         holder.SetActive(false);
         LocalizedText label = holder.AddComponent<LocalizedText>();
         Placeholders.Fill(label);
-        SetField(label, "category", LocalizedTextCategory.menu);
-        SetField(label, "localizedID", "panel_code_redeem_submit");
-        SetField(label, "toUpper", true);
+        Set(label, "category", LocalizedTextCategory.menu);
+        Set(label, "localizedID", "panel_code_redeem_submit");
+        Set(label, "toUpper", true);
         LocalizedRegexMatchedText paragraph = holder.AddComponent<LocalizedRegexMatchedText>();
         paragraph.Text = holder.AddComponent<TextMeshProUGUI>();
         paragraph.TextSource = new TextAsset("Buy {shop:premium_currency_title} or {shop:basic_currency_title} ({menu:missing_id})");

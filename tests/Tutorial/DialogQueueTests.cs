@@ -89,7 +89,7 @@ public class DialogQueueTests : EngineTest
         });
         SceneManager.LoadSceneAsync("DialogQueueTestScene", LoadSceneMode.Single);
         Engine.Run(2);
-        return (DialogQueue)typeof(DialogQueueTest).GetField("queue", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(sceneTest);
+        return Field<DialogQueue>(sceneTest, "queue");
     }
 
     private static DialogPayload Line(string text, bool blocks = false, bool pauses = false)

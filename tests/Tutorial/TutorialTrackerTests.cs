@@ -100,7 +100,7 @@ public class TutorialTrackerTests : EngineTest
             state.Flags = flags;
             state.Responder = responder;
             TutorialActiveStateDispatcher dispatcher = new GameObject("Dispatcher").AddComponent<TutorialActiveStateDispatcher>();
-            typeof(TutorialActiveStateDispatcher).GetField("onInactive", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(dispatcher, true);
+            Set(dispatcher, "onInactive", true);
         });
         SceneManager.LoadSceneAsync("Tutorial", LoadSceneMode.Single);
         Engine.Run(2);
