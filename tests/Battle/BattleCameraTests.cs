@@ -1,4 +1,3 @@
-using System.Reflection;
 using DALRARA.SwitchBlade.CameraTools;
 using UnityEngine;
 using Xunit;

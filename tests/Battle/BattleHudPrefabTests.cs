@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using DALRARA.SwitchBlade.GameSystems.TileMatchingSystem;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using Spine.Unity.Modules;
 using UnityEngine;
 using Xunit;
@@ -7,7 +6,6 @@ using Zenject;
 
 public class CharacterPresentationTests : EngineTest
 {
-    const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
     DiContainer bootstrap;
     SceneContext context;
     CombatSystem combat;

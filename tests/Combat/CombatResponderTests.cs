@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using DALRARA.SwitchBlade;
 using DALRARA.SwitchBlade.Util.Promise;
 using TMPro;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using DALRARA.SwitchBlade.GameSystems.TileMatchingSystem;
 using UnityEngine;
 using Xunit;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using DALRARA.SwitchBlade;
 using DALRARA.SwitchBlade.Util.AnimParameters;
 using DALRARA.SwitchBlade.Util.Promise;

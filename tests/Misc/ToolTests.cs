@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using DALRARA.SwitchBlade;
 using DALRARA.SwitchBlade.Ads;
 using DALRARA.SwitchBlade.Util.Promise;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using DALRARA.SwitchBlade;
 using UnityEngine;
 using UnityEngine.SceneManagement;
