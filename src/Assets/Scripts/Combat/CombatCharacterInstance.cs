@@ -98,12 +98,6 @@ public class CombatCharacterInstance
         public CombatCharacterInstance Create(CombatCharacterInstanceRecipe recipe)
         {
             var characterRecipe = recipe.CharacterRecipe;
-            var teamBehaviour = combatTeam as SwitchBladeInitializableBehaviour;
-            if (teamBehaviour != null)
-            {
-                teamBehaviour.Initialize();
-            }
-
             var instance = new CombatCharacterInstance();
             instance.InstanceID = characterRecipe.InstanceID;
             instance.Representation = characterRecipe.Representation;

@@ -1,5 +1,6 @@
 using DALRARA.SwitchBlade;
 using DALRARA.SwitchBlade.Dialog;
+using DALRARA.SwitchBlade.Dialog.Test;
 using DALRARA.SwitchBlade.LocalizationTools;
 using UnityEngine;
 using UnityEngine.UI;
@@ -32,29 +33,9 @@ public class RenroRiaDialogInstaller : MonoInstaller<RenroRiaDialogInstaller>
 				image.preserveAspect = true;
 				image.sprite = sprite;
 				parent.gameObject.SetActive(true);
-				var portrait = new ImagePortrait(image);
+				var portrait = new DialogQueueTestInstaller.DialogQueueTestCharacterPortrait { Image = image };
 				portrait.ChangeOrientation(id.OrientedRight);
 				return portrait;
 			});
-	}
-
-	private class ImagePortrait : ICharacterPortrait
-	{
-		private readonly Image image;
-
-		public ImagePortrait(Image image)
-		{
-			this.image = image;
-		}
-
-		public void ChangeOrientation(bool orientedRight)
-		{
-			image.transform.localScale = new Vector3(orientedRight ? -1 : 1, 1, 1);
-		}
-
-		public void Finish()
-		{
-			Object.Destroy(image.gameObject);
-		}
 	}
 }

@@ -98,29 +98,21 @@ namespace DALRARA.SwitchBlade.Ads
 
         public IPromise<AdServerInfo> DisplayInterstitialAd(string placement)
         {
-            var deferred = new Deferred<AdServerInfo>();
-            adMobService.LoadInterstitialAd(placement)
-                .Done(() => deferred.Resolve(new AdServerInfo { giveReward = false, IsRewarded = false }))
-                .Fail(error => deferred.Reject(error));
-            return deferred;
+            return adMobService.LoadInterstitialAd(placement).ThenResolveWith(() => new AdServerInfo { giveReward = false, IsRewarded = false });
         }
 
         public IPromise<AdServerInfo> DisplayRewardedVideoAd(string placement)
         {
-            var deferred = new Deferred<AdServerInfo>();
-            adMobService.LoadRewardedVideoAd(placement)
-                .Done(() =>
+            return adMobService.LoadRewardedVideoAd(placement).ThenResolveWith(() =>
+            {
+                Reward reward = adMobService.GetRewardInfo(placement);
+                return new AdServerInfo
                 {
-                    Reward reward = adMobService.GetRewardInfo(placement);
-                    deferred.Resolve(new AdServerInfo
-                    {
-                        giveReward = reward != null,
-                        IsRewarded = reward != null,
-                        RewardedInfo = reward == null ? null : new RewardedInformation { item = reward.Type, amount = (int)reward.Amount }
-                    });
-                })
-                .Fail(error => deferred.Reject(error));
-            return deferred;
+                    giveReward = reward != null,
+                    IsRewarded = reward != null,
+                    RewardedInfo = reward == null ? null : new RewardedInformation { item = reward.Type, amount = (int)reward.Amount }
+                };
+            });
         }
 
         public bool HasInterstitialAd(string placement)

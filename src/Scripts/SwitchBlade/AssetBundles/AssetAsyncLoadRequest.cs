@@ -16,9 +16,8 @@ public class AssetAsyncLoadRequest : CustomYieldInstruction
         bundleRequest = request;
     }
 
-    public AssetAsyncLoadRequest(ResourceRequest request, Object loaded)
+    public AssetAsyncLoadRequest(Object loaded)
     {
-        resourceRequest = request;
         this.loaded = loaded;
     }
 

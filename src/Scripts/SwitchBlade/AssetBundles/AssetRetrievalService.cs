@@ -46,7 +46,7 @@ public class AssetRetrievalService : IAssetRetrievalService
             return new AssetAsyncLoadRequest(Resources.LoadAsync<T>(ResourcesPath(assetRef.AbsoluteAssetPath)));
         }
         T asset = LoadAssetFromWeakReference<T>(assetRef);
-        return new AssetAsyncLoadRequest(Resources.LoadAsync<T>(string.Empty), asset);
+        return new AssetAsyncLoadRequest(asset);
     }
 
     private bool IsInLiveBundle(string path)

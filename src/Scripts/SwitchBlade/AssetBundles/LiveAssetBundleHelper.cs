@@ -34,11 +34,7 @@ namespace DALRARA.SwitchBlade.AssetBundles
 
         public IPromise<bool> IsBundleInManifest(string assetBundleName)
         {
-            var deferred = new Deferred<bool>();
-            ListBundles()
-                .Done(names => deferred.Resolve(ChooseVariant(names, assetBundleName) != null))
-                .Fail(error => deferred.Reject(error));
-            return deferred;
+            return ListBundles().ThenResolveWith(names => ChooseVariant(names, assetBundleName) != null);
         }
 
         public IPromise<ILiveOpsAssetBundle> LoadBundleAsync(string assetBundleName)

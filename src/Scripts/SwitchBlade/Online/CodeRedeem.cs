@@ -112,9 +112,9 @@ namespace SwitchBlade.Online
 			busy.UpdateValue(true);
 			string payload = JsonSerializer.Serialize(new Dictionary<string, string> { { "game", gameId }, { "code", code } });
 			remoteMethod.Invoke(payload)
+				.Always(() => busy.UpdateValue(false))
 				.Done(body =>
 				{
-					busy.UpdateValue(false);
 					CodeRedeemValidateResult result;
 					try
 					{
@@ -131,11 +131,7 @@ namespace SwitchBlade.Online
 					}
 					deferred.Resolve(result);
 				})
-				.Fail(error =>
-				{
-					busy.UpdateValue(false);
-					deferred.Reject(error);
-				});
+				.Fail(error => deferred.Reject(error));
 			return deferred;
 		}
 

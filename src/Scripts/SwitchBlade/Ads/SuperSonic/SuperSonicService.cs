@@ -48,25 +48,17 @@ namespace DALRARA.SwitchBlade.Ads.SuperSonic
 
         public IPromise<AdServerInfo> DisplayInterstitialAd(string placement)
         {
-            var deferred = new Deferred<AdServerInfo>();
-            superSonic.LoadInterstitialAd(placement)
-                .Done(() => deferred.Resolve(new AdServerInfo { giveReward = false, IsRewarded = false }))
-                .Fail(error => deferred.Reject(error));
-            return deferred;
+            return superSonic.LoadInterstitialAd(placement).ThenResolveWith(() => new AdServerInfo { giveReward = false, IsRewarded = false });
         }
 
         public IPromise<AdServerInfo> DisplayRewardedVideoAd(string placement)
         {
-            var deferred = new Deferred<AdServerInfo>();
-            superSonic.LoadRewardedVideoAd(placement)
-                .Done(rewarded => deferred.Resolve(new AdServerInfo
-                {
-                    giveReward = true,
-                    IsRewarded = true,
-                    RewardedInfo = new RewardedInformation { item = rewarded.RewardName, amount = rewarded.RewardAmount }
-                }))
-                .Fail(error => deferred.Reject(error));
-            return deferred;
+            return superSonic.LoadRewardedVideoAd(placement).ThenResolveWith(rewarded => new AdServerInfo
+            {
+                giveReward = true,
+                IsRewarded = true,
+                RewardedInfo = new RewardedInformation { item = rewarded.RewardName, amount = rewarded.RewardAmount }
+            });
         }
 
         public bool HasInterstitialAd(string placement)

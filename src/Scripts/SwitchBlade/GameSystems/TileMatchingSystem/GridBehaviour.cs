@@ -24,6 +24,7 @@ namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
 
         private Grid grid;
         private GridCascadeLogic cascadeLogic;
+        private Cell[] cellsInFallOrder;
         private readonly List<IMatchLogic> matchers = new List<IMatchLogic>();
         private readonly List<KeyValuePair<Lens, GridCellPattern>> gridLocks = new List<KeyValuePair<Lens, GridCellPattern>>();
         private readonly List<KeyValuePair<Cell, Cell>> pendingSwaps = new List<KeyValuePair<Cell, Cell>>();
@@ -53,6 +54,8 @@ namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
                     grid.GameBoard[x, y] = cell;
                 }
             }
+            var step = cascadeLogic.SourceStep;
+            cellsInFallOrder = grid.GameBoard.Cast<Cell>().OrderBy(c => c.CellCoordinate.x * step.x + c.CellCoordinate.y * step.y).ToArray();
         }
 
         public void InstallMatcher(IMatchLogic cellMatch)
@@ -175,8 +178,13 @@ namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
         private void ReportMoved(bool cascade)
         {
             OnTileMovedHandler?.Invoke(cascade);
-            var resolving = movedPromises.ToList();
-            movedPromises.Clear();
+            ResolveAll(movedPromises);
+        }
+
+        private static void ResolveAll(List<Deferred> promises)
+        {
+            var resolving = promises.ToList();
+            promises.Clear();
             foreach (var promise in resolving)
             {
                 promise.Resolve();
@@ -190,13 +198,14 @@ namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
                 return;
             }
             var matched = new List<Cell>();
+            var installed = matchers.ToList();
             foreach (var cell in grid.GameBoard)
             {
                 if (!cell.CanMatch())
                 {
                     continue;
                 }
-                foreach (var matcher in matchers.ToList())
+                foreach (var matcher in installed)
                 {
                     var info = matcher.CheckMatch(cell, grid, tileMatchComparison);
                     if (info == null || !info.AllMatched)
@@ -332,27 +341,15 @@ namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
             }
             if (settledPromises.Count > 0 && BoardIsSettled)
             {
-                var resolving = settledPromises.ToList();
-                settledPromises.Clear();
-                foreach (var promise in resolving)
-                {
-                    promise.Resolve();
-                }
+                ResolveAll(settledPromises);
             }
-        }
-
-        private IEnumerable<Cell> CellsInFallOrder()
-        {
-            var step = cascadeLogic.SourceStep;
-            var cells = grid.GameBoard.Cast<Cell>();
-            return cells.OrderBy(c => c.CellCoordinate.x * step.x + c.CellCoordinate.y * step.y);
         }
 
         private void Cascade()
         {
             bool moved = false;
             var entries = new Dictionary<GridCoordinate, int>();
-            foreach (var cell in CellsInFallOrder())
+            foreach (var cell in cellsInFallOrder)
             {
                 if (cell.CellType != CellType.Normal || cell.HasTile())
                 {

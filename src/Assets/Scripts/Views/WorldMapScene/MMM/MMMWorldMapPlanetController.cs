@@ -16,13 +16,9 @@ public class MMMWorldMapPlanetController : SwitchBladeInitializableBehaviour
 	[SerializeField]
 	private ZoneBackground zoneBackground;
 
-	public MMMMapZone CurrentZone { get; private set; }
-	public float CurrentT { get; private set; }
-
 	public IPromise EnterZone(MMMMapZone zone, float t, bool fromBeginning)
 	{
 		Initialize();
-		CurrentZone = zone;
 		var transition = new Deferred();
 		StartCoroutine(TransitionIn(fromBeginning ? 1.0f - t : t, t, transition));
 		return transition;
@@ -44,8 +40,7 @@ public class MMMWorldMapPlanetController : SwitchBladeInitializableBehaviour
 	public void OrbitTo(float t)
 	{
 		Initialize();
-		CurrentT = Mathf.Clamp01(t);
-		float degrees = (zoneBackground != null ? zoneBackground.OrbitRotationDegrees : kDefaultOrbitDegrees) * CurrentT;
+		float degrees = (zoneBackground != null ? zoneBackground.OrbitRotationDegrees : kDefaultOrbitDegrees) * Mathf.Clamp01(t);
 		cameraHandles.PlanetaryCameraHandle.OrbitTo(degrees);
 		cameraHandles.PlanetaryFocusCameraHandle.OrbitTo(degrees);
 	}
