@@ -48,7 +48,6 @@ public static class Program
     {
         Application.persistentDataPath = saveFolder;
         ServeLiveOps();
-        MenuPanelAnimations();
 
         SceneRegistry.Register("SceneDebugLaunch", BuildDebugLaunch);
         SceneRegistry.Register("SceneStart", BuildStart);
@@ -186,20 +185,6 @@ public static class Program
     public static RuntimeAnimatorController SequencePanelAnimations()
     {
         return Resources.Load<RuntimeAnimatorController>("Animators/SequencePanel");
-    }
-
-    private static void MenuPanelAnimations()
-    {
-        RuntimeAnimatorController panels = RuntimeAnimatorController.Shared;
-        panels.Clear();
-        panels.AddTransition("NavigablePanelInActive", "Active", true, "NavigablePanelActive");
-        panels.AddTransition("NavigablePanelActive", "Active", false, "NavigablePanelInActive");
-        panels.AddTransition("", "Active", true, "InfoPanelActive");
-        panels.AddTransition("InfoPanelInactive", "Active", true, "InfoPanelActive");
-        panels.AddTransition("InfoPanelActive", "Active", false, "InfoPanelInactive");
-        panels.AddTransition("", "IsHidden", true, "LiveOpsBannerHidden");
-        panels.AddTransition("LiveOpsBannerHidden", "IsHidden", false, "LiveOpsBannerShown");
-        panels.AddTransition("LiveOpsBannerShown", "IsHidden", true, "LiveOpsBannerHidden");
     }
 }
 

@@ -8,12 +8,6 @@ using Zenject;
 // The battle HUD as SceneMatchGame builds it from Prefabs/UI/BattleHUD, with quick play started through the program.
 public class BattleHudPrefabTests : EngineTest
 {
-    public override void Dispose()
-    {
-        RuntimeAnimatorController.Shared.Clear();
-        base.Dispose();
-    }
-
     DiContainer Battle(out BattleHUD hud, out TeamFacade player)
     {
         MutableEncounterInstance encounter;

@@ -7,12 +7,6 @@ using Zenject;
 
 public class BattleResultTests : EngineTest
 {
-    public override void Dispose()
-    {
-        RuntimeAnimatorController.Shared.Clear();
-        base.Dispose();
-    }
-
     [Fact]
     public void TheResultPanelDoublesTheRewardsThroughTheVideoCountsThemDownAndTheBattleAndTeamAnalyticsAreSent()
     {

@@ -7,7 +7,6 @@ public class BoardTouchTests : EngineTest
 {
     public override void Dispose()
     {
-        RuntimeAnimatorController.Shared.Clear();
         Input.ResetInput();
         base.Dispose();
     }

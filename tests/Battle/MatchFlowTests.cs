@@ -57,12 +57,6 @@ public static class MatchBoot
 
 public class MatchFlowTests : EngineTest
 {
-    public override void Dispose()
-    {
-        RuntimeAnimatorController.Shared.Clear();
-        base.Dispose();
-    }
-
     [Fact]
     public void QuickPlayRunsVersusPanelStartDialogCombatWinDialogAndResultsThenReturnsToTheMenu()
     {

@@ -37,7 +37,7 @@ public static class MenuBoot
     }
 }
 
-// Menu tests run on the host's scenes and panel animator rules, set up before a subclass adds its own rules.
+// Menu tests run on the host's scenes.
 public abstract class MenuTest : EngineTest
 {
     protected MenuTest()
@@ -60,11 +60,5 @@ public abstract class MenuTest : EngineTest
         menu.Inject(display);
         display.Initialize();
         return display.GetComponentInChildren<TMPro.TextMeshProUGUI>();
-    }
-
-    public override void Dispose()
-    {
-        RuntimeAnimatorController.Shared.Clear();
-        base.Dispose();
     }
 }

@@ -12,12 +12,6 @@ public class TutorialFingerTests : EngineTest
         Program.Setup(DataPath);
     }
 
-    public override void Dispose()
-    {
-        RuntimeAnimatorController.Shared.Clear();
-        base.Dispose();
-    }
-
     [Fact]
     public void AFreshSavesTutorialTabGetsAPointyFingerWhileTheTrayIsUpAndItIsNotCurrent()
     {

@@ -5,12 +5,6 @@ using Zenject;
 
 public class PresentationPieceTests : EngineTest
 {
-    public override void Dispose()
-    {
-        RuntimeAnimatorController.Shared.Clear();
-        base.Dispose();
-    }
-
     [Fact]
     public void TheResultPanelsXpBarsStartAtTheTeamsFormerLevelAndFillUpToTheXpWon()
     {

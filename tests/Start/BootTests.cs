@@ -15,12 +15,6 @@ public class BootTests : EngineTest
         Application.logMessageReceived += (message, stack, type) => log.Add(message);
     }
 
-    public override void Dispose()
-    {
-        RuntimeAnimatorController.Shared.Clear();
-        base.Dispose();
-    }
-
     [Fact]
     public void SceneStartRunsTheOnlineStepsThenTheBootstrapUnderItsLoadingScreen()
     {

@@ -14,12 +14,6 @@ public class DebugLaunchTests : EngineTest
         Program.Setup(DataPath);
     }
 
-    public override void Dispose()
-    {
-        RuntimeAnimatorController.Shared.Clear();
-        base.Dispose();
-    }
-
     [Fact]
     public void DebugLaunchMenuStartsTheGameWithTheChosenOverrides()
     {
