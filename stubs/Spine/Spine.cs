@@ -1,4 +1,4 @@
-// Stand-in for the Spine runtime's skeleton data, skeleton and animation state: tracks keep their entry and raise Start, keyed events, Complete, Interrupt and End as their animation's duration passes in frame time; nothing is posed or drawn.
+// Stand-in for the Spine runtime's skeleton data, skeleton and animation state: tracks keep their entry and raise Start, keyed events, Complete, Interrupt and End as their animation's duration passes in frame time; nothing is mixed, posed or drawn.
 using System.Collections.Generic;
 
 namespace Spine
@@ -97,30 +97,19 @@ namespace Spine
 
     public class AnimationStateData
     {
-        private readonly Dictionary<(string, string), float> mixes = new Dictionary<(string, string), float>();
-
         public AnimationStateData(SkeletonData skeletonData)
         {
             SkeletonData = skeletonData;
         }
 
         public SkeletonData SkeletonData { get; private set; }
-        public float DefaultMix { get; set; }
 
         public void SetMix(string fromName, string toName, float duration)
         {
-            mixes[(fromName, toName)] = duration;
         }
 
         public void SetMix(Animation from, Animation to, float duration)
         {
-            SetMix(from.Name, to.Name, duration);
-        }
-
-        public float GetMix(Animation from, Animation to)
-        {
-            float duration;
-            return mixes.TryGetValue((from.Name, to.Name), out duration) ? duration : DefaultMix;
         }
     }
 
@@ -147,7 +136,6 @@ namespace Spine
         public bool Loop { get; set; }
         public float TimeScale { get; set; }
         public float TrackTime { get; set; }
-        public float MixDuration { get; internal set; }
 
         public float AnimationEnd
         {
@@ -247,7 +235,7 @@ namespace Spine
 
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
-            Animation animation = Data.SkeletonData.FindAnimation(animationName) ?? new Animation(animationName, 1f);
+            Animation animation = FindOrBlank(animationName);
             return SetAnimation(trackIndex, animation, loop);
         }
 
@@ -260,7 +248,7 @@ namespace Spine
 
         public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
         {
-            Animation animation = Data.SkeletonData.FindAnimation(animationName) ?? new Animation(animationName, 1f);
+            Animation animation = FindOrBlank(animationName);
             TrackEntry last = GetCurrent(trackIndex);
             if (last == null)
             {
@@ -276,6 +264,11 @@ namespace Spine
             return entry;
         }
 
+        private Animation FindOrBlank(string animationName)
+        {
+            return Data.SkeletonData.FindAnimation(animationName) ?? new Animation(animationName, 1f);
+        }
+
         private void Replace(int trackIndex, TrackEntry entry)
         {
             while (tracks.Count <= trackIndex)
@@ -286,20 +279,9 @@ namespace Spine
             tracks[trackIndex] = entry;
             if (previous != null)
             {
-                entry.MixDuration = Data.GetMix(previous.Animation, entry.Animation);
                 previous.Next = null;
                 previous.RaiseInterrupt();
                 previous.RaiseEnd();
-            }
-        }
-
-        public void ClearTracks()
-        {
-            for (int i = 0; i < tracks.Count; i++)
-            {
-                TrackEntry entry = tracks[i];
-                tracks[i] = null;
-                entry?.RaiseEnd();
             }
         }
 
@@ -341,7 +323,6 @@ namespace Spine
         public SkeletonData Data { get; private set; }
         public bool FlipX { get; set; }
         public bool FlipY { get; set; }
-        public bool IsSetupPose { get; private set; } = true;
 
         public Skin Skin { get; set; }
 
@@ -368,7 +349,6 @@ namespace Spine
 
         public void SetToSetupPose()
         {
-            IsSetupPose = true;
         }
     }
 }

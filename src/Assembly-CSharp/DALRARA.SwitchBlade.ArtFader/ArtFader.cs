@@ -17,8 +17,7 @@ namespace DALRARA.SwitchBlade.ArtFader
         private readonly HashSet<int> vectorIds = new HashSet<int>();
         private readonly HashSet<int> numberIds = new HashSet<int>();
         private readonly MaterialPropertyBlock block = new MaterialPropertyBlock();
-        private bool vectorsDirty;
-        private bool numbersDirty;
+        private bool propertiesDirty;
 
         private void Awake()
         {
@@ -65,33 +64,30 @@ namespace DALRARA.SwitchBlade.ArtFader
 
         internal void SetVectorsDirty()
         {
-            vectorsDirty = true;
+            propertiesDirty = true;
         }
 
         internal void SetNumbersDirty()
         {
-            numbersDirty = true;
+            propertiesDirty = true;
         }
 
         private T Track<T>(List<T> lenses, T lens) where T : Lens
         {
             lenses.Add(lens);
-            SetVectorsDirty();
-            SetNumbersDirty();
+            propertiesDirty = true;
             lens.Always(() =>
             {
                 lenses.Remove(lens);
-                SetVectorsDirty();
-                SetNumbersDirty();
+                propertiesDirty = true;
             });
             return lens;
         }
 
         private void LateUpdate()
         {
-            bool dirty = vectorsDirty || numbersDirty;
-            vectorsDirty = false;
-            numbersDirty = false;
+            bool dirty = propertiesDirty;
+            propertiesDirty = false;
             for (int i = renderers.Count - 1; i >= 0; i--)
             {
                 ArtFaderRendererLens lens = renderers[i];

@@ -7,8 +7,8 @@ public class AudioPlayer : SwitchBladeBehaviour
 {
 	private readonly Dictionary<AudioMixerGroup, AudioSource> groupSources = new Dictionary<AudioMixerGroup, AudioSource> ();
 	private readonly Dictionary<AudioSource, AudioMixerGroup> loopingSources = new Dictionary<AudioSource, AudioMixerGroup> ();
-	private readonly List<Lens> gameplayMutes = new List<Lens> ();
-	private readonly List<Lens> musicMutes = new List<Lens> ();
+	private readonly LensManager<Lens> gameplayMutes = new LensManager<Lens> ();
+	private readonly LensManager<Lens> musicMutes = new LensManager<Lens> ();
 	private AudioSource musicSource;
 
 	private AudioSource MusicSource {
@@ -77,14 +77,10 @@ public class AudioPlayer : SwitchBladeBehaviour
 		return MuteLens (musicMutes);
 	}
 
-	private Lens MuteLens (List<Lens> mutes)
+	private Lens MuteLens (LensManager<Lens> mutes)
 	{
-		var lens = new Lens ();
-		mutes.Add (lens);
-		lens.Always (() => {
-			mutes.Remove (lens);
-			UpdateVolumes ();
-		});
+		var lens = mutes.CreateLens ();
+		lens.Always (UpdateVolumes);
 		UpdateVolumes ();
 		return lens;
 	}
@@ -98,12 +94,12 @@ public class AudioPlayer : SwitchBladeBehaviour
 			pair.Key.volume = VolumeFor (pair.Value);
 		}
 		if (musicSource != null) {
-			musicSource.volume = musicMutes.Count > 0 ? 0f : 1f;
+			musicSource.volume = musicMutes.AnyLensesExist () ? 0f : 1f;
 		}
 	}
 
 	private float VolumeFor (AudioMixerGroup group)
 	{
-		return group == AudioMixerGroup.Gameplay && gameplayMutes.Count > 0 ? 0f : 1f;
+		return group == AudioMixerGroup.Gameplay && gameplayMutes.AnyLensesExist () ? 0f : 1f;
 	}
 }

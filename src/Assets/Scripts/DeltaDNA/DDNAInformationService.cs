@@ -13,11 +13,7 @@ public class DDNAInformationService : SwitchBladeBehaviour
 
     public IPromise<DDNAUserInformationPayload> Clean()
     {
-        var deferred = new Deferred<DDNAUserInformationPayload>();
-        deltaDNAService.RequestEngagement(SegmentsDecisionPoint)
-            .Done(parameters => deferred.Resolve(new DDNAUserInformationPayload(true, TagsOf(parameters))))
-            .Fail(error => deferred.Reject(error));
-        return deferred;
+        return deltaDNAService.RequestEngagement(SegmentsDecisionPoint).ThenResolveWith(parameters => new DDNAUserInformationPayload(true, TagsOf(parameters)));
     }
 
     private static HashSet<string> TagsOf(Dictionary<string, object> parameters)

@@ -66,17 +66,24 @@ public abstract class UISlotBase : IUISlot
     }
 }
 
-public class UICharacterSlot : UISlotBase
+public abstract class UILoadoutSlot : UISlotBase
 {
     public ISlot Slot { get; private set; }
 
-    public UICharacterSlot(ISlot slot)
+    protected UILoadoutSlot(ISlot slot)
     {
         Slot = slot;
         Slot.SlotChanged += OnSlotChanged;
     }
 
     protected override string SlottedItem { get { return Slot.SlottedItem; } }
+}
+
+public class UICharacterSlot : UILoadoutSlot
+{
+    public UICharacterSlot(ISlot slot) : base(slot)
+    {
+    }
 
     public override void SetElement(ILens<ISelectableElement> value)
     {
@@ -87,17 +94,11 @@ public class UICharacterSlot : UISlotBase
     }
 }
 
-public class UICrystalSlot : UISlotBase
+public class UICrystalSlot : UILoadoutSlot
 {
-    public ISlot Slot { get; private set; }
-
-    public UICrystalSlot(ISlot slot)
+    public UICrystalSlot(ISlot slot) : base(slot)
     {
-        Slot = slot;
-        Slot.SlotChanged += OnSlotChanged;
     }
-
-    protected override string SlottedItem { get { return Slot.SlottedItem; } }
 
     public override void SetElement(ILens<ISelectableElement> value)
     {

@@ -27,11 +27,7 @@ namespace DALRARA.SwitchBlade.AnalyticsService
             var result = includeParentContextParams
                 ? AnalyticsEventContext.ReadParameters(evt.ParentContext)
                 : new Dictionary<string, object>();
-            foreach (var parameter in evt.ParameterDictionary)
-            {
-                result[parameter.Key] = parameter.Value;
-            }
-            return result;
+            return AnalyticsEventContext.Merge(result, evt.ParameterDictionary);
         }
     }
 }

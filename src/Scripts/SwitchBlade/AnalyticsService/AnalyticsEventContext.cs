@@ -24,11 +24,7 @@ namespace DALRARA.SwitchBlade.AnalyticsService
             {
                 OnWillReadParameters();
             }
-            foreach (var parameter in ParameterDictionary)
-            {
-                result[parameter.Key] = parameter.Value;
-            }
-            return result;
+            return Merge(result, ParameterDictionary);
         }
 
         public static IDictionary<string, object> ReadParameters(IAnalyticsEventContext context)
@@ -42,8 +38,12 @@ namespace DALRARA.SwitchBlade.AnalyticsService
             {
                 return new Dictionary<string, object>();
             }
-            var result = ReadParameters(context.ParentContext);
-            foreach (var parameter in context.ParameterDictionary)
+            return Merge(ReadParameters(context.ParentContext), context.ParameterDictionary);
+        }
+
+        internal static IDictionary<string, object> Merge(IDictionary<string, object> result, IDictionary<string, object> parameters)
+        {
+            foreach (var parameter in parameters)
             {
                 result[parameter.Key] = parameter.Value;
             }

@@ -23,9 +23,7 @@ public class PointyFinger : MonoBehaviour
         public PointyFinger Create(Camera camera, RectTransform target, int layer)
         {
             var finger = instantiator.InstantiatePrefabResourceForComponent<PointyFinger>("Prefabs/UI/PointyFinger");
-            finger.Canvas.renderMode = RenderMode.ScreenSpaceCamera;
-            finger.Canvas.worldCamera = camera;
-            finger.Canvas.sortingOrder = layer;
+            OnCamera(finger, camera, layer);
             finger.target = target;
             finger.Follow();
             return finger;
@@ -34,10 +32,15 @@ public class PointyFinger : MonoBehaviour
         public PointyFinger Create(Camera camera, List<RectTransform> targets, int layer)
         {
             var finger = Create(targets.ConvertAll(t => t.position).ToArray(), true);
+            OnCamera(finger, camera, layer);
+            return finger;
+        }
+
+        private static void OnCamera(PointyFinger finger, Camera camera, int layer)
+        {
             finger.Canvas.renderMode = RenderMode.ScreenSpaceCamera;
             finger.Canvas.worldCamera = camera;
             finger.Canvas.sortingOrder = layer;
-            return finger;
         }
 
         public PointyFinger Create(Vector3[] screenPositions, bool loop)

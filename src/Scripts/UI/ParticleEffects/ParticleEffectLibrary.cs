@@ -65,9 +65,7 @@ public class ParticleEffectLibrary : MonoBehaviour
 
         public ParticleEffect Create(Transform parent, int sortingOrder, int layer)
         {
-            var effect = parent == null
-                ? instantiator.InstantiatePrefabForComponent<ParticleEffect>(profile.Prefab.gameObject)
-                : instantiator.InstantiatePrefabForComponent<ParticleEffect>(profile.Prefab.gameObject, parent);
+            var effect = instantiator.InstantiatePrefabForComponent<ParticleEffect>(profile.Prefab.gameObject, parent);
             effect.Play(profile.Lifetime, sortingOrder, layer);
             return effect;
         }

@@ -574,6 +574,7 @@ public class Inventory
 
     private void ApplyStartingProfile()
     {
+        var deferredSave = saveManager.RequestDeferredSave();
         wallet.Clear();
         characters.Clear();
         weapons.Clear();
@@ -598,6 +599,7 @@ public class Inventory
         }
         WalletChanged();
         WriteToSaveFile();
+        deferredSave.Finish();
     }
 
     private IEnumerable<WeaponSlot> AllWeaponSlots()

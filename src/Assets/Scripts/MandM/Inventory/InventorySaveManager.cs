@@ -1,3 +1,4 @@
+using DALRARA.SwitchBlade.Util.Lenses;
 using SwitchBlade.Core.Data;
 
 public class InventorySaveManager
@@ -20,5 +21,10 @@ public class InventorySaveManager
     public void Write(IMutableDataContainer data)
     {
         saveManager.WriteSection(kInventoryKey, data);
+    }
+
+    public ILens RequestDeferredSave()
+    {
+        return saveManager.RequestDeferredSave();
     }
 }

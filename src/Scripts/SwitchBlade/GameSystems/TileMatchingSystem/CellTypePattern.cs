@@ -38,19 +38,6 @@ namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
                 int index = y * width + x;
                 return cells == null || index >= cells.Length ? GridCellType.valid : cells[index];
             }
-            set
-            {
-                if (cells == null || cells.Length < width * height)
-                {
-                    var grown = new CellTypePattern(width, height);
-                    for (int i = 0; cells != null && i < cells.Length; i++)
-                    {
-                        grown.cells[i] = cells[i];
-                    }
-                    cells = grown.cells;
-                }
-                cells[y * width + x] = value;
-            }
         }
     }
 }

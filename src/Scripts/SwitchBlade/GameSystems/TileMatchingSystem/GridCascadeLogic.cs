@@ -16,8 +16,6 @@ namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
             this.direction = direction;
         }
 
-        public CascadeDirection Direction => direction;
-
         public GridCoordinate SourceStep
         {
             get

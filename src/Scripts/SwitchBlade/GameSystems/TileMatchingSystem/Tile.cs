@@ -16,7 +16,6 @@ namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
 
         private TileID tileID;
         private TileSettings settings = new TileSettings();
-        private float size = 1;
         private bool matching;
 
         private LensManager<Lens> movementLocks = new LensManager<Lens>();
@@ -25,7 +24,6 @@ namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
         private LensManager<Lens> tapLocks = new LensManager<Lens>();
 
         public TileID TileID => tileID;
-        public float Size => size;
         public bool IsMatching => matching;
 
         public bool Movable => settings.Movable && !matching && !movementLocks.AnyLensesExist();
@@ -37,7 +35,6 @@ namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
         {
             this.tileID = tileID;
             settings = tileSettings ?? new TileSettings();
-            size = tileSize;
             transform.localScale = new Vector3(tileSize, tileSize, 1);
         }
 

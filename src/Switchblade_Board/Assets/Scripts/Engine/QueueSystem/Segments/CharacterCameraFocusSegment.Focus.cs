@@ -38,10 +38,6 @@ public partial class CharacterCameraFocusSegment
 
     public void StopSegment()
     {
-        if (focusLens != null)
-        {
-            focusLens.Finish();
-            focusLens = null;
-        }
+        LensUtilities.FlushLens(ref focusLens);
     }
 }
