@@ -20,7 +20,7 @@ namespace Amazon.APIGateway
     public static class LocalApiGateway
     {
         private static readonly Dictionary<string, Func<string, string, ApiGatewayResponse>> methods =
-            new Dictionary<string, Func<string, string, ApiGatewayResponse>>();
+            new Dictionary<string, Func<string, string, ApiGatewayResponse>> { { "coderedeem", CodeRedeemServer.Answer } };
 
         static LocalApiGateway()
         {
@@ -35,9 +35,7 @@ namespace Amazon.APIGateway
         {
             Reachable = true;
             CallCount = 0;
-            methods.Clear();
             CodeRedeemServer.Reset();
-            methods["coderedeem"] = CodeRedeemServer.Answer;
         }
 
         public static void Invoke(string rootUri, string method, string identityId, string body, Action<ApiGatewayResponse> callback)

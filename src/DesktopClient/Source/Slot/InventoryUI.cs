@@ -23,7 +23,6 @@ public class InventoryUI
 
     private List<IUISlot> characterLoadOut;
     private IUISlot crystalLoadOut;
-    private Slot crystalSlot;
 
     public ILens<ISelectableElement> GetWrappedItem(string instanceID)
     {
@@ -48,6 +47,11 @@ public class InventoryUI
         {
             element = crystalWrapperFactory.Create(crystal, sequencePanelService);
         }
+        return Wrap(element);
+    }
+
+    private static ILens<ISelectableElement> Wrap(ISelectableElement element)
+    {
         if (element == null)
         {
             return null;
@@ -64,7 +68,7 @@ public class InventoryUI
         var result = new List<ILens<ISelectableElement>>();
         foreach (var character in inventory.GetAllCharacters())
         {
-            result.Add(GetWrappedItem(character.ItemInformation.InstanceID));
+            result.Add(Wrap(characterWrapperFactory.Create(character, sequencePanelService)));
         }
         return result;
     }
@@ -74,7 +78,7 @@ public class InventoryUI
         var result = new List<ILens<ISelectableElement>>();
         foreach (var weapon in inventory.GetAllWeapons())
         {
-            result.Add(GetWrappedItem(weapon.ItemInformation.InstanceID));
+            result.Add(Wrap(weaponWrapperFactory.Create(weapon, sequencePanelService)));
         }
         return result;
     }
@@ -84,7 +88,7 @@ public class InventoryUI
         var result = new List<ILens<ISelectableElement>>();
         foreach (var crystal in inventory.GetAllCrystals())
         {
-            result.Add(GetWrappedItem(crystal.InstanceID));
+            result.Add(Wrap(crystalWrapperFactory.Create(crystal, sequencePanelService)));
         }
         return result;
     }
@@ -112,7 +116,7 @@ public class InventoryUI
     {
         if (crystalLoadOut == null)
         {
-            crystalSlot = new Slot(0);
+            var crystalSlot = new Slot(0);
             foreach (var crystal in inventory.GetAllCrystals())
             {
                 if (inventory.IsCrystalEquipped(crystal.InstanceID))

@@ -41,13 +41,7 @@ public class MMMSaveManager : IByteBufferDeserializeValidator
 	public ILens RequestDeferredSave()
 	{
 		var lens = deferredSaves.CreateLens();
-		lens.Always(() =>
-		{
-			if (deferredSaves.Lenses.Count == 0)
-			{
-				Save();
-			}
-		});
+		lens.Always(Save);
 		return lens;
 	}
 
