@@ -46,3 +46,18 @@ public static class BattleScene
         return System.Array.Find(Object.FindObjectsOfType<SceneContext>(), c => c.gameObject.scene.name == "SceneMatchGame");
     }
 }
+
+// Combat config and responder tests: the quick-play battle with the player's and the enemy's current characters.
+public abstract class CombatTest : EngineTest
+{
+    protected SceneContext context;
+    protected CombatSystem combat;
+
+    protected CharacterController Owner { get { return combat.LeftTeamFacade.CombatTeam.CurrentCharacterSystem; } }
+    protected CombatCharacterInstance Enemy { get { return combat.RightTeamFacade.CombatTeam.CurrentCombatCharacter; } }
+
+    protected void Battle()
+    {
+        combat = BattleScene.QuickPlayBattle(out context);
+    }
+}

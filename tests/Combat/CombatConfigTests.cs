@@ -6,19 +6,9 @@ using UnityEngine;
 using Xunit;
 using Zenject;
 
-public class CombatConfigTests : EngineTest
+public class CombatConfigTests : CombatTest
 {
-    SceneContext context;
-    CombatSystem combat;
     GameObject spawned;
-
-    CharacterController Owner { get { return combat.LeftTeamFacade.CombatTeam.CurrentCharacterSystem; } }
-    CombatCharacterInstance Enemy { get { return combat.RightTeamFacade.CombatTeam.CurrentCombatCharacter; } }
-
-    void Battle()
-    {
-        combat = BattleScene.QuickPlayBattle(out context);
-    }
 
     class Probe : MonoBehaviour, IActionResponder
     {

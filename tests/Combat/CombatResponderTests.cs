@@ -7,19 +7,8 @@ using UnityEngine;
 using Xunit;
 using Zenject;
 
-public class CombatResponderTests : EngineTest
+public class CombatResponderTests : CombatTest
 {
-    SceneContext context;
-    CombatSystem combat;
-
-    CharacterController Owner { get { return combat.LeftTeamFacade.CombatTeam.CurrentCharacterSystem; } }
-    CombatCharacterInstance Enemy { get { return combat.RightTeamFacade.CombatTeam.CurrentCombatCharacter; } }
-
-    void Battle()
-    {
-        combat = BattleScene.QuickPlayBattle(out context);
-    }
-
     // Combat logic spawned for the player's current character as an ability's sequence is.
     GameObject Spawn(Action<GameObject> build, CombatEquipmentInstance equipment = null)
     {

@@ -7,15 +7,10 @@ using Zenject;
 
 public class InventoryUITests : MenuTest
 {
-    private static DiContainer MenuContainer()
-    {
-        return MenuBoot.Menu(MenuBoot.Bootstrap()).Container;
-    }
-
     [Fact]
     public void TeamSlotEquipsIntoTheLoadoutAndWeaponSlotsFollowTheInventory()
     {
-        var container = MenuContainer();
+        var container = Menu();
         var inventory = container.Resolve<Inventory>();
         var database = container.Resolve<RenroRiaScriptableDatabase>();
         var ui = container.Resolve<InventoryUI>();
@@ -59,7 +54,7 @@ public class InventoryUITests : MenuTest
     [Fact]
     public void SortMetricsOrderTheWrappedItems()
     {
-        var container = MenuContainer();
+        var container = Menu();
         var inventory = container.Resolve<Inventory>();
         var database = container.Resolve<RenroRiaScriptableDatabase>();
         var ui = container.Resolve<InventoryUI>();
@@ -83,7 +78,7 @@ public class InventoryUITests : MenuTest
     [Fact]
     public void BreadcrumbsCountNewItemsLessTheOverrides()
     {
-        var container = MenuContainer();
+        var container = Menu();
         var inventory = container.Resolve<Inventory>();
         var database = container.Resolve<RenroRiaScriptableDatabase>();
         var ui = container.Resolve<InventoryUI>();
@@ -115,7 +110,7 @@ public class InventoryUITests : MenuTest
     [Fact]
     public void CrystalSlotStartsTheTimerAndOpeningRunsTheCrystalSequence()
     {
-        var container = MenuContainer();
+        var container = Menu();
         var inventory = container.Resolve<Inventory>();
         var database = container.Resolve<RenroRiaScriptableDatabase>();
         var ui = container.Resolve<InventoryUI>();
@@ -143,7 +138,7 @@ public class InventoryUITests : MenuTest
     [Fact]
     public void ClosingTheSelectionPanelFlagsItsItemsOldAndSavesTheInventory()
     {
-        var container = MenuContainer();
+        var container = Menu();
         var navigation = container.Resolve<PanelNavigationController>();
         var inventory = container.Resolve<Inventory>();
         var ui = container.Resolve<InventoryUI>();

@@ -45,6 +45,11 @@ public abstract class MenuTest : EngineTest
         MenuBoot.Setup();
     }
 
+    protected static DiContainer Menu()
+    {
+        return MenuBoot.Menu(MenuBoot.Bootstrap()).Container;
+    }
+
     protected static DiContainer Menu(out Inventory inventory)
     {
         DiContainer bootstrap = MenuBoot.Bootstrap();

@@ -9,7 +9,7 @@ public class MenuListenerTests : MenuTest
     [Fact]
     public void SelectionButtonsColourAndCountTheirTierDarkenOnceEquippedAndTheSlotsHighResInfoSortsAboveItsLayer()
     {
-        DiContainer menu = MenuBoot.Menu(MenuBoot.Bootstrap()).Container;
+        DiContainer menu = Menu();
         var inventory = menu.Resolve<Inventory>();
         var ui = menu.Resolve<InventoryUI>();
         var colours = menu.Resolve<GameConstantsScriptable>().ColourTable;
@@ -47,7 +47,7 @@ public class MenuListenerTests : MenuTest
     [Fact]
     public void WeaponSlotsShowTheirSubcategoryOnATintedBackgroundAndWeaponInfosTheTileOfTheirDamage()
     {
-        DiContainer menu = MenuBoot.Menu(MenuBoot.Bootstrap()).Container;
+        DiContainer menu = Menu();
         var inventory = menu.Resolve<Inventory>();
         var ui = menu.Resolve<InventoryUI>();
         var database = menu.Resolve<RenroRiaScriptableDatabase>();
@@ -74,7 +74,7 @@ public class MenuListenerTests : MenuTest
     [Fact]
     public void TheCrystalAvatarWearsItsOverrideMaterialTintedByItsColourRamp()
     {
-        DiContainer menu = MenuBoot.Menu(MenuBoot.Bootstrap()).Container;
+        DiContainer menu = Menu();
         var database = menu.Resolve<RenroRiaScriptableDatabase>();
         var crystal = menu.Resolve<InventoryUI>().GetWrappedItem(menu.Resolve<Inventory>().AddCrystal(null, database.GetCrystalBase("crystal_common"), false)).Data;
         var area = new GameObject("Area", typeof(RectTransform));

@@ -7,15 +7,10 @@ using Zenject;
 
 public class MenuPiecesTests : MenuTest
 {
-    private static DiContainer OpenMenu()
-    {
-        return MenuBoot.Menu(MenuBoot.Bootstrap()).Container;
-    }
-
     [Fact]
     public void TheFocusInfoButtonOpensTheCharactersInfoWhoseBreadcrumbCountsNewWeaponsAndWhoseDebugLevelsItUpAndClosingReturnsToTheSelection()
     {
-        DiContainer menu = OpenMenu();
+        DiContainer menu = Menu();
         var inventory = menu.Resolve<Inventory>();
         var database = menu.Resolve<RenroRiaScriptableDatabase>();
         var ui = menu.Resolve<InventoryUI>();
