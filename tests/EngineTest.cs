@@ -30,6 +30,12 @@ public abstract class EngineTest : IDisposable
         }
     }
 
+    // A player's press on a control, as the input module sends it.
+    protected static void Press(Component control)
+    {
+        Assert.True(UnityEngine.EventSystems.StandaloneInputModule.Press(control.gameObject), control.name + " can't be pressed");
+    }
+
     // A field as a scene or prefab fills it in the editor.
     protected static T Set<T>(T target, string field, object value)
     {

@@ -80,12 +80,20 @@ namespace TMPro
     {
     }
 
-    public class TMP_InputField : Selectable
+    public class TMP_InputField : Selectable, UnityEngine.EventSystems.IPointerDownHandler
     {
         [Serializable]
         public class OnChangeEvent : UnityEvent<string>
         {
         }
+
+        [Serializable]
+        public class SelectionEvent : UnityEvent<string>
+        {
+        }
+
+        [SerializeField]
+        private SelectionEvent m_OnSelect = new SelectionEvent();
 
         [SerializeField]
         private string m_Text = string.Empty;
@@ -97,6 +105,20 @@ namespace TMPro
         {
             get { return m_OnValueChanged; }
             set { m_OnValueChanged = value; }
+        }
+
+        public SelectionEvent onSelect
+        {
+            get { return m_OnSelect; }
+            set { m_OnSelect = value; }
+        }
+
+        public virtual void OnPointerDown(UnityEngine.EventSystems.PointerEventData eventData)
+        {
+            if (IsActive() && IsInteractable())
+            {
+                m_OnSelect.Invoke(m_Text);
+            }
         }
 
         public string text

@@ -30,6 +30,22 @@ public class BootTests : EngineTest
     }
 
     [Fact]
+    public void ARestartOnTheSameSaveKeepsTheDeltaDNAUser()
+    {
+        SceneManager.LoadScene("SceneStart");
+        Assert.True(Engine.RunUntil(() => SceneManager.GetSceneByName("SceneBootstrap").isLoaded, 600));
+        string user = log.Find(line => line.StartsWith("DeltaDNA started for user"));
+        Assert.NotNull(user);
+
+        Engine.Reset(DataPath);
+        Program.Setup(DataPath);
+        log.Clear();
+        SceneManager.LoadScene("SceneStart");
+        Assert.True(Engine.RunUntil(() => SceneManager.GetSceneByName("SceneBootstrap").isLoaded, 600));
+        Assert.Equal(user, log.Find(line => line.StartsWith("DeltaDNA started for user")));
+    }
+
+    [Fact]
     public void AFreshSaveOpensTheMenuAndAnOpenTutorialPhaseFocusesItsTab()
     {
         SceneManager.LoadScene("SceneStart");

@@ -1,6 +1,10 @@
 // Stand-in for UnityEngine.Application: a standalone desktop player whose data paths the host and the tests set.
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -119,25 +123,71 @@ namespace UnityEngine
         }
     }
 
+    // Kept in a file under persistentDataPath, as the desktop player keeps them across starts.
     public static class PlayerPrefs
     {
-        private static readonly System.Collections.Generic.Dictionary<string, object> values = new System.Collections.Generic.Dictionary<string, object>();
+        private static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        private static string loadedFrom;
 
         public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
         public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
         public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
-        public static void SetInt(string key, int value) { values[key] = value; }
-        public static void SetFloat(string key, float value) { values[key] = value; }
-        public static void SetString(string key, string value) { values[key] = value; }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static void DeleteKey(string key) { values.Remove(key); }
-        public static void DeleteAll() { values.Clear(); }
-        public static void Save() { }
+        public static void SetInt(string key, int value) { Set(key, value); }
+        public static void SetFloat(string key, float value) { Set(key, value); }
+        public static void SetString(string key, string value) { Set(key, value); }
+        public static bool HasKey(string key) { return Values.ContainsKey(key); }
+        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
+        public static void DeleteAll() { Values.Clear(); Save(); }
+
+        public static void Save()
+        {
+            Dictionary<string, string[]> saved = Values.ToDictionary(p => p.Key, p => new[] { p.Value.GetType().Name, System.Convert.ToString(p.Value, CultureInfo.InvariantCulture) });
+            File.WriteAllText(loadedFrom, JsonSerializer.Serialize(saved));
+        }
+
+        internal static void Forget()
+        {
+            values.Clear();
+            loadedFrom = null;
+        }
+
+        private static string FilePath
+        {
+            get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); }
+        }
+
+        private static Dictionary<string, object> Values
+        {
+            get
+            {
+                if (loadedFrom != FilePath)
+                {
+                    values.Clear();
+                    loadedFrom = FilePath;
+                    if (File.Exists(loadedFrom))
+                    {
+                        foreach (KeyValuePair<string, string[]> pair in JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(loadedFrom)))
+                        {
+                            values[pair.Key] = pair.Value[0] == "Int32" ? int.Parse(pair.Value[1], CultureInfo.InvariantCulture)
+                                : pair.Value[0] == "Single" ? float.Parse(pair.Value[1], CultureInfo.InvariantCulture)
+                                : (object)pair.Value[1];
+                        }
+                    }
+                }
+                return values;
+            }
+        }
+
+        private static void Set(string key, object value)
+        {
+            Values[key] = value;
+            Save();
+        }
 
         private static T Get<T>(string key, T defaultValue)
         {
             object value;
-            return values.TryGetValue(key, out value) && value is T ? (T)value : defaultValue;
+            return Values.TryGetValue(key, out value) && value is T ? (T)value : defaultValue;
         }
     }
 }

@@ -77,7 +77,7 @@ namespace UnityEngine
             dontDestroyScene = null;
             FrameStarted = null;
             Time.Reset();
-            PlayerPrefs.DeleteAll();
+            PlayerPrefs.Forget();
             Resources.ClearCache();
             SceneManager.ClearEvents();
             Zenject.SceneContext.ClearPendingLoads();

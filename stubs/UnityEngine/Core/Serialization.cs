@@ -172,7 +172,7 @@ namespace UnityEngine
             {
                 return null;
             }
-            if (type == typeof(GameObject))
+            if (type == typeof(GameObject) || type == typeof(Object))
             {
                 return target.gameObject;
             }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems' input modules: each frame the touches fed through Input become pointer events, sent to what the scene's raycasters hit (no mouse buttons).
+// Stand-in for UnityEngine.EventSystems' input modules: each frame the touches fed through Input become pointer events, sent to what the scene's raycasters hit (no mouse buttons); with no layout to hit, a press on a UI control names the control.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -10,15 +10,16 @@ namespace UnityEngine.EventSystems
 
     public class StandaloneInputModule : BaseInputModule
     {
-        private class Press
+        private class Finger
         {
             public PointerEventData Data;
             public GameObject DragTarget;
+            public GameObject PressTarget;
             public GameObject ClickTarget;
             public bool Dragging;
         }
 
-        private readonly Dictionary<int, Press> presses = new Dictionary<int, Press>();
+        private readonly Dictionary<int, Finger> presses = new Dictionary<int, Finger>();
 
         private void Update()
         {
@@ -32,14 +33,16 @@ namespace UnityEngine.EventSystems
             {
                 Touch touch = Input.GetTouch(i);
                 seen.Add(touch.fingerId);
-                Press press;
+                Finger press;
                 if (!presses.TryGetValue(touch.fingerId, out press))
                 {
-                    press = new Press { Data = new PointerEventData(EventSystem.current) { pointerId = touch.fingerId, position = touch.position, pressPosition = touch.position } };
+                    press = new Finger { Data = new PointerEventData(EventSystem.current) { pointerId = touch.fingerId, position = touch.position, pressPosition = touch.position } };
                     press.Data.pointerPressRaycast = press.Data.pointerCurrentRaycast = Raycast(press.Data);
                     press.DragTarget = Handler<IDragHandler>(press.Data.pointerPressRaycast.gameObject);
+                    press.PressTarget = Handler<IPointerDownHandler>(press.Data.pointerPressRaycast.gameObject);
                     press.ClickTarget = Handler<IPointerClickHandler>(press.Data.pointerPressRaycast.gameObject);
                     presses[touch.fingerId] = press;
+                    Send<IPointerDownHandler>(press.PressTarget, h => h.OnPointerDown(press.Data));
                     Send<IInitializePotentialDragHandler>(press.DragTarget, h => h.OnInitializePotentialDrag(press.Data));
                 }
                 Move(press, touch.position);
@@ -57,7 +60,7 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        private void Move(Press press, Vector2 position)
+        private void Move(Finger press, Vector2 position)
         {
             press.Data.delta = position - press.Data.position;
             press.Data.position = position;
@@ -75,8 +78,9 @@ namespace UnityEngine.EventSystems
 
         private void Release(int id)
         {
-            Press press = presses[id];
+            Finger press = presses[id];
             presses.Remove(id);
+            Send<IPointerUpHandler>(Handler<IPointerUpHandler>(press.Data.pointerPressRaycast.gameObject), h => h.OnPointerUp(press.Data));
             if (press.Dragging)
             {
                 Send<IEndDragHandler>(press.DragTarget, h => h.OnEndDrag(press.Data));
@@ -85,6 +89,38 @@ namespace UnityEngine.EventSystems
             {
                 Send<IPointerClickHandler>(press.ClickTarget, h => h.OnPointerClick(press.Data));
             }
+        }
+
+        // A finger put down on the control and lifted over it: pointer down, up and click, as a touch on it would send them.
+        // A control that is inactive, or under a CanvasGroup that lets raycasts through, is not hit; a Selectable refuses a press while it is not interactable.
+        public static bool Press(GameObject control)
+        {
+            if (control == null || !control.activeInHierarchy || !Raycastable(control.transform))
+            {
+                return false;
+            }
+            PointerEventData data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+            data.pointerPressRaycast = data.pointerCurrentRaycast = new RaycastResult { gameObject = control };
+            GameObject clickTarget = Handler<IPointerClickHandler>(control);
+            Send<IPointerDownHandler>(Handler<IPointerDownHandler>(control), h => h.OnPointerDown(data));
+            Send<IPointerUpHandler>(Handler<IPointerUpHandler>(control), h => h.OnPointerUp(data));
+            Send<IPointerClickHandler>(clickTarget, h => h.OnPointerClick(data));
+            return true;
+        }
+
+        private static bool Raycastable(Transform control)
+        {
+            for (Transform t = control; t != null; t = t.parent)
+            {
+                foreach (CanvasGroup group in t.GetComponents<CanvasGroup>())
+                {
+                    if (group.enabled && !group.blocksRaycasts)
+                    {
+                        return false;
+                    }
+                }
+            }
+            return true;
         }
 
         private static RaycastResult Raycast(PointerEventData data)

@@ -170,15 +170,45 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : Selectable
+    public class Toggle : Selectable, IPointerClickHandler
     {
+        [Serializable]
+        public class ToggleEvent : UnityEvent<bool>
+        {
+        }
+
         [SerializeField]
         private bool m_IsOn;
+
+        [SerializeField]
+        private ToggleEvent m_OnValueChanged = new ToggleEvent();
+
+        public ToggleEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
+            set { m_OnValueChanged = value; }
+        }
 
         public bool isOn
         {
             get { return m_IsOn; }
-            set { m_IsOn = value; }
+            set
+            {
+                if (m_IsOn == value)
+                {
+                    return;
+                }
+                m_IsOn = value;
+                m_OnValueChanged.Invoke(m_IsOn);
+            }
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (IsActive() && IsInteractable())
+            {
+                isOn = !isOn;
+            }
         }
     }
 

@@ -1,15 +1,126 @@
-// Stand-in for UnityEngine.Events (UnityAction delegates and UnityEvent with working runtime listeners).
+// Stand-in for UnityEngine.Events (UnityAction delegates and UnityEvent with persistent calls from prefab data and working runtime listeners).
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
+    public enum PersistentListenerMode
+    {
+        EventDefined = 0,
+        Void = 1,
+        Object = 2,
+        Int = 3,
+        Float = 4,
+        String = 5,
+        Bool = 6
+    }
+
+    [Serializable]
+    public class ArgumentCache
+    {
+        [SerializeField]
+        private Object m_ObjectArgument;
+
+        [SerializeField]
+        private int m_IntArgument;
+
+        [SerializeField]
+        private float m_FloatArgument;
+
+        [SerializeField]
+        private string m_StringArgument;
+
+        [SerializeField]
+        private bool m_BoolArgument;
+
+        internal object Value(PersistentListenerMode mode)
+        {
+            switch (mode)
+            {
+                case PersistentListenerMode.Object: return m_ObjectArgument;
+                case PersistentListenerMode.Int: return m_IntArgument;
+                case PersistentListenerMode.Float: return m_FloatArgument;
+                case PersistentListenerMode.String: return m_StringArgument;
+                default: return m_BoolArgument;
+            }
+        }
+    }
+
+    [Serializable]
+    public class PersistentCall
+    {
+        [SerializeField]
+        private Object m_Target;
+
+        [SerializeField]
+        private string m_TargetAssemblyTypeName;
+
+        [SerializeField]
+        private string m_MethodName;
+
+        [SerializeField]
+        private PersistentListenerMode m_Mode;
+
+        [SerializeField]
+        private ArgumentCache m_Arguments = new ArgumentCache();
+
+        internal void Invoke(object[] eventArgs)
+        {
+            object target = Target();
+            if (target == null || (target is Object && (Object)target == null))
+            {
+                return;
+            }
+            object[] args = m_Mode == PersistentListenerMode.EventDefined ? eventArgs
+                : m_Mode == PersistentListenerMode.Void ? new object[0]
+                : new[] { m_Arguments.Value(m_Mode) };
+            MethodInfo method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+                .FirstOrDefault(m => m.Name == m_MethodName && Accepts(m.GetParameters(), args));
+            if (method == null)
+            {
+                throw new MissingMethodException(target.GetType().Name, m_MethodName);
+            }
+            method.Invoke(target, args);
+        }
+
+        private object Target()
+        {
+            GameObject owner = m_Target as GameObject;
+            if (owner == null || string.IsNullOrEmpty(m_TargetAssemblyTypeName) || m_TargetAssemblyTypeName == typeof(GameObject).FullName)
+            {
+                return m_Target;
+            }
+            return owner.GetComponent(TypeLookup.Find(m_TargetAssemblyTypeName.Split(',')[0].Trim()));
+        }
+
+        private static bool Accepts(ParameterInfo[] parameters, object[] args)
+        {
+            if (parameters.Length != args.Length)
+            {
+                return false;
+            }
+            for (int i = 0; i < args.Length; i++)
+            {
+                if (args[i] != null && !parameters[i].ParameterType.IsInstanceOfType(args[i]))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+    }
+
     [Serializable]
     public abstract class UnityEventBase
     {
+        [SerializeField]
+        private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
         private List<Delegate> listeners;
 
         private List<Delegate> Listeners
@@ -46,6 +157,17 @@ namespace UnityEngine.Events
             return Listeners.ToArray();
         }
 
+        protected void InvokePersistentCalls(params object[] eventArgs)
+        {
+            if (m_PersistentCalls != null)
+            {
+                foreach (PersistentCall call in m_PersistentCalls.ToArray())
+                {
+                    call.Invoke(eventArgs);
+                }
+            }
+        }
+
         public void RemoveAllListeners()
         {
             Listeners.Clear();
@@ -67,7 +189,9 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
-            foreach (Delegate call in Snapshot())
+            Delegate[] calls = Snapshot();
+            InvokePersistentCalls();
+            foreach (Delegate call in calls)
             {
                 ((UnityAction)call)();
             }
@@ -89,7 +213,9 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
-            foreach (Delegate call in Snapshot())
+            Delegate[] calls = Snapshot();
+            InvokePersistentCalls(arg0);
+            foreach (Delegate call in calls)
             {
                 ((UnityAction<T0>)call)(arg0);
             }
