@@ -24,11 +24,11 @@ public class BattleResultTests : EngineTest
         Assert.Equal("+ <style=\"BasicCurrency\">" + won + "</style>", coinText.text);
 
         Assert.True(result.rewardVideoButton.gameObject.activeSelf);
-        result.rewardVideoButton.onClick.Invoke();
+        Press(result.rewardVideoButton);
         Assert.Equal(coins + won, inventory.GetCurrency(CurrencyType.BasicCurrency));
         Assert.Equal("+ <style=\"BasicCurrency\">" + 2 * won + "</style>", coinText.text);
         Assert.False(result.rewardVideoButton.interactable);
-        result.ResolveResult();
+        Press(result.Overlay);
         Engine.RunUntil(() => coinText.text == "+ <style=\"BasicCurrency\">0</style>", 300);
         Assert.Equal("+ <style=\"BasicCurrency\">0</style>", coinText.text);
 

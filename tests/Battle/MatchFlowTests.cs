@@ -88,7 +88,7 @@ public class MatchFlowTests : EngineTest
         Assert.Equal(EncounterOutcome.win, encounter.CompletionPromise.Result.Outcome);
         Assert.Equal("VICTORY", result.ResultText.text);
 
-        result.ResolveResult();
+        Press(result.Overlay);
         Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneMenu", 900);
         Assert.Equal("combatShowRewardFinishedDispatcher", flow[flow.Count - 1]);
         Assert.Equal("SceneMenu", SceneManager.GetActiveScene().name);

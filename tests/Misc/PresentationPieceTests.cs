@@ -27,7 +27,7 @@ public class PresentationPieceTests : EngineTest
             Assert.Equal(before[i][1] / (float)constants.CharacterXpNeededToLevel(before[i][0]), bars[i].BaseXPAmount.fillAmount, 3);
         }
 
-        result.ResolveResult();
+        Press(result.Overlay);
         Assert.True(Engine.RunUntil(() => Enumerable.Range(0, bars.Length).All((i) => bars[i].LevelNumber.text == team[i].Progress.Level.Current.ToString()
             && bars[i].BaseXPAmount.fillAmount == team[i].Progress.XP.Current / (float)constants.CharacterXpNeededToLevel(team[i].Progress.Level.Current)), 900));
         for (int i = 0; i < bars.Length; i++)
