@@ -26,9 +26,9 @@ public class HomeAndShopTests : MenuTest
 
     private static void ConfirmTwice(ConfirmableCurrencyPurchaseButton button)
     {
-        button.ClickButton();
+        Press(button.Button);
         Engine.Run(10);
-        button.ClickButton();
+        Press(button.Button);
         Engine.RunFor(1f);
     }
 

@@ -79,8 +79,12 @@ namespace UnityEngine.Events
             object[] args = m_Mode == PersistentListenerMode.EventDefined ? eventArgs
                 : m_Mode == PersistentListenerMode.Void ? new object[0]
                 : new[] { m_Arguments.Value(m_Mode) };
-            MethodInfo method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                .FirstOrDefault(m => m.Name == m_MethodName && Accepts(m.GetParameters(), args));
+            MethodInfo method = Method(target, args);
+            if (method == null && m_Mode == PersistentListenerMode.EventDefined)
+            {
+                args = new object[0];
+                method = Method(target, args);
+            }
             if (method == null)
             {
                 throw new MissingMethodException(target.GetType().Name, m_MethodName);
@@ -96,6 +100,11 @@ namespace UnityEngine.Events
                 return m_Target;
             }
             return owner.GetComponent(TypeLookup.Find(m_TargetAssemblyTypeName.Split(',')[0].Trim()));
+        }
+
+        private MethodInfo Method(object target, object[] args)
+        {
+            return target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).FirstOrDefault(m => m.Name == m_MethodName && Accepts(m.GetParameters(), args));
         }
 
         private static bool Accepts(ParameterInfo[] parameters, object[] args)
