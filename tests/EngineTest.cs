@@ -31,7 +31,7 @@ public abstract class EngineTest : IDisposable
     }
 
     // A player's press on a control, as the input module sends it.
-    protected static void Press(Component control)
+    public static void Press(Component control)
     {
         Assert.True(UnityEngine.EventSystems.StandaloneInputModule.Press(control.gameObject), control.name + " can't be pressed");
     }

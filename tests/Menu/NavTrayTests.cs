@@ -39,12 +39,10 @@ public class NavTrayTests : MenuTest
         Assert.True(buttons[2].NotificationBadge.Animator.GetBool("Active"));
         Assert.False(buttons[1].NotificationBadge.Animator.GetBool("Active"));
 
-        var tray = overlay.RequestTray(1, true, true);
+        Assert.True(overlay.CanvasGroup.interactable);
         var hidden = overlay.RequestTray(5, false, false);
         Assert.False(overlay.CanvasGroup.interactable);
         hidden.Finish();
         Assert.True(overlay.CanvasGroup.interactable);
-        tray.Finish();
-        Assert.False(overlay.CanvasGroup.interactable);
     }
 }

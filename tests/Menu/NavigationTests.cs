@@ -26,7 +26,7 @@ public class NavigationTests : MenuTest
 
         foreach (var panel in new[] { panels[0], panels[1], panels[2], panels[0], panels[3], panels[4], panels[1] })
         {
-            controller.NavOverlay.GetTrayButtonTransform(panel).GetComponent<NavigationTrayButton>().Button.onClick.Invoke();
+            Press(controller.NavOverlay.GetTrayButtonTransform(panel).GetComponent<NavigationTrayButton>().Button);
             Assert.Same(controller.GetPanel(panel), controller.CurrentPanel);
             Assert.True(controller.NonInteractive);
             Assert.True(Engine.RunUntil(() => !controller.NonInteractive, 300), panel.name);

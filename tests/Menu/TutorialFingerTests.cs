@@ -30,7 +30,6 @@ public class TutorialFingerTests : EngineTest
         Vector3 spot = new Vector3(120f, 40f, 0f);
         button.pointyFingerLocation.position = spot;
         System.Func<bool> pointed = () => Object.FindObjectsOfType<PointyFinger>().Any(f => f.Hand.position == spot);
-        NavTrayOverrideLens tray = navigation.NavOverlay.RequestTray(1, true, true);
         Engine.Run(30);
         Assert.False(pointed());
 
@@ -39,7 +38,7 @@ public class TutorialFingerTests : EngineTest
         PointyFinger finger = Object.FindObjectsOfType<PointyFinger>().First(f => f.Hand.position == spot);
         Assert.Equal(navigation.NavOverlay.GetComponent<CanvasCameraDepthHandler>().Layer + 1, finger.Canvas.sortingOrder);
 
-        tray.Finish();
+        navigation.NavOverlay.RequestTray(10, false, false);
         Assert.True(Engine.RunUntil(() => !pointed(), 300));
     }
 }

@@ -16,9 +16,9 @@ public static class WorldMapScene
     {
         PanelNavigationController navigation = MenuBoot.Menu(boot).Container.Resolve<PanelNavigationController>();
         NavigablePanelScriptable play = boot.Resolve<List<NavigablePanelScriptable>>().Single(p => p.name == "Play");
-        navigation.NavOverlay.GetTrayButtonTransform(play).GetComponent<NavigationTrayButton>().Button.onClick.Invoke();
+        EngineTest.Press(navigation.NavOverlay.GetTrayButtonTransform(play).GetComponent<NavigationTrayButton>().Button);
         Engine.RunUntil(() => !navigation.NonInteractive, 300);
-        ((NavigablePlayPanel)navigation.GetPanel(play)).ProgressionMapButton.Button.onClick.Invoke();
+        EngineTest.Press(((NavigablePlayPanel)navigation.GetPanel(play)).ProgressionMapButton.Button);
         string map = boot.Resolve<RenroRiaSceneDatabase>().Map.Scene.RuntimePath;
         Engine.RunUntil(() => SceneManager.GetActiveScene().name == map, 900);
         return ProgramBoot.Scene(map);

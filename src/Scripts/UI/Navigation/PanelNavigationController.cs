@@ -169,6 +169,7 @@ public class PanelNavigationController : SwitchBladeInitializableBehaviour
 
         UpdateHighlight();
         trayFocus = navOverlay.RequestButton(1, currentPanel);
+        navOverlay.RequestTray(0, true, true);
 
         NonInteractive = false;
         loadingLens.Finish();
