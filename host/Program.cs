@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Zenject;
 
@@ -21,16 +22,16 @@ public static class Program
         {
             SceneManager.LoadScene("SceneDebugLaunch");
             Engine.Run(2);
-            DebugLaunchMenu menu = UnityEngine.Object.FindObjectOfType<DebugLaunchMenu>();
+            Transform menu = UnityEngine.Object.FindObjectOfType<DebugLaunchMenu>().transform;
             if (quickplay)
             {
-                menu.More();
+                StandaloneInputModule.Press(menu.Find("More").gameObject);
                 Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<DebugConfigurationMenu>() != null, MaxFrames);
-                UnityEngine.Object.FindObjectOfType<DebugConfigurationMenu>().LaunchIntoQuickplay();
+                StandaloneInputModule.Press(UnityEngine.Object.FindObjectOfType<DebugConfigurationMenu>().transform.Find("Quickplay").gameObject);
             }
             else
             {
-                menu.Launch();
+                StandaloneInputModule.Press(menu.Find("Launch").gameObject);
             }
         }
         else
@@ -54,7 +55,7 @@ public static class Program
         SceneRegistry.Register("SceneLiveOps", scene => Context("MMMLiveOpsInstaller"));
         SceneRegistry.Register("SceneDDNASegments", scene => Context("MMMDDNASegmentsInstaller"));
         SceneRegistry.Register("SceneBootstrap", scene => Context("RenroRiaBootstrapInstaller").ScriptableObjectInstallers.Add(Resources.Load<ScriptableObjectInstaller>("Installers/TutorialInstaller")));
-        SceneRegistry.Register("SceneDebugConfiguration", scene => Context(null).gameObject.AddComponent<DebugConfigurationMenu>());
+        SceneRegistry.Register("SceneDebugConfiguration", scene => UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/DebugMode/DebugConfigurationMenu"), Context(null).transform));
         SceneRegistry.Register("SceneMenu", BuildMenu);
         SceneRegistry.Register("SceneWorldMap", scene => UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/WorldMap/SceneWorldMap")));
         SceneRegistry.Register("SceneMatchGame", BuildMatch);
@@ -145,14 +146,10 @@ public static class Program
     {
         SceneBindings bindings = new GameObject("SceneContext").AddComponent<SceneBindings>();
         bindings.gameObject.AddComponent<SceneContext>();
-        GameObject menu = new GameObject("DebugLaunchMenu");
-        menu.AddComponent<DebugLaunchMenu>();
-        foreach (Type type in new[] { typeof(DebugSelectJsonSource), typeof(DebugSelectAssetBundleSource), typeof(DebugSelectLanguage), typeof(DebugSelectDDNASource), typeof(DebugSelectOnlineServiceEndPoint), typeof(DebugConfigureSaveProfile), typeof(DebugConfigureDDNAUser), typeof(TimePicker), typeof(DebugOverrideCurrentTime) })
+        GameObject menu = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/DebugMode/DebugLaunchMenu"));
+        foreach (Transform option in menu.transform)
         {
-            Component option = new GameObject(type.Name).AddComponent(type);
-            option.transform.SetParent(menu.transform);
-            Placeholders.Fill(option);
-            bindings.Components.Add(option);
+            bindings.Components.AddRange(option.GetComponents<MonoBehaviour>());
         }
     }
 

@@ -17,7 +17,7 @@ public static class MatchBoot
         new ZenjectSceneLoader(new DiContainer()).LoadSceneAsync("SceneStart", LoadSceneMode.Single,
             container => container.Bind<DebugLaunchConfig>().FromInstance(config).WhenInjectedInto(typeof(MMMStartSceneInstaller)));
         Engine.RunUntil(() => Object.FindObjectOfType<DebugConfigurationMenu>() != null, 900);
-        Object.FindObjectOfType<DebugConfigurationMenu>().LaunchIntoQuickplay();
+        EngineTest.Press(Object.FindObjectOfType<DebugConfigurationMenu>().transform.Find("Quickplay"));
         encounter = (MutableEncounterInstance)ProgramBoot.Scene("SceneBootstrap").Resolve<PendingEncounterManager>().PendingEncounter;
         Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneMatchGame", 900);
         return ProgramBoot.Scene("SceneMatchGame");

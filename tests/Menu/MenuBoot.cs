@@ -28,7 +28,7 @@ public static class MenuBoot
 
     public static SceneContext Menu(DiContainer bootstrap)
     {
-        Object.FindObjectOfType<DebugConfigurationMenu>().Launch();
+        EngineTest.Press(Object.FindObjectOfType<DebugConfigurationMenu>().transform.Find("Launch"));
         Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneMenu", 900);
         SceneContext menu = System.Array.Find(Object.FindObjectsOfType<SceneContext>(), c => c.gameObject.scene.name == "SceneMenu");
         PanelNavigationController navigation = menu.Container.Resolve<PanelNavigationController>();

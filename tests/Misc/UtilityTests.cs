@@ -123,7 +123,7 @@ public class UtilityTests : EngineTest
         Engine.Run(2);
         Object.FindObjectOfType<DebugConfigureSaveProfile>().Dropdown.value = (int)DebugSaveProfileOption.StartAfterTutorial;
         DebugLaunchMenu menu = Object.FindObjectOfType<DebugLaunchMenu>();
-        menu.Launch();
+        Press(menu.transform.Find("Launch"));
         Assert.Equal(DebugSaveProfileOption.StartAfterTutorial, menu.LaunchPromise.Result.SaveProfileOption);
     }
 

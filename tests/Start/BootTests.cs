@@ -78,7 +78,7 @@ public class BootTests : EngineTest
     {
         Launch(new DebugLaunchConfig { RequestedMoreOptions = true });
         Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<DebugConfigurationMenu>() != null, 900));
-        Object.FindObjectOfType<DebugConfigurationMenu>().UnlockAndLaunchIntoDebugMap();
+        Press(Object.FindObjectOfType<DebugConfigurationMenu>().transform.Find("DebugMap"));
         Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneWorldMap", 900));
         Assert.False(SceneManager.GetSceneByName("SceneDebugConfiguration").IsValid());
     }
@@ -86,8 +86,8 @@ public class BootTests : EngineTest
     [Fact]
     public void TheDebugConfigurationSceneLaunchesTheMenuAQuickplayBattleAndUnlocksTheWeapons()
     {
-        Assert.Equal("SceneMenu", DebugConfigurationChoice(menu => menu.Launch()));
-        Assert.Equal("SceneMatchGame", DebugConfigurationChoice(menu => menu.LaunchIntoQuickplay()));
+        Assert.Equal("SceneMenu", DebugConfigurationChoice(menu => Press(menu.Find("Launch"))));
+        Assert.Equal("SceneMatchGame", DebugConfigurationChoice(menu => Press(menu.Find("Quickplay"))));
 
         int before = 0;
         int after = 0;
@@ -96,7 +96,7 @@ public class BootTests : EngineTest
         {
             bootstrap = System.Array.Find(Object.FindObjectsOfType<SceneContext>(), c => c.gameObject.scene.name == "SceneBootstrap").Container;
             before = bootstrap.Resolve<Inventory>().GetAllWeapons().Count;
-            menu.UnlockAllWeapons();
+            Press(menu.Find("UnlockWeapons"));
             after = bootstrap.Resolve<Inventory>().GetAllWeapons().Count;
         });
         int grantable = 0;
@@ -107,13 +107,13 @@ public class BootTests : EngineTest
         Assert.Equal(grantable, after - before);
     }
 
-    private string DebugConfigurationChoice(System.Action<DebugConfigurationMenu> choose)
+    private string DebugConfigurationChoice(System.Action<Transform> choose)
     {
         Engine.Reset(DataPath);
         Program.Setup(DataPath);
         Launch(new DebugLaunchConfig { RequestedMoreOptions = true });
         Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<DebugConfigurationMenu>() != null, 900));
-        choose(Object.FindObjectOfType<DebugConfigurationMenu>());
+        choose(Object.FindObjectOfType<DebugConfigurationMenu>().transform);
         Engine.RunUntil(() => SceneManager.GetActiveScene().name != "SceneStart", 900);
         return SceneManager.GetActiveScene().name;
     }

@@ -23,7 +23,7 @@ public class DebugLaunchTests : EngineTest
         Object.FindObjectOfType<DebugConfigureDDNAUser>().Dropdown.value = (int)DDNAUserMode.CreateNewId;
         Object.FindObjectOfType<TimePicker>().Input.text = "2017-07-01 12:00";
         DebugLaunchMenu menu = Object.FindObjectOfType<DebugLaunchMenu>();
-        menu.Launch();
+        Press(menu.transform.Find("Launch"));
         Engine.Run(3);
 
         DebugLaunchConfig config = menu.LaunchPromise.Result;
