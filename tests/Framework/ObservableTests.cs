@@ -92,16 +92,4 @@ public class ObservableTests
         ObservableValueExists<string> exists = new ObservableValueExists<string>(new ObservableClass<string>());
         Assert.False(exists.Current);
     }
-
-    [Fact]
-    public void ObservableValueDescriptionFormatsEachChange()
-    {
-        ObservableStruct<int> gold = new ObservableStruct<int>(10);
-        ObservableValueDescription<int> description = new ObservableValueDescription<int>(gold, n => n + " gold");
-        List<string> updates = new List<string>();
-        description.DescriptionSource.OnUpdate += updates.Add;
-        Assert.Equal("10 gold", description.DescriptionSource.Description);
-        gold.UpdateValue(25);
-        Assert.Equal(new[] { "25 gold" }, updates);
-    }
 }

@@ -60,6 +60,8 @@ public class MMMMenuInstaller : MonoInstaller<MMMMenuInstaller>
 
         Container.Bind<PanelNavigationController>()
             .FromInstance(this.PanelNavigationController);
+        Container.Bind<PanelNavigationController>().WithId("Game")
+            .FromInstance(this.PanelNavigationController);
 
         Container.Bind<IEmptySlotProvider>().FromFirstComponentInParents();
 
@@ -77,6 +79,9 @@ public class MMMMenuInstaller : MonoInstaller<MMMMenuInstaller>
             .AsSingle();
 
         Container.Bind<Transform>()
+            .FromResolveGetter<PoolingService>((context) => context.transform)
+            .AsSingle();
+        Container.Bind<Transform>().WithId("Pool")
             .FromResolveGetter<PoolingService>((context) => context.transform)
             .AsSingle();
 

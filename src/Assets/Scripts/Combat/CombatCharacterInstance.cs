@@ -21,7 +21,7 @@ public class CombatCharacterInstance
     public VisualStatusEffectBag VisualStatusEffectBag { get; private set; }
     public ICombatCharacterAI CombatCharacterAI { get; private set; }
     public CombatEquipment Equipment { get; private set; }
-    public IList<BoardAbilityInstance> BoardAbilityInstances { get { return boardAbilityInstances; } }
+    public List<BoardAbilityInstance> BoardAbilityInstances { get { return boardAbilityInstances; } }
 
     public int MaxHealth
     {

@@ -32,7 +32,7 @@ public class CombatDebugUI : SwitchBladeInitializableBehaviour {
     }
     public void ChargeCharacter()
     {
-        IList<BoardAbilityInstance> abilityInstances = teamFacade.CombatTeam
+        List<BoardAbilityInstance> abilityInstances = teamFacade.CombatTeam
             .ObservableCurrentCombatCharacterInstance.Current
             .BoardAbilityInstances;
 

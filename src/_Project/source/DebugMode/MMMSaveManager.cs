@@ -89,12 +89,12 @@ public class MMMSaveManager : IByteBufferDeserializeValidator
 
 	public IDictionary<string, object> ReadGalaxyProgressionDict()
 	{
-		return ReadDict(kGalaxyProgressionKey);
+		return GalaxyProgressSaveFormat.FromSave(ReadDict(kGalaxyProgressionKey));
 	}
 
 	public void WriteGalaxyProgressionDict(IDictionary<string, object> dict)
 	{
-		WriteDict(kGalaxyProgressionKey, dict);
+		WriteDict(kGalaxyProgressionKey, GalaxyProgressSaveFormat.ToSave(dict));
 	}
 
 	private IDictionary<string, object> ReadDict(string key)

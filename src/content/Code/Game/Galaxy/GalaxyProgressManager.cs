@@ -13,7 +13,7 @@ public class GalaxyProgressManager : IGalaxyProgressSaveInterface
     this.saveManager = saveManager;
     progressDict = new Dictionary<string, GalaxyProgress>();
 
-    rootSaveDict = GalaxyProgressSaveFormat.FromSave(saveManager.ReadGalaxyProgressionDict());
+    rootSaveDict = saveManager.ReadGalaxyProgressionDict();
     foreach (KeyValuePair<string, object> entry in rootSaveDict)
     {
       IDictionary<string, object> progressDict = entry.Value as IDictionary<string, object>;
@@ -26,7 +26,7 @@ public class GalaxyProgressManager : IGalaxyProgressSaveInterface
 
   void IGalaxyProgressSaveInterface.SaveChangesToGalaxy(string galaxyId)
   {
-    saveManager.WriteGalaxyProgressionDict(GalaxyProgressSaveFormat.ToSave(rootSaveDict));
+    saveManager.WriteGalaxyProgressionDict(rootSaveDict);
   }
 
   public GalaxyProgress GetExistingGalaxyProgress(string galaxyId)

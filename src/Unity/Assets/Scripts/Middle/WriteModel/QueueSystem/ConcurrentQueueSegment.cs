@@ -11,7 +11,7 @@ public class ConcurrentQueueSegments : BaseSegment, IQueueSegment
     {
         this.queueSegments = queueSegments.ToList();
         this.segmentFinished = Deferred.When(this.queueSegments.Select(x => x.SegmentFinished));
-        ((Deferred)this.segmentFinished).DebugObject = this;
+        this.segmentFinished.DebugObject = this;
     }
 
     public IPromise SegmentFinished => this.segmentFinished;

@@ -21,8 +21,8 @@ public class InfoPanelCrystal : DepthPanel
 			IInstantiator instantiator,
 			BackButton.Factory backButtonFactory,
 			PoolingService pool,
-			Transform poolRoot,
-			PanelNavigationController navController)
+			[Inject(Id = "Pool")] Transform poolRoot,
+			[Inject(Id = "Game")] PanelNavigationController navController)
 		{
 			this.instantiator = instantiator;
 			this.backButtonFactory = backButtonFactory;

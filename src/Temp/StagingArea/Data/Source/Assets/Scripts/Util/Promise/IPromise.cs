@@ -4,6 +4,8 @@ namespace DALRARA.SwitchBlade.Util.Promise {
 	public interface IPromise {
 		Exception Error { get; }
 
+		object DebugObject { get; set; }
+
 		IPromise Done(Action callback);
 
 		IPromise Fail(Action<Exception> callback);
