@@ -122,10 +122,6 @@ namespace DALRARA.SwitchBlade.Util.Services
 {
 }
 
-namespace DALRARA.SwitchBlade.Util.TweenActions
-{
-}
-
 namespace DALRARA.SwitchBlade.Util.Zenject
 {
 }
@@ -163,17 +159,5 @@ namespace RenroRiaServerConstants
 }
 
 namespace Stores
-{
-}
-
-namespace UnityEngine.Analytics
-{
-}
-
-namespace UnityEngine.Assertions
-{
-}
-
-namespace UnityEngine.Rendering
 {
 }

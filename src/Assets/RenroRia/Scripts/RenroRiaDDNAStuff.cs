@@ -1,5 +1,7 @@
 using System;
 using DALRARA.SwitchBlade;
+using DG.Tweening;
+using DG.Tweening.Core;
 
 public class RenroRiaDeltaDNAMapper: IDeltaDNAConfigMapper {
 	private RenroRiaDDNASource ddnaSource;

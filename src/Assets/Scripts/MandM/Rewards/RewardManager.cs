@@ -4,6 +4,7 @@ using System.Linq;
 using DALRARA;
 using DALRARA.SwitchBlade.Util.Lenses;
 using UnityEngine;
+using UnityEngine.SocialPlatforms;
 
 public class RewardManager
 {
