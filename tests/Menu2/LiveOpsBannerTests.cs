@@ -61,7 +61,7 @@ public class LiveOpsBannerTests : MenuTest
         Assert.True(banner.EngagePromise.IsRejected());
         Assert.Same(home, controller.CurrentPanel);
 
-        MMMLiveOpsAnnouncement announcement = menu.Resolve<MMMAnnouncementDatabase>().GetAnnouncement("SummerEvent");
+        MMMLiveOpsAnnouncement announcement = menu.Resolve<MMMAnnouncementDatabase>().Announcements.Find(a => a.Id == "SummerEvent");
         announcement.AnnouncementType = LiveOpsAnnouncementType.GoToUrl;
         announcement.Url.Url = "https://example.test/summer";
         announcement.Url.PlatformSpecificOverrides.Add(new PlatformUrlOverride { Platform = LiveOpsAnnouncementPlatform.Android, Url = "https://example.test/summer-android" });
@@ -85,7 +85,7 @@ public class LiveOpsBannerTests : MenuTest
     {
         DiContainer menu = SummerEventMenu();
         LiveOpsBanner banner = ShownBanner();
-        MMMLiveOpsAnnouncement announcement = menu.Resolve<MMMAnnouncementDatabase>().GetAnnouncement("SummerEvent");
+        MMMLiveOpsAnnouncement announcement = menu.Resolve<MMMAnnouncementDatabase>().Announcements.Find(a => a.Id == "SummerEvent");
         announcement.AnnouncementType = LiveOpsAnnouncementType.GoToIAPStore;
         announcement.NavigationPanel = null;
         announcement.StorePurchaseIdOverride = "crystal_gems_double";

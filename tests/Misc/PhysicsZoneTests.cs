@@ -33,7 +33,7 @@ public class PhysicsZoneTests : EngineTest
         Send(zone, "OnCollisionEnter", new Collision { collider = other });
         Assert.Equal(2, entered.Count);
         Send(zone, "OnCollisionExit", new Collision { collider = other });
-        Assert.Equal(0, zone.ContactCount);
+        Assert.Equal(2, exited.Count);
     }
 
     [Fact]
@@ -51,7 +51,6 @@ public class PhysicsZoneTests : EngineTest
 
         Engine.Step();
         Assert.True(info.ContactPromise.IsResolved());
-        Assert.Equal(0, zone.ContactCount);
     }
 
     [Fact]
@@ -76,8 +75,6 @@ public class PhysicsZoneTests : EngineTest
         marked.gameObject.AddComponent<Marker>();
         Send(markers, "OnTriggerEnter", marked);
         Assert.Equal(1, count);
-        markers.enabled = false;
-        Assert.Equal(0, markers.ContactCount);
     }
 
     private static void Send(Component target, string message, object argument)

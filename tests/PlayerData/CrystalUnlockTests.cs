@@ -4,7 +4,7 @@ using Xunit;
 public class CrystalUnlockTests : EngineTest
 {
     [Fact]
-    public void CrystalUnlocksAfterItsTimeAndCostsPremiumToSkipBefore()
+    public void CrystalUnlocksAfterItsTime()
     {
         var container = PlayerDataBoot.Start();
         var inventory = container.Resolve<Inventory>();
@@ -15,13 +15,11 @@ public class CrystalUnlockTests : EngineTest
         string started = inventory.AddCrystal(null, database.GetCrystalBase("crystal_common"), false);
 
         Assert.False(crystals.IsReadyToOpen(inventory.GetCrystal(waiting)));
-        Assert.Equal(6, crystals.SkipPrice(inventory.GetCrystal(waiting)));
 
         Assert.True(inventory.StartCrystalUnlock(started, timeService.CurrentUTCDateTime.AddSeconds(-3000)));
         Assert.False(inventory.StartCrystalUnlock(waiting, timeService.CurrentUTCDateTime));
         Assert.True(inventory.IsCrystalEquipped(started));
         Assert.False(crystals.IsReadyToOpen(inventory.GetCrystal(started)));
-        Assert.Equal(1, crystals.SkipPrice(inventory.GetCrystal(started)));
 
         var restarted = PlayerDataBoot.Start();
         var crystal = restarted.Resolve<Inventory>().GetCrystal(started);
@@ -30,6 +28,5 @@ public class CrystalUnlockTests : EngineTest
 
         string ready = inventory.AddCrystal(null, database.GetCrystalBase("crystal_common"), true);
         Assert.True(crystals.IsReadyToOpen(inventory.GetCrystal(ready)));
-        Assert.Equal(0, crystals.SkipPrice(inventory.GetCrystal(ready)));
     }
 }

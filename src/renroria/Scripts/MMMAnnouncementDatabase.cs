@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using DALRARA.SwitchBlade;
 using DALRARA.SwitchBlade.AssetBundles;
 
@@ -13,9 +12,4 @@ public class MMMAnnouncementDatabase
 	}
 
 	public List<MMMLiveOpsAnnouncement> Announcements { get; private set; }
-
-	public MMMLiveOpsAnnouncement GetAnnouncement(string id)
-	{
-		return Announcements.FirstOrDefault(a => a.Id == id);
-	}
 }

@@ -10,7 +10,7 @@ namespace DALRARA.SwitchBlade.LocalizationTools
             Language = mapper.LanguageCodeForSystemLanguage(languageService.Language);
         }
 
-        public string Language { get; set; }
+        public string Language { get; private set; }
 
         public string DefaultLanguage
         {

@@ -21,24 +21,9 @@ namespace DALRARA.SwitchBlade.LocalizationTools
             this.languageProvider = languageProvider;
         }
 
-        public event Action OnLanguageChanged;
-
         public string Language
         {
             get { return languageProvider.Language; }
-        }
-
-        public void SetLanguage(string language)
-        {
-            if (languageProvider.Language == language)
-            {
-                return;
-            }
-            languageProvider.Language = language;
-            if (OnLanguageChanged != null)
-            {
-                OnLanguageChanged();
-            }
         }
 
         public bool HasLocalizedString(string id, string category)

@@ -3,12 +3,10 @@ using System;
 public class CrystalManager
 {
     private readonly ITimeService timeService;
-    private readonly GameConstantsScriptable constants;
 
-    public CrystalManager(ITimeService timeService, GameConstantsScriptable constants)
+    public CrystalManager(ITimeService timeService)
     {
         this.timeService = timeService;
-        this.constants = constants;
     }
 
     public TimeSpan TimeRemaining(ICrystalInstance crystal)
@@ -19,10 +17,5 @@ public class CrystalManager
     public bool IsReadyToOpen(ICrystalInstance crystal)
     {
         return crystal.TimeWrapper.IsExpired(timeService.CurrentUTCDateTime, crystal.TimeToUnlock);
-    }
-
-    public int SkipPrice(ICrystalInstance crystal)
-    {
-        return IsReadyToOpen(crystal) ? 0 : constants.GetPremiumCurrencyCost((float)TimeRemaining(crystal).TotalSeconds);
     }
 }

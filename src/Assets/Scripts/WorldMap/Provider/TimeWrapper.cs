@@ -23,11 +23,6 @@ public class TimeWrapper : ITimeWrapper
         }
     }
 
-    public bool IsStarted
-    {
-        get { return isStarted; }
-    }
-
     public double EpochUTCStartTime
     {
         get { return isStarted ? (utcStartDateTime - kEpoch).TotalSeconds : -1.0; }

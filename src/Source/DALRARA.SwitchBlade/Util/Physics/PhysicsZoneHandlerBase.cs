@@ -21,11 +21,6 @@ namespace DALRARA.SwitchBlade.Util
 
 		public event Action<T> ObjectExited;
 
-		public int ContactCount
-		{
-			get { return contacts.Count; }
-		}
-
 		protected abstract T ObjectForCollider (TCollider t);
 
 		protected abstract bool ShouldTerminateContact (TCollider t1, TCollider t2);
