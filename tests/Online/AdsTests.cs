@@ -1,11 +1,9 @@
 using DALRARA.SwitchBlade.Ads;
 using DALRARA.SwitchBlade.Ads.SuperSonic;
-using DALRARA.SwitchBlade.AssetBundles;
 using DALRARA.SwitchBlade.WarpPipe;
 using DALRARA.SwitchBlade.WaterfallAds;
 using GoogleMobileAds.Api;
 using Xunit;
-using Zenject;
 
 public class AdsTests : EngineTest
 {
@@ -15,20 +13,15 @@ public class AdsTests : EngineTest
         IronSource.Reset();
     }
 
-    private static MMMWaterfallAdManager Build(string countryCode)
+    private static MMMWaterfallAdManager Build()
     {
-        var container = PlayerDataBoot.Start();
-        if (countryCode != null)
-        {
-            container.Bind<GeographicLocation>().FromInstance(new GeographicLocation(countryCode));
-        }
-        return container.Resolve<MMMWaterfallAdManager>();
+        return PlayerDataBoot.Start().Resolve<MMMWaterfallAdManager>();
     }
 
     [Fact]
     public void RewardedVideoComesFromTheFirstServerWithAFill()
     {
-        var ads = Build("US");
+        var ads = Build();
         Assert.True(ads.RewardedVideoIsAvailable(AdPlacement.store_rewarded_video));
 
         AdServerInfo shown = null;
@@ -40,15 +33,10 @@ public class AdsTests : EngineTest
     }
 
     [Fact]
-    public void PlacementOutsideAcceptedCountriesOrWithoutFillFails()
+    public void PlacementWithoutFillOrUnknownFails()
     {
-        var abroad = Build("BR");
-        Assert.False(abroad.PlacementAvailable(AdPlacement.battle_end_win_rewarded_video));
-        Assert.True(abroad.DisplayPlacement(AdPlacement.battle_end_win_rewarded_video).IsRejected());
-        Assert.False(Build(null).RewardedVideoIsAvailable(AdPlacement.battle_end_win_rewarded_video));
-
         IronSource.FailToLoad = true;
-        var noFill = Build("US");
+        var noFill = Build();
         Assert.False(noFill.RewardedVideoIsAvailable(AdPlacement.battle_end_win_rewarded_video));
         Assert.True(noFill.DisplayPlacement(AdPlacement.battle_end_win_rewarded_video).IsRejected());
         Assert.True(noFill.DisplayPlacement("unknown_placement").IsRejected());

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DALRARA.SwitchBlade;
-using DALRARA.SwitchBlade.AssetBundles;
 using DALRARA.SwitchBlade.Util.Promise;
 using DALRARA.SwitchBlade.WaterfallAds;
 
@@ -9,29 +7,22 @@ public class MMMWaterfallAdManager
 {
 	private const float PreloadTimeout = 30f;
 
-	private static readonly string[] AcceptedCountryCodes =
-	{
-		"US", "CA", "GB", "IE", "AU", "NZ", "DE", "FR", "NL", "SE", "NO", "DK", "FI", "JP", "KR"
-	};
-
 	private readonly IWaterfallAdsService waterfall;
 	private readonly HashSet<string> placements;
 
-	public MMMWaterfallAdManager(IWaterfallAdsService waterfall, MMMAdPlacements adPlacements, [SwitchBladeInjectOptional] GeographicLocation location)
+	public MMMWaterfallAdManager(IWaterfallAdsService waterfall, MMMAdPlacements adPlacements)
 	{
 		this.waterfall = waterfall;
 		placements = new HashSet<string>(adPlacements.RewardedPlacements);
-		var geolocation = new WaterfallAdsGeolocationRequirement(new WaterfallAdsAcceptedGeolocations(AcceptedCountryCodes), location);
 		foreach (string placement in placements)
 		{
-			waterfall.SetRequirements(placement, geolocation);
 			PreloadPlacement(placement);
 		}
 	}
 
 	public bool PlacementAvailable(string placement)
 	{
-		return placements.Contains(placement) && waterfall.MeetsRequirements(placement);
+		return placements.Contains(placement);
 	}
 
 	public bool RewardedVideoIsAvailable(string placement)
@@ -68,7 +59,7 @@ public class MMMWaterfallAdManager
 		if (!PlacementAvailable(placement))
 		{
 			var refused = new Deferred();
-			return refused.Reject(new InvalidOperationException("Placement '" + placement + "' is not available here"));
+			return refused.Reject(new InvalidOperationException("Placement '" + placement + "' is not available"));
 		}
 		return waterfall.PreloadRewardedVideoAd(placement, PreloadTimeout);
 	}
