@@ -17,31 +17,22 @@ public class ToolTests : EngineTest
         MobileAds.Reset();
     }
 
-    // A scene whose SceneContext runs the given bindings over the objects already in it, as a scene asset's context does.
-    private class SceneBindings : MonoInstaller
-    {
-        public System.Action<DiContainer> Install;
-
-        public override void InstallBindings()
-        {
-            Install(Container);
-        }
-    }
-
-    private static DiContainer Scene(System.Action<DiContainer> bindings)
+    // A scene whose SceneContext runs the given installers over the objects already in it, as a scene asset's context does.
+    private static DiContainer Scene(params InstallerBase[] installers)
     {
         GameObject root = new GameObject("SceneContext");
         root.SetActive(false);
         SceneContext context = root.AddComponent<SceneContext>();
-        SceneBindings installer = root.AddComponent<SceneBindings>();
-        installer.Install = bindings;
-        context.Installers.Add(installer);
+        foreach (InstallerBase installer in installers)
+        {
+            context.AddNormalInstaller(installer);
+        }
         root.SetActive(true);
         return context.Container;
     }
 
     // The bootstrap's ad bindings (ZenjectAdMobInstaller and the DFP placements), with ad unit ids the first commit leaves blank.
-    private class AdUnits : IAdmobPlacementMapper
+    private class AdUnits : Installer<AdUnits>, IAdmobPlacementMapper
     {
         public readonly List<string> Asked = new List<string>();
         private readonly DFPPlacementMapper placements = new DFPPlacementMapper();
@@ -56,15 +47,16 @@ public class ToolTests : EngineTest
         {
             get { return placements.AllPlacements; }
         }
+
+        public override void InstallBindings()
+        {
+            Container.Bind<IAdmobPlacementMapper>().FromInstance(this);
+        }
     }
 
     private static IAdMobService AdsScene(AdUnits units)
     {
-        return Scene(c =>
-        {
-            Installer<ZenjectAdMobInstaller>.Install(c);
-            c.Bind<IAdmobPlacementMapper>().FromInstance(units);
-        }).Resolve<IAdMobService>();
+        return Scene(new ZenjectAdMobInstaller(), units).Resolve<IAdMobService>();
     }
 
     private static T Tool<T>(System.Action<T> setup) where T : MonoBehaviour
@@ -171,7 +163,7 @@ public class ToolTests : EngineTest
         ScrollRectReporter scroll = new GameObject("Scroll").AddComponent<ScrollRectReporter>();
         Set(scroll, "onDragBegin", relay.GetComponent<BaseDispatcher>());
         Set(scroll, "onDragEnd", relay.GetComponent<BaseDispatcher>());
-        Scene(c => Installer<ActionResponderSystemBaseInstaller>.Install(c));
+        Scene(new ActionResponderSystemBaseInstaller());
         foreach (GameObject go in new[] { started, enabled, begin, end, relay })
         {
             go.SetActive(true);
@@ -238,7 +230,7 @@ public class ToolTests : EngineTest
         torque.body2D = body;
         torque.minForce = torque.maxForce = 30f;
         Set(actions.AddComponent<OnActionSpawnGameObject>(), "gameObjectToSpawn", spark);
-        Scene(c => Installer<ActionResponderSystemBaseInstaller>.Install(c));
+        Scene(new ActionResponderSystemBaseInstaller());
         actions.SetActive(true);
         Engine.Step();
 
@@ -274,7 +266,7 @@ public class ToolTests : EngineTest
         OnActionActivateRandomGameObject random = actions.AddComponent<OnActionActivateRandomGameObject>();
         random.Objects = new List<GameObject> { a, b };
         random.preventPrevious = true;
-        Scene(c => Installer<ActionResponderSystemBaseInstaller>.Install(c));
+        Scene(new ActionResponderSystemBaseInstaller());
         actions.SetActive(true);
         dispatcher.Dispatch();
         dispatcher.Dispatch();
