@@ -32,9 +32,9 @@ public static class MatchBoot
         Engine.RunUntil(() =>
         {
             DialogQueue dialog = Object.FindObjectOfType<DialogQueue>();
-            if (dialog != null && Time.frameCount % 30 == 0)
+            if (dialog != null && dialog.IsVisible.Current && Time.frameCount % 30 == 0)
             {
-                dialog.TryAdvanceNow();
+                EngineTest.Press(dialog);
             }
             if (started && Time.frameCount % 20 == 0)
             {

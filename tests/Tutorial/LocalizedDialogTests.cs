@@ -19,6 +19,7 @@ public class LocalizedDialogTests : EngineTest
             Installer<ZenjectLocalizationResourcesInstaller>.Install(Container);
             Container.Bind<ILocalizationXMLParser>().To<GeneralLocalizationXMLParser>().AsSingle();
             Container.Bind<ILocalizationAssetLocationMapper>().FromInstance(new LocalizationMapper("Localization"));
+            Container.Bind<RenroRiaScriptableDatabase>().AsSingle();
         }
     }
 
@@ -69,7 +70,7 @@ public class LocalizedDialogTests : EngineTest
 
         TMP_Text shown = queue.GetComponentInChildren<TextDisplayer>().Text;
         Engine.RunUntil(() => shown.text == "Welcome, <b>Champion</b>!", 120);
-        Assert.Equal("hero_blue", queue.GetComponent<DialogNameDisplayer>().Text.text);
+        Assert.Equal("Blue Hero", queue.GetComponent<DialogNameDisplayer>().Text.text);
         Assert.Equal(-1f, queue.transform.Find("Portrait").GetChild(0).localScale.x);
         queue.TryAdvanceNow();
         Engine.RunUntil(() => shown.text == "Good luck!", 240);

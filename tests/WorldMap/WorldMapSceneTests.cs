@@ -1,4 +1,7 @@
+using System.Linq;
 using DALRARA.SwitchBlade.CameraTools;
+using DALRARA.SwitchBlade.Dialog;
+using DALRARA.SwitchBlade.GameSystems.TileMatchingSystem;
 using DALRARA.SwitchBlade.Util.Promise;
 using DALRARA.SwitchBlade.WarpPipe;
 using UnityEngine;
@@ -151,30 +154,58 @@ public class WorldMapSceneTests : MenuTest
     }
 
     [Fact]
-    public void SelectingANodeOpensThePanelWithItsEnemiesAndRewardsAndTheBattleButtonLoadsItsEncounter()
+    public void APressedNodeShowsItsPanelAndItsBattleRunsFromTheStartDialogThroughTheResultBackToTheMapWithTheNodeComplete()
     {
         DiContainer boot = WorldMapScene.Boot();
         DiContainer scene = WorldMapScene.Enter(boot);
         var panel = scene.Resolve<ProgressionMapPanel>();
-        MMMMapZone zone = scene.Resolve<MMMWorldMapInitializer>().GetZone("zone01");
-        var node = (MMMMapNodeEncounter)zone.Nodes[0];
-        var recipes = boot.Resolve<CombatCharacterInstanceRecipe.FactoryFromCombatTemplate>();
-        MMMNodeViewEncounter view = scene.Resolve<ProgressionMapArea>().NodeLayout.GetComponentInChildren<MMMNodeViewEncounter>();
+        var node = (MMMMapNodeEncounter)scene.Resolve<MMMWorldMapInitializer>().GetZone("zone01").Nodes[0];
+        MMMNodeViewEncounter[] views = scene.Resolve<ProgressionMapArea>().NodeLayout.GetComponentsInChildren<MMMNodeViewEncounter>();
+        var inventory = boot.Resolve<Inventory>();
 
-        view.TrySelecting();
+        Press(views[1]);
+        Assert.Null(scene.Resolve<ISelectedNodeProvider>().SelectedNode);
+        Press(views[0]);
         Engine.Step();
-        int enemyLevel = recipes.Create(node.EncounterData.DifficultyLevel, node.EncounterData.EnemyInstances[0]).CharacterRecipe.Progress.Level.Current;
-        Assert.Equal(enemyLevel.ToString(), panel.LevelText.text);
-        ProgressionMapPanelRewardComp[] rewards = panel.transform.Find("Rewards").GetComponentsInChildren<ProgressionMapPanelRewardComp>();
-        Assert.Equal(node.RewardInformation.fixedReward.CurrencyRewards.Count, rewards.Length);
+        Assert.Same(views[0], scene.Resolve<ISelectedNodeProvider>().SelectedNode);
+        Assert.Equal("CITY GATES", panel.NameText.text);
+        Assert.Equal(node.RewardInformation.fixedReward.CurrencyRewards.Count, panel.transform.Find("Rewards").GetComponentsInChildren<ProgressionMapPanelRewardComp>().Length);
+        int coins = inventory.GetCurrency(CurrencyType.BasicCurrency);
 
-        string battle = boot.Resolve<RenroRiaSceneDatabase>().Battle.Scene.RuntimePath;
-        SceneRegistry.Register(battle, s => new GameObject("Battle").AddComponent<SceneContext>());
-        panel.ToBattle();
-        Engine.Run(5);
-        var source = (WorldMapEncounterSource)boot.Resolve<PendingEncounterManager>().PendingEncounter.EncounterSource;
+        Press(panel.battleButton);
+        Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneMatchGame", 900);
+        DiContainer match = ProgramBoot.Scene("SceneMatchGame");
+        var source = (WorldMapEncounterSource)match.Resolve<IEncounterInstance>().EncounterSource;
         Assert.Equal(("zone01", "zone01_node01"), (source.ZoneId, source.NodeId));
-        Assert.Equal(battle, SceneManager.GetActiveScene().name);
+        var grid = (GridBehaviour)match.Resolve<IGridAction>().GridManipulation;
+        MMMTilePattern board = node.EncounterData.EncounterScriptingScriptable.StartingGrid;
+        Assert.All(grid.Grid.GameBoard.Cast<Cell>(), (cell) => Assert.Equal(board[(int)cell.Coords.x, (int)cell.Coords.y].TileID.ID, cell.CellTile.TileID.ID));
+
+        DialogQueue dialog = Object.FindObjectOfType<DialogQueue>();
+        TMPro.TMP_Text line = dialog.GetComponentInChildren<TextDisplayer>().Text;
+        Assert.True(Engine.RunUntil(() => line.text == "Welcome, <b>Champion</b>!", 600));
+        Assert.Equal("Blue Hero", dialog.GetComponent<DialogNameDisplayer>().Text.text);
+        GameObject focus = Field<Component>(match.Resolve<CombatCameraFocusSystem>(), "characterFocusOverrideHandle").gameObject;
+        Assert.False(focus.activeSelf);
+        Engine.Run(30);
+        Press(dialog);
+        Assert.True(Engine.RunUntil(() => line.text == "Match tiles to attack.", 120));
+        Assert.Equal("Red Hero", dialog.GetComponent<DialogNameDisplayer>().Text.text);
+        Assert.True(focus.activeSelf);
+        Assert.True(Engine.RunUntil(() => line.text == "Good luck!", 120));
+        Engine.Run(30);
+        Press(dialog);
+        Assert.True(Engine.RunUntil(() => !dialog.IsVisible.Current, 120));
+
+        BattleResultPanel result = null;
+        MatchBoot.WinUntil(match, () => (result = Object.FindObjectOfType<BattleResultPanel>()) != null && result.IsFullyActive());
+        Press(result.Overlay);
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneWorldMap", 900));
+        scene = ProgramBoot.Scene("SceneWorldMap");
+        MMMMapZone zone = scene.Resolve<MMMWorldMapInitializer>().GetZone("zone01");
+        Assert.True(Engine.RunUntil(() => zone.Nodes[1].State == WorldMapNodeState.UnlockedUnvisited, 600));
+        Assert.Equal(WorldMapNodeState.Complete, zone.Nodes[0].State);
+        Assert.True(inventory.GetCurrency(CurrencyType.BasicCurrency) > coins);
     }
 
     [Fact]

@@ -8,15 +8,14 @@ using Zenject;
 
 public class RenroRiaDialogInstaller : MonoInstaller<RenroRiaDialogInstaller>
 {
-	public string NameCategory = "characters";
-	public string PortraitResourceFolder = "Avatars/Characters/";
+	public string NameCategory = "content";
 
 	public override void InstallBindings()
 	{
 		Container.Bind<RenroRiaDialogService>().AsSingle();
 
 		Container.BindFactory<CharacterPortraitId, string, DialogNameDisplayer.NameFactory>()
-			.FromMethod((cont, id) => cont.Resolve<LocalizationService>().GetLocalizedString(id.CharacterId, NameCategory));
+			.FromMethod((cont, id) => cont.Resolve<LocalizationService>().GetLocalizedString(cont.Resolve<RenroRiaScriptableDatabase>().GetCharacterBase(id.CharacterId).LocalizedID + "_name", NameCategory));
 
 		Container.BindFactory<RectTransform, CharacterPortraitId, ICharacterPortrait, DialogPortraitDisplayer.ArtFactory>()
 			.FromMethod((cont, parent, id) =>
@@ -24,7 +23,7 @@ public class RenroRiaDialogInstaller : MonoInstaller<RenroRiaDialogInstaller>
 				var show = cont.TryResolve<ShowPortraitsInDialog>();
 				if (show != null && !show.ShowPortraits)
 					return null;
-				var sprite = Resources.Load<Sprite>(PortraitResourceFolder + id.CharacterId);
+				var sprite = Resources.Load<Sprite>(cont.Resolve<RenroRiaScriptableDatabase>().GetCharacterBase(id.CharacterId).AvatarResourcePath);
 				if (sprite == null)
 					return null;
 				var portraitObject = new GameObject(id.CharacterId);
