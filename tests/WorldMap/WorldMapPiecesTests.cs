@@ -47,8 +47,7 @@ public class WorldMapPiecesTests : MenuTest
 
         for (int x = 400; x >= 200; x -= 25)
         {
-            Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(x, 300) });
-            Engine.Step();
+            WorldMapScene.Touch(x);
         }
         Assert.True(scroll.IsScrolling.Current);
         Assert.True(camera.TargetInfo.CapturePosition.x > startX + 0.5f);
@@ -60,7 +59,8 @@ public class WorldMapPiecesTests : MenuTest
         Assert.Equal(45f, ((ICameraTargetInfoSource)scene.Resolve<IWorldMapCameraHandleProvider>().PlanetaryCameraHandle).TargetInfo.CaptureEulers.y, 2);
 
         NodeDeselectionReason reason = NodeDeselectionReason.SelectedNewNode;
-        view.TrySelecting().Done((r) => reason = r);
+        Press(view);
+        scene.Resolve<ISelectedNodeProvider>().SelectedNodePromise.Done((r) => reason = r);
         Input.SetTouches(new Touch { fingerId = 1, position = new Vector2(300, 300) });
         Engine.Step();
         Input.SetTouches();
@@ -78,7 +78,7 @@ public class WorldMapPiecesTests : MenuTest
         Transform lottery = scene.Resolve<ProgressionMapPanel>().transform.Find("Lottery");
         TMPro.TextMeshProUGUI chance = lottery.Find("Chance").GetComponent<TMPro.TextMeshProUGUI>();
 
-        scene.Resolve<ProgressionMapArea>().NodeLayout.GetComponentInChildren<MMMNodeViewEncounter>().TrySelecting();
+        Press(scene.Resolve<ProgressionMapArea>().NodeLayout.GetComponentInChildren<MMMNodeViewEncounter>());
         Engine.Step();
         Assert.Equal(Mathf.RoundToInt(chances[0].Chance * 100) + "%", chance.text);
         ProgressionMapLotteryAvatar[] avatars = lottery.GetComponentsInChildren<ProgressionMapLotteryAvatar>();

@@ -12,16 +12,29 @@ public static class WorldMapScene
         return MenuBoot.Bootstrap();
     }
 
-    public static DiContainer Load(DiContainer boot)
+    // The menu's Play panel, opened by its tray button.
+    public static NavigablePlayPanel PlayPanel(DiContainer boot)
     {
         PanelNavigationController navigation = MenuBoot.Menu(boot).Container.Resolve<PanelNavigationController>();
         NavigablePanelScriptable play = boot.Resolve<List<NavigablePanelScriptable>>().Single(p => p.name == "Play");
         EngineTest.Press(navigation.NavOverlay.GetTrayButtonTransform(play).GetComponent<NavigationTrayButton>().Button);
         Engine.RunUntil(() => !navigation.NonInteractive, 300);
-        EngineTest.Press(((NavigablePlayPanel)navigation.GetPanel(play)).ProgressionMapButton.Button);
+        return (NavigablePlayPanel)navigation.GetPanel(play);
+    }
+
+    public static DiContainer Load(DiContainer boot)
+    {
+        EngineTest.Press(PlayPanel(boot).ProgressionMapButton.Button);
         string map = boot.Resolve<RenroRiaSceneDatabase>().Map.Scene.RuntimePath;
         Engine.RunUntil(() => SceneManager.GetActiveScene().name == map, 900);
         return ProgramBoot.Scene(map);
+    }
+
+    // A finger held on the map at screen x for one frame.
+    public static void Touch(float x)
+    {
+        Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(x, 300) });
+        Engine.Step();
     }
 
     // Loaded, and its opening run for two seconds.

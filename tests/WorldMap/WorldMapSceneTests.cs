@@ -46,18 +46,16 @@ public class WorldMapSceneTests : MenuTest
         var camera = (ICameraTargetInfoSource)scene.Resolve<IWorldMapCameraHandleProvider>().NodeCameraHandle;
         float firstNodeX = scene.Resolve<ProgressionMapArea>().GetFirstNodeWorldX();
 
-        scroll.StartDrag();
-        for (int i = 0; i < 10; i++)
+        for (int x = 400; x <= 475; x += 25)
         {
-            scroll.TouchDrag(-0.2f);
-            Engine.Step();
+            WorldMapScene.Touch(x);
         }
         Assert.True(scroll.IsScrolling.Current);
         Assert.True(previous.IsVisible);
         Assert.True(camera.TargetInfo.CapturePosition.x < firstNodeX - 0.5f);
 
-        scroll.EndDrag();
-        Engine.RunFor(3f);
+        Input.SetTouches();
+        Engine.RunFor(5f);
         Assert.Equal(firstNodeX, camera.TargetInfo.CapturePosition.x, 2);
         Assert.False(scroll.IsScrolling.Current);
     }
@@ -71,13 +69,14 @@ public class WorldMapSceneTests : MenuTest
         MMMNodeViewEncounter[] views = scene.Resolve<ProgressionMapArea>().NodeLayout.GetComponentsInChildren<MMMNodeViewEncounter>();
         var selector = scene.Resolve<ISelectedNodeProvider>();
 
-        Deferred<NodeDeselectionReason> first = views[0].TrySelecting();
+        Press(views[0]);
+        Deferred<NodeDeselectionReason> first = selector.SelectedNodePromise;
         Assert.Same(views[0], selector.SelectedNode);
         Assert.True(views[0].GetComponentInChildren<FocusCameraHandle>(true).gameObject.activeSelf);
         NodeDeselectionReason reason = NodeDeselectionReason.DismissedByUI;
         first.Done(r => reason = r);
 
-        views[1].TrySelecting();
+        Press(views[1]);
         Assert.Equal(NodeDeselectionReason.SelectedNewNode, reason);
         Assert.False(views[0].GetComponentInChildren<FocusCameraHandle>(true).gameObject.activeSelf);
         Assert.Same(views[1], selector.SelectedNode);
@@ -132,22 +131,20 @@ public class WorldMapSceneTests : MenuTest
         Assert.Equal(WorldMapNodeState.Locked, map.GetZone("zone02").Nodes[1].State);
         Assert.Equal(WorldMapNodeState.UnlockedUnvisited, Saved().GetExistingNodeSave("zone02", "zone02_node01").State);
 
-        scroll.StartDrag();
-        scroll.TouchDrag(-0.2f);
-        Engine.Step();
+        WorldMapScene.Touch(400);
+        WorldMapScene.Touch(425);
         float nearFill = midArrow.color.g - midArrow.color.r;
         Assert.True(nearFill > 0f && nearFill < 1f);
         Assert.Equal(Color.white, previous.Find("Arrow3/Fill").GetComponent<Image>().color);
         for (int i = 0; i < 30 && entered == null; i++)
         {
-            scroll.TouchDrag(-0.2f);
-            Engine.Step();
-            if (i == 2)
+            WorldMapScene.Touch(430 + 5 * i);
+            if (i == 0)
             {
                 Assert.True(midArrow.color.g - midArrow.color.r > nearFill);
             }
         }
-        scroll.EndDrag();
+        Input.SetTouches();
         Engine.RunUntil(() => entered != null, 300);
 
         Assert.Same(map.GetZone("zone01"), entered);
@@ -169,6 +166,7 @@ public class WorldMapSceneTests : MenuTest
         Engine.Step();
         Assert.Same(views[0], scene.Resolve<ISelectedNodeProvider>().SelectedNode);
         Assert.Equal("CITY GATES", panel.NameText.text);
+        Assert.NotNull(panel.CharacterAvatar.GetComponentInChildren<FillableSlotAvatarSpine>().SpineImage);
         Assert.Equal(node.RewardInformation.fixedReward.CurrencyRewards.Count, panel.transform.Find("Rewards").GetComponentsInChildren<ProgressionMapPanelRewardComp>().Length);
         int coins = inventory.GetCurrency(CurrencyType.BasicCurrency);
 
@@ -209,6 +207,18 @@ public class WorldMapSceneTests : MenuTest
     }
 
     [Fact]
+    public void TheBackButtonReturnsToTheMenuOnThePlayPanel()
+    {
+        DiContainer boot = WorldMapScene.Boot();
+        WorldMapScene.Enter(boot);
+
+        Press(Object.FindObjectOfType<BackButton>().Button);
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneMenu", 900));
+        PanelNavigationController navigation = ProgramBoot.Scene("SceneMenu").Resolve<PanelNavigationController>();
+        Assert.True(Engine.RunUntil(() => navigation.CurrentPanel is NavigablePlayPanel, 300));
+    }
+
+    [Fact]
     public void DebugMenusUnlockLockAndCompleteTheZoneAndCompleteOneNodeWithItsRewards()
     {
         DiContainer boot = WorldMapScene.Boot();
@@ -219,20 +229,20 @@ public class WorldMapSceneTests : MenuTest
         MMMMapZone zone = scene.Resolve<MMMWorldMapInitializer>().GetZone("zone01");
         var inventory = boot.Resolve<Inventory>();
 
-        zoneMenu.Find("DropDown/Unlock").GetComponent<Button>().onClick.Invoke();
-        Assert.All(zone.Nodes, (node) => Assert.Equal(WorldMapNodeState.UnlockedUnvisited, node.State));
-        zoneMenu.Find("DropDown/Lock").GetComponent<Button>().onClick.Invoke();
+        Press(zoneMenu.Find("Toggle"));
+        Press(zoneMenu.Find("DropDown/Lock"));
         Assert.All(zone.Nodes, (node) => Assert.Equal(WorldMapNodeState.Locked, node.State));
+        Press(zoneMenu.Find("DropDown/Unlock"));
+        Assert.All(zone.Nodes, (node) => Assert.Equal(WorldMapNodeState.UnlockedUnvisited, node.State));
 
-        zone.Nodes[0].BaseNode.Unlock();
-        scene.Resolve<ProgressionMapArea>().NodeLayout.GetComponentInChildren<MMMNodeViewEncounter>().TrySelecting();
+        Press(scene.Resolve<ProgressionMapArea>().NodeLayout.GetComponentInChildren<MMMNodeViewEncounter>());
         int coins = inventory.GetCurrency(CurrencyType.BasicCurrency);
-        nodeMenu.Find("Complete").GetComponent<Button>().onClick.Invoke();
+        Press(nodeMenu.Find("Complete"));
         Assert.Equal(WorldMapNodeState.Complete, zone.Nodes[0].State);
         Assert.True(inventory.GetCurrency(CurrencyType.BasicCurrency) > coins);
         Assert.Null(scene.Resolve<ISelectedNodeProvider>().SelectedNode);
 
-        zoneMenu.Find("DropDown/Complete").GetComponent<Button>().onClick.Invoke();
+        Press(zoneMenu.Find("DropDown/Complete"));
         Assert.All(zone.Nodes, (node) => Assert.Equal(WorldMapNodeState.Complete, node.State));
         Assert.Equal(WorldMapNodeState.Complete, Saved().GetExistingNodeSave("zone01", "zone01_node03").State);
     }
@@ -244,23 +254,24 @@ public class QuickplayPanelTests : MenuTest
     public void QuickPlayBuildsEasyMediumAndHardOpponentsFromTheTeamsDifficulty()
     {
         DiContainer bootstrap = MenuBoot.Bootstrap();
-        var menu = MenuBoot.Menu(bootstrap);
         float team = bootstrap.Resolve<TeamDifficultyHelper>().CalculatePlayersApproximateCurrentLoadoutDifficulty();
-        SceneRegistry.Register(bootstrap.Resolve<RenroRiaSceneDatabase>().Battle.Scene.RuntimePath, s => new GameObject("Battle").AddComponent<SceneContext>());
 
-        QuickplayPanel panel = menu.Container.Resolve<QuickplayPanel.Factory>().Create(null);
+        Press(WorldMapScene.PlayPanel(bootstrap).QuickPlayButton.Button);
         Engine.Step();
+        QuickplayPanel panel = Object.FindObjectOfType<QuickplayPanel>();
         var difficulties = new System.Collections.Generic.List<float>();
         var levels = new System.Collections.Generic.List<int>();
         foreach (string name in new[] { "Easy", "Medium", "Hard" })
         {
             Transform button = panel.transform.Find(name);
             levels.Add(int.Parse(button.Find("levelText").GetComponent<TMPro.TextMeshProUGUI>().text));
-            button.Find("button").GetComponent<Button>().onClick.Invoke();
+            Press(button.Find("button"));
             difficulties.Add(bootstrap.Resolve<PendingEncounterManager>().PendingEncounter.RightTeam.Difficulty);
         }
 
         Assert.Equal(new[] { team - 5, team, team + 5 }, difficulties);
         Assert.True(levels[0] <= levels[1] && levels[1] <= levels[2] && levels[0] < levels[2]);
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneMatchGame", 900));
+        Assert.Equal(team + 5, ProgramBoot.Scene("SceneMatchGame").Resolve<IEncounterInstance>().RightTeam.Difficulty);
     }
 }
