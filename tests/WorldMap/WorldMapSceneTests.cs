@@ -197,6 +197,7 @@ public class WorldMapSceneTests : MenuTest
 
         BattleResultPanel result = null;
         MatchBoot.WinUntil(match, () => (result = Object.FindObjectOfType<BattleResultPanel>()) != null && result.IsFullyActive());
+        Assert.Equal("Watch out!", line.text);
         Press(result.Overlay);
         Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneWorldMap", 900));
         scene = ProgramBoot.Scene("SceneWorldMap");
