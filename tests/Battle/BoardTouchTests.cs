@@ -5,12 +5,6 @@ using Zenject;
 
 public class BoardTouchTests : EngineTest
 {
-    public override void Dispose()
-    {
-        Input.ResetInput();
-        base.Dispose();
-    }
-
     [Fact]
     public void ATouchDraggedAcrossTwoCellsOfTheMatchSceneSwapsTheirTilesAndTheMatchQueuesAnAttack()
     {

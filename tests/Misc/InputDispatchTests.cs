@@ -18,7 +18,6 @@ public class InputDispatchTests : EngineTest
 
     public override void Dispose()
     {
-        Input.ResetInput();
         Screen.SetSize(1920, 1080);
         base.Dispose();
     }

@@ -78,6 +78,7 @@ namespace UnityEngine
             FrameStarted = null;
             Time.Reset();
             PlayerPrefs.Forget();
+            Input.ResetInput();
             Resources.ClearCache();
             SceneManager.ClearEvents();
             Zenject.SceneContext.ClearPendingLoads();
