@@ -35,6 +35,16 @@ public static class MenuBoot
         Xunit.Assert.True(Engine.RunUntil(() => navigation.NavOverlay != null && !navigation.NonInteractive, 300));
         return menu;
     }
+
+    // Presses the tray's button of the named panel and waits until the menu takes input again.
+    public static T Open<T>(DiContainer menu, string panel)
+    {
+        PanelNavigationController navigation = menu.Resolve<PanelNavigationController>();
+        NavigablePanelScriptable tab = menu.Resolve<System.Collections.Generic.List<NavigablePanelScriptable>>().Find(p => p.name == panel);
+        EngineTest.Press(navigation.NavOverlay.GetTrayButtonTransform(tab).GetComponent<NavigationTrayButton>().Button);
+        Xunit.Assert.True(Engine.RunUntil(() => !navigation.NonInteractive, 300));
+        return (T)navigation.GetPanel(tab);
+    }
 }
 
 // Menu tests run on the host's scenes.

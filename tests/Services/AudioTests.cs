@@ -3,6 +3,7 @@ using DALRARA.SwitchBlade.SaveLoad;
 using DALRARA.SwitchBlade.Util.Lenses;
 using UnityEngine;
 using UnityEngine.Audio;
+using UnityEngine.UI;
 using Xunit;
 using Zenject;
 
@@ -81,22 +82,31 @@ public class AudioTests : EngineTest
     }
 
     [Fact]
-    public void TogglesAreSavedAndRestoredAndMuteLensesSilenceEverythingUntilFinished()
+    public void MusicAndSoundMutedInTheOptionsAreSilentAndStayMutedAfterARestart()
+    {
+        NavigableOptionsPanel options = MenuBoot.Open<NavigableOptionsPanel>(MenuBoot.Menu(MenuBoot.Bootstrap()).Container, "Options");
+        Press(options.MainPanel.Find("Music").GetComponent<Button>());
+        Press(options.MainPanel.Find("Sound").GetComponent<Button>());
+
+        Engine.Reset(DataPath);
+        DiContainer bootstrap = BattleScene.Bootstrap();
+        BattleScene.QuickPlay(bootstrap);
+        Engine.Run(3);
+        AudioPlayer player = bootstrap.Resolve<AudioPlayer>();
+        AudioSource music = player.GetComponents<AudioSource>().Single();
+        Assert.True(music.isPlaying && music.volume == 1f);
+        Assert.Equal(0f, music.audibleVolume);
+        player.PlayClip(new AudioClip { length = 1f }, AudioMixerGroup.Gameplay);
+        AudioSource sound = player.GetComponents<AudioSource>().Single(s => s != music);
+        Assert.True(sound.isPlaying && sound.volume == 1f);
+        Assert.Equal(0f, sound.audibleVolume);
+    }
+
+    [Fact]
+    public void MuteLensesSilenceEverythingUntilFinished()
     {
         AudioManager manager = StartAudioManager();
-        Assert.True(manager.MusicOn && manager.SoundOn);
-        Assert.Equal(0f, Volume("MusicVol"));
-        manager.ToggleMusic();
-        Assert.Equal(-80f, Volume("MusicVol"));
-        Assert.Equal(0f, Volume("SoundEffectVol"));
-
-        AudioManager restarted = StartAudioManager();
-        Assert.False(restarted.MusicOn);
-        Assert.True(restarted.SoundOn);
-        Assert.Equal(-80f, Volume("MusicVol"));
-
-        restarted.ToggleMusic();
-        Lens mute = restarted.CreateMuteLens();
+        Lens mute = manager.CreateMuteLens();
         Assert.Equal(-80f, Volume("MusicVol"));
         Assert.Equal(-80f, Volume("SoundEffectVol"));
         mute.Finish();

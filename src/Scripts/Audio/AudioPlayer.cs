@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using DALRARA.SwitchBlade;
 using DALRARA.SwitchBlade.Util.Lenses;
 using UnityEngine;
+using UnityEngine.Audio;
 
 public class AudioPlayer : SwitchBladeBehaviour
 {
@@ -14,7 +15,7 @@ public class AudioPlayer : SwitchBladeBehaviour
 	private AudioSource MusicSource {
 		get {
 			if (musicSource == null) {
-				musicSource = gameObject.AddComponent<AudioSource> ();
+				musicSource = AddSource ("Music");
 				UpdateVolumes ();
 			}
 			return musicSource;
@@ -25,10 +26,17 @@ public class AudioPlayer : SwitchBladeBehaviour
 	{
 		AudioSource source;
 		if (!groupSources.TryGetValue (group, out source)) {
-			source = gameObject.AddComponent<AudioSource> ();
+			source = AddSource (group.ToString ());
 			groupSources [group] = source;
 			UpdateVolumes ();
 		}
+		return source;
+	}
+
+	private AudioSource AddSource (string mixerGroup)
+	{
+		var source = gameObject.AddComponent<AudioSource> ();
+		source.outputAudioMixerGroup = ((AudioMixer)Resources.Load ("Audio/MainMixer")).FindMatchingGroups (mixerGroup) [0];
 		return source;
 	}
 
@@ -41,7 +49,7 @@ public class AudioPlayer : SwitchBladeBehaviour
 
 	public Lens PlayLoopingClip (AudioClip clip, AudioMixerGroup group)
 	{
-		var source = gameObject.AddComponent<AudioSource> ();
+		var source = AddSource (group.ToString ());
 		source.clip = clip;
 		source.loop = true;
 		loopingSources [source] = group;

@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine's AudioSource and AudioListener and UnityEngine.Audio's mixer types: playback state and mixer values are kept, no sound is made.
+// Stand-in for UnityEngine's AudioSource and AudioListener and UnityEngine.Audio's mixer types: playback state, mixer values and groups are kept, no sound is made.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Audio
 {
@@ -7,6 +8,18 @@ namespace UnityEngine.Audio
     {
         private readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
         private readonly Dictionary<string, AudioMixerSnapshot> snapshots = new Dictionary<string, AudioMixerSnapshot>();
+
+        // The mixer's groups by path ("Master/Music"), each with the exposed parameter on its volume, if any.
+        [System.Serializable]
+        private class GroupData
+        {
+            public string m_Path;
+            public string m_VolumeParameter;
+        }
+
+        [SerializeField]
+        private List<GroupData> m_Groups;
+        private List<AudioMixerGroup> groups;
 
         public AudioMixerSnapshot activeSnapshot { get; private set; }
 
@@ -23,6 +36,30 @@ namespace UnityEngine.Audio
         public bool GetFloat(string name, out float value)
         {
             return parameters.TryGetValue(name ?? string.Empty, out value);
+        }
+
+        public AudioMixerGroup[] FindMatchingGroups(string subPath)
+        {
+            if (groups == null)
+            {
+                groups = (m_Groups ?? new List<GroupData>()).Select(g => new AudioMixerGroup { name = g.m_Path.Split('/').Last(), audioMixer = this, path = g.m_Path, volumeParameter = g.m_VolumeParameter }).ToList();
+            }
+            return groups.Where(g => g.path.Contains(subPath)).ToArray();
+        }
+
+        // The gain a group's output goes through: its own volume and those of the groups above it, -80 dB being silence.
+        internal float Gain(AudioMixerGroup group)
+        {
+            float gain = 1f;
+            foreach (AudioMixerGroup g in groups.Where(g => group.path == g.path || group.path.StartsWith(g.path + "/")))
+            {
+                float decibels;
+                if (g.volumeParameter != null && GetFloat(g.volumeParameter, out decibels))
+                {
+                    gain *= decibels <= -80f ? 0f : Mathf.Pow(10f, decibels / 20f);
+                }
+            }
+            return gain;
         }
 
         public AudioMixerSnapshot FindSnapshot(string name)
@@ -64,6 +101,8 @@ namespace UnityEngine.Audio
     public class AudioMixerGroup : Object
     {
         public AudioMixer audioMixer { get; set; }
+        internal string path;
+        internal string volumeParameter;
     }
 
     public class AudioMixerSnapshot : Object
@@ -138,6 +177,12 @@ namespace UnityEngine
         {
             get { return m_OutputAudioMixerGroup; }
             set { m_OutputAudioMixerGroup = value; }
+        }
+
+        // The volume heard: the source's own, through its mixer group.
+        public float audibleVolume
+        {
+            get { return m_OutputAudioMixerGroup == null ? m_Volume : m_Volume * m_OutputAudioMixerGroup.audioMixer.Gain(m_OutputAudioMixerGroup); }
         }
 
         public bool isPlaying

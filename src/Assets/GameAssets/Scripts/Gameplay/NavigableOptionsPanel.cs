@@ -53,6 +53,16 @@ public class NavigableOptionsPanel : NavigablePanel
 		SetDive(true);
 	}
 
+	public void ToggleMusic()
+	{
+		audioManager.ToggleMusic();
+	}
+
+	public void ToggleSound()
+	{
+		audioManager.ToggleSound();
+	}
+
 	public void ResetSave()
 	{
 		try
