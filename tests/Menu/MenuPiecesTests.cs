@@ -20,16 +20,19 @@ public class MenuPiecesTests : MenuTest
         inventory.AddWeapon(null, database.GetWeaponBase("red_sword"), 1, 1, true, false);
         breadcrumbs.UpdateTotals();
         int newWeapons = breadcrumbs.NewWeapons.Current;
-        var team = menu.Resolve<SelectionPanel.Factory>().Create(new SelectionPanelInfo(() => { }, ui.GetCharacterLoadOut().First((s) => s.Element == null),
-            new List<ILens<ISelectableElement>>() { ui.GetWrappedItem(green) }, new EmptySlotProfile() { LocalizedID = "slot_empty_character" }, null, null));
-        team.SetActive(true);
+        var teamPanel = MenuBoot.Open<NavigableTeamPanel>(menu, "Team");
+        Press(teamPanel.GetComponentsInChildren<FillableSlot>().First((s) => s.IsEmpty).Button);
         Engine.RunFor(1f);
+        var team = Assert.IsType<SelectionPanel>(navigation.CurrentPanel);
 
-        team.GetComponentsInChildren<SelectionButton>().Single((b) => b.ReferenceElement.InstanceID == green).Button.onClick.Invoke();
-        team.focusComp.FocusInfoButton.Button.onClick.Invoke();
+        Press(team.GetComponentsInChildren<SelectionButton>().Single((b) => b.ReferenceElement.InstanceID == green).Button);
+        Press(team.focusComp.FocusInfoButton.Button);
         Engine.RunFor(1f);
         var info = Assert.IsType<InfoPanelCharacter>(navigation.CurrentPanel);
         Assert.Equal(green, info.CurrentInfoSelection.InstanceID);
+        var canvases = new Component[] { teamPanel, team, info }.Select((p) => p.GetComponent<Canvas>()).ToList();
+        Assert.Equal(new[] { 0, 1, 2 }, canvases.Select((c) => c.sortingOrder));
+        Assert.True(canvases[0].planeDistance > canvases[1].planeDistance && canvases[1].planeDistance > canvases[2].planeDistance);
         NotificationBadge badge = info.GetComponentInChildren<BreadcrumbComp>().NotificationBadge;
         Assert.True(newWeapons > 0);
         Assert.Equal(newWeapons.ToString(), badge.BadgeText.text);
@@ -38,10 +41,10 @@ public class MenuPiecesTests : MenuTest
         Assert.Equal((newWeapons + 1).ToString(), badge.BadgeText.text);
 
         int level = info.CurrentInfoSelection.Level;
-        info.GetComponentInChildren<InfoPanelCharacterDebugFunctions>().transform.Find("LevelUp").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Press(info.GetComponentInChildren<InfoPanelCharacterDebugFunctions>().transform.Find("LevelUp").GetComponent<UnityEngine.UI.Button>());
         Assert.Equal(level + 1, info.CurrentInfoSelection.Level);
 
-        navigation.PopPanel();
+        Press(info.backButton.Button);
         Engine.RunFor(1f);
         Assert.Same(team, navigation.CurrentPanel);
     }

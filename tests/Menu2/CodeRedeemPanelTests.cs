@@ -15,25 +15,22 @@ public class CodeRedeemPanelTests : MenuTest
     {
         LocalApiGateway.Reset();
         Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception || t == LogType.Error) errors.Add(m + st); };
-        var bootstrap = MenuBoot.Bootstrap();
-        inventory = bootstrap.Resolve<Inventory>();
-        var panels = bootstrap.Resolve<List<NavigablePanelScriptable>>();
-        var context = MenuBoot.Menu(bootstrap);
-        var controller = context.Container.Resolve<PanelNavigationController>();
-        var options = (NavigableOptionsPanel)controller.GetPanel(panels.Single((p) => p.name == "Options"));
-        options.Initialize();
-        options.OpenCodeRedeem();
+        var options = MenuBoot.Open<NavigableOptionsPanel>(Menu(out inventory), "Options");
+        Press(options.MainPanel.Find("CodeRedeem").GetComponent<UnityEngine.UI.Button>());
         var panel = Object.FindObjectOfType<CodeRedeemPanel>();
         Engine.Run(30);
+        var input = panel.GetComponentInChildren<TMP_InputField>();
+        Press(input);
+        Assert.True(input.GetComponent<Animator>().GetBool("Selected"));
         return panel;
     }
 
     private static bool Submit(CodeRedeemPanel panel, ConfirmableCurrencyPurchaseButton button, TMP_InputField input, string code)
     {
         input.text = code;
-        button.ClickButton();
+        Press(button.Button);
         Engine.Run(10);
-        button.ClickButton();
+        Press(button.Button);
         bool shown = Engine.RunUntil(() => Object.FindObjectOfType<RewardPanel>() != null, 60);
         Assert.True(Engine.RunUntil(() => !panel.PanelAnimator.GetBool("Sequence"), 900));
         Engine.RunFor(1.5f);
@@ -82,10 +79,10 @@ public class CodeRedeemPanelTests : MenuTest
         int characters = inventory.GetNumOwnedCharacters();
 
         input.text = "hero star";
-        button.ClickButton();
+        Press(button.Button);
         Assert.Contains("Codes use only letters and numbers.", Messages());
         Assert.Equal(0, LocalApiGateway.CallCount);
-        Object.FindObjectOfType<MessageModal>().Exit();
+        Press(Object.FindObjectOfType<MessageModal>());
         Engine.RunFor(2f);
         Assert.DoesNotContain("Codes use only letters and numbers.", Messages());
 
