@@ -12,34 +12,31 @@ public class OptionsTests : MenuTest
 {
     private static NavigableOptionsPanel Options(out DiContainer container, out Inventory inventory)
     {
-        var bootstrap = MenuBoot.Bootstrap();
-        inventory = bootstrap.Resolve<Inventory>();
-        var panels = bootstrap.Resolve<List<NavigablePanelScriptable>>();
-        container = MenuBoot.Menu(bootstrap).Container;
-        var controller = container.Resolve<PanelNavigationController>();
-        var options = (NavigableOptionsPanel)controller.GetPanel(panels.Single((p) => p.name == "Options"));
-        options.Initialize();
-        return options;
+        container = Menu(out inventory);
+        return MenuBoot.Open<NavigableOptionsPanel>(container, "Options");
+    }
+
+    private static void Choose(NavigableOptionsPanel options, string button)
+    {
+        Press(options.MainPanel.Find(button).GetComponent<Button>());
     }
 
     [Fact]
-    public void VersionTextAndCreditsScrollByThemselvesAndPauseWhileDragged()
+    public void VersionTextAndCreditsScrollByThemselvesAndPauseWhenTouched()
     {
         var options = Options(out DiContainer container, out Inventory inventory);
         Assert.Equal(container.Resolve<IRuntimeBuildVersion>().BuildVersionString + " (3854)", options.VersionText.text);
 
-        options.OpenCredits();
+        Choose(options, "Credits");
         var credits = Object.FindObjectOfType<CreditsPanel>();
         ScrollRect scroll = credits.GetComponentInChildren<ScrollRect>();
         Assert.Equal(1f, scroll.verticalNormalizedPosition);
         Engine.RunFor(credits.timeBeforeResumeScroll + 0.5f);
         float scrolled = scroll.verticalNormalizedPosition;
+        Assert.StartsWith("RenroRia", credits.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
         Assert.True(scrolled < 1f);
 
-        credits.OnDragBegin();
-        Engine.RunFor(1f);
-        Assert.Equal(scrolled, scroll.verticalNormalizedPosition);
-        credits.OnDragEnd();
+        Press(scroll);
         Engine.RunFor(1f);
         Assert.Equal(scrolled, scroll.verticalNormalizedPosition);
         Engine.RunFor(credits.timeBeforeResumeScroll);
@@ -57,7 +54,7 @@ public class OptionsTests : MenuTest
         inventory.WriteToSaveFile();
         Assert.NotEmpty(Directory.GetFiles(ES2.DefaultFolder));
 
-        options.ResetSave();
+        Choose(options, "ResetSave");
         Assert.Equal(start, inventory.GetCurrency(CurrencyType.BasicCurrency));
         Assert.Equal(start, PlayerDataBoot.Start().Resolve<Inventory>().GetCurrency(CurrencyType.BasicCurrency));
         Assert.True(Engine.RunUntil(() => GameObject.Find("Reloaded") != null, 600));
