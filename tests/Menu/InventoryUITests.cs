@@ -152,7 +152,7 @@ public class InventoryUITests : MenuTest
         panel.SetActive(true);
         Engine.RunFor(1f);
         Assert.Same(panel, navigation.CurrentPanel);
-        panel.BackButton.Button.onClick.Invoke();
+        Press(panel.BackButton.Button);
         Engine.RunFor(1f);
 
         Assert.NotSame(panel, navigation.CurrentPanel);

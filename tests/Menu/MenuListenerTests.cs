@@ -31,8 +31,8 @@ public class MenuListenerTests : MenuTest
             Assert.Equal(tier, b.transform.Find("Stars/Row").childCount);
         }
 
-        hero.Button.onClick.Invoke();
-        panel.focusComp.FocusSelectMainButton.onClick.Invoke();
+        Press(hero.Button);
+        Press(panel.focusComp.FocusSelectMainButton);
         Engine.RunFor(0.5f);
         Assert.True(hero.ReferenceElement.InUse);
         var tierColour = colours.GetTierColour(hero.ReferenceElement.StarRating);

@@ -38,11 +38,11 @@ public class MenuPanelTests : MenuTest
         Assert.Same(panel, navigation.CurrentPanel);
 
         var weaponSlot = panel.GetComponentsInChildren<FillableSlot>(true).First((s) => ((UIWeaponSlot)s.LinkedSlot).WeaponType == WeaponType.ability);
-        weaponSlot.Button.onClick.Invoke();
+        Press(weaponSlot.Button);
         Engine.RunFor(1f);
         var selection = (SelectionPanel)navigation.CurrentPanel;
         Assert.Same(weaponSlot.LinkedSlot, selection.SelectionSlot.LinkedSlot);
-        selection.BackButton.Button.onClick.Invoke();
+        Press(selection.BackButton.Button);
         Engine.RunFor(1f);
         Assert.Same(panel, navigation.CurrentPanel);
 
@@ -138,7 +138,7 @@ public class MenuPanelTests : MenuTest
         var focus = (FocusPanelCharacter)team.focusComp.focusInfoPanel;
         var slot = focus.GetComponentsInChildren<FillableSlot>(true).Concat(team.focusComp.GetComponentsInChildren<FillableSlot>(true))
             .First((s) => s.LinkedSlot is UIWeaponSlot w && w.WeaponType == WeaponType.weapon);
-        slot.Button.onClick.Invoke();
+        Press(slot.Button);
         Engine.RunFor(1f);
         var weapons = (SelectionPanel)navigation.CurrentPanel;
         Assert.NotSame(team, weapons);
@@ -148,14 +148,14 @@ public class MenuPanelTests : MenuTest
         var seen = new List<string>() { sortText.text };
         for (int i = 0; i < 6 && (seen.Count == 1 || seen[seen.Count - 1] != seen[0]); i++)
         {
-            weapons.SortButton.onClick.Invoke();
+            Press(weapons.SortButton);
             seen.Add(sortText.text);
         }
         Assert.Equal(seen[0], seen[seen.Count - 1]);
         Assert.True(seen.Count >= 4);
         Assert.Equal(seen.Count - 1, seen.Distinct().Count());
 
-        weapons.BackButton.Button.onClick.Invoke();
+        Press(weapons.BackButton.Button);
         Engine.RunFor(1f);
         Assert.Same(team, navigation.CurrentPanel);
         Assert.True(errors.Count == 0, string.Join("\n", errors));

@@ -30,7 +30,7 @@ public class CrystalSequenceTests : MenuTest
         Animator held = home.GetComponentsInChildren<Animator>(true).Single(a => a.GetBool("Sequence"));
         UnlockPanel unlock = null;
         Assert.True(Engine.RunUntil(() => (unlock = Object.FindObjectOfType<UnlockPanel>()) != null && unlock.IsFullyActive(), 120));
-        unlock.AdvancePanel();
+        Press(unlock);
         Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<RewardPanel>().Any(p => p.IsFullyActive()), 600));
         Assert.Equal(50, hud.GetSubtractedLensValue(CurrencyType.BasicCurrency));
         Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<CoinRewardPanel>().Any(p => p.IsFullyActive()), 900));

@@ -38,11 +38,11 @@ public class SelectionSequenceTests : MenuTest
         Assert.True(panel.IsFullyActive());
         var button = panel.GetComponentsInChildren<SelectionButton>().Single((b) => b.ReferenceElement != null && b.ReferenceElement.InstanceID == ready);
         Assert.NotNull(button.ReferenceElement.GetMainFocusButtonOverride());
-        button.Button.onClick.Invoke();
+        Press(button.Button);
         Assert.Equal(ready, panel.focusComp.CachedFocus.Data.InstanceID);
         Assert.Equal("OPEN", panel.focusComp.FocusSelectMainButton.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
 
-        panel.focusComp.FocusSelectMainButton.onClick.Invoke();
+        Press(panel.focusComp.FocusSelectMainButton);
         Assert.Null(menu.Resolve<Inventory>().GetCrystal(ready));
         Assert.True(panel.SelectionSlot.IsHolding);
         Engine.Step();
@@ -51,7 +51,7 @@ public class SelectionSequenceTests : MenuTest
         Assert.True(Engine.RunUntil(() => (unlock = Object.FindObjectOfType<UnlockPanel>()) != null && unlock.IsFullyActive(), 120));
         Assert.True(panel.SelectionSlot.IsHolding);
         Assert.Contains(ready, Shown(panel));
-        unlock.AdvancePanel();
+        Press(unlock);
         Assert.True(Engine.RunUntil(() => !panel.SelectionSlot.IsHolding, 1800));
         Assert.Equal(new List<string>() { waiting }, Shown(panel));
         Assert.True(Engine.RunUntil(() => panel.IsFullyActive(), 60));
