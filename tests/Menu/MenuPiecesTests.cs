@@ -10,6 +10,8 @@ public class MenuPiecesTests : MenuTest
     [Fact]
     public void TheFocusInfoButtonOpensTheCharactersInfoWhoseBreadcrumbCountsNewWeaponsAndWhoseDebugLevelsItUpAndClosingReturnsToTheSelection()
     {
+        var missing = new List<string>();
+        Application.logMessageReceived += (m, st, t) => { if (m.StartsWith("No localized string")) missing.Add(m); };
         DiContainer menu = Menu();
         var inventory = menu.Resolve<Inventory>();
         var database = menu.Resolve<RenroRiaScriptableDatabase>();
@@ -47,5 +49,6 @@ public class MenuPiecesTests : MenuTest
         Press(info.backButton.Button);
         Engine.RunFor(1f);
         Assert.Same(team, navigation.CurrentPanel);
+        Assert.Empty(missing);
     }
 }
