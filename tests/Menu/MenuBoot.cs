@@ -67,6 +67,15 @@ public abstract class MenuTest : EngineTest
         return MenuBoot.Menu(bootstrap).Container;
     }
 
+    // Presses the Team tray button, then its first empty slot: the character selection it dives into.
+    protected static SelectionPanel TeamSelection(DiContainer menu)
+    {
+        NavigableTeamPanel team = MenuBoot.Open<NavigableTeamPanel>(menu, "Team");
+        Press(System.Array.Find(team.GetComponentsInChildren<FillableSlot>(), s => s.IsEmpty).Button);
+        Engine.RunFor(1f);
+        return (SelectionPanel)menu.Resolve<PanelNavigationController>().CurrentPanel;
+    }
+
     // A coin display placed in the menu, as the HUD carries one.
     protected static TMPro.TextMeshProUGUI CurrencyDisplayText(DiContainer menu)
     {

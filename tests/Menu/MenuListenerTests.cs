@@ -11,13 +11,9 @@ public class MenuListenerTests : MenuTest
     {
         DiContainer menu = Menu();
         var inventory = menu.Resolve<Inventory>();
-        var ui = menu.Resolve<InventoryUI>();
         var colours = menu.Resolve<GameConstantsScriptable>().ColourTable;
         string green = inventory.AddCharacter(null, menu.Resolve<RenroRiaScriptableDatabase>().GetCharacterBase("hero_green"), 1, 2);
-        var panel = menu.Resolve<SelectionPanel.Factory>().Create(new SelectionPanelInfo(() => { }, ui.GetCharacterLoadOut().First((s) => s.Element == null),
-            ui.GetAllCharacters(), new EmptySlotProfile() { LocalizedID = "slot_empty_character" }, null, null));
-        panel.SetActive(true);
-        Engine.RunFor(1f);
+        var panel = TeamSelection(menu);
 
         var buttons = panel.GetComponentsInChildren<SelectionButton>().Where((b) => b.ReferenceElement != null).ToList();
         var hero = buttons.Single((b) => b.ReferenceElement.InstanceID == green);

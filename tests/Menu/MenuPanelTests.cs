@@ -127,14 +127,11 @@ public class MenuPanelTests : MenuTest
     public void TeamFocusWeaponSlotDivesIntoAWeaponSelectionWhoseSortButtonCyclesTheMetrics()
     {
         var container = OpenMenu();
-        var ui = container.Resolve<InventoryUI>();
         var navigation = container.Resolve<PanelNavigationController>();
         var inventory = container.Resolve<Inventory>();
         string green = inventory.AddCharacter(null, container.Resolve<RenroRiaScriptableDatabase>().GetCharacterBase("hero_green"), 1, 1);
-        var team = container.Resolve<SelectionPanel.Factory>().Create(new SelectionPanelInfo(() => { }, ui.GetCharacterLoadOut().First((s) => s.Element == null),
-            new List<DALRARA.SwitchBlade.Util.Lenses.ILens<ISelectableElement>>() { ui.GetWrappedItem(green) }, new EmptySlotProfile() { LocalizedID = "slot_empty_character" }, null, null));
-        team.SetActive(true);
-        Engine.RunFor(1f);
+        var team = TeamSelection(container);
+        Press(team.GetComponentsInChildren<SelectionButton>().Single((b) => b.ReferenceElement.InstanceID == green).Button);
         var focus = (FocusPanelCharacter)team.focusComp.focusInfoPanel;
         var slot = focus.GetComponentsInChildren<FillableSlot>(true).Concat(team.focusComp.GetComponentsInChildren<FillableSlot>(true))
             .First((s) => s.LinkedSlot is UIWeaponSlot w && w.WeaponType == WeaponType.weapon);

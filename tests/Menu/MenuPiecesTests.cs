@@ -15,24 +15,20 @@ public class MenuPiecesTests : MenuTest
         DiContainer menu = Menu();
         var inventory = menu.Resolve<Inventory>();
         var database = menu.Resolve<RenroRiaScriptableDatabase>();
-        var ui = menu.Resolve<InventoryUI>();
         var navigation = menu.Resolve<PanelNavigationController>();
         var breadcrumbs = menu.Resolve<BreadcrumbManager>();
         string green = inventory.AddCharacter(null, database.GetCharacterBase("hero_green"), 1, 1);
         inventory.AddWeapon(null, database.GetWeaponBase("red_sword"), 1, 1, true, false);
         breadcrumbs.UpdateTotals();
         int newWeapons = breadcrumbs.NewWeapons.Current;
-        var teamPanel = MenuBoot.Open<NavigableTeamPanel>(menu, "Team");
-        Press(teamPanel.GetComponentsInChildren<FillableSlot>().First((s) => s.IsEmpty).Button);
-        Engine.RunFor(1f);
-        var team = Assert.IsType<SelectionPanel>(navigation.CurrentPanel);
+        var team = TeamSelection(menu);
 
         Press(team.GetComponentsInChildren<SelectionButton>().Single((b) => b.ReferenceElement.InstanceID == green).Button);
         Press(team.focusComp.FocusInfoButton.Button);
         Engine.RunFor(1f);
         var info = Assert.IsType<InfoPanelCharacter>(navigation.CurrentPanel);
         Assert.Equal(green, info.CurrentInfoSelection.InstanceID);
-        var canvases = new Component[] { teamPanel, team, info }.Select((p) => p.GetComponent<Canvas>()).ToList();
+        var canvases = new Component[] { Object.FindObjectOfType<NavigableTeamPanel>(), team, info }.Select((p) => p.GetComponent<Canvas>()).ToList();
         Assert.Equal(new[] { 0, 1, 2 }, canvases.Select((c) => c.sortingOrder));
         Assert.True(canvases[0].planeDistance > canvases[1].planeDistance && canvases[1].planeDistance > canvases[2].planeDistance);
         NotificationBadge badge = info.GetComponentInChildren<BreadcrumbComp>().NotificationBadge;
