@@ -35,6 +35,16 @@ public static class MenuBoot
         Xunit.Assert.True(Engine.RunUntil(() => navigation.NavOverlay != null && !navigation.NonInteractive, 300));
         return menu;
     }
+
+    // Presses the tray's button of the named panel and waits until the menu takes input again.
+    public static T Open<T>(DiContainer menu, string panel)
+    {
+        PanelNavigationController navigation = menu.Resolve<PanelNavigationController>();
+        NavigablePanelScriptable tab = menu.Resolve<System.Collections.Generic.List<NavigablePanelScriptable>>().Find(p => p.name == panel);
+        EngineTest.Press(navigation.NavOverlay.GetTrayButtonTransform(tab).GetComponent<NavigationTrayButton>().Button);
+        Xunit.Assert.True(Engine.RunUntil(() => !navigation.NonInteractive, 300));
+        return (T)navigation.GetPanel(tab);
+    }
 }
 
 // Menu tests run on the host's scenes.
@@ -55,6 +65,15 @@ public abstract class MenuTest : EngineTest
         DiContainer bootstrap = MenuBoot.Bootstrap();
         inventory = bootstrap.Resolve<Inventory>();
         return MenuBoot.Menu(bootstrap).Container;
+    }
+
+    // Presses the Team tray button, then its first empty slot: the character selection it dives into.
+    protected static SelectionPanel TeamSelection(DiContainer menu)
+    {
+        NavigableTeamPanel team = MenuBoot.Open<NavigableTeamPanel>(menu, "Team");
+        Press(System.Array.Find(team.GetComponentsInChildren<FillableSlot>(), s => s.IsEmpty).Button);
+        Engine.RunFor(1f);
+        return (SelectionPanel)menu.Resolve<PanelNavigationController>().CurrentPanel;
     }
 
     // A coin display placed in the menu, as the HUD carries one.

@@ -38,11 +38,11 @@ public class MenuPanelTests : MenuTest
         Assert.Same(panel, navigation.CurrentPanel);
 
         var weaponSlot = panel.GetComponentsInChildren<FillableSlot>(true).First((s) => ((UIWeaponSlot)s.LinkedSlot).WeaponType == WeaponType.ability);
-        weaponSlot.Button.onClick.Invoke();
+        Press(weaponSlot.Button);
         Engine.RunFor(1f);
         var selection = (SelectionPanel)navigation.CurrentPanel;
         Assert.Same(weaponSlot.LinkedSlot, selection.SelectionSlot.LinkedSlot);
-        selection.BackButton.Button.onClick.Invoke();
+        Press(selection.BackButton.Button);
         Engine.RunFor(1f);
         Assert.Same(panel, navigation.CurrentPanel);
 
@@ -127,18 +127,15 @@ public class MenuPanelTests : MenuTest
     public void TeamFocusWeaponSlotDivesIntoAWeaponSelectionWhoseSortButtonCyclesTheMetrics()
     {
         var container = OpenMenu();
-        var ui = container.Resolve<InventoryUI>();
         var navigation = container.Resolve<PanelNavigationController>();
         var inventory = container.Resolve<Inventory>();
         string green = inventory.AddCharacter(null, container.Resolve<RenroRiaScriptableDatabase>().GetCharacterBase("hero_green"), 1, 1);
-        var team = container.Resolve<SelectionPanel.Factory>().Create(new SelectionPanelInfo(() => { }, ui.GetCharacterLoadOut().First((s) => s.Element == null),
-            new List<DALRARA.SwitchBlade.Util.Lenses.ILens<ISelectableElement>>() { ui.GetWrappedItem(green) }, new EmptySlotProfile() { LocalizedID = "slot_empty_character" }, null, null));
-        team.SetActive(true);
-        Engine.RunFor(1f);
+        var team = TeamSelection(container);
+        Press(team.GetComponentsInChildren<SelectionButton>().Single((b) => b.ReferenceElement.InstanceID == green).Button);
         var focus = (FocusPanelCharacter)team.focusComp.focusInfoPanel;
         var slot = focus.GetComponentsInChildren<FillableSlot>(true).Concat(team.focusComp.GetComponentsInChildren<FillableSlot>(true))
             .First((s) => s.LinkedSlot is UIWeaponSlot w && w.WeaponType == WeaponType.weapon);
-        slot.Button.onClick.Invoke();
+        Press(slot.Button);
         Engine.RunFor(1f);
         var weapons = (SelectionPanel)navigation.CurrentPanel;
         Assert.NotSame(team, weapons);
@@ -148,14 +145,14 @@ public class MenuPanelTests : MenuTest
         var seen = new List<string>() { sortText.text };
         for (int i = 0; i < 6 && (seen.Count == 1 || seen[seen.Count - 1] != seen[0]); i++)
         {
-            weapons.SortButton.onClick.Invoke();
+            Press(weapons.SortButton);
             seen.Add(sortText.text);
         }
         Assert.Equal(seen[0], seen[seen.Count - 1]);
         Assert.True(seen.Count >= 4);
         Assert.Equal(seen.Count - 1, seen.Distinct().Count());
 
-        weapons.BackButton.Button.onClick.Invoke();
+        Press(weapons.BackButton.Button);
         Engine.RunFor(1f);
         Assert.Same(team, navigation.CurrentPanel);
         Assert.True(errors.Count == 0, string.Join("\n", errors));

@@ -10,26 +10,27 @@ public class MenuPiecesTests : MenuTest
     [Fact]
     public void TheFocusInfoButtonOpensTheCharactersInfoWhoseBreadcrumbCountsNewWeaponsAndWhoseDebugLevelsItUpAndClosingReturnsToTheSelection()
     {
+        var missing = new List<string>();
+        Application.logMessageReceived += (m, st, t) => { if (m.StartsWith("No localized string")) missing.Add(m); };
         DiContainer menu = Menu();
         var inventory = menu.Resolve<Inventory>();
         var database = menu.Resolve<RenroRiaScriptableDatabase>();
-        var ui = menu.Resolve<InventoryUI>();
         var navigation = menu.Resolve<PanelNavigationController>();
         var breadcrumbs = menu.Resolve<BreadcrumbManager>();
         string green = inventory.AddCharacter(null, database.GetCharacterBase("hero_green"), 1, 1);
         inventory.AddWeapon(null, database.GetWeaponBase("red_sword"), 1, 1, true, false);
         breadcrumbs.UpdateTotals();
         int newWeapons = breadcrumbs.NewWeapons.Current;
-        var team = menu.Resolve<SelectionPanel.Factory>().Create(new SelectionPanelInfo(() => { }, ui.GetCharacterLoadOut().First((s) => s.Element == null),
-            new List<ILens<ISelectableElement>>() { ui.GetWrappedItem(green) }, new EmptySlotProfile() { LocalizedID = "slot_empty_character" }, null, null));
-        team.SetActive(true);
-        Engine.RunFor(1f);
+        var team = TeamSelection(menu);
 
-        team.GetComponentsInChildren<SelectionButton>().Single((b) => b.ReferenceElement.InstanceID == green).Button.onClick.Invoke();
-        team.focusComp.FocusInfoButton.Button.onClick.Invoke();
+        Press(team.GetComponentsInChildren<SelectionButton>().Single((b) => b.ReferenceElement.InstanceID == green).Button);
+        Press(team.focusComp.FocusInfoButton.Button);
         Engine.RunFor(1f);
         var info = Assert.IsType<InfoPanelCharacter>(navigation.CurrentPanel);
         Assert.Equal(green, info.CurrentInfoSelection.InstanceID);
+        var canvases = new Component[] { Object.FindObjectOfType<NavigableTeamPanel>(), team, info }.Select((p) => p.GetComponent<Canvas>()).ToList();
+        Assert.Equal(new[] { 0, 1, 2 }, canvases.Select((c) => c.sortingOrder));
+        Assert.True(canvases[0].planeDistance > canvases[1].planeDistance && canvases[1].planeDistance > canvases[2].planeDistance);
         NotificationBadge badge = info.GetComponentInChildren<BreadcrumbComp>().NotificationBadge;
         Assert.True(newWeapons > 0);
         Assert.Equal(newWeapons.ToString(), badge.BadgeText.text);
@@ -38,11 +39,12 @@ public class MenuPiecesTests : MenuTest
         Assert.Equal((newWeapons + 1).ToString(), badge.BadgeText.text);
 
         int level = info.CurrentInfoSelection.Level;
-        info.GetComponentInChildren<InfoPanelCharacterDebugFunctions>().transform.Find("LevelUp").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Press(info.GetComponentInChildren<InfoPanelCharacterDebugFunctions>().transform.Find("LevelUp").GetComponent<UnityEngine.UI.Button>());
         Assert.Equal(level + 1, info.CurrentInfoSelection.Level);
 
-        navigation.PopPanel();
+        Press(info.backButton.Button);
         Engine.RunFor(1f);
         Assert.Same(team, navigation.CurrentPanel);
+        Assert.Empty(missing);
     }
 }
