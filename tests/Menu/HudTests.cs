@@ -1,5 +1,4 @@
 using DALRARA.SwitchBlade.Util.Lenses;
-using TMPro;
 using UnityEngine;
 using Xunit;
 using Zenject;
@@ -11,7 +10,6 @@ public class HudTests : MenuTest
     {
         var container = Menu(out Inventory inventory);
         var hud = container.Resolve<GameHud>();
-        hud.Initialize();
         var low = hud.RequestLens(1, false, false);
         var high = hud.RequestLens(5, true, false);
         Assert.True(hud.Animator.GetBool("Active"));
@@ -21,16 +19,15 @@ public class HudTests : MenuTest
         low.Finish();
         Assert.True(hud.CanvasGroup.interactable);
 
-        TextMeshProUGUI text = CurrencyDisplayText(container);
         int wallet = inventory.GetCurrency(CurrencyType.BasicCurrency);
-        Assert.Equal(wallet.ToString(), text.text);
+        Assert.Equal(wallet.ToString(), HudAmount(container, "Coins"));
+        Assert.Equal(inventory.GetCurrency(CurrencyType.PremiumCurrency).ToString(), HudAmount(container, "Gems"));
 
         CurrencyDisplayLens hold = hud.RequestCurrencyDisplayLens(1, 100, CurrencyType.BasicCurrency, true);
-        Assert.Equal((wallet - 100).ToString(), text.text);
+        Assert.Equal((wallet - 100).ToString(), HudAmount(container, "Coins"));
         hold.Finish();
         Engine.Step();
-        Assert.NotEqual(wallet.ToString(), text.text);
-        Assert.True(Engine.RunUntil(() => text.text == wallet.ToString(), 300));
-
+        Assert.NotEqual(wallet.ToString(), HudAmount(container, "Coins"));
+        Assert.True(Engine.RunUntil(() => HudAmount(container, "Coins") == wallet.ToString(), 300));
     }
 }

@@ -57,13 +57,26 @@ public abstract class MenuTest : EngineTest
         return MenuBoot.Menu(bootstrap).Container;
     }
 
-    // A coin display placed in the menu, as the HUD carries one.
-    protected static TMPro.TextMeshProUGUI CurrencyDisplayText(DiContainer menu)
+    // The HUD's coins or gems: its amount and its button to the shop.
+    protected static Transform Hud(DiContainer menu, string currency)
     {
-        CurrencyDisplay display = new GameObject("Coins").AddComponent<CurrencyDisplay>();
-        Placeholders.Fill(display);
-        menu.Inject(display);
-        display.Initialize();
-        return display.GetComponentInChildren<TMPro.TextMeshProUGUI>();
+        return menu.Resolve<GameHud>().transform.Find(currency);
+    }
+
+    protected static string HudAmount(DiContainer menu, string currency)
+    {
+        return Hud(menu, currency).GetComponentInChildren<TMPro.TextMeshProUGUI>().text;
+    }
+
+    // The tray's Shop, then one of its tabs.
+    protected static ShopPanelFlow ShopTab(DiContainer menu, string tab)
+    {
+        PanelNavigationController navigation = menu.Resolve<PanelNavigationController>();
+        NavigablePanelScriptable shop = menu.Resolve<System.Collections.Generic.List<NavigablePanelScriptable>>()[3];
+        Press(navigation.NavOverlay.GetTrayButtonTransform(shop).GetComponent<NavigationTrayButton>().Button);
+        Xunit.Assert.True(Engine.RunUntil(() => !navigation.NonInteractive, 300));
+        Press(((Component)navigation.GetPanel(shop)).transform.Find(tab).GetComponent<UnityEngine.UI.Button>());
+        Engine.RunFor(3f);
+        return Object.FindObjectOfType<ShopPanelFlow>();
     }
 }

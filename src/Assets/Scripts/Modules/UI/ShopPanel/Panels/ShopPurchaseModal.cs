@@ -114,6 +114,8 @@ public class ShopPurchaseModal : SwitchBladeInitializableBehaviour
 
     public void OpenPurchaseModal(ShopPurchaseModal.Config config)
     {
+        Initialize();
+
         depthHandler.Layer = depthManager.GetCurrentMaxLayer() + 1;
 
         titleText.text = config.LocalizedName;
