@@ -4,18 +4,19 @@ using UnityEngine;
 using Xunit;
 using Zenject;
 
-public class ShopBrowseTests : EngineTest
+public class ShopBrowseTests : MenuTest
 {
     private readonly List<string> errors = new List<string>();
 
-    private ShopPanelFlow Open(System.Action<GameHud> send)
+    private DiContainer Menu()
     {
         Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception || t == LogType.Error) errors.Add(m + st); };
-        DiContainer menu = ProgramBoot.ToMenu(DataPath);
-        send(menu.Resolve<GameHud>());
-        Engine.RunFor(3f);
-        Assert.True(errors.Count == 0, string.Join("\n", errors));
-        return Object.FindObjectOfType<ShopPanelFlow>();
+        return ProgramBoot.ToMenu(DataPath);
+    }
+
+    private static string Featured(ShopPanelFlow shop)
+    {
+        return shop.SaleWindow.CurrentWindowHandle.GetComponentInChildren<ShopFeature>().TitleText.text;
     }
 
     private static List<Transform> Shown(ShopPanelFlow shop)
@@ -32,7 +33,8 @@ public class ShopBrowseTests : EngineTest
     [Fact]
     public void TheShopLaysOutItsTabsCarouselAndOffersInOrder()
     {
-        ShopPanelFlow shop = Open(hud => hud.SendToShopTab("crystals"));
+        ShopPanelFlow shop = ShopTab(Menu(), "Crystals");
+        Assert.True(errors.Count == 0, string.Join("\n", errors));
 
         var rows = shop.ShopTabRow.transform.parent.Cast<Transform>().Select(r => r.GetComponentsInChildren<ShopTabButton>().Select(b => b.MyScriptable.TabID));
         Assert.Equal(new[] { "gems,coins,crystals", "offers" }, rows.Select(r => string.Join(",", r)));
@@ -40,9 +42,16 @@ public class ShopBrowseTests : EngineTest
         Assert.Equal(2, features.Count);
         Assert.StartsWith("com.dalrara.renroria.iap.gems_large", features[0]);
         Assert.StartsWith("Coins", features[1]);
+        Assert.Same(features[0], Featured(shop));
+        Press(shop.SaleWindow.NextInfoButtion);
+        Engine.RunFor(1f);
+        Assert.Same(features[1], Featured(shop));
+        Press(shop.SaleWindow.PreviousInfoButton);
+        Engine.RunFor(1f);
+        Assert.Same(features[0], Featured(shop));
         Assert.Equal(new[] { "<style=\"PremiumCurrency\">90</style>", "<style=\"BasicCurrency\">800</style>", "<style=\"PremiumCurrency\">40</style>", "<style=\"PremiumCurrency\">75</style>" }, Texts(shop));
 
-        shop.GetComponentsInChildren<ShopTabButton>().Single(b => b.MyScriptable.TabID == "gems").Button.onClick.Invoke();
+        Press(shop.GetComponentsInChildren<ShopTabButton>().Single(b => b.MyScriptable.TabID == "gems").Button);
         Engine.RunFor(3f);
         Assert.Equal(new[] { "com.dalrara.renroria.iap.gems_small", "com.dalrara.renroria.iap.gems_large" }, Texts(shop));
         Assert.True(errors.Count == 0, string.Join("\n", errors));
@@ -51,12 +60,15 @@ public class ShopBrowseTests : EngineTest
     [Fact]
     public void ARequestedPurchaseOpensItsTabScrolledToItsHighlightedButton()
     {
-        ShopPanelFlow shop = Open(hud => hud.SendToShopItem("crystal_gems_double"));
+        DiContainer menu = Menu();
+        Press(Hud(menu, "Coins").GetComponent<UnityEngine.UI.Button>());
+        Engine.RunFor(3f);
+        ShopPanelFlow shop = Object.FindObjectOfType<ShopPanelFlow>();
 
-        Assert.True(shop.GetComponentsInChildren<ShopTabButton>().Single(b => b.MyScriptable.TabID == "crystals").animator.GetBool("Selected"));
-        var highlighted = Shown(shop).Select(t => t.GetComponent<ShopPurchasableButton>()).Single(b => b.name.StartsWith("Highlighted"));
-        Assert.Equal("<style=\"PremiumCurrency\">75</style>", highlighted.PurchasablePriceText.text);
-        Assert.Equal(3, highlighted.transform.GetSiblingIndex());
+        Assert.True(shop.GetComponentsInChildren<ShopTabButton>().Single(b => b.MyScriptable.TabID == "coins").animator.GetBool("Selected"));
+        var highlighted = Shown(shop).Select(t => t.GetComponent<ShopPurchasableButton>()).Single(b => b != null && b.name.StartsWith("Highlighted"));
+        Assert.Equal("<style=\"PremiumCurrency\">50</style>", highlighted.PurchasablePriceText.text);
+        Assert.Equal(1, highlighted.transform.GetSiblingIndex());
         Transform holder = shop.ShopScrollRect.transform.GetChild(0);
         Assert.Equal(-(highlighted.transform.localPosition.y + highlighted.RectTransform.rect.yMax), holder.localPosition.y);
     }
@@ -67,7 +79,7 @@ public class ShopBrowseTests : EngineTest
         System.Action unserved = null;
         unserved = () => { Engine.FrameStarted -= unserved; WWW.ClearMappedFolders(); };
         Engine.FrameStarted += unserved;
-        ShopPanelFlow shop = Open(hud => hud.SendToShopTab("crystals"));
+        ShopPanelFlow shop = ShopTab(Menu(), "Crystals");
 
         Assert.Equal("Warning(Clone)", Shown(shop).Last().name);
         Assert.Equal(4, Texts(shop).Length);

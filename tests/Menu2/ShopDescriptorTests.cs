@@ -3,20 +3,17 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using Xunit;
-using Zenject;
 
-public class ShopDescriptorTests : EngineTest
+public class ShopDescriptorTests : MenuTest
 {
     [Fact]
     public void AnOfferWithADescriptionOverrideShowsItsRewardsInTheModalCarouselUntilTheModalCloses()
     {
         var errors = new List<string>();
         Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception || t == LogType.Error) errors.Add(m + st); };
-        DiContainer menu = ProgramBoot.ToMenu(DataPath);
-        menu.Resolve<GameHud>().SendToShopTab("crystals");
-        Engine.RunFor(3f);
+        ShopTab(ProgramBoot.ToMenu(DataPath), "Crystals");
 
-        Object.FindObjectsOfType<ShopPurchasableButton>().First(b => b.PurchasablePriceText.text == "<style=\"PremiumCurrency\">90</style>").Button.onClick.Invoke();
+        Press(Object.FindObjectsOfType<ShopPurchasableButton>().First(b => b.PurchasablePriceText.text == "<style=\"PremiumCurrency\">90</style>").Button);
         Engine.RunFor(0.5f);
         ShopPurchaseModal modal = Object.FindObjectOfType<ShopPurchaseModal>();
         Assert.True(modal.SequenceInfoWindow.gameObject.activeSelf);
@@ -24,7 +21,7 @@ public class ShopDescriptorTests : EngineTest
             .Select(p => p.transform.Find("titleText").GetComponent<TextMeshProUGUI>().text + "|" + p.transform.Find("text").GetComponent<TextMeshProUGUI>().text);
         Assert.Equal(new[] { "Common Crystal|Holds a random character or weapon." }, panels);
 
-        modal.ClosePurchaseModal();
+        Press(modal.transform.Find("Close").GetComponent<UnityEngine.UI.Button>());
         Engine.RunFor(1f);
         Assert.False(modal.CanvasGroup.blocksRaycasts);
         Assert.Empty(modal.SequenceInfoWindow.GetComponentsInChildren<TextualDescriptorPanel>());

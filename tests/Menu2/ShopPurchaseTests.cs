@@ -5,7 +5,7 @@ using UnityEngine.Purchasing;
 using Xunit;
 using Zenject;
 
-public class ShopPurchaseTests : EngineTest
+public class ShopPurchaseTests : MenuTest
 {
     private const string Sku = "com.dalrara.renroria.iap.gems_small";
     private readonly List<string> errors = new List<string>();
@@ -13,7 +13,7 @@ public class ShopPurchaseTests : EngineTest
     private Inventory inventory;
     private AdTimerManager timers;
 
-    private ShopPanelFlow OpenShop(string tab)
+    private ShopPanelFlow OpenShop(string currency)
     {
         Application.logMessageReceived += (m, st, t) =>
         {
@@ -23,7 +23,7 @@ public class ShopPurchaseTests : EngineTest
         DiContainer menu = ProgramBoot.ToMenu(DataPath);
         inventory = menu.Resolve<Inventory>();
         timers = menu.Resolve<AdTimerManager>();
-        menu.Resolve<GameHud>().SendToShopTab(tab);
+        Press(Hud(menu, currency).GetComponent<UnityEngine.UI.Button>());
         Engine.RunFor(3f);
         Assert.True(errors.Count == 0, string.Join("\n", errors));
         return Object.FindObjectOfType<ShopPanelFlow>();
@@ -31,13 +31,13 @@ public class ShopPurchaseTests : EngineTest
 
     private ConfirmableCurrencyPurchaseButton BuyGemsSmall()
     {
-        OpenShop("gems");
-        Object.FindObjectsOfType<ShopPurchasableButton>().Single(b => b.PurchasableTitleText.text == Sku).Button.onClick.Invoke();
+        OpenShop("Gems");
+        Press(Object.FindObjectsOfType<ShopPurchasableButton>().Single(b => b.PurchasableTitleText.text == Sku).Button);
         Engine.Run(10);
         var button = Object.FindObjectOfType<ShopPurchaseModal>().GetComponentInChildren<ConfirmableCurrencyPurchaseButton>();
-        button.ClickButton();
+        Press(button.Button);
         Engine.Run(10);
-        button.ClickButton();
+        Press(button.Button);
         Assert.True(Engine.RunUntil(() => billingAsked, 60));
         return button;
     }
@@ -70,13 +70,13 @@ public class ShopPurchaseTests : EngineTest
     [Fact]
     public void TheRewardedVideoGrantsItsCoinsAndStartsTheCooldownTheButtonShows()
     {
-        OpenShop("coins");
+        OpenShop("Coins");
         var video = Object.FindObjectsOfType<ShopRewardedVideoButton>().Single(b => b.gameObject.activeInHierarchy);
         int basic = inventory.GetCurrency(CurrencyType.BasicCurrency);
         Assert.True(timers.IsVideoRewardReady(VideoAdCooldownType.CoinRewardCooldown));
         Assert.Equal(0f, video.DarkenMask.GetComponent<CanvasGroup>().alpha);
 
-        video.Button.onClick.Invoke();
+        Press(video.Button);
         Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<CoinRewardPanel>() != null, 120));
         Assert.Equal(basic + 50, inventory.GetCurrency(CurrencyType.BasicCurrency));
         Assert.True(Engine.RunUntil(() => !timers.IsVideoRewardReady(VideoAdCooldownType.CoinRewardCooldown), 600));
