@@ -75,6 +75,8 @@ public class MatchFlowTests : EngineTest
         VersusPanel versus = Object.FindObjectOfType<VersusPanel>();
         Assert.Equal(encounter.LeftTeam.Characters[0].CharacterRecipe.Representation.LocalizedName.ToUpper(), versus.TopCharacterName.text);
         Assert.Equal(encounter.RightTeam.Characters[0].CharacterRecipe.Representation.LocalizedName.ToUpper(), versus.BottomCharacterName.text);
+        Press(versus.transform.Find("Skip").GetComponent<UnityEngine.UI.Button>());
+        Assert.Equal(30f, versus.speedMultiplier);
         TextDisplayer line = Object.FindObjectOfType<DialogQueue>().GetComponentInChildren<TextDisplayer>();
         Engine.RunUntil(() => line.Text.text == "Watch out!", 600);
         Assert.True(versus == null && flow.Count == 0);

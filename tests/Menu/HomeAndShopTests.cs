@@ -36,23 +36,22 @@ public class HomeAndShopTests : MenuTest
     public void HomeOpensAnUnreadyCrystalForPremiumCurrencyOnlyWhenTheWalletHoldsEnough()
     {
         var bootstrap = Bootstrap();
-        var panels = bootstrap.Resolve<List<NavigablePanelScriptable>>();
         var container = OpenMenu(bootstrap, out PanelNavigationController controller);
         var inventory = container.Resolve<Inventory>();
         var ui = container.Resolve<InventoryUI>();
         var hud = container.Resolve<GameHud>();
-        hud.Initialize();
-        var home = (NavigableHomePanel)controller.GetPanel(panels[0]);
         string crystal = inventory.AddCrystal(null, container.Resolve<RenroRiaScriptableDatabase>().GetCrystalBase("crystal_common"), false);
-        ui.GetCrystalLoadOut().SetElement(ui.GetWrappedItem(crystal));
+        var selection = CrystalSelection(container, out NavigableHomePanel home);
+        Press(Shown(selection, crystal).Button);
+        Press(selection.focusComp.FocusSelectMainButton);
+        Press(selection.BackButton.Button);
+        Assert.True(Engine.RunUntil(() => controller.CurrentPanel == (IPanel)home && !controller.NonInteractive, 300));
         var wrapper = (SelectableCrystalWrapper)ui.GetCrystalLoadOut().Element.Data;
         Assert.True(wrapper.GetRemainingTime() > 0);
-        Engine.RunFor(2f);
-        // The price follows the time service, which reports once per wall-clock second.
-        Engine.RunUntil(() => wrapper.Price.Current > 0, 30 * 600);
         var button = home.PurchaseOpenButtonSlot.GetComponentInChildren<ConfirmableCurrencyPurchaseButton>();
         int price = wrapper.Price.Current;
         Assert.True(price > 0);
+        Assert.Equal("<style=\"PremiumCurrency\">" + price + "</style>", button.PriceText.text);
 
         inventory.WithdrawCurrency(null, CurrencyType.PremiumCurrency, inventory.GetCurrency(CurrencyType.PremiumCurrency));
         inventory.DepositCurrency(null, CurrencyType.PremiumCurrency, price - 1);
@@ -67,6 +66,7 @@ public class HomeAndShopTests : MenuTest
         Assert.Equal(0, inventory.GetCurrency(CurrencyType.PremiumCurrency));
         Assert.Null(inventory.GetCrystal(crystal));
         Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<UnlockPanel>() != null, 120));
+        Assert.True(Engine.RunUntil(() => HudAmount(container, "Gems") == "0", 300));
         Assert.True(errors.Count == 0, string.Join("\n", errors));
     }
 
@@ -77,16 +77,14 @@ public class HomeAndShopTests : MenuTest
         var bootstrap = Bootstrap();
         var container = MenuBoot.Menu(bootstrap).Container;
         var controller = container.Resolve<PanelNavigationController>();
-        var hud = container.Resolve<GameHud>();
-        hud.Initialize();
         IPanel home = controller.CurrentPanel;
-        hud.SendToShopTab("coins");
+        Press(Hud(container, "Coins"));
         Engine.RunFor(1f);
         var shop = Object.FindObjectOfType<ShopPanelFlow>();
         Assert.NotNull(shop);
         Assert.Same(shop, controller.CurrentPanel);
         Assert.True(errors.Count == 0, string.Join("\n", errors));
-        controller.PopPanel();
+        Press(Field<BackButton>(shop, "backButton").Button);
         Engine.RunFor(1f);
         Assert.Same(home, controller.CurrentPanel);
         Assert.False(shop.gameObject.activeSelf && shop.PanelAnimator.GetBool("Active"));
@@ -95,7 +93,7 @@ public class HomeAndShopTests : MenuTest
         string menuScene = bootstrap.Resolve<RenroRiaSceneDatabase>().Menu.Scene.RuntimePath;
         SceneRegistry.Register(menuScene, (scene) => new GameObject("MenuLoaded").AddComponent<SceneContext>());
         var pending = bootstrap.Resolve<PendingMenuManager>();
-        elsewhere.SendToShopTab("coins");
+        Press(elsewhere.transform.Find("Coins").GetComponent<UnityEngine.UI.Button>());
         Assert.True(pending.HasPanelFocus);
         Assert.True(Engine.RunUntil(() => GameObject.Find("MenuLoaded") != null, 600));
         PendingFocus focus = pending.TryConsumeFocus();

@@ -58,9 +58,9 @@ public abstract class MenuTest : EngineTest
     }
 
     // The HUD's coins or gems: its amount and its button to the shop.
-    protected static Transform Hud(DiContainer menu, string currency)
+    protected static UnityEngine.UI.Button Hud(DiContainer menu, string currency)
     {
-        return menu.Resolve<GameHud>().transform.Find(currency);
+        return menu.Resolve<GameHud>().transform.Find(currency).GetComponent<UnityEngine.UI.Button>();
     }
 
     protected static string HudAmount(DiContainer menu, string currency)
@@ -78,5 +78,19 @@ public abstract class MenuTest : EngineTest
         Press(((Component)navigation.GetPanel(shop)).transform.Find(tab).GetComponent<UnityEngine.UI.Button>());
         Engine.RunFor(3f);
         return Object.FindObjectOfType<ShopPanelFlow>();
+    }
+
+    // The Home panel's crystal slot pressed: the crystal selection it dives into.
+    protected static SelectionPanel CrystalSelection(DiContainer menu, out NavigableHomePanel home)
+    {
+        home = (NavigableHomePanel)menu.Resolve<PanelNavigationController>().GetPanel(menu.Resolve<System.Collections.Generic.List<NavigablePanelScriptable>>()[0]);
+        Press(home.CrystalUnlockSlot.Button);
+        Engine.RunFor(1f);
+        return Object.FindObjectOfType<SelectionPanel>();
+    }
+
+    protected static SelectionButton Shown(SelectionPanel panel, string crystal)
+    {
+        return System.Array.Find(panel.GetComponentsInChildren<SelectionButton>(), b => b.ReferenceElement != null && b.ReferenceElement.InstanceID == crystal);
     }
 }

@@ -24,7 +24,7 @@ public class NavigationTests : MenuTest
             .OrderBy((t) => t.GetSiblingIndex()).ToList();
         Assert.Equal(panels.Select((p) => ((Component)controller.GetPanel(p)).transform), built);
 
-        foreach (var panel in new[] { panels[0], panels[1], panels[2], panels[0], panels[3], panels[4], panels[1] })
+        foreach (var panel in new[] { panels[0], panels[1], panels[2], panels[0], panels[3], panels[4], panels[1], panels[0] })
         {
             Press(controller.NavOverlay.GetTrayButtonTransform(panel).GetComponent<NavigationTrayButton>().Button);
             Assert.Same(controller.GetPanel(panel), controller.CurrentPanel);

@@ -22,7 +22,7 @@ public class CrystalSequenceTests : MenuTest
         int coins = inventory.GetCurrency(CurrencyType.BasicCurrency);
         int characters = inventory.GetAllCharacters().Count;
 
-        home.OpenCrystalButton.onClick.Invoke();
+        Press(home.OpenCrystalButton);
         Assert.Null(inventory.GetCrystal(crystal));
         Assert.Equal(coins + 50, inventory.GetCurrency(CurrencyType.BasicCurrency));
         Assert.Equal(characters + 1, inventory.GetAllCharacters().Count);

@@ -29,6 +29,11 @@ public class LiveOpsBannerTests : MenuTest
         return banner;
     }
 
+    private static void Engage(LiveOpsBanner banner)
+    {
+        Press(banner.Image.GetComponent<UnityEngine.UI.Button>());
+    }
+
     [Fact]
     public void TheEventAnnouncementIsShownOnceAndEngagingItGoesToItsPanel()
     {
@@ -40,7 +45,7 @@ public class LiveOpsBannerTests : MenuTest
         Assert.Equal(1, PlayerPrefs.GetInt("LiveOpsBannerShown_SummerEvent", 0));
         Assert.Same(home, controller.CurrentPanel);
 
-        banner.Engage();
+        Engage(banner);
         Assert.True(Engine.RunUntil(() => banner == null, 300));
         Assert.True(banner.EngagePromise.IsResolved());
         var play = Resources.Load<NavigablePanelScriptable>("ScriptableObjects/NavigablePanels/Play");
@@ -56,7 +61,7 @@ public class LiveOpsBannerTests : MenuTest
         var controller = menu.Resolve<PanelNavigationController>();
         IPanel home = controller.CurrentPanel;
         LiveOpsBanner banner = ShownBanner();
-        banner.Finish();
+        Press(banner.transform.Find("Close").GetComponent<UnityEngine.UI.Button>());
         Assert.True(Engine.RunUntil(() => banner == null, 300));
         Assert.True(banner.EngagePromise.IsRejected());
         Assert.Same(home, controller.CurrentPanel);
@@ -70,9 +75,10 @@ public class LiveOpsBannerTests : MenuTest
             Application.platform = platform;
             PlayerPrefs.DeleteKey("LiveOpsBannerShown_SummerEvent");
             IPromise<LiveOpsBanner> created = menu.Resolve<BannerDisplayService>().TryCreateBanner();
+            Engine.Step();
             created.Result.Show();
-            Engine.Run(5);
-            created.Result.Engage();
+            Assert.Same(created.Result, ShownBanner());
+            Engage(created.Result);
             Assert.True(Engine.RunUntil(() => created.Result == null, 300));
         }
         Assert.Contains("Log Application.OpenURL https://example.test/summer", log);
@@ -90,7 +96,7 @@ public class LiveOpsBannerTests : MenuTest
         announcement.NavigationPanel = null;
         announcement.StorePurchaseIdOverride = "crystal_gems_double";
 
-        banner.Engage();
+        Engage(banner);
         Engine.RunFor(3f);
         ShopPanelFlow shop = UnityEngine.Object.FindObjectOfType<ShopPanelFlow>();
         Assert.Same(shop, menu.Resolve<PanelNavigationController>().CurrentPanel);

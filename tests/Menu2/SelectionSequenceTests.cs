@@ -9,19 +9,17 @@ public class SelectionSequenceTests : MenuTest
 {
     private readonly List<string> errors = new List<string>();
 
-    private SelectionPanel CrystalSelection(out DiContainer menu, out string ready, out string waiting, BaseTutorialRequirementDescriptor tutorial = null)
+    private DiContainer Crystals(out string ready, out string waiting)
     {
         Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception || t == LogType.Error) errors.Add(m + st); };
-        menu = ProgramBoot.ToMenu(DataPath);
+        DiContainer menu = ProgramBoot.ToMenu(DataPath);
         var inventory = menu.Resolve<Inventory>();
         var ui = menu.Resolve<InventoryUI>();
         var crystalBase = menu.Resolve<RenroRiaScriptableDatabase>().GetCrystalBase("crystal_common");
         ready = inventory.AddCrystal(null, crystalBase, true);
         waiting = inventory.AddCrystal(null, crystalBase, false);
         Assert.Null(ui.GetCrystalLoadOut().Element);
-        return menu.Resolve<SelectionPanel.Factory>().Create(new SelectionPanelInfo(() => { }, ui.GetCrystalLoadOut(),
-            new List<ILens<ISelectableElement>>() { ui.GetWrappedItem(ready), ui.GetWrappedItem(waiting) }, new EmptySlotProfile() { LocalizedID = "slot_empty_crystal" }, null,
-            tutorial == null ? null : menu.Resolve<TutorialRequirementFactory>().Create(tutorial)));
+        return menu;
     }
 
     private static List<string> Shown(SelectionPanel panel)
@@ -32,17 +30,16 @@ public class SelectionSequenceTests : MenuTest
     [Fact]
     public void OpeningAReadyCrystalHoldsTheSlotThroughItsSequenceThenRebuildsTheSelectionWithoutIt()
     {
-        var panel = CrystalSelection(out DiContainer menu, out string ready, out string waiting);
-        panel.SetActive(true);
-        Engine.RunFor(1f);
+        DiContainer menu = Crystals(out string ready, out string waiting);
+        var panel = CrystalSelection(menu, out NavigableHomePanel home);
         Assert.True(panel.IsFullyActive());
-        var button = panel.GetComponentsInChildren<SelectionButton>().Single((b) => b.ReferenceElement != null && b.ReferenceElement.InstanceID == ready);
+        var button = Shown(panel, ready);
         Assert.NotNull(button.ReferenceElement.GetMainFocusButtonOverride());
-        button.Button.onClick.Invoke();
+        Press(button.Button);
         Assert.Equal(ready, panel.focusComp.CachedFocus.Data.InstanceID);
         Assert.Equal("OPEN", panel.focusComp.FocusSelectMainButton.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
 
-        panel.focusComp.FocusSelectMainButton.onClick.Invoke();
+        Press(panel.focusComp.FocusSelectMainButton);
         Assert.Null(menu.Resolve<Inventory>().GetCrystal(ready));
         Assert.True(panel.SelectionSlot.IsHolding);
         Engine.Step();
@@ -63,7 +60,12 @@ public class SelectionSequenceTests : MenuTest
     {
         var descriptor = ScriptableObject.CreateInstance<TutorialRequirementOpenCrystalDescriptor>();
         descriptor.CrystalBase = Resources.Load<CrystalBaseScriptable>("ScriptableObjects/Inventory/Crystals/crystal_common");
-        var panel = CrystalSelection(out DiContainer menu, out string ready, out string waiting, descriptor);
+        DiContainer menu = Crystals(out string ready, out string waiting);
+        var ui = menu.Resolve<InventoryUI>();
+        SelectionPanel panel = null;
+        panel = menu.Resolve<SelectionPanel.Factory>().Create(new SelectionPanelInfo(() => panel.SetActive(false), ui.GetCrystalLoadOut(),
+            new List<ILens<ISelectableElement>>() { ui.GetWrappedItem(ready), ui.GetWrappedItem(waiting) }, new EmptySlotProfile() { LocalizedID = "slot_empty_crystal" }, null,
+            menu.Resolve<TutorialRequirementFactory>().Create(descriptor)));
         panel.SetActive(true);
         Vector3 spot = new Vector3(321f, 123f, 0f);
         panel.focusComp.pointyFingerLocation.position = spot;
@@ -71,11 +73,11 @@ public class SelectionSequenceTests : MenuTest
         Engine.RunFor(1f);
         Assert.False(pointsAtFocus());
 
-        panel.FocusOnElement(menu.Resolve<InventoryUI>().GetWrappedItem(ready));
+        Press(Shown(panel, ready).Button);
         Assert.True(Engine.RunUntil(pointsAtFocus, 60));
         Assert.Equal(panel.GetComponent<CanvasCameraDepthHandler>().Layer + 1, Object.FindObjectsOfType<PointyFinger>().Single((f) => f.Hand.position == spot).Canvas.sortingOrder);
 
-        panel.CloseFocusPanel();
+        Press(panel.BackButton.Button);
         Assert.True(Engine.RunUntil(() => !pointsAtFocus(), 60));
         Assert.True(errors.Count == 0, string.Join("\n", errors));
     }

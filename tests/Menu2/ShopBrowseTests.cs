@@ -8,7 +8,7 @@ public class ShopBrowseTests : MenuTest
 {
     private readonly List<string> errors = new List<string>();
 
-    private DiContainer Menu()
+    private DiContainer StartMenu()
     {
         Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception || t == LogType.Error) errors.Add(m + st); };
         return ProgramBoot.ToMenu(DataPath);
@@ -33,7 +33,7 @@ public class ShopBrowseTests : MenuTest
     [Fact]
     public void TheShopLaysOutItsTabsCarouselAndOffersInOrder()
     {
-        ShopPanelFlow shop = ShopTab(Menu(), "Crystals");
+        ShopPanelFlow shop = ShopTab(StartMenu(), "Crystals");
         Assert.True(errors.Count == 0, string.Join("\n", errors));
 
         var rows = shop.ShopTabRow.transform.parent.Cast<Transform>().Select(r => r.GetComponentsInChildren<ShopTabButton>().Select(b => b.MyScriptable.TabID));
@@ -60,8 +60,8 @@ public class ShopBrowseTests : MenuTest
     [Fact]
     public void ARequestedPurchaseOpensItsTabScrolledToItsHighlightedButton()
     {
-        DiContainer menu = Menu();
-        Press(Hud(menu, "Coins").GetComponent<UnityEngine.UI.Button>());
+        DiContainer menu = StartMenu();
+        Press(Hud(menu, "Coins"));
         Engine.RunFor(3f);
         ShopPanelFlow shop = Object.FindObjectOfType<ShopPanelFlow>();
 
@@ -79,7 +79,7 @@ public class ShopBrowseTests : MenuTest
         System.Action unserved = null;
         unserved = () => { Engine.FrameStarted -= unserved; WWW.ClearMappedFolders(); };
         Engine.FrameStarted += unserved;
-        ShopPanelFlow shop = ShopTab(Menu(), "Crystals");
+        ShopPanelFlow shop = ShopTab(StartMenu(), "Crystals");
 
         Assert.Equal("Warning(Clone)", Shown(shop).Last().name);
         Assert.Equal(4, Texts(shop).Length);

@@ -23,7 +23,7 @@ public class ShopPurchaseTests : MenuTest
         DiContainer menu = ProgramBoot.ToMenu(DataPath);
         inventory = menu.Resolve<Inventory>();
         timers = menu.Resolve<AdTimerManager>();
-        Press(Hud(menu, currency).GetComponent<UnityEngine.UI.Button>());
+        Press(Hud(menu, currency));
         Engine.RunFor(3f);
         Assert.True(errors.Count == 0, string.Join("\n", errors));
         return Object.FindObjectOfType<ShopPanelFlow>();

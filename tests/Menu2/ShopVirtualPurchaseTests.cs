@@ -13,7 +13,7 @@ public class ShopVirtualPurchaseTests : MenuTest
         Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception || t == LogType.Error) errors.Add(m + st); };
         DiContainer menu = ProgramBoot.ToMenu(DataPath);
         inventory = menu.Resolve<Inventory>();
-        Press(Hud(menu, "Coins").GetComponent<UnityEngine.UI.Button>());
+        Press(Hud(menu, "Coins"));
         Engine.RunFor(3f);
         return menu;
     }
