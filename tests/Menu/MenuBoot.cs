@@ -76,13 +76,37 @@ public abstract class MenuTest : EngineTest
         return (SelectionPanel)menu.Resolve<PanelNavigationController>().CurrentPanel;
     }
 
-    // A coin display placed in the menu, as the HUD carries one.
-    protected static TMPro.TextMeshProUGUI CurrencyDisplayText(DiContainer menu)
+    // The HUD's coins or gems: its amount and its button to the shop.
+    protected static UnityEngine.UI.Button Hud(DiContainer menu, string currency)
     {
-        CurrencyDisplay display = new GameObject("Coins").AddComponent<CurrencyDisplay>();
-        Placeholders.Fill(display);
-        menu.Inject(display);
-        display.Initialize();
-        return display.GetComponentInChildren<TMPro.TextMeshProUGUI>();
+        return menu.Resolve<GameHud>().transform.Find(currency).GetComponent<UnityEngine.UI.Button>();
+    }
+
+    protected static string HudAmount(DiContainer menu, string currency)
+    {
+        return Hud(menu, currency).GetComponentInChildren<TMPro.TextMeshProUGUI>().text;
+    }
+
+    // The tray's Shop, then one of its tabs.
+    protected static ShopPanelFlow ShopTab(DiContainer menu, string tab)
+    {
+        Component shop = MenuBoot.Open<Component>(menu, "Shop");
+        Press(shop.transform.Find(tab).GetComponent<UnityEngine.UI.Button>());
+        Engine.RunFor(3f);
+        return Object.FindObjectOfType<ShopPanelFlow>();
+    }
+
+    // The Home panel's crystal slot pressed: the crystal selection it dives into.
+    protected static SelectionPanel CrystalSelection(DiContainer menu, out NavigableHomePanel home)
+    {
+        home = (NavigableHomePanel)menu.Resolve<PanelNavigationController>().GetPanel(menu.Resolve<System.Collections.Generic.List<NavigablePanelScriptable>>()[0]);
+        Press(home.CrystalUnlockSlot.Button);
+        Engine.RunFor(1f);
+        return Object.FindObjectOfType<SelectionPanel>();
+    }
+
+    protected static SelectionButton Shown(SelectionPanel panel, string crystal)
+    {
+        return System.Array.Find(panel.GetComponentsInChildren<SelectionButton>(), b => b.ReferenceElement != null && b.ReferenceElement.InstanceID == crystal);
     }
 }
