@@ -131,6 +131,11 @@ public class SceneStart : MonoBehaviour
             yield return SceneManager.UnloadSceneAsync("SceneDDNASegments");
         }
 
+        if (debugConfig != null && debugConfig.SaveProfileOption == DebugSaveProfileOption.StartFromBeginning)
+        {
+            ES2.DeleteDefaultFolder();
+        }
+
         var firstGameSceneOverrideDeferred = new Deferred<string>();
         yield return sceneLoader.TryLoadSceneAdditiveAsync("SceneBootstrap", cont =>
         {

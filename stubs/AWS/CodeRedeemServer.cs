@@ -17,12 +17,17 @@ namespace Amazon.APIGateway
 
         public static Dictionary<string, Code> Codes { get; } = new Dictionary<string, Code>();
 
+        static CodeRedeemServer()
+        {
+            Reset();
+        }
+
         public static void Reset()
         {
             Codes.Clear();
-            Add("WELCOME2017", "crystal-starter", "MultiUse", 1000);
-            Add("HEROSTAR3", "character-3-char_knight", "SingleUse", 1);
-            Add("LAUNCHPACK", "crystal-premium", "Purchase", 1, "com.dalrara.renroria.iap.starterpack");
+            Add("WELCOME2017", "crystal-crystal_common", "MultiUse", 1000);
+            Add("HEROSTAR3", "character-3-hero_red", "SingleUse", 1);
+            Add("LAUNCHPACK", "crystal-crystal_common", "Purchase", 1, "com.dalrara.renroria.iap.starterpack");
         }
 
         public static void Add(string code, string reward, string codeType, int uses, string productSku = "")

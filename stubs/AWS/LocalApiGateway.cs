@@ -22,12 +22,7 @@ namespace Amazon.APIGateway
         private static readonly Dictionary<string, Func<string, string, ApiGatewayResponse>> methods =
             new Dictionary<string, Func<string, string, ApiGatewayResponse>> { { "coderedeem", CodeRedeemServer.Answer } };
 
-        static LocalApiGateway()
-        {
-            Reset();
-        }
-
-        public static bool Reachable { get; set; }
+        public static bool Reachable { get; set; } = true;
 
         public static int CallCount { get; private set; }
 

@@ -13,32 +13,30 @@ public class TutorialFingerTests : EngineTest
     }
 
     [Fact]
-    public void AFreshSavesTutorialTabGetsAPointyFingerWhileTheTrayIsUpAndItIsNotCurrent()
+    public void TheNextTutorialTabGetsAPointyFingerWhileTheTrayIsUpAndItIsNotCurrent()
     {
-        SceneManager.LoadScene("SceneStart");
-        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneMenu", 900));
-        ProgramBoot.Scene("SceneBootstrap").Resolve<Inventory>().EquipCharacter(1, null);
-        Engine.Reset(DataPath);
-        Program.Setup(DataPath);
-        SceneManager.LoadScene("SceneStart");
-        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneMenu", 900));
-        PanelNavigationController navigation = ProgramBoot.Scene("SceneMenu").Resolve<PanelNavigationController>();
-        Assert.True(Engine.RunUntil(() => navigation.NavOverlay != null && !navigation.NonInteractive, 300));
+        PanelNavigationController navigation = ProgramBoot.Start();
+        NavigableHomePanel home = (NavigableHomePanel)navigation.CurrentPanel;
+        System.Func<NavigationTrayButton, bool> pointed = b => Object.FindObjectsOfType<PointyFinger>().Any(f => f.Hand.position == b.pointyFingerLocation.position);
+        NavigationTrayButton homeButton = navigation.NavOverlay.GetTrayButtonTransform(Object.FindObjectOfType<TutorialTracker>().GetActiveBeg<TutorialBegNavigateToMenuTab>().Tab).GetComponent<NavigationTrayButton>();
+        homeButton.pointyFingerLocation.position = new Vector3(20f, 40f, 0f);
+        Engine.Run(30);
+        Assert.False(pointed(homeButton));
 
+        ProgramBoot.OpenTheStarterCrystal(home);
         NavigablePanelScriptable tab = Object.FindObjectOfType<TutorialTracker>().GetActiveBeg<TutorialBegNavigateToMenuTab>().Tab;
         NavigationTrayButton button = navigation.NavOverlay.GetTrayButtonTransform(tab).GetComponent<NavigationTrayButton>();
-        Vector3 spot = new Vector3(120f, 40f, 0f);
-        button.pointyFingerLocation.position = spot;
-        System.Func<bool> pointed = () => Object.FindObjectsOfType<PointyFinger>().Any(f => f.Hand.position == spot);
-        Engine.Run(30);
-        Assert.False(pointed());
-
-        navigation.ChangePanel(ProgramBoot.Scene("SceneBootstrap").Resolve<List<NavigablePanelScriptable>>().First(p => p.name == "Play"));
-        Assert.True(Engine.RunUntil(pointed, 300));
-        PointyFinger finger = Object.FindObjectsOfType<PointyFinger>().First(f => f.Hand.position == spot);
+        button.pointyFingerLocation.position = new Vector3(120f, 40f, 0f);
+        Assert.True(Engine.RunUntil(() => pointed(button) && !navigation.NonInteractive, 900));
+        PointyFinger finger = Object.FindObjectsOfType<PointyFinger>().First(f => f.Hand.position == button.pointyFingerLocation.position);
         Assert.Equal(navigation.NavOverlay.GetComponent<CanvasCameraDepthHandler>().Layer + 1, finger.Canvas.sortingOrder);
 
-        navigation.NavOverlay.RequestTray(10, false, false);
-        Assert.True(Engine.RunUntil(() => !pointed(), 300));
+        SelectionPanel selection = Object.FindObjectOfType<SelectionPanel>();
+        Assert.True(Engine.RunUntil(() => !selection.PanelAnimator.GetBool("Sequence"), 900));
+        Press(selection.BackButton.Button);
+        Assert.True(Engine.RunUntil(() => navigation.CurrentPanel == (IPanel)home && home.IsFullyActive(), 300));
+        Press(button.Button);
+        Assert.Same(navigation.GetPanel(tab), navigation.CurrentPanel);
+        Assert.True(Engine.RunUntil(() => !pointed(button), 300));
     }
 }

@@ -31,9 +31,9 @@ public class CodeRedeemPanelTests : MenuTest
     private static bool Submit(CodeRedeemPanel panel, ConfirmableCurrencyPurchaseButton button, TMP_InputField input, string code)
     {
         input.text = code;
-        button.ClickButton();
+        Press(button.Button);
         Engine.Run(10);
-        button.ClickButton();
+        Press(button.Button);
         bool shown = Engine.RunUntil(() => Object.FindObjectOfType<RewardPanel>() != null, 60);
         Assert.True(Engine.RunUntil(() => !panel.PanelAnimator.GetBool("Sequence"), 900));
         Engine.RunFor(1.5f);
@@ -46,26 +46,24 @@ public class CodeRedeemPanelTests : MenuTest
     }
 
     [Fact]
-    public void CodesAreUpperCasedGrantedAndShown()
+    public void TheServersCodesAreUpperCasedGrantedAndShown()
     {
         var panel = Open(out Inventory inventory);
         var input = panel.GetComponentInChildren<TMP_InputField>();
         var button = panel.GetComponentInChildren<ConfirmableCurrencyPurchaseButton>();
-        CodeRedeemServer.Add("HEROCODE", "character-3-hero_red", "SingleUse", 1);
         CodeRedeemServer.Add("LUCKYHERO", "character-2", "SingleUse", 1);
-        CodeRedeemServer.Add("CRYSTALS", "crystal-crystal_common", "SingleUse", 1);
         CodeRedeemServer.Add("ANYCRYSTAL", "crystal", "SingleUse", 1);
         int characters = inventory.GetNumOwnedCharacters();
         int crystals = inventory.GetAllCrystals().Count;
 
-        Assert.True(Submit(panel, button, input, "herocode"));
+        Assert.True(Submit(panel, button, input, "herostar3"));
         Assert.True(errors.Count == 0, string.Join("\n", errors));
         Assert.Equal(characters + 1, inventory.GetNumOwnedCharacters());
         Assert.Contains(inventory.GetAllCharacters(), (c) => c.Representation.CharacterBase.BaseID == "hero_red" && c.Progress.StarTier.Current == 3);
         Assert.Equal(string.Empty, input.text);
 
         Assert.True(Submit(panel, button, input, "LuckyHero"));
-        Assert.True(Submit(panel, button, input, "crystals"));
+        Assert.True(Submit(panel, button, input, "welcome2017"));
         Assert.True(Submit(panel, button, input, "anycrystal"));
         Assert.True(errors.Count == 0, string.Join("\n", errors));
         Assert.Equal(characters + 2, inventory.GetNumOwnedCharacters());
@@ -82,7 +80,7 @@ public class CodeRedeemPanelTests : MenuTest
         int characters = inventory.GetNumOwnedCharacters();
 
         input.text = "hero star";
-        button.ClickButton();
+        Press(button.Button);
         Assert.Contains("Codes use only letters and numbers.", Messages());
         Assert.Equal(0, LocalApiGateway.CallCount);
         Object.FindObjectOfType<MessageModal>().Exit();
@@ -104,7 +102,8 @@ public class CodeRedeemPanelTests : MenuTest
         Assert.True(errors.Count == 0, string.Join("\n", errors));
 
         LocalApiGateway.Reachable = true;
-        Assert.False(Submit(panel, button, input, "HEROSTAR3"));
+        CodeRedeemServer.Add("OLDKNIGHT", "character-3-char_knight", "SingleUse", 1);
+        Assert.False(Submit(panel, button, input, "OLDKNIGHT"));
         Assert.Contains("The reward for that code could not be found.", Messages());
         Assert.Equal(characters + 1, inventory.GetNumOwnedCharacters());
     }

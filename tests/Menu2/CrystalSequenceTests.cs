@@ -7,7 +7,7 @@ using Zenject;
 public class CrystalSequenceTests : MenuTest
 {
     [Fact]
-    public void HomeCrystalShowsUnlockRewardAndCoinPanelsReleasingTheHudHoldAndEndingTheSequence()
+    public void AReadyCrystalInTheHomeSlotOpensAtOnceShowingUnlockRewardAndCoinPanelsReleasingTheHudHold()
     {
         var errors = new List<string>();
         Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception || t == LogType.Error) errors.Add(m + st); };
@@ -19,10 +19,11 @@ public class CrystalSequenceTests : MenuTest
         var home = (NavigableHomePanel)controller.GetPanel(menu.Resolve<List<NavigablePanelScriptable>>()[0]);
         string crystal = inventory.AddCrystal(null, menu.Resolve<RenroRiaScriptableDatabase>().GetCrystalBase("crystal_common"), true);
         ui.GetCrystalLoadOut().SetElement(ui.GetWrappedItem(crystal));
+        Assert.True(menu.Resolve<CrystalManager>().IsReadyToOpen(inventory.GetCrystal(crystal)));
         int coins = inventory.GetCurrency(CurrencyType.BasicCurrency);
         int characters = inventory.GetAllCharacters().Count;
 
-        home.OpenCrystalButton.onClick.Invoke();
+        Press(home.OpenCrystalButton);
         Assert.Null(inventory.GetCrystal(crystal));
         Assert.Equal(coins + 50, inventory.GetCurrency(CurrencyType.BasicCurrency));
         Assert.Equal(characters + 1, inventory.GetAllCharacters().Count);
@@ -30,7 +31,7 @@ public class CrystalSequenceTests : MenuTest
         Animator held = home.GetComponentsInChildren<Animator>(true).Single(a => a.GetBool("Sequence"));
         UnlockPanel unlock = null;
         Assert.True(Engine.RunUntil(() => (unlock = Object.FindObjectOfType<UnlockPanel>()) != null && unlock.IsFullyActive(), 120));
-        unlock.AdvancePanel();
+        Press(unlock);
         Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<RewardPanel>().Any(p => p.IsFullyActive()), 600));
         Assert.Equal(50, hud.GetSubtractedLensValue(CurrencyType.BasicCurrency));
         Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<CoinRewardPanel>().Any(p => p.IsFullyActive()), 900));

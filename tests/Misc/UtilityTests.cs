@@ -70,11 +70,6 @@ public class UtilityTests : EngineTest
     [Fact]
     public void TutorialAnalyticsReportsEnteringAndLeavingThePhase()
     {
-        Inventory saved = PlayerDataBoot.Start().Resolve<Inventory>();
-        string hero = saved.GetEquippedCharacterInstanceIds()[1];
-        saved.EquipCharacter(1, null);
-        Engine.Run(2);
-
         DiContainer bootstrap = PlayerDataBoot.Start();
         bootstrap.Resolve<DeltaDNAService>();
         TutorialTracker tracker = bootstrap.Resolve<TutorialTracker>();
@@ -85,7 +80,7 @@ public class UtilityTests : EngineTest
         Assert.Equal("tutorialEnter", entered.Parameters["eventType"]);
         Assert.Equal(phase, entered.Parameters["tutorialPhaseName"]);
 
-        bootstrap.Resolve<Inventory>().EquipCharacter(1, hero);
+        bootstrap.Resolve<Inventory>().DeleteCrystal(bootstrap.Resolve<Inventory>().GetAllCrystals()[0].InstanceID);
         Engine.Run(2);
         GameEvent left = DDNA.Instance.RecordedEvents.Last(e => e.Name == "tutorialEvent" && (string)e.Parameters["eventType"] == "tutorialExit");
         Assert.Equal(phase, left.Parameters["tutorialPhaseName"]);

@@ -30,7 +30,7 @@ public class CodeRedeemTests : EngineTest
     {
         var result = Redeem("HEROSTAR3");
         Assert.Equal(CodeRedeemState.ValidAndAvailable, result.State);
-        Assert.Equal("character-3-char_knight", result.RewardItem);
+        Assert.Equal("character-3-hero_red", result.RewardItem);
         Assert.Equal(CodeRedeemType.SingleUse, result.CodeType);
         Assert.False(codeRedeem.IsBusy);
     }

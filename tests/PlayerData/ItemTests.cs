@@ -10,14 +10,15 @@ public class ItemTests : EngineTest
         var inventory = container.Resolve<Inventory>();
         var database = container.Resolve<RenroRiaScriptableDatabase>();
         string blue = inventory.GetAllCharacters()[0].ItemInformation.InstanceID;
-        string red = inventory.GetAllCharacters()[1].ItemInformation.InstanceID;
+        string red = inventory.AddCharacter(null, database.GetCharacterBase("hero_red"), 1, 1);
+        inventory.EquipCharacter(1, red);
 
         string legend = inventory.AddCharacter(null, database.GetCharacterBase("hero_legend"), 4, 5);
         string sword = inventory.AddWeapon(null, database.GetWeaponBase("red_sword"), 1, 2, true, false);
         string crystal = inventory.AddCrystal(null, database.GetCrystalBase("crystal_common"), false);
         Assert.Equal(3, inventory.GetNewCharacterCount());
         Assert.Equal(1, inventory.GetNewWeaponCount());
-        Assert.Equal(1, inventory.GetNewCrystalCount());
+        Assert.Equal(2, inventory.GetNewCrystalCount());
         inventory.FlagCharacterAsOld(legend);
         inventory.FlagWeaponAsOld(sword);
         Assert.Equal(2, inventory.GetNewCharacterCount());

@@ -34,7 +34,7 @@ public class RewardTests : EngineTest
         Assert.Single(transaction.ItemsReceived.Characters);
 
         var restarted = PlayerDataBoot.Start().Resolve<Inventory>();
-        Assert.Equal(3, restarted.GetAllCharacters().Count);
+        Assert.Equal(2, restarted.GetAllCharacters().Count);
         Assert.Equal(570, restarted.GetCurrency(CurrencyType.BasicCurrency));
         Assert.Empty(rewardManager.CollectRewards(null).collectedCharacterRewardItem);
     }

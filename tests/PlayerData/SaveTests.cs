@@ -15,7 +15,8 @@ public class SaveTests : EngineTest
         Assert.Equal(500, inventory.GetCurrency(CurrencyType.BasicCurrency));
         Assert.Equal(20, inventory.GetCurrency(CurrencyType.PremiumCurrency));
         var characters = inventory.GetAllCharacters();
-        Assert.Equal(new[] { "hero_blue", "hero_red" }, characters.Select((c) => c.Representation.CharacterBase.BaseID));
+        Assert.Equal(new[] { "hero_blue" }, characters.Select((c) => c.Representation.CharacterBase.BaseID));
+        Assert.Equal("crystal_starter", inventory.GetAllCrystals().Single().CrystalBase.BaseID);
         Assert.Equal(characters.Select((c) => c.ItemInformation.InstanceID), inventory.GetEquippedCharacterInstanceIds());
         string starterWeapon = characters[0].EquippedWeapons[0].SlottedItem;
         Assert.Equal("blue_blast", inventory.GetWeapon(starterWeapon).Representation.WeaponBase.BaseID);

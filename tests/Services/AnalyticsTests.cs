@@ -86,7 +86,7 @@ public class AnalyticsTests : EngineTest
         Assert.Equal(inventory.GetCurrency(CurrencyType.PremiumCurrency), sent.Parameters["walletCurrencyPremium"]);
         Assert.Equal(inventory.GetNumOwnedCharacters(), sent.Parameters["numOwnedCharacters"]);
         Assert.Equal(1f, sent.Parameters["avgLevelTop4Characters"]);
-        Assert.Equal(false, sent.Parameters["inTutorial"]);
+        Assert.Equal(true, sent.Parameters["inTutorial"]);
     }
 
     [Fact]

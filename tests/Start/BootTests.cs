@@ -46,21 +46,24 @@ public class BootTests : EngineTest
     }
 
     [Fact]
-    public void AFreshSaveOpensTheMenuAndAnOpenTutorialPhaseFocusesItsTab()
+    public void AFreshSavePlaysTheTutorialFromItsFirstPhaseAndARestartResumesWhereThePlayerLeftIt()
     {
-        SceneManager.LoadScene("SceneStart");
-        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneMenu", 900));
-        Assert.True(Object.FindObjectOfType<TutorialTracker>().IsComplete.Current);
-        SceneContext bootstrap = System.Array.Find(Object.FindObjectsOfType<SceneContext>(), c => c.gameObject.scene.name == "SceneBootstrap");
-        bootstrap.Container.Resolve<Inventory>().EquipCharacter(1, null);
+        PanelNavigationController navigation = ProgramBoot.Start();
+        TutorialTracker tutorial = Object.FindObjectOfType<TutorialTracker>();
+        Assert.Equal("open_starter_crystal", tutorial.ActivePhase.Current.PhaseName);
+        NavigableHomePanel home = (NavigableHomePanel)navigation.CurrentPanel;
+        Assert.True(Engine.RunUntil(() => Field<PointyFinger>(home.CrystalUnlockSlot, "pointyFinger") != null, 300));
+
+        ProgramBoot.OpenTheStarterCrystal(home);
+        Assert.True(Engine.RunUntil(() => tutorial.ActivePhase.Current.PhaseName == "equip_team", 30));
+        Assert.Contains(ProgramBoot.Scene("SceneBootstrap").Resolve<Inventory>().GetAllCharacters(), c => c.Representation.CharacterBase.BaseID == "hero_red");
 
         Engine.Reset(DataPath);
         Program.Setup(DataPath);
-        SceneManager.LoadScene("SceneStart");
-        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneMenu", 900));
-        TutorialTracker tutorial = Object.FindObjectOfType<TutorialTracker>();
-        Assert.False(tutorial.IsComplete.Current);
-        Assert.Equal("Team", tutorial.GetActiveBeg<TutorialBegNavigateToMenuTab>().Tab.name);
+        navigation = ProgramBoot.Start();
+        tutorial = Object.FindObjectOfType<TutorialTracker>();
+        Assert.Equal("equip_team", tutorial.ActivePhase.Current.PhaseName);
+        Assert.Same(navigation.GetPanel(tutorial.GetActiveBeg<TutorialBegNavigateToMenuTab>().Tab), navigation.CurrentPanel);
     }
 
     [Fact]

@@ -35,4 +35,20 @@ public class DebugLaunchTests : EngineTest
         Assert.True(start.Resolve<DeltaDNAServiceConfig>().ResetUserId);
         Assert.Equal(new DateTime(2017, 7, 1), start.Resolve<ITimeOverride>().DateTimeOverride.Value.Date);
     }
+
+    [Fact]
+    public void StartingFromTheBeginningInTheDebugLaunchMenuDropsTheExistingSave()
+    {
+        ProgramBoot.ToMenu(DataPath).Resolve<Inventory>().DepositCurrency(null, CurrencyType.BasicCurrency, 100);
+        Engine.Reset(DataPath);
+        Program.Setup(DataPath);
+        SceneManager.LoadScene("SceneDebugLaunch");
+        Engine.Run(2);
+        Object.FindObjectOfType<DebugConfigureSaveProfile>().Dropdown.value = (int)DebugSaveProfileOption.StartFromBeginning;
+        Object.FindObjectOfType<DebugLaunchMenu>().Launch();
+
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneMenu", 900));
+        Assert.Equal(500, ProgramBoot.Scene("SceneBootstrap").Resolve<Inventory>().GetCurrency(CurrencyType.BasicCurrency));
+        Assert.Equal("open_starter_crystal", Object.FindObjectOfType<TutorialTracker>().ActivePhase.Current.PhaseName);
+    }
 }

@@ -36,14 +36,12 @@ public class TutorialRequirementTests : EngineTest
         var inventory = container.Resolve<Inventory>();
 
         var crystal = ScriptableObject.CreateInstance<TutorialRequirementOpenCrystalDescriptor>();
-        crystal.CrystalBase = Resources.Load<CrystalBaseScriptable>("ScriptableObjects/Inventory/Crystals/crystal_common");
-        inventory.AddCrystal(null, crystal.CrystalBase, true);
+        crystal.CrystalBase = Resources.Load<CrystalBaseScriptable>("ScriptableObjects/Inventory/Crystals/crystal_starter");
         UnmetUntilForced(factory.Create(crystal));
         Assert.Empty(inventory.GetAllCrystals());
 
         var team = ScriptableObject.CreateInstance<TutorialRequirementEquipNumCharactersDescriptor>();
         team.NumCharactersToEquip = 2;
-        inventory.EquipCharacter(1, null);
         UnmetUntilForced(factory.Create(team));
         Assert.Equal(2, inventory.GetNumEquippedCharacters());
 

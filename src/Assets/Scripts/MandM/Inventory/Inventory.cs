@@ -597,6 +597,10 @@ public class Inventory
                 characterLoadout[loadoutIndex++].Set(instanceID);
             }
         }
+        foreach (CrystalBaseScriptable crystal in startingProfile.Crystals)
+        {
+            AddCrystal(null, crystal, true);
+        }
         WalletChanged();
         WriteToSaveFile();
         deferredSave.Finish();

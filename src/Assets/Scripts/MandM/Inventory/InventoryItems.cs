@@ -109,6 +109,9 @@ public class InventoryCrystalInstance : ICrystalInstance
 
     public void StartUnlock(DateTime utcStartDateTime)
     {
-        timeWrapper.UTCStartDateTime = utcStartDateTime;
+        if (!timeWrapper.IsStarted)
+        {
+            timeWrapper.UTCStartDateTime = utcStartDateTime;
+        }
     }
 }

@@ -8,6 +8,9 @@ public class StartingProfileScriptable : ScriptableObject
     private List<CharacterBaseTierLevel> characters;
 
     [SerializeField]
+    private List<CrystalBaseScriptable> crystals;
+
+    [SerializeField]
     private int basicCurrency;
 
     [SerializeField]
@@ -26,6 +29,11 @@ public class StartingProfileScriptable : ScriptableObject
 
             return result;
         }
+    }
+
+    public IList<CrystalBaseScriptable> Crystals
+    {
+        get { return crystals; }
     }
 
     public int BasicCurrency
