@@ -67,6 +67,23 @@ public class BootTests : EngineTest
     }
 
     [Fact]
+    public void ARestartIntoTheTutorialsHomeWithACrystalInItsSlotGivesTheCrystalArtItsDepthFromTheFirstFrame()
+    {
+        ProgramBoot.Start();
+        DiContainer bootstrap = ProgramBoot.Scene("SceneBootstrap");
+        InventoryUI ui = ProgramBoot.Scene("SceneMenu").Resolve<InventoryUI>();
+        string crystal = bootstrap.Resolve<Inventory>().AddCrystal(null, bootstrap.Resolve<RenroRiaScriptableDatabase>().GetCrystalBase("crystal_common"), false);
+        ui.GetCrystalLoadOut().SetElement(ui.GetWrappedItem(crystal));
+
+        Engine.Reset(DataPath);
+        Program.Setup(DataPath);
+        Application.logMessageReceived += (message, stack, type) => log.Add(type + ": " + message);
+        ProgramBoot.Start();
+        Assert.NotNull(Object.FindObjectOfType<ManagerArtDepthController>());
+        Assert.DoesNotContain(log, line => line.StartsWith("Exception"));
+    }
+
+    [Fact]
     public void StartingAfterTheTutorialFinishesEveryPhaseAndOpensTheMenu()
     {
         Launch(new DebugLaunchConfig { SaveProfileOption = DebugSaveProfileOption.StartAfterTutorial });

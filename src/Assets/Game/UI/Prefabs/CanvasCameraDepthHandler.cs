@@ -13,7 +13,7 @@ public class CanvasCameraDepthHandler : SwitchBladeInitializableBehaviour
     int layer;
     public int Layer
     {
-        get { return layer; }
+        get { Initialize(); return layer; }
         set 
         {
             Initialize();
