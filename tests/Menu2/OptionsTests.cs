@@ -52,7 +52,7 @@ public class OptionsTests : MenuTest
         var options = Options(out DiContainer container, out Inventory inventory);
         string menuScene = container.Resolve<RenroRiaSceneDatabase>().Menu.Scene.RuntimePath;
         SceneRegistry.Register(menuScene, (scene) => new GameObject("Reloaded").AddComponent<SceneContext>());
-        int start = inventory.GetCurrency(CurrencyType.BasicCurrency);
+        int start = container.Resolve<StartingProfileScriptable>().BasicCurrency;
         inventory.DepositCurrency(null, CurrencyType.BasicCurrency, 500);
         inventory.WriteToSaveFile();
         Assert.NotEmpty(Directory.GetFiles(ES2.DefaultFolder));

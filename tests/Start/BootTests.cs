@@ -67,6 +67,22 @@ public class BootTests : EngineTest
     }
 
     [Fact]
+    public void OnceTheTeamIsEquippedTheTutorialStartsInTheMapPointingAtTheFirstNode()
+    {
+        ProgramBoot.OpenTheStarterCrystal((NavigableHomePanel)ProgramBoot.Start().CurrentPanel);
+        Inventory inventory = ProgramBoot.Scene("SceneBootstrap").Resolve<Inventory>();
+        inventory.EquipCharacter(1, inventory.GetAllCharacters()[1].ItemInformation.InstanceID);
+
+        Engine.Reset(DataPath);
+        Program.Setup(DataPath);
+        SceneManager.LoadScene("SceneStart");
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneWorldMap", 900));
+        Assert.Equal("battle_first_node", Object.FindObjectOfType<TutorialTracker>().ActivePhase.Current.PhaseName);
+        MMMNodeViewEncounter first = null;
+        Assert.True(Engine.RunUntil(() => (first = System.Array.Find(Object.FindObjectsOfType<MMMNodeViewEncounter>(), v => v.EncounterNode.Id == "zone01_node01")) != null && first.pointyFinger.color.a == 1f, 600));
+    }
+
+    [Fact]
     public void ARestartIntoTheTutorialsHomeWithACrystalInItsSlotGivesTheCrystalArtItsDepthFromTheFirstFrame()
     {
         ProgramBoot.Start();

@@ -24,12 +24,11 @@ public class WorldMapPiecesTests : MenuTest
 
         Assert.True(next.IsLocked);
 
-        zone.Nodes[0].BaseNode.Complete();
-        Assert.NotEqual("NodeUnlocked", icon(1));
-        RunQueue(scene);
-        Assert.Equal("NodeUnlocked", icon(1));
-
         zone.Nodes[1].BaseNode.Complete();
+        Assert.NotEqual("NodeUnlocked", icon(2));
+        RunQueue(scene);
+        Assert.Equal("NodeUnlocked", icon(2));
+
         zone.Nodes[2].BaseNode.Complete();
         Assert.True(next.IsLocked);
         RunQueue(scene);

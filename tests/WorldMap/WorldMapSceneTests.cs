@@ -16,15 +16,15 @@ public class WorldMapSceneTests : MenuTest
         var map = scene.Resolve<MMMWorldMapInitializer>();
         Assert.Equal("MainStory", map.GalaxyId);
         MMMMapZone zone = map.GetZone("zone01");
-        Assert.Equal(WorldMapNodeState.UnlockedUnvisited, zone.Nodes[0].State);
-        Assert.Equal(WorldMapNodeState.Locked, zone.Nodes[1].State);
+        Assert.Equal(WorldMapNodeState.Complete, zone.Nodes[0].State);
+        Assert.Equal(WorldMapNodeState.UnlockedUnvisited, zone.Nodes[1].State);
+        Assert.Equal(WorldMapNodeState.Locked, zone.Nodes[2].State);
         bool nextZoneUnlocked = false;
         scene.Resolve<NextZoneUnlockedSignal>().Listen(() => nextZoneUnlocked = true);
 
-        zone.Nodes[0].BaseNode.Complete();
-        Assert.Equal(WorldMapNodeState.UnlockedUnvisited, zone.Nodes[1].State);
-        Assert.False(nextZoneUnlocked);
         zone.Nodes[1].BaseNode.Complete();
+        Assert.Equal(WorldMapNodeState.UnlockedUnvisited, zone.Nodes[2].State);
+        Assert.False(nextZoneUnlocked);
         zone.Nodes[2].BaseNode.Complete();
         Assert.True(nextZoneUnlocked);
 
@@ -89,21 +89,21 @@ public class WorldMapSceneTests : MenuTest
     public void PendingWinsAreAppliedAsQueuedZoneChangeAndNodeCompleteActionsAndTheSaveWaitsForTheQueue()
     {
         DiContainer boot = WorldMapScene.Boot();
-        boot.Resolve<GalaxyProgressManager>().GetOrCreateGalaxyProgress("MainStory").PushEncounterResult(new WorldMapEncounterResult("zone01", "zone01_node01", EncounterOutcome.win));
+        boot.Resolve<GalaxyProgressManager>().GetOrCreateGalaxyProgress("MainStory").PushEncounterResult(new WorldMapEncounterResult("zone01", "zone01_node02", EncounterOutcome.win));
         DiContainer scene = WorldMapScene.Load(boot);
         var queue = scene.Resolve<MMMWorldMapActionQueue>();
         MMMMapZone zone = scene.Resolve<MMMWorldMapInitializer>().GetZone("zone01");
 
         Assert.True(queue.HasPending || queue.IsExecuting);
-        Assert.NotEqual(WorldMapNodeState.Complete, zone.Nodes[0].State);
-        Engine.RunUntil(() => zone.Nodes[0].State == WorldMapNodeState.Complete, 300);
+        Assert.NotEqual(WorldMapNodeState.Complete, zone.Nodes[1].State);
+        Engine.RunUntil(() => zone.Nodes[1].State == WorldMapNodeState.Complete, 300);
         Assert.True(queue.HasPending || queue.IsExecuting);
-        Assert.Null(Saved().GetExistingNodeSave("zone01", "zone01_node01"));
+        Assert.Null(Saved().GetExistingNodeSave("zone01", "zone01_node02"));
 
         Engine.RunFor(2f);
         Assert.False(queue.HasPending || queue.IsExecuting);
-        Assert.Equal(WorldMapNodeState.UnlockedUnvisited, zone.Nodes[1].State);
-        Assert.Equal(WorldMapNodeState.Complete, Saved().GetExistingNodeSave("zone01", "zone01_node01").State);
+        Assert.Equal(WorldMapNodeState.UnlockedUnvisited, zone.Nodes[2].State);
+        Assert.Equal(WorldMapNodeState.Complete, Saved().GetExistingNodeSave("zone01", "zone01_node02").State);
         Assert.Null(Saved().PopEncounterResult());
     }
 
@@ -189,7 +189,7 @@ public class WorldMapSceneTests : MenuTest
         var inventory = boot.Resolve<Inventory>();
 
         zoneMenu.Find("DropDown/Unlock").GetComponent<Button>().onClick.Invoke();
-        Assert.All(zone.Nodes, (node) => Assert.Equal(WorldMapNodeState.UnlockedUnvisited, node.State));
+        Assert.All(zone.Nodes, (node) => Assert.NotEqual(WorldMapNodeState.Locked, node.State));
         zoneMenu.Find("DropDown/Lock").GetComponent<Button>().onClick.Invoke();
         Assert.All(zone.Nodes, (node) => Assert.Equal(WorldMapNodeState.Locked, node.State));
 
