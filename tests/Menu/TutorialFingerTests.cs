@@ -13,7 +13,7 @@ public class TutorialFingerTests : EngineTest
     }
 
     [Fact]
-    public void TheNextTutorialTabGetsAPointyFingerWhileTheTrayIsUpAndItIsNotCurrent()
+    public void TheTutorialsTabGetsAPointyFingerOnItsTrayButtonWhileItIsNotCurrent()
     {
         PanelNavigationController navigation = ProgramBoot.Start();
         NavigableHomePanel home = (NavigableHomePanel)navigation.CurrentPanel;
@@ -31,12 +31,7 @@ public class TutorialFingerTests : EngineTest
         PointyFinger finger = Object.FindObjectsOfType<PointyFinger>().First(f => f.Hand.position == button.pointyFingerLocation.position);
         Assert.Equal(navigation.NavOverlay.GetComponent<CanvasCameraDepthHandler>().Layer + 1, finger.Canvas.sortingOrder);
 
-        SelectionPanel selection = Object.FindObjectOfType<SelectionPanel>();
-        Assert.True(Engine.RunUntil(() => !selection.PanelAnimator.GetBool("Sequence"), 900));
-        Press(selection.BackButton.Button);
-        Assert.True(Engine.RunUntil(() => navigation.CurrentPanel == (IPanel)home && home.IsFullyActive(), 300));
-        Press(button.Button);
-        Assert.Same(navigation.GetPanel(tab), navigation.CurrentPanel);
+        ProgramBoot.EquipTheTeam(navigation);
         Assert.True(Engine.RunUntil(() => !pointed(button), 300));
     }
 }

@@ -69,9 +69,10 @@ public class BootTests : EngineTest
     [Fact]
     public void OnceTheTeamIsEquippedTheTutorialStartsInTheMapPointingAtTheFirstNode()
     {
-        ProgramBoot.OpenTheStarterCrystal((NavigableHomePanel)ProgramBoot.Start().CurrentPanel);
-        Inventory inventory = ProgramBoot.Scene("SceneBootstrap").Resolve<Inventory>();
-        inventory.EquipCharacter(1, inventory.GetAllCharacters()[1].ItemInformation.InstanceID);
+        PanelNavigationController navigation = ProgramBoot.Start();
+        ProgramBoot.OpenTheStarterCrystal((NavigableHomePanel)navigation.CurrentPanel);
+        ProgramBoot.EquipTheTeam(navigation);
+        Assert.Equal(2, ProgramBoot.Scene("SceneBootstrap").Resolve<Inventory>().GetNumEquippedCharacters());
 
         Engine.Reset(DataPath);
         Program.Setup(DataPath);

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Zenject;
@@ -39,6 +40,23 @@ public static class ProgramBoot
         UnlockPanel unlock = null;
         Xunit.Assert.True(Engine.RunUntil(() => (unlock = Object.FindObjectOfType<UnlockPanel>()) != null && unlock.IsFullyActive(), 300));
         EngineTest.Press(unlock);
+    }
+
+    // The tutorial's second phase as a player takes it, from the first phase's selection: back, the tab the finger points at, its first empty slot, the hero not yet in the team, its Equip button.
+    public static void EquipTheTeam(PanelNavigationController navigation)
+    {
+        SelectionPanel selection = Object.FindObjectOfType<SelectionPanel>();
+        Xunit.Assert.True(Engine.RunUntil(() => !selection.PanelAnimator.GetBool("Sequence"), 900));
+        EngineTest.Press(selection.BackButton.Button);
+        Xunit.Assert.True(Engine.RunUntil(() => navigation.CurrentPanel is NavigableHomePanel && ((NavigableHomePanel)navigation.CurrentPanel).IsFullyActive(), 300));
+        NavigablePanelScriptable tab = Object.FindObjectOfType<TutorialTracker>().GetActiveBeg<TutorialBegNavigateToMenuTab>().Tab;
+        EngineTest.Press(navigation.NavOverlay.GetTrayButtonTransform(tab).GetComponent<NavigationTrayButton>().Button);
+        NavigableTeamPanel team = (NavigableTeamPanel)navigation.GetPanel(tab);
+        Xunit.Assert.True(Engine.RunUntil(() => !navigation.NonInteractive && team.IsFullyActive(), 300));
+        EngineTest.Press(team.allSlots.First(s => s.IsEmpty).Button);
+        Xunit.Assert.True(Engine.RunUntil(() => (selection = Object.FindObjectOfType<SelectionPanel>()) != null && selection.IsFullyActive(), 300));
+        EngineTest.Press(selection.GetComponentsInChildren<SelectionButton>().First(b => !b.ReferenceElement.InUse).Button);
+        EngineTest.Press(selection.focusComp.FocusSelectMainButton);
     }
 
     public static DiContainer Scene(string name)
