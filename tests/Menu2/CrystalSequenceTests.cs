@@ -7,7 +7,7 @@ using Zenject;
 public class CrystalSequenceTests : MenuTest
 {
     [Fact]
-    public void HomeCrystalShowsUnlockRewardAndCoinPanelsReleasingTheHudHoldAndEndingTheSequence()
+    public void AReadyCrystalInTheHomeSlotOpensAtOnceShowingUnlockRewardAndCoinPanelsReleasingTheHudHold()
     {
         var errors = new List<string>();
         Application.logMessageReceived += (m, st, t) => { if (t == LogType.Exception || t == LogType.Error) errors.Add(m + st); };
@@ -19,6 +19,7 @@ public class CrystalSequenceTests : MenuTest
         var home = (NavigableHomePanel)controller.GetPanel(menu.Resolve<List<NavigablePanelScriptable>>()[0]);
         string crystal = inventory.AddCrystal(null, menu.Resolve<RenroRiaScriptableDatabase>().GetCrystalBase("crystal_common"), true);
         ui.GetCrystalLoadOut().SetElement(ui.GetWrappedItem(crystal));
+        Assert.True(menu.Resolve<CrystalManager>().IsReadyToOpen(inventory.GetCrystal(crystal)));
         int coins = inventory.GetCurrency(CurrencyType.BasicCurrency);
         int characters = inventory.GetAllCharacters().Count;
 

@@ -19,15 +19,15 @@ public class WorldMapSceneTests : MenuTest
         var map = scene.Resolve<MMMWorldMapInitializer>();
         Assert.Equal("MainStory", map.GalaxyId);
         MMMMapZone zone = map.GetZone("zone01");
-        Assert.Equal(WorldMapNodeState.UnlockedUnvisited, zone.Nodes[0].State);
-        Assert.Equal(WorldMapNodeState.Locked, zone.Nodes[1].State);
+        Assert.Equal(WorldMapNodeState.Complete, zone.Nodes[0].State);
+        Assert.Equal(WorldMapNodeState.UnlockedUnvisited, zone.Nodes[1].State);
+        Assert.Equal(WorldMapNodeState.Locked, zone.Nodes[2].State);
         bool nextZoneUnlocked = false;
         scene.Resolve<NextZoneUnlockedSignal>().Listen(() => nextZoneUnlocked = true);
 
-        zone.Nodes[0].BaseNode.Complete();
-        Assert.Equal(WorldMapNodeState.UnlockedUnvisited, zone.Nodes[1].State);
-        Assert.False(nextZoneUnlocked);
         zone.Nodes[1].BaseNode.Complete();
+        Assert.Equal(WorldMapNodeState.UnlockedUnvisited, zone.Nodes[2].State);
+        Assert.False(nextZoneUnlocked);
         zone.Nodes[2].BaseNode.Complete();
         Assert.True(nextZoneUnlocked);
 
@@ -91,21 +91,21 @@ public class WorldMapSceneTests : MenuTest
     public void PendingWinsAreAppliedAsQueuedZoneChangeAndNodeCompleteActionsAndTheSaveWaitsForTheQueue()
     {
         DiContainer boot = WorldMapScene.Boot();
-        boot.Resolve<GalaxyProgressManager>().GetOrCreateGalaxyProgress("MainStory").PushEncounterResult(new WorldMapEncounterResult("zone01", "zone01_node01", EncounterOutcome.win));
+        boot.Resolve<GalaxyProgressManager>().GetOrCreateGalaxyProgress("MainStory").PushEncounterResult(new WorldMapEncounterResult("zone01", "zone01_node02", EncounterOutcome.win));
         DiContainer scene = WorldMapScene.Load(boot);
         var queue = scene.Resolve<MMMWorldMapActionQueue>();
         MMMMapZone zone = scene.Resolve<MMMWorldMapInitializer>().GetZone("zone01");
 
         Assert.True(queue.HasPending || queue.IsExecuting);
-        Assert.NotEqual(WorldMapNodeState.Complete, zone.Nodes[0].State);
-        Engine.RunUntil(() => zone.Nodes[0].State == WorldMapNodeState.Complete, 300);
+        Assert.NotEqual(WorldMapNodeState.Complete, zone.Nodes[1].State);
+        Engine.RunUntil(() => zone.Nodes[1].State == WorldMapNodeState.Complete, 300);
         Assert.True(queue.HasPending || queue.IsExecuting);
-        Assert.Null(Saved().GetExistingNodeSave("zone01", "zone01_node01"));
+        Assert.Null(Saved().GetExistingNodeSave("zone01", "zone01_node02"));
 
         Engine.RunFor(2f);
         Assert.False(queue.HasPending || queue.IsExecuting);
-        Assert.Equal(WorldMapNodeState.UnlockedUnvisited, zone.Nodes[1].State);
-        Assert.Equal(WorldMapNodeState.Complete, Saved().GetExistingNodeSave("zone01", "zone01_node01").State);
+        Assert.Equal(WorldMapNodeState.UnlockedUnvisited, zone.Nodes[2].State);
+        Assert.Equal(WorldMapNodeState.Complete, Saved().GetExistingNodeSave("zone01", "zone01_node02").State);
         Assert.Null(Saved().PopEncounterResult());
     }
 
@@ -151,15 +151,26 @@ public class WorldMapSceneTests : MenuTest
     }
 
     [Fact]
-    public void APressedNodeShowsItsPanelAndItsBattleRunsFromTheStartDialogThroughTheResultBackToTheMapWithTheNodeComplete()
+    public void TheTutorialsMapPhasePointsAtTheFirstNodeWhoseBattleRunsFromTheStartDialogThroughTheResultBackToTheMapWithTheNodeComplete()
     {
-        DiContainer boot = WorldMapScene.Boot();
-        DiContainer scene = WorldMapScene.Enter(boot);
+        Program.Setup(DataPath);
+        PanelNavigationController navigation = ProgramBoot.Start();
+        ProgramBoot.OpenTheStarterCrystal((NavigableHomePanel)navigation.CurrentPanel);
+        ProgramBoot.EquipTheTeam(navigation);
+        Engine.Reset(DataPath);
+        Program.Setup(DataPath);
+        SceneManager.LoadScene("SceneStart");
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneWorldMap", 900));
+        DiContainer boot = ProgramBoot.Scene("SceneBootstrap");
+        DiContainer scene = ProgramBoot.Scene("SceneWorldMap");
+        Engine.RunFor(2f);
+        Assert.Equal("battle_first_node", Object.FindObjectOfType<TutorialTracker>().ActivePhase.Current.PhaseName);
         var panel = scene.Resolve<ProgressionMapPanel>();
         var node = (MMMMapNodeEncounter)scene.Resolve<MMMWorldMapInitializer>().GetZone("zone01").Nodes[0];
         MMMNodeViewEncounter[] views = scene.Resolve<ProgressionMapArea>().NodeLayout.GetComponentsInChildren<MMMNodeViewEncounter>();
         var inventory = boot.Resolve<Inventory>();
 
+        Assert.Equal(1f, views[0].pointyFinger.color.a);
         Press(views[1]);
         Assert.Null(scene.Resolve<ISelectedNodeProvider>().SelectedNode);
         Press(views[0]);
@@ -205,6 +216,7 @@ public class WorldMapSceneTests : MenuTest
         Assert.True(Engine.RunUntil(() => zone.Nodes[1].State == WorldMapNodeState.UnlockedUnvisited, 600));
         Assert.Equal(WorldMapNodeState.Complete, zone.Nodes[0].State);
         Assert.True(inventory.GetCurrency(CurrencyType.BasicCurrency) > coins);
+        Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<TutorialTracker>().IsComplete.Current, 300));
     }
 
     [Fact]
