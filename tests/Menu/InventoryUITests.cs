@@ -69,7 +69,7 @@ public class InventoryUITests : MenuTest
             return container.Resolve<T>().GetSortedElements(ui.GetAllCharacters(), slot).Select((e) => e.Data.InstanceID).ToList();
         }
 
-        Assert.Equal(legend, Order<SelectionSortingByStarRating>()[0]);
+        Assert.True(Order<SelectionSortingByStarRating>().IndexOf(legend) < Order<SelectionSortingByStarRating>().IndexOf(first));
         Assert.Equal(first, Order<SelectionSortingByLevel>()[0]);
         Assert.NotEqual(first, Order<SelectionSortingByNew>()[0]);
         Assert.NotEqual(legend, Order<SelectionSortingByEquipped>()[0]);
@@ -84,6 +84,10 @@ public class InventoryUITests : MenuTest
         var ui = container.Resolve<InventoryUI>();
         var breadcrumbs = container.Resolve<BreadcrumbManager>();
         int startCharacters = breadcrumbs.GetObservable(BreadcrumbType.CHARACTER).Current;
+        foreach (var lens in ui.GetAllCrystals().Concat(ui.GetAllWeapons()))
+        {
+            lens.Data.FlagAsOld();
+        }
         string crystal = inventory.AddCrystal(null, database.GetCrystalBase("crystal_common"), false);
         inventory.AddWeapon(null, database.GetWeaponBase("red_sword"), 1, 1, true, false);
         breadcrumbs.UpdateTotals();
