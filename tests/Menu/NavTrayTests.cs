@@ -31,11 +31,11 @@ public class NavTrayTests : MenuTest
 
         var inventory = bootstrap.Resolve<Inventory>();
         var breadcrumbs = menu.Container.Resolve<BreadcrumbManager>();
-        int characters = inventory.GetNewCharacterCount();
+        int items = inventory.GetNewCharacterCount() + inventory.GetNewWeaponCount();
         var database = bootstrap.Resolve<RenroRiaScriptableDatabase>();
         inventory.AddWeapon(null, database.GetWeaponBase("red_sword"), 1, 1, true, false);
         breadcrumbs.UpdateTotals();
-        Assert.Equal((characters + 1).ToString(), buttons[2].NotificationBadge.BadgeText.text);
+        Assert.Equal((items + 1).ToString(), buttons[2].NotificationBadge.BadgeText.text);
         Assert.True(buttons[2].NotificationBadge.Animator.GetBool("Active"));
         Assert.False(buttons[1].NotificationBadge.Animator.GetBool("Active"));
 
