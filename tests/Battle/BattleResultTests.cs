@@ -12,6 +12,7 @@ public class BattleResultTests : EngineTest
     {
         MutableEncounterInstance encounter;
         DiContainer match = MatchBoot.QuickPlay(DataPath, out encounter);
+        CombatSystem combat = match.Resolve<CombatSystem>();
         Inventory inventory = ProgramBoot.Scene("SceneBootstrap").Resolve<Inventory>();
         CollectedRewards rewards = null;
         match.Resolve<BattleEndManager>().OnBattleEndReward += (outcome, collected) => rewards = collected;
@@ -38,12 +39,12 @@ public class BattleResultTests : EngineTest
         Assert.Equal("battleEnd", end["eventType"]);
         Assert.Equal("win", end["battleOutcome"]);
         Assert.Equal(rewards.collectedXpRewards.Values.Sum(), end["expGain"]);
-        Assert.Equal(1, end["roundNumber"]);
+        Assert.Equal(combat.CombatTurnManager.ObservableRoundNumber.Current, end["roundNumber"]);
         List<Dictionary<string, object>> teams = events.Where(e => e.Name == "battleTeamEvent").Select(e => e.Parameters).ToList();
         Assert.Equal(new object[] { "Player", "AI" }, teams.Select(t => t["teamType"]));
         Assert.All(teams, t => Assert.Equal("battleTeamSummary", t["eventType"]));
         Assert.Equal(0, teams[1]["remainingHP"]);
-        Assert.Equal(0, teams[0]["totalCharactersDead"]);
+        Assert.Equal(combat.LeftTeamFacade.CombatTeam.GetAllCombatCharacters().Count(c => c.IsCharacterDead()), teams[0]["totalCharactersDead"]);
         Assert.Equal(encounter.LeftTeam.Characters[0].CharacterRecipe.Representation.CharacterBase.BaseID, teams[0]["teamSlot1BaseID"]);
         Dictionary<string, object> ad = events.Single(e => e.Name == "econCoreTransactionEvent" && "RewardedAd".Equals(e.Parameters["econOriginType"].ToString())).Parameters;
         Assert.Equal(won, ad["receivedCurrencyStandard"]);

@@ -23,10 +23,9 @@ public static class MatchBoot
         return ProgramBoot.Scene("SceneMatchGame");
     }
 
-    // The player taps through any dialog and swaps tiles each turn; the AI team is struck down once the battle starts.
-    public static void WinUntil(DiContainer match, System.Func<bool> condition, int frames = 1200)
+    // The player taps through any dialog and, once the battle starts, drags a tile that makes a match each turn.
+    public static void WinUntil(DiContainer match, System.Func<bool> condition, int frames = 3000)
     {
-        CombatSystem combat = match.Resolve<CombatSystem>();
         bool started = false;
         match.Resolve<CombatDirector>().OnBattleStart += () => started = true;
         Engine.RunUntil(() =>
@@ -36,17 +35,68 @@ public static class MatchBoot
             {
                 dialog.TryAdvanceNow();
             }
-            if (started && Time.frameCount % 20 == 0)
+            if (started)
             {
-                foreach (CombatCharacterInstance character in combat.RightTeamFacade.CombatTeam.GetAllCombatCharacters())
-                {
-                    character.DamageCharacter(character.MaxHealth);
-                }
-                GridBehaviour grid = (GridBehaviour)match.Resolve<IGridAction>().GridManipulation;
-                grid.RequestMove(grid.GetCell(0, 0), grid.GetCell(1, 0));
+                Drag(match, Time.frameCount % 10);
             }
             return condition();
         }, frames);
+        Input.SetTouches();
+    }
+
+    private static Vector2 from, to;
+
+    // A finger put on a tile at step 0 of every ten frames, moved onto its neighbour and lifted.
+    private static void Drag(DiContainer match, int step)
+    {
+        MMMGridManager board = (MMMGridManager)match.Resolve<IGridAction>();
+        if (step == 0)
+        {
+            GridBehaviour grid = (GridBehaviour)board.GridManipulation;
+            ITileMatchComparison comparison = match.Resolve<ITileMatchComparison>();
+            for (int x = 0; x < grid.Grid.Width; x++)
+            {
+                for (int y = 0; y < grid.Grid.Height; y++)
+                {
+                    foreach (Cell other in new[] { grid.GetCell(x + 1, y), grid.GetCell(x, y + 1) })
+                    {
+                        if (other != null && (Matches(grid, comparison, grid.GetCell(x, y), other) || Matches(grid, comparison, other, grid.GetCell(x, y))))
+                        {
+                            from = board.GetCellScreenLocation(grid.GetCell(x, y).CellCoordinate);
+                            to = board.GetCellScreenLocation(other.CellCoordinate);
+                            Input.SetTouches(new Touch { position = from, phase = TouchPhase.Began });
+                            return;
+                        }
+                    }
+                }
+            }
+        }
+        Input.SetTouches(step == 1 ? new[] { new Touch { position = to, phase = TouchPhase.Moved } } : step == 2 ? new[] { new Touch { position = to, phase = TouchPhase.Ended } } : new Touch[0]);
+    }
+
+    // Whether the tile of cell moved onto target lies in a row or column of three there.
+    private static bool Matches(GridBehaviour grid, ITileMatchComparison comparison, Cell cell, Cell target)
+    {
+        if (!cell.HasTile() || !target.HasTile())
+        {
+            return false;
+        }
+        foreach (GridCoordinate step in new[] { new GridCoordinate(1, 0), new GridCoordinate(0, 1) })
+        {
+            int run = 1;
+            foreach (int sign in new[] { 1, -1 })
+            {
+                for (Cell next = grid.GetCell(target.CellCoordinate.x + sign * step.x, target.CellCoordinate.y + sign * step.y); next != null && next != cell && next.HasTile() && comparison.Matches(next.CellTile, cell.CellTile); next = grid.GetCell(next.CellCoordinate.x + sign * step.x, next.CellCoordinate.y + sign * step.y))
+                {
+                    run++;
+                }
+            }
+            if (run >= 3)
+            {
+                return true;
+            }
+        }
+        return false;
     }
 
     public static BaseDispatcher Dispatcher(CombatDirector director, string name)

@@ -32,7 +32,11 @@ public class BattleTests : EngineTest
         var outcome = combat.StartCombat();
         Engine.RunUntil(() =>
         {
-            Object.FindObjectOfType<RewardVideoModalDefeat>()?.Decide(false);
+            RewardVideoModalDefeat modal = Object.FindObjectOfType<RewardVideoModalDefeat>();
+            if (modal != null)
+            {
+                Press(modal.transform.Find("Decline"));
+            }
             if (timer.TimeLeftNormalized.Current == 1f && !timer.TimerActive)
             {
                 grid.RequestMove(grid.GetCell(0, 0), grid.GetCell(1, 0));

@@ -48,7 +48,7 @@ public class ReviveTests : EngineTest
         Assert.True(team.IsTeamDead());
         Assert.True(outcome.IsPending());
 
-        Object.FindObjectOfType<RewardVideoModalDefeat>().Decide(true);
+        Press(Object.FindObjectOfType<RewardVideoModalDefeat>().transform.Find("Watch"));
         Assert.False(team.IsTeamDead());
         Assert.Equal(team.CurrentCombatCharacter.MaxHealth, team.CurrentCombatCharacter.CurrentHealth.Current);
         Assert.Same(combat.RightTeamFacade, combat.CombatTurnManager.ActiveTeamFacade);
@@ -65,7 +65,7 @@ public class ReviveTests : EngineTest
     public void DecliningTheAdEndsTheBattleInALoss()
     {
         var outcome = LoseTheFirstTurn();
-        Object.FindObjectOfType<RewardVideoModalDefeat>().Decide(false);
+        Press(Object.FindObjectOfType<RewardVideoModalDefeat>().transform.Find("Decline"));
         Assert.True(combat.LeftTeamFacade.CombatTeam.IsTeamDead());
         Assert.Equal(EncounterOutcome.loss, outcome.Result);
     }

@@ -34,7 +34,7 @@ public class RewardVideoModalDefeat : SwitchBladeInitializableBehaviour
 
         public RewardVideoModalDefeat Create()
         {
-            return instantiator.InstantiateComponentOnNewGameObject<RewardVideoModalDefeat>();
+            return instantiator.InstantiatePrefabResourceForComponent<RewardVideoModalDefeat>("Prefabs/UI/RewardVideoModalDefeat");
         }
     }
 }
