@@ -253,7 +253,7 @@ namespace Zenject
                 case ProviderKind.ComponentInNewPrefab:
                     return One(InstantiatePrefabForComponentInternal(binding.Prefab, binding.Parent, concrete, args, onCreated));
                 case ProviderKind.ComponentInNewPrefabResource:
-                    return One(InstantiatePrefabForComponentInternal(LoadPrefab(binding.ResourcePath, concrete), binding.Parent, concrete, args, onCreated));
+                    return One(InstantiatePrefabForComponentInternal(LoadPrefab(binding.ResourcePath), binding.Parent, concrete, args, onCreated));
                 case ProviderKind.ComponentInHierarchy:
                     return FindInHierarchy(concrete, binding.Predicate, binding.IncludeInactive);
                 case ProviderKind.ComponentInParents:
@@ -431,12 +431,10 @@ namespace Zenject
             return asset;
         }
 
-        private static Object LoadPrefab(string path, Type componentType)
+        // The prefab itself: its clone is searched for the component, on its root or below.
+        private static Object LoadPrefab(string path)
         {
-            Type type = componentType != null && typeof(Component).IsAssignableFrom(componentType) && !componentType.IsAbstract ? componentType : typeof(GameObject);
-            Object loaded = LoadAsset(path, type);
-            Component component = loaded as Component;
-            return component != null ? component.gameObject : loaded;
+            return LoadAsset(path, typeof(GameObject));
         }
     }
 }

@@ -247,7 +247,7 @@ namespace Zenject
 
         public GameObject InstantiatePrefabResource(string resourcePath, Transform parentTransform)
         {
-            return InstantiatePrefab(LoadPrefab(resourcePath, null), parentTransform);
+            return InstantiatePrefab(LoadPrefab(resourcePath), parentTransform);
         }
 
         public T InstantiatePrefabResourceForComponent<T>(string resourcePath)
@@ -262,7 +262,7 @@ namespace Zenject
 
         public T InstantiatePrefabResourceForComponent<T>(string resourcePath, Transform parentTransform, IEnumerable<object> extraArgs)
         {
-            return InstantiatePrefabForComponent<T>(LoadPrefab(resourcePath, typeof(T)), parentTransform, extraArgs);
+            return InstantiatePrefabForComponent<T>(LoadPrefab(resourcePath), parentTransform, extraArgs);
         }
 
         public GameObject CreateEmptyGameObject(string name)

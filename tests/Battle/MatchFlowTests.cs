@@ -47,7 +47,7 @@ public static class MatchBoot
     private static Vector2 from, to;
 
     // A finger put on a tile at step 0 of every ten frames, moved onto its neighbour and lifted.
-    private static void Drag(DiContainer match, int step)
+    public static void Drag(DiContainer match, int step)
     {
         MMMGridManager board = (MMMGridManager)match.Resolve<IGridAction>();
         if (step == 0)
@@ -145,7 +145,7 @@ public class MatchFlowTests : EngineTest
     }
 
     [Fact]
-    public void WithdrawingFromThePausePanelFiresOnlyTheWithdrewDispatcherAndSkipsTheResults()
+    public void PressingTheVersusPanelSkipsItPauseHoldsUntilResumedAndWithdrawingFiresOnlyTheWithdrewDispatcherAndSkipsTheResults()
     {
         MutableEncounterInstance encounter;
         DiContainer match = MatchBoot.QuickPlay(DataPath, out encounter);
@@ -158,7 +158,25 @@ public class MatchFlowTests : EngineTest
         CollectedRewards rewards = null;
         match.Resolve<BattleEndManager>().OnBattleEndReward += (outcome, collected) => rewards = collected;
 
-        match.Resolve<PausePanel>().ReturnToMenu();
+        VersusPanel versus = Object.FindObjectOfType<VersusPanel>();
+        Engine.Run(5);
+        Press(versus);
+        Assert.True(Engine.RunUntil(() => versus == null, 60));
+
+        Transform hud = match.Resolve<BattleHUD>().transform, pause = match.Resolve<PausePanel>().transform;
+        Press(hud.Find("Pause"));
+        Press(pause.Find("Resume"));
+        Engine.Step();
+        Assert.Equal(0f, Time.timeScale);
+        Engine.Run(10);
+        Press(pause.Find("Resume"));
+        Engine.Step();
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(UnityEngine.EventSystems.StandaloneInputModule.Press(pause.Find("Menu").gameObject));
+        Assert.Empty(flow);
+
+        Press(hud.Find("Pause"));
+        Press(pause.Find("Menu"));
         director.FinishCombat(EncounterOutcome.loss);
 
         Assert.Equal(new[] { "battleWithdrewDispatcher", "combatShowRewardFinishedDispatcher", "combatShowRewardFinishedDispatcher" }, flow);
