@@ -99,6 +99,7 @@ public static class Program
         SceneContext context = Context("MMMMatchInstaller");
         context.gameObject.AddComponent<MatchSelectionUIInstaller>();
         context.gameObject.AddComponent<RenroRiaDialogInstaller>();
+        context.gameObject.AddComponent<DALRARA.SwitchBlade.CameraTools.ZenjectCameraShakeMonoInstaller>().OffsetLayer = 100;
         MMMMatchInstaller installer = context.GetComponent<MMMMatchInstaller>();
         MatchCameraProvider cameras = context.gameObject.AddComponent<MatchCameraProvider>();
         Serialized(cameras, "battleCamera", camera);
@@ -113,6 +114,7 @@ public static class Program
         MMMTileManager tiles = grid.AddComponent<MMMTileManager>();
         Serialized(tiles, "tiles", new List<MMMTileData> { Tile("Red"), Tile("Green"), Tile("Purple"), Tile("Blue") });
         Serialized(tiles, "mayhemTile", Tile("Mayhem"));
+        Serialized(tiles, "mayhemTileChance", 0.05f);
         MMMGridManager gridManager = grid.AddComponent<MMMGridManager>();
         gridManager.spacing = 1;
         gridManager.gridCamera = matchCamera;

@@ -1,3 +1,4 @@
+using System.Linq;
 using DALRARA.SwitchBlade.GameSystems.TileMatchingSystem;
 using UnityEngine;
 using Xunit;
@@ -47,5 +48,20 @@ public class BoardTouchTests : EngineTest
         Assert.Same(green, grid.GetCell(0, 0).CellTile);
         Assert.True(Engine.RunUntil(() => attacks > 0, 300));
         Assert.Equal(1, attacks);
+    }
+
+    [Fact]
+    public void MayhemTilesSpawnInPlayAndDraggedMatchesOfThemChargeThePlayersMayhem()
+    {
+        MutableEncounterInstance encounter;
+        DiContainer match = MatchBoot.QuickPlay(DataPath, out encounter);
+        MMMTileManager tiles = match.Resolve<MMMTileManager>();
+        IMayhemSystemInformation mayhem = match.Resolve<CombatSystem>().LeftTeamFacade.MayhemSystemInformation;
+        int matched = 0;
+        match.Resolve<IGridInfo>().GridEvents.OnMatchHandler += (cells, tileIDMatches) => matched += tileIDMatches.Where(m => m.Key == tiles.MayhemTileID).Sum(m => m.Value.Count());
+
+        MatchBoot.WinUntil(match, () => mayhem.GetMayhemPoints().Current > 0);
+        Assert.True(matched >= 3);
+        Assert.Equal(25f * matched, mayhem.GetMayhemPoints().Current);
     }
 }

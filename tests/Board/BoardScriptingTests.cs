@@ -30,6 +30,7 @@ public class BoardScriptingTests : BoardTest
     [Fact]
     public void RemovingByTagAndIdReplacingTheBoardAndForcingTheNextTile()
     {
+        TileManager.DenyMayhemTilesLens();
         GridManager.InitializeGrid(Pattern((0, 0, "Mayhem"), (3, 3, "Mayhem")));
         var byTag = Scripted<RemoveTilesByTag>();
         Set(byTag, "tileTag", TileTags.mayhem);

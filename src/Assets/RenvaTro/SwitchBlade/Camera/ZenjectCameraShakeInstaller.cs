@@ -13,8 +13,6 @@ namespace DALRARA.SwitchBlade.CameraTools
 
         public override void InstallBindings()
         {
-            Container.Bind<ICameraHandlerSource>().To<MainCameraSource>().AsSingle();
-            Container.Bind<ChaseCamera.Factory>().AsSingle();
             Container.Bind<CameraShakeManager>()
                 .FromMethod(c =>
                 {
