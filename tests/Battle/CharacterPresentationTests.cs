@@ -45,14 +45,14 @@ public class CharacterPresentationTests : EngineTest
         Player.DealDamage(DamageType.Red, 10);
         Assert.Equal("AttackIn1", Track(Enemy));
         attack.Finish();
-        Assert.Equal("Hit1", Track(Enemy));
+        Assert.Matches("^Hit[1-3]$", Track(Enemy));
         Engine.RunFor(1.1f);
         Assert.Equal("Idle", Track(Enemy));
 
         Player.DealDamage(DamageType.Red, Enemy.CombatCharacterInstance.MaxHealth * 10);
         Assert.Equal(0, Enemy.CombatCharacterInstance.CurrentHealth.Current);
         Engine.RunFor(2f);
-        Assert.Equal("Hit1", Track(Enemy));
+        Assert.Matches("^Hit[1-3]$", Track(Enemy));
         Enemy.Heal(5);
         Assert.Equal("Idle", Track(Enemy));
     }

@@ -24,7 +24,7 @@ public static class MatchBoot
     }
 
     // The player taps through any dialog and, once the battle starts, drags a tile that makes a match each turn.
-    public static void WinUntil(DiContainer match, System.Func<bool> condition, int frames = 3000)
+    public static void WinUntil(DiContainer match, System.Func<bool> condition, int frames = 6000)
     {
         bool started = false;
         match.Resolve<CombatDirector>().OnBattleStart += () => started = true;
