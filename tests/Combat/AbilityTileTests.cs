@@ -17,8 +17,19 @@ public class AbilityTileTests : EngineTest
         return pattern;
     }
 
+    // A finger on the board at a cell, held for one frame; lifted, it leaves the board.
+    static void Touch(Cell cell, TouchPhase phase)
+    {
+        Input.SetTouches(new UnityEngine.Touch { position = Object.FindObjectOfType<MMMGridManager>().GetCellScreenLocation(cell.CellCoordinate), phase = phase });
+        Engine.Step();
+        if (phase == TouchPhase.Ended)
+        {
+            Input.SetTouches();
+        }
+    }
+
     [Fact]
-    public void PowerReachingTheCostSpawnsTheAbilityTileWhoseTapRunsItsSequenceOnTheEnemy()
+    public void PowerReachingTheCostSpawnsTheAbilityTileWhoseTapRunsItsSequenceOnTheEnemyAndLeavesItsOwnerDodging()
     {
         var bootstrap = BattleScene.Bootstrap();
         var context = BattleScene.QuickPlay(bootstrap);
@@ -38,9 +49,10 @@ public class AbilityTileTests : EngineTest
 
         var turn = ((CharacterTurnController)combat.LeftTeamFacade.CharacterTurnControl).PrepareTurnAction();
         Engine.Run(5);
-        grid.RequestMove(grid.GetCell(1, 1), grid.GetCell(0, 1));
+        Touch(grid.GetCell(1, 1), TouchPhase.Began);
+        Touch(grid.GetCell(0, 1), TouchPhase.Moved);
+        Touch(grid.GetCell(0, 1), TouchPhase.Ended);
         Engine.Run(10);
-        grid.MatchTiles();
         var settled = context.Container.Resolve<IGridInfo>().GridEvents.BoardSettled();
         Engine.RunUntil(() => settled.IsResolved(), 300);
 
@@ -50,14 +62,15 @@ public class AbilityTileTests : EngineTest
         Assert.Same(owner, ((MMMTile)cell.CellTile).characterOwner);
         var processor = (CombatAbilityProcessor)combat.LeftTeamFacade.CombatAbilityProcessor;
         Assert.False(processor.HasAbilities());
-        cell.TapCell();
-        Assert.True(processor.HasAbilities());
-        Assert.Equal(health, enemy.CurrentHealth.Current);
+        Touch(cell, TouchPhase.Began);
+        Touch(cell, TouchPhase.Ended);
         Engine.RunUntil(() => !processor.HasAbilities(), 600);
 
         var blue = team.CurrentCombatCharacter.Stats.GetStat(CharacterStatType.BlueStat).TotalStatValue;
         Assert.True(blue > 0);
         Assert.Equal(health - blue, enemy.CurrentHealth.Current);
+        Assert.Equal(0.25f, team.CurrentCombatCharacter.StatBag.DodgeChance.Current);
+        Assert.Equal(StatusEffectVisualType.Dodge, context.Container.Resolve<BattleHUD>().transform.Find("PlayerSide/StatusEffects").GetComponentInChildren<StatusEffectQueuePlacement>().VisualType);
         Engine.RunUntil(() => abilityCell() == null, 300);
         Assert.Null(abilityCell());
         Engine.RunUntil(() => !turn.IsPending(), 1200);
