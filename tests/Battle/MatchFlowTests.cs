@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using DALRARA.SwitchBlade.Dialog;
 using DALRARA.SwitchBlade.GameSystems.TileMatchingSystem;
@@ -108,7 +109,7 @@ public static class MatchBoot
 public class MatchFlowTests : EngineTest
 {
     [Fact]
-    public void QuickPlayRunsVersusPanelStartDialogCombatWinDialogAndResultsThenReturnsToTheMenu()
+    public void QuickPlayRunsVersusPanelStartDialogCombatWonByDraggedMatchesWinDialogAndResultsThenReturnsToTheMenuWithTheRewardSaved()
     {
         MutableEncounterInstance encounter;
         DiContainer match = MatchBoot.QuickPlay(DataPath, out encounter);
@@ -121,6 +122,10 @@ public class MatchFlowTests : EngineTest
         {
             MatchBoot.Dispatcher(director, name).OnDispatch += () => flow.Add(name);
         }
+
+        int coins = ProgramBoot.Scene("SceneBootstrap").Resolve<Inventory>().GetCurrency(CurrencyType.BasicCurrency);
+        CollectedRewards rewards = null;
+        match.Resolve<BattleEndManager>().OnBattleEndReward += (outcome, collected) => rewards = collected;
 
         VersusPanel versus = Object.FindObjectOfType<VersusPanel>();
         Assert.Equal(encounter.LeftTeam.Characters[0].CharacterRecipe.Representation.LocalizedName.ToUpper(), versus.TopCharacterName.text);
@@ -142,6 +147,9 @@ public class MatchFlowTests : EngineTest
         Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneMenu", 900);
         Assert.Equal("combatShowRewardFinishedDispatcher", flow[flow.Count - 1]);
         Assert.Equal("SceneMenu", SceneManager.GetActiveScene().name);
+        int won = rewards.collectedCurrencyReward.Single(c => c.Type == CurrencyType.BasicCurrency).Amount;
+        Assert.True(won > 0);
+        Assert.Equal(coins + won, PlayerDataBoot.Start().Resolve<Inventory>().GetCurrency(CurrencyType.BasicCurrency));
     }
 
     [Fact]

@@ -1,72 +1,59 @@
-using System.Linq;
-using DALRARA.SwitchBlade.GameSystems.TileMatchingSystem;
-using DALRARA.SwitchBlade.Util.Promise;
 using UnityEngine;
 using Xunit;
+using Zenject;
 
 public class ReviveTests : EngineTest
 {
-    CombatSystem combat;
-    GridBehaviour grid;
+    MutableEncounterInstance encounter;
+    DiContainer match;
+    Transform debug;
 
-    IPromise<EncounterOutcome> LoseTheFirstTurn()
+    // Quick play whose player team the debug panel's kill-team strikes down as the battle starts, played until the revive offer.
+    RewardVideoModalDefeat LoseTheFirstTurn()
     {
-        combat = BattleScene.QuickPlayBattle(out Zenject.SceneContext context);
-        grid = (GridBehaviour)context.Container.Resolve<IGridAction>().GridManipulation;
-        KillPlayerTeam();
-        var outcome = combat.StartCombat();
-        PlayUntil(() => Object.FindObjectOfType<RewardVideoModalDefeat>() != null || !outcome.IsPending());
-        return outcome;
+        match = MatchBoot.QuickPlay(DataPath, out encounter);
+        debug = match.Resolve<CombatDebug>().transform;
+        match.Resolve<CombatDirector>().OnBattleStart += () =>
+        {
+            Press(debug.parent.Find("Toggle"));
+            Press(debug.Find("Player/KillTeam"));
+        };
+        MatchBoot.WinUntil(match, () => Object.FindObjectOfType<RewardVideoModalDefeat>() != null);
+        return Object.FindObjectOfType<RewardVideoModalDefeat>();
     }
 
-    void KillPlayerTeam()
+    string Result()
     {
-        foreach (var character in combat.LeftTeamFacade.CombatTeam.GetAllCombatCharacters())
-        {
-            character.DamageCharacter(character.MaxHealth);
-        }
-    }
-
-    void PlayUntil(System.Func<bool> done)
-    {
-        var timer = (MatchTimer)combat.LeftTeamFacade.MatchTimer;
-        Engine.RunUntil(() =>
-        {
-            if (timer.TimeLeftNormalized.Current == 1f && !timer.TimerActive)
-            {
-                grid.RequestMove(grid.GetCell(0, 0), grid.GetCell(1, 0));
-            }
-            return done();
-        }, 6000);
+        BattleResultPanel result = null;
+        MatchBoot.WinUntil(match, () => (result = Object.FindObjectOfType<BattleResultPanel>()) != null && result.IsFullyActive());
+        return result.ResultText.text;
     }
 
     [Fact]
     public void AcceptingTheAdOnceRevivesTheTeamAndTheSecondDefeatIsALoss()
     {
-        var outcome = LoseTheFirstTurn();
+        var modal = LoseTheFirstTurn();
+        var combat = match.Resolve<CombatSystem>();
         var team = combat.LeftTeamFacade.CombatTeam;
         Assert.True(team.IsTeamDead());
-        Assert.True(outcome.IsPending());
 
-        Press(Object.FindObjectOfType<RewardVideoModalDefeat>().transform.Find("Watch"));
+        Press(modal.transform.Find("Watch"));
         Assert.False(team.IsTeamDead());
         Assert.Equal(team.CurrentCombatCharacter.MaxHealth, team.CurrentCombatCharacter.CurrentHealth.Current);
         Assert.Same(combat.RightTeamFacade, combat.CombatTurnManager.ActiveTeamFacade);
-        Assert.True(outcome.IsPending());
+        Assert.True(encounter.CompletionPromise.IsPending());
 
-        KillPlayerTeam();
-        PlayUntil(() => !outcome.IsPending());
-        Engine.Step();
+        Press(debug.Find("Player/KillTeam"));
+        Assert.Equal("DEFEAT", Result());
         Assert.Null(Object.FindObjectOfType<RewardVideoModalDefeat>());
-        Assert.Equal(EncounterOutcome.loss, outcome.Result);
+        Assert.Equal(EncounterOutcome.loss, encounter.CompletionPromise.Result.Outcome);
     }
 
     [Fact]
-    public void DecliningTheAdEndsTheBattleInALoss()
+    public void DecliningTheAdEndsTheBattleInADefeat()
     {
-        var outcome = LoseTheFirstTurn();
-        Press(Object.FindObjectOfType<RewardVideoModalDefeat>().transform.Find("Decline"));
-        Assert.True(combat.LeftTeamFacade.CombatTeam.IsTeamDead());
-        Assert.Equal(EncounterOutcome.loss, outcome.Result);
+        Press(LoseTheFirstTurn().transform.Find("Decline"));
+        Assert.Equal("DEFEAT", Result());
+        Assert.Equal(EncounterOutcome.loss, encounter.CompletionPromise.Result.Outcome);
     }
 }
