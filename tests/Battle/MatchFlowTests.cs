@@ -24,7 +24,7 @@ public static class MatchBoot
         return ProgramBoot.Scene("SceneMatchGame");
     }
 
-    // The player taps through any dialog and, once the battle starts, drags a tile that makes a match each turn.
+    // The player taps through any dialog and, once the battle starts, drags tiles into matches on the board.
     public static void WinUntil(DiContainer match, System.Func<bool> condition, int frames = 6000)
     {
         bool started = false;
@@ -45,7 +45,7 @@ public static class MatchBoot
         Input.SetTouches();
     }
 
-    private static Vector2 from, to;
+    private static Vector2 to;
 
     // A finger put on a tile at step 0 of every ten frames, moved onto its neighbour and lifted.
     public static void Drag(DiContainer match, int step)
@@ -63,9 +63,8 @@ public static class MatchBoot
                     {
                         if (other != null && (Matches(grid, comparison, grid.GetCell(x, y), other) || Matches(grid, comparison, other, grid.GetCell(x, y))))
                         {
-                            from = board.GetCellScreenLocation(grid.GetCell(x, y).CellCoordinate);
                             to = board.GetCellScreenLocation(other.CellCoordinate);
-                            Input.SetTouches(new Touch { position = from, phase = TouchPhase.Began });
+                            Input.SetTouches(new Touch { position = board.GetCellScreenLocation(grid.GetCell(x, y).CellCoordinate), phase = TouchPhase.Began });
                             return;
                         }
                     }
@@ -78,26 +77,21 @@ public static class MatchBoot
     // Whether the tile of cell moved onto target lies in a row or column of three there.
     private static bool Matches(GridBehaviour grid, ITileMatchComparison comparison, Cell cell, Cell target)
     {
-        if (!cell.HasTile() || !target.HasTile())
+        return cell.HasTile() && target.HasTile()
+            && (Run(grid, comparison, cell, target, 1, 0) + Run(grid, comparison, cell, target, -1, 0) >= 2 || Run(grid, comparison, cell, target, 0, 1) + Run(grid, comparison, cell, target, 0, -1) >= 2);
+    }
+
+    // How many tiles like cell's follow target in one direction, cell's own place left out.
+    private static int Run(GridBehaviour grid, ITileMatchComparison comparison, Cell cell, Cell target, int dx, int dy)
+    {
+        int run = 0;
+        Cell next = grid.GetCell(target.CellCoordinate.x + dx, target.CellCoordinate.y + dy);
+        while (next != null && next != cell && next.HasTile() && comparison.Matches(next.CellTile, cell.CellTile))
         {
-            return false;
+            run++;
+            next = grid.GetCell(next.CellCoordinate.x + dx, next.CellCoordinate.y + dy);
         }
-        foreach (GridCoordinate step in new[] { new GridCoordinate(1, 0), new GridCoordinate(0, 1) })
-        {
-            int run = 1;
-            foreach (int sign in new[] { 1, -1 })
-            {
-                for (Cell next = grid.GetCell(target.CellCoordinate.x + sign * step.x, target.CellCoordinate.y + sign * step.y); next != null && next != cell && next.HasTile() && comparison.Matches(next.CellTile, cell.CellTile); next = grid.GetCell(next.CellCoordinate.x + sign * step.x, next.CellCoordinate.y + sign * step.y))
-                {
-                    run++;
-                }
-            }
-            if (run >= 3)
-            {
-                return true;
-            }
-        }
-        return false;
+        return run;
     }
 
     public static BaseDispatcher Dispatcher(CombatDirector director, string name)
