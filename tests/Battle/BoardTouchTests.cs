@@ -62,6 +62,6 @@ public class BoardTouchTests : EngineTest
 
         MatchBoot.WinUntil(match, () => mayhem.GetMayhemPoints().Current > 0);
         Assert.True(matched >= 3);
-        Assert.Equal(25f * matched, mayhem.GetMayhemPoints().Current);
+        Assert.Equal(Mathf.Min(25f * matched, mayhem.MaxMayhemPoints), mayhem.GetMayhemPoints().Current);
     }
 }
