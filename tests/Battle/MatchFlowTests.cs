@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using DALRARA.SwitchBlade.Dialog;
 using DALRARA.SwitchBlade.GameSystems.TileMatchingSystem;
@@ -23,10 +24,9 @@ public static class MatchBoot
         return ProgramBoot.Scene("SceneMatchGame");
     }
 
-    // The player taps through any dialog and swaps tiles each turn; the AI team is struck down once the battle starts.
-    public static void WinUntil(DiContainer match, System.Func<bool> condition, int frames = 1200)
+    // The player taps through any dialog and, once the battle starts, drags tiles into matches on the board.
+    public static void WinUntil(DiContainer match, System.Func<bool> condition, int frames = 6000)
     {
-        CombatSystem combat = match.Resolve<CombatSystem>();
         bool started = false;
         match.Resolve<CombatDirector>().OnBattleStart += () => started = true;
         Engine.RunUntil(() =>
@@ -36,17 +36,62 @@ public static class MatchBoot
             {
                 EngineTest.Press(dialog);
             }
-            if (started && Time.frameCount % 20 == 0)
+            if (started)
             {
-                foreach (CombatCharacterInstance character in combat.RightTeamFacade.CombatTeam.GetAllCombatCharacters())
-                {
-                    character.DamageCharacter(character.MaxHealth);
-                }
-                GridBehaviour grid = (GridBehaviour)match.Resolve<IGridAction>().GridManipulation;
-                grid.RequestMove(grid.GetCell(0, 0), grid.GetCell(1, 0));
+                Drag(match, Time.frameCount % 10);
             }
             return condition();
         }, frames);
+        Input.SetTouches();
+    }
+
+    private static Vector2 to;
+
+    // A finger put on a tile at step 0 of every ten frames, moved onto its neighbour and lifted.
+    public static void Drag(DiContainer match, int step)
+    {
+        MMMGridManager board = (MMMGridManager)match.Resolve<IGridAction>();
+        if (step == 0)
+        {
+            GridBehaviour grid = (GridBehaviour)board.GridManipulation;
+            ITileMatchComparison comparison = match.Resolve<ITileMatchComparison>();
+            for (int x = 0; x < grid.Grid.Width; x++)
+            {
+                for (int y = 0; y < grid.Grid.Height; y++)
+                {
+                    foreach (Cell other in new[] { grid.GetCell(x + 1, y), grid.GetCell(x, y + 1) })
+                    {
+                        if (other != null && (Matches(grid, comparison, grid.GetCell(x, y), other) || Matches(grid, comparison, other, grid.GetCell(x, y))))
+                        {
+                            to = board.GetCellScreenLocation(other.CellCoordinate);
+                            Input.SetTouches(new Touch { position = board.GetCellScreenLocation(grid.GetCell(x, y).CellCoordinate), phase = TouchPhase.Began });
+                            return;
+                        }
+                    }
+                }
+            }
+        }
+        Input.SetTouches(step == 1 ? new[] { new Touch { position = to, phase = TouchPhase.Moved } } : step == 2 ? new[] { new Touch { position = to, phase = TouchPhase.Ended } } : new Touch[0]);
+    }
+
+    // Whether the tile of cell moved onto target lies in a row or column of three there.
+    private static bool Matches(GridBehaviour grid, ITileMatchComparison comparison, Cell cell, Cell target)
+    {
+        return cell.HasTile() && target.HasTile()
+            && (Run(grid, comparison, cell, target, 1, 0) + Run(grid, comparison, cell, target, -1, 0) >= 2 || Run(grid, comparison, cell, target, 0, 1) + Run(grid, comparison, cell, target, 0, -1) >= 2);
+    }
+
+    // How many tiles like cell's follow target in one direction, cell's own place left out.
+    private static int Run(GridBehaviour grid, ITileMatchComparison comparison, Cell cell, Cell target, int dx, int dy)
+    {
+        int run = 0;
+        Cell next = grid.GetCell(target.CellCoordinate.x + dx, target.CellCoordinate.y + dy);
+        while (next != null && next != cell && next.HasTile() && comparison.Matches(next.CellTile, cell.CellTile))
+        {
+            run++;
+            next = grid.GetCell(next.CellCoordinate.x + dx, next.CellCoordinate.y + dy);
+        }
+        return run;
     }
 
     public static BaseDispatcher Dispatcher(CombatDirector director, string name)
@@ -58,7 +103,7 @@ public static class MatchBoot
 public class MatchFlowTests : EngineTest
 {
     [Fact]
-    public void QuickPlayRunsVersusPanelStartDialogCombatWinDialogAndResultsThenReturnsToTheMenu()
+    public void QuickPlayRunsVersusPanelStartDialogCombatWonByDraggedMatchesWinDialogAndResultsThenReturnsToTheMenuWithTheRewardSaved()
     {
         MutableEncounterInstance encounter;
         DiContainer match = MatchBoot.QuickPlay(DataPath, out encounter);
@@ -72,10 +117,14 @@ public class MatchFlowTests : EngineTest
             MatchBoot.Dispatcher(director, name).OnDispatch += () => flow.Add(name);
         }
 
+        int coins = ProgramBoot.Scene("SceneBootstrap").Resolve<Inventory>().GetCurrency(CurrencyType.BasicCurrency);
+        CollectedRewards rewards = null;
+        match.Resolve<BattleEndManager>().OnBattleEndReward += (outcome, collected) => rewards = collected;
+
         VersusPanel versus = Object.FindObjectOfType<VersusPanel>();
         Assert.Equal(encounter.LeftTeam.Characters[0].CharacterRecipe.Representation.LocalizedName.ToUpper(), versus.TopCharacterName.text);
         Assert.Equal(encounter.RightTeam.Characters[0].CharacterRecipe.Representation.LocalizedName.ToUpper(), versus.BottomCharacterName.text);
-        Press(versus.transform.Find("Skip").GetComponent<UnityEngine.UI.Button>());
+        Press(versus);
         Assert.Equal(30f, versus.speedMultiplier);
         TextDisplayer line = Object.FindObjectOfType<DialogQueue>().GetComponentInChildren<TextDisplayer>();
         Engine.RunUntil(() => line.Text.text == "Watch out!", 600);
@@ -94,10 +143,13 @@ public class MatchFlowTests : EngineTest
         Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneMenu", 900);
         Assert.Equal("combatShowRewardFinishedDispatcher", flow[flow.Count - 1]);
         Assert.Equal("SceneMenu", SceneManager.GetActiveScene().name);
+        int won = rewards.collectedCurrencyReward.Single(c => c.Type == CurrencyType.BasicCurrency).Amount;
+        Assert.True(won > 0);
+        Assert.Equal(coins + won, PlayerDataBoot.Start().Resolve<Inventory>().GetCurrency(CurrencyType.BasicCurrency));
     }
 
     [Fact]
-    public void WithdrawingFromThePausePanelFiresOnlyTheWithdrewDispatcherAndSkipsTheResults()
+    public void PressingTheVersusPanelSkipsItPauseHoldsUntilResumedAndWithdrawingFiresOnlyTheWithdrewDispatcherAndSkipsTheResults()
     {
         MutableEncounterInstance encounter;
         DiContainer match = MatchBoot.QuickPlay(DataPath, out encounter);
@@ -110,7 +162,25 @@ public class MatchFlowTests : EngineTest
         CollectedRewards rewards = null;
         match.Resolve<BattleEndManager>().OnBattleEndReward += (outcome, collected) => rewards = collected;
 
-        match.Resolve<PausePanel>().ReturnToMenu();
+        VersusPanel versus = Object.FindObjectOfType<VersusPanel>();
+        Engine.Run(5);
+        Press(versus);
+        Assert.True(Engine.RunUntil(() => versus == null, 60));
+
+        Transform hud = match.Resolve<BattleHUD>().transform, pause = match.Resolve<PausePanel>().transform;
+        Press(hud.Find("Pause"));
+        Press(pause.Find("Resume"));
+        Engine.Step();
+        Assert.Equal(0f, Time.timeScale);
+        Engine.Run(10);
+        Press(pause.Find("Resume"));
+        Engine.Step();
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(UnityEngine.EventSystems.StandaloneInputModule.Press(pause.Find("Menu").gameObject));
+        Assert.Empty(flow);
+
+        Press(hud.Find("Pause"));
+        Press(pause.Find("Menu"));
         director.FinishCombat(EncounterOutcome.loss);
 
         Assert.Equal(new[] { "battleWithdrewDispatcher", "combatShowRewardFinishedDispatcher", "combatShowRewardFinishedDispatcher" }, flow);
