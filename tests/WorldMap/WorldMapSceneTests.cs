@@ -173,10 +173,13 @@ public class WorldMapSceneTests : MenuTest
         Assert.Equal(1f, views[0].pointyFinger.color.a);
         Press(views[1]);
         Assert.Null(scene.Resolve<ISelectedNodeProvider>().SelectedNode);
+        Vector3 spot = new Vector3(321f, 45f, 0f);
+        panel.battleButton.transform.position = spot;
         Press(views[0]);
         Engine.Step();
         Assert.Same(views[0], scene.Resolve<ISelectedNodeProvider>().SelectedNode);
         Assert.Equal("CITY GATES", panel.NameText.text);
+        Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<PointyFinger>().Any(f => f.Hand.position == spot), 60));
         Assert.NotNull(panel.CharacterAvatar.GetComponentInChildren<FillableSlotAvatarSpine>().SpineImage);
         Assert.Equal(node.RewardInformation.fixedReward.CurrencyRewards.Count, panel.transform.Find("Rewards").GetComponentsInChildren<ProgressionMapPanelRewardComp>().Length);
         int coins = inventory.GetCurrency(CurrencyType.BasicCurrency);
