@@ -16,6 +16,7 @@ public abstract class EngineTest : IDisposable
         Directory.CreateDirectory(DataPath);
         Debug.WriteToConsole = false;
         Engine.Reset(DataPath);
+        UnityEngine.Random.InitState(1);
     }
 
     public virtual void Dispose()

@@ -47,7 +47,8 @@ public static class MatchBoot
 
     private static Vector2 to;
 
-    // A finger put on a tile at step 0 of every ten frames, moved onto its neighbour and lifted.
+    // A finger put on a tile at step 0 of every ten frames, moved onto its neighbour and lifted: a swap that makes a match, else one
+    // that the board takes back while the turn's timer runs out.
     public static void Drag(DiContainer match, int step)
     {
         MMMGridManager board = (MMMGridManager)match.Resolve<IGridAction>();
@@ -70,6 +71,9 @@ public static class MatchBoot
                     }
                 }
             }
+            to = board.GetCellScreenLocation(grid.GetCell(1, 0).CellCoordinate);
+            Input.SetTouches(new Touch { position = board.GetCellScreenLocation(grid.GetCell(0, 0).CellCoordinate), phase = TouchPhase.Began });
+            return;
         }
         Input.SetTouches(step == 1 ? new[] { new Touch { position = to, phase = TouchPhase.Moved } } : step == 2 ? new[] { new Touch { position = to, phase = TouchPhase.Ended } } : new Touch[0]);
     }

@@ -16,12 +16,6 @@ public class InputDispatchTests : EngineTest
         container.Bind<IActionResponder>().FromInstance(recorder);
     }
 
-    public override void Dispose()
-    {
-        Screen.SetSize(1920, 1080);
-        base.Dispose();
-    }
-
     [Fact]
     public void TouchInputDispatcherSendsEachNewTouchAsAScreenFraction()
     {

@@ -7,7 +7,6 @@ public class UtilityBehaviourTests : EngineTest
 {
     public override void Dispose()
     {
-        Screen.SetSize(1920, 1080);
         Application.targetFrameRate = -1;
         base.Dispose();
     }
