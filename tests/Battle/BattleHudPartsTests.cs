@@ -100,13 +100,13 @@ public class BattleHudPartsTests : EngineTest
         var round = context.Container.Resolve<CombatPlayerRoundSelectionUI.Factory>().Create();
         round.StartSelection();
         Assert.True(Field<Animator>(round, "animator").GetBool("Active"));
-        Field<Button>(round, "switchCharacterButton").onClick.Invoke();
+        Press(Field<Button>(round, "switchCharacterButton"));
         Assert.Same(characters[1], team.CurrentCombatCharacter);
 
         var side = PlayerSide(context);
         var button = side.Container.Instantiate<CombatCharacterSelectionUI.Factory>().Create(side.transform, characters[0]);
         Assert.Same(side.transform, button.transform.parent);
-        Field<Button>(button, "button").onClick.Invoke();
+        Press(Field<Button>(button, "button"));
         Assert.Same(characters[0], team.CurrentCombatCharacter);
 
         var hud = context.Container.Resolve<BattleHUD>();

@@ -60,11 +60,11 @@ public class PresentationPieceTests : EngineTest
         var dialog = Object.FindObjectOfType<DALRARA.SwitchBlade.Dialog.DialogQueue>();
 
         Engine.RunFor(0.3f);
-        dialog.TryAdvanceNow();
+        Press(dialog);
         Engine.Step();
         Assert.Equal(DALRARA.SwitchBlade.Dialog.DialogQueueState.Visible, dialog.CurrentState.Current);
         Engine.RunFor(0.3f);
-        dialog.TryAdvanceNow();
+        Press(dialog);
         Engine.Step();
         Assert.NotEqual(DALRARA.SwitchBlade.Dialog.DialogQueueState.Visible, dialog.CurrentState.Current);
     }
