@@ -45,7 +45,7 @@ public static class MatchBoot
         Input.SetTouches();
     }
 
-    private static Vector2 to;
+    private static Vector2? to;
 
     // A finger put on a tile at step 0 of every ten frames, moved onto its neighbour and lifted: a swap that makes a match, else one
     // that the board takes back while the turn's timer runs out.
@@ -75,7 +75,11 @@ public static class MatchBoot
             Input.SetTouches(new Touch { position = board.GetCellScreenLocation(grid.GetCell(0, 0).CellCoordinate), phase = TouchPhase.Began });
             return;
         }
-        Input.SetTouches(step == 1 ? new[] { new Touch { position = to, phase = TouchPhase.Moved } } : step == 2 ? new[] { new Touch { position = to, phase = TouchPhase.Ended } } : new Touch[0]);
+        Input.SetTouches(to.HasValue && step <= 2 ? new[] { new Touch { position = to.Value, phase = step == 1 ? TouchPhase.Moved : TouchPhase.Ended } } : new Touch[0]);
+        if (step == 2)
+        {
+            to = null;
+        }
     }
 
     // Whether the tile of cell moved onto target lies in a row or column of three there.

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using DALRARA.SwitchBlade.Util.Lenses;
 using UnityEngine;
 using Xunit;
 using Zenject;

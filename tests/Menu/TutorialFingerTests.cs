@@ -1,9 +1,6 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
-using Zenject;
 
 public class TutorialFingerTests : EngineTest
 {

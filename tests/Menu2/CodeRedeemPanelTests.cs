@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Amazon.APIGateway;
 using TMPro;
 using UnityEngine;

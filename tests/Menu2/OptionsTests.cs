@@ -1,6 +1,4 @@
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using DALRARA.SwitchBlade.MarketplaceVersioning;
 using UnityEngine;
 using UnityEngine.SceneManagement;

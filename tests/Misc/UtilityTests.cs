@@ -87,7 +87,7 @@ public class UtilityTests : EngineTest
     }
 
     [Fact]
-    public void DebugMenusChooseTheSaveProfileLogLevelsAndALyric()
+    public void DebugMenusChooseTheLogLevelsAndALyric()
     {
         DebugConfigureLoggingLevel logging = new GameObject("Logging").AddComponent<DebugConfigureLoggingLevel>();
         logging.Dropdown = logging.gameObject.AddComponent<TMPro.TMP_Dropdown>();
@@ -112,14 +112,6 @@ public class UtilityTests : EngineTest
             Snitch.LogType = LogType.Log;
             Snitch.SnitchLevel = SnitchLevel.LooseLips;
         }
-
-        Program.Setup(DataPath);
-        UnityEngine.SceneManagement.SceneManager.LoadScene("SceneDebugLaunch");
-        Engine.Run(2);
-        Object.FindObjectOfType<DebugConfigureSaveProfile>().Dropdown.value = (int)DebugSaveProfileOption.StartAfterTutorial;
-        DebugLaunchMenu menu = Object.FindObjectOfType<DebugLaunchMenu>();
-        Press(menu.transform.Find("Launch"));
-        Assert.Equal(DebugSaveProfileOption.StartAfterTutorial, menu.LaunchPromise.Result.SaveProfileOption);
     }
 
     [Fact]

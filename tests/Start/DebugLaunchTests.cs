@@ -45,7 +45,7 @@ public class DebugLaunchTests : EngineTest
         SceneManager.LoadScene("SceneDebugLaunch");
         Engine.Run(2);
         Object.FindObjectOfType<DebugConfigureSaveProfile>().Dropdown.value = (int)DebugSaveProfileOption.StartFromBeginning;
-        Object.FindObjectOfType<DebugLaunchMenu>().Launch();
+        Press(Object.FindObjectOfType<DebugLaunchMenu>().transform.Find("Launch"));
 
         Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneMenu", 900));
         Assert.Equal(500, ProgramBoot.Scene("SceneBootstrap").Resolve<Inventory>().GetCurrency(CurrencyType.BasicCurrency));

@@ -15,11 +15,7 @@ public static class WorldMapScene
     // The menu's Play panel, opened by its tray button.
     public static NavigablePlayPanel PlayPanel(DiContainer boot)
     {
-        PanelNavigationController navigation = MenuBoot.Menu(boot).Container.Resolve<PanelNavigationController>();
-        NavigablePanelScriptable play = boot.Resolve<List<NavigablePanelScriptable>>().Single(p => p.name == "Play");
-        EngineTest.Press(navigation.NavOverlay.GetTrayButtonTransform(play).GetComponent<NavigationTrayButton>().Button);
-        Engine.RunUntil(() => !navigation.NonInteractive, 300);
-        return (NavigablePlayPanel)navigation.GetPanel(play);
+        return MenuBoot.Open<NavigablePlayPanel>(MenuBoot.Menu(boot).Container, "Play");
     }
 
     public static DiContainer Load(DiContainer boot)

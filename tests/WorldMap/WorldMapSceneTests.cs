@@ -3,7 +3,6 @@ using DALRARA.SwitchBlade.CameraTools;
 using DALRARA.SwitchBlade.Dialog;
 using DALRARA.SwitchBlade.GameSystems.TileMatchingSystem;
 using DALRARA.SwitchBlade.Util.Promise;
-using DALRARA.SwitchBlade.WarpPipe;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
