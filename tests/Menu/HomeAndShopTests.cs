@@ -24,14 +24,6 @@ public class HomeAndShopTests : MenuTest
         return container;
     }
 
-    private static void ConfirmTwice(ConfirmableCurrencyPurchaseButton button)
-    {
-        Press(button.Button);
-        Engine.Run(10);
-        Press(button.Button);
-        Engine.RunFor(1f);
-    }
-
     [Fact]
     public void HomeOpensAnUnreadyCrystalForPremiumCurrencyOnlyWhenTheWalletHoldsEnough()
     {
@@ -55,14 +47,16 @@ public class HomeAndShopTests : MenuTest
 
         inventory.WithdrawCurrency(null, CurrencyType.PremiumCurrency, inventory.GetCurrency(CurrencyType.PremiumCurrency));
         inventory.DepositCurrency(null, CurrencyType.PremiumCurrency, price - 1);
-        ConfirmTwice(button);
+        Confirm(button);
+        Engine.RunFor(1f);
         Assert.Equal(price - 1, inventory.GetCurrency(CurrencyType.PremiumCurrency));
         Assert.NotNull(inventory.GetCrystal(crystal));
         Assert.True(hud.HardCurrencyAnimator.GetBool("Wiggle"));
         Assert.False(hud.SoftCurrencyAnimator.GetBool("Wiggle"));
 
         inventory.DepositCurrency(null, CurrencyType.PremiumCurrency, 1);
-        ConfirmTwice(button);
+        Confirm(button);
+        Engine.RunFor(1f);
         Assert.Equal(0, inventory.GetCurrency(CurrencyType.PremiumCurrency));
         Assert.Null(inventory.GetCrystal(crystal));
         Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<UnlockPanel>() != null, 120));

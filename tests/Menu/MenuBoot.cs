@@ -76,6 +76,14 @@ public abstract class MenuTest : EngineTest
         return (SelectionPanel)menu.Resolve<PanelNavigationController>().CurrentPanel;
     }
 
+    // A confirmable purchase button pressed once to ask, and again, once it takes presses, to confirm.
+    protected static void Confirm(ConfirmableCurrencyPurchaseButton button)
+    {
+        Press(button.Button);
+        Engine.Run(10);
+        Press(button.Button);
+    }
+
     // The HUD's coins or gems: its amount and its button to the shop.
     protected static UnityEngine.UI.Button Hud(DiContainer menu, string currency)
     {

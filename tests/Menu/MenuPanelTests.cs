@@ -52,26 +52,20 @@ public class MenuPanelTests : MenuTest
         var levelUp = panel.LevelUpButtonArea.GetComponentInChildren<ConfirmableCurrencyPurchaseButton>();
         inventory.WithdrawCurrency(null, CurrencyType.BasicCurrency, inventory.GetCurrency(CurrencyType.BasicCurrency));
         inventory.DepositCurrency(null, CurrencyType.BasicCurrency, cost - 1);
-        Press(levelUp.Button);
-        Engine.Run(10);
-        Press(levelUp.Button);
+        Confirm(levelUp);
         Engine.RunFor(1f);
         Assert.Equal(level, character.Level);
         Assert.Equal(cost - 1, inventory.GetCurrency(CurrencyType.BasicCurrency));
 
         inventory.DepositCurrency(null, CurrencyType.BasicCurrency, 6);
-        Press(levelUp.Button);
-        Engine.Run(10);
-        Press(levelUp.Button);
+        Confirm(levelUp);
         Engine.RunFor(3f);
         Assert.Equal(level + 1, character.Level);
         Assert.Equal(5, inventory.GetCurrency(CurrencyType.BasicCurrency));
         Assert.True(character.Stats.Zip(stats, (a, b) => a >= b).All((b) => b) && character.Stats.Sum() > stats.Sum());
 
         var dismiss = panel.dismissConfirmButtonArea.GetComponentInChildren<ConfirmableCurrencyPurchaseButton>();
-        Press(dismiss.Button);
-        Engine.Run(10);
-        Press(dismiss.Button);
+        Confirm(dismiss);
         Engine.RunFor(2f);
         Assert.Equal(5 + character.StarRating * container.Resolve<GameConstantsScriptable>().DismissalBaseCurrencyPerStarTier, inventory.GetCurrency(CurrencyType.BasicCurrency));
         Assert.Null(ui.GetWrappedItem(green));

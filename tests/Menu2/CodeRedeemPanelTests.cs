@@ -27,9 +27,7 @@ public class CodeRedeemPanelTests : MenuTest
     private static bool Submit(CodeRedeemPanel panel, ConfirmableCurrencyPurchaseButton button, TMP_InputField input, string code)
     {
         input.text = code;
-        Press(button.Button);
-        Engine.Run(10);
-        Press(button.Button);
+        Confirm(button);
         bool shown = Engine.RunUntil(() => Object.FindObjectOfType<RewardPanel>() != null, 60);
         Assert.True(Engine.RunUntil(() => !panel.PanelAnimator.GetBool("Sequence"), 900));
         Engine.RunFor(1.5f);

@@ -35,9 +35,7 @@ public class ShopPurchaseTests : MenuTest
         Press(Object.FindObjectsOfType<ShopPurchasableButton>().Single(b => b.PurchasableTitleText.text == Sku).Button);
         Engine.Run(10);
         var button = Object.FindObjectOfType<ShopPurchaseModal>().GetComponentInChildren<ConfirmableCurrencyPurchaseButton>();
-        Press(button.Button);
-        Engine.Run(10);
-        Press(button.Button);
+        Confirm(button);
         Assert.True(Engine.RunUntil(() => billingAsked, 60));
         return button;
     }

@@ -26,13 +26,6 @@ public class ShopVirtualPurchaseTests : MenuTest
         return Object.FindObjectOfType<ShopPurchaseModal>().GetComponentInChildren<ConfirmableCurrencyPurchaseButton>();
     }
 
-    private static void Confirm(ConfirmableCurrencyPurchaseButton button)
-    {
-        Press(button.Button);
-        Engine.Run(10);
-        Press(button.Button);
-    }
-
     [Fact]
     public void TwoTapsWithdrawThePriceAndShowTheRolledRewardsOnTheHudThenTheCoinsBuyACrystal()
     {
