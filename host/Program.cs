@@ -151,7 +151,7 @@ public static class Program
         GameObject menu = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/DebugMode/DebugLaunchMenu"));
         foreach (Transform option in menu.transform)
         {
-            bindings.Components.AddRange(option.GetComponents<MonoBehaviour>());
+            bindings.Components.AddRange(Array.FindAll(option.GetComponents<MonoBehaviour>(), c => !(c is UIBehaviour)));
         }
     }
 

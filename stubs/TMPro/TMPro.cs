@@ -107,12 +107,6 @@ namespace TMPro
             set { m_OnValueChanged = value; }
         }
 
-        public SelectionEvent onSelect
-        {
-            get { return m_OnSelect; }
-            set { m_OnSelect = value; }
-        }
-
         public virtual void OnPointerDown(UnityEngine.EventSystems.PointerEventData eventData)
         {
             if (IsActive() && IsInteractable())

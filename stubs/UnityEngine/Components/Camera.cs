@@ -11,8 +11,10 @@ namespace UnityEngine
 
     public static class Screen
     {
-        private static int screenWidth = 1920;
-        private static int screenHeight = 1080;
+        private const int DefaultWidth = 1920;
+        private const int DefaultHeight = 1080;
+        private static int screenWidth = DefaultWidth;
+        private static int screenHeight = DefaultHeight;
 
         public static int width
         {
@@ -33,6 +35,11 @@ namespace UnityEngine
         {
             screenWidth = width;
             screenHeight = height;
+        }
+
+        internal static void Reset()
+        {
+            SetSize(DefaultWidth, DefaultHeight);
         }
     }
 

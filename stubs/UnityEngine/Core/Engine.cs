@@ -79,7 +79,7 @@ namespace UnityEngine
             Time.Reset();
             PlayerPrefs.Forget();
             Input.ResetInput();
-            Screen.SetSize(1920, 1080);
+            Screen.Reset();
             Resources.ClearCache();
             SceneManager.ClearEvents();
             Zenject.SceneContext.ClearPendingLoads();

@@ -18,8 +18,7 @@ namespace UnityEngine.Rendering
 {
     public enum ShadowCastingMode
     {
-        Off,
-        On
+        Off
     }
 }
 
@@ -27,7 +26,6 @@ namespace UnityEngine.SocialPlatforms
 {
     public enum UserScope
     {
-        Global,
-        FriendsOnly
+        Global
     }
 }

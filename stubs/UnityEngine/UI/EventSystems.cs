@@ -119,8 +119,6 @@ namespace UnityEngine.EventSystems
 
     public enum EventTriggerType
     {
-        PointerEnter = 0,
-        PointerExit = 1,
         PointerDown = 2,
         PointerUp = 3,
         PointerClick = 4
@@ -142,12 +140,6 @@ namespace UnityEngine.EventSystems
 
         [SerializeField]
         private List<Entry> m_Delegates = new List<Entry>();
-
-        public List<Entry> triggers
-        {
-            get { return m_Delegates; }
-            set { m_Delegates = value; }
-        }
 
         public virtual void OnPointerDown(PointerEventData eventData)
         {

@@ -14,12 +14,11 @@ namespace UnityEngine.EventSystems
         {
             public PointerEventData Data;
             public GameObject DragTarget;
-            public GameObject PressTarget;
             public GameObject ClickTarget;
             public bool Dragging;
         }
 
-        private readonly Dictionary<int, Finger> presses = new Dictionary<int, Finger>();
+        private readonly Dictionary<int, Finger> fingers = new Dictionary<int, Finger>();
 
         private void Update()
         {
@@ -33,25 +32,24 @@ namespace UnityEngine.EventSystems
             {
                 Touch touch = Input.GetTouch(i);
                 seen.Add(touch.fingerId);
-                Finger press;
-                if (!presses.TryGetValue(touch.fingerId, out press))
+                Finger finger;
+                if (!fingers.TryGetValue(touch.fingerId, out finger))
                 {
-                    press = new Finger { Data = new PointerEventData(EventSystem.current) { pointerId = touch.fingerId, position = touch.position, pressPosition = touch.position } };
-                    press.Data.pointerPressRaycast = press.Data.pointerCurrentRaycast = Raycast(press.Data);
-                    press.DragTarget = Handler<IDragHandler>(press.Data.pointerPressRaycast.gameObject);
-                    press.PressTarget = Handler<IPointerDownHandler>(press.Data.pointerPressRaycast.gameObject);
-                    press.ClickTarget = Handler<IPointerClickHandler>(press.Data.pointerPressRaycast.gameObject);
-                    presses[touch.fingerId] = press;
-                    Send<IPointerDownHandler>(press.PressTarget, h => h.OnPointerDown(press.Data));
-                    Send<IInitializePotentialDragHandler>(press.DragTarget, h => h.OnInitializePotentialDrag(press.Data));
+                    finger = new Finger { Data = new PointerEventData(EventSystem.current) { pointerId = touch.fingerId, position = touch.position, pressPosition = touch.position } };
+                    finger.Data.pointerPressRaycast = finger.Data.pointerCurrentRaycast = Raycast(finger.Data);
+                    finger.DragTarget = Handler<IDragHandler>(finger.Data.pointerPressRaycast.gameObject);
+                    finger.ClickTarget = Handler<IPointerClickHandler>(finger.Data.pointerPressRaycast.gameObject);
+                    fingers[touch.fingerId] = finger;
+                    Send<IPointerDownHandler>(Handler<IPointerDownHandler>(finger.Data.pointerPressRaycast.gameObject), h => h.OnPointerDown(finger.Data));
+                    Send<IInitializePotentialDragHandler>(finger.DragTarget, h => h.OnInitializePotentialDrag(finger.Data));
                 }
-                Move(press, touch.position);
+                Move(finger, touch.position);
                 if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
                 {
                     Release(touch.fingerId);
                 }
             }
-            foreach (int id in new List<int>(presses.Keys))
+            foreach (int id in new List<int>(fingers.Keys))
             {
                 if (!seen.Contains(id))
                 {
@@ -60,34 +58,34 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        private void Move(Finger press, Vector2 position)
+        private void Move(Finger finger, Vector2 position)
         {
-            press.Data.delta = position - press.Data.position;
-            press.Data.position = position;
-            press.Data.pointerCurrentRaycast = Raycast(press.Data);
-            if (!press.Dragging && press.DragTarget != null && (position - press.Data.pressPosition).magnitude >= EventSystem.current.pixelDragThreshold)
+            finger.Data.delta = position - finger.Data.position;
+            finger.Data.position = position;
+            finger.Data.pointerCurrentRaycast = Raycast(finger.Data);
+            if (!finger.Dragging && finger.DragTarget != null && (position - finger.Data.pressPosition).magnitude >= EventSystem.current.pixelDragThreshold)
             {
-                press.Dragging = true;
-                Send<IBeginDragHandler>(press.DragTarget, h => h.OnBeginDrag(press.Data));
+                finger.Dragging = true;
+                Send<IBeginDragHandler>(finger.DragTarget, h => h.OnBeginDrag(finger.Data));
             }
-            if (press.Dragging && press.Data.delta != Vector2.zero)
+            if (finger.Dragging && finger.Data.delta != Vector2.zero)
             {
-                Send<IDragHandler>(press.DragTarget, h => h.OnDrag(press.Data));
+                Send<IDragHandler>(finger.DragTarget, h => h.OnDrag(finger.Data));
             }
         }
 
         private void Release(int id)
         {
-            Finger press = presses[id];
-            presses.Remove(id);
-            Send<IPointerUpHandler>(Handler<IPointerUpHandler>(press.Data.pointerPressRaycast.gameObject), h => h.OnPointerUp(press.Data));
-            if (press.Dragging)
+            Finger finger = fingers[id];
+            fingers.Remove(id);
+            Send<IPointerUpHandler>(Handler<IPointerUpHandler>(finger.Data.pointerPressRaycast.gameObject), h => h.OnPointerUp(finger.Data));
+            if (finger.Dragging)
             {
-                Send<IEndDragHandler>(press.DragTarget, h => h.OnEndDrag(press.Data));
+                Send<IEndDragHandler>(finger.DragTarget, h => h.OnEndDrag(finger.Data));
             }
-            else if (press.ClickTarget != null && press.ClickTarget == Handler<IPointerClickHandler>(press.Data.pointerCurrentRaycast.gameObject))
+            else if (finger.ClickTarget != null && finger.ClickTarget == Handler<IPointerClickHandler>(finger.Data.pointerCurrentRaycast.gameObject))
             {
-                Send<IPointerClickHandler>(press.ClickTarget, h => h.OnPointerClick(press.Data));
+                Send<IPointerClickHandler>(finger.ClickTarget, h => h.OnPointerClick(finger.Data));
             }
         }
 

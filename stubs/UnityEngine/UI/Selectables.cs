@@ -170,45 +170,15 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler
+    public class Toggle : Selectable
     {
-        [Serializable]
-        public class ToggleEvent : UnityEvent<bool>
-        {
-        }
-
         [SerializeField]
         private bool m_IsOn;
-
-        [SerializeField]
-        private ToggleEvent m_OnValueChanged = new ToggleEvent();
-
-        public ToggleEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
-        }
 
         public bool isOn
         {
             get { return m_IsOn; }
-            set
-            {
-                if (m_IsOn == value)
-                {
-                    return;
-                }
-                m_IsOn = value;
-                m_OnValueChanged.Invoke(m_IsOn);
-            }
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (IsActive() && IsInteractable())
-            {
-                isOn = !isOn;
-            }
+            set { m_IsOn = value; }
         }
     }
 

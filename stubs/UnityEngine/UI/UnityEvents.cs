@@ -13,9 +13,6 @@ namespace UnityEngine.Events
     {
         EventDefined = 0,
         Void = 1,
-        Object = 2,
-        Int = 3,
-        Float = 4,
         String = 5,
         Bool = 6
     }
@@ -24,15 +21,6 @@ namespace UnityEngine.Events
     public class ArgumentCache
     {
         [SerializeField]
-        private Object m_ObjectArgument;
-
-        [SerializeField]
-        private int m_IntArgument;
-
-        [SerializeField]
-        private float m_FloatArgument;
-
-        [SerializeField]
         private string m_StringArgument;
 
         [SerializeField]
@@ -40,14 +28,7 @@ namespace UnityEngine.Events
 
         internal object Value(PersistentListenerMode mode)
         {
-            switch (mode)
-            {
-                case PersistentListenerMode.Object: return m_ObjectArgument;
-                case PersistentListenerMode.Int: return m_IntArgument;
-                case PersistentListenerMode.Float: return m_FloatArgument;
-                case PersistentListenerMode.String: return m_StringArgument;
-                default: return m_BoolArgument;
-            }
+            return mode == PersistentListenerMode.String ? (object)m_StringArgument : m_BoolArgument;
         }
     }
 
