@@ -152,7 +152,6 @@ public class WorldMapSceneTests : MenuTest
     [Fact]
     public void TheTutorialsMapPhasePointsAtTheFirstNodeWhoseBattleRunsFromTheStartDialogThroughTheResultBackToTheMapWithTheNodeComplete()
     {
-        Program.Setup(DataPath);
         PanelNavigationController navigation = ProgramBoot.Start();
         ProgramBoot.OpenTheStarterCrystal((NavigableHomePanel)navigation.CurrentPanel);
         ProgramBoot.EquipTheTeam(navigation);
