@@ -132,8 +132,7 @@ public class BattleHudPrefabTests : EngineTest
 
         bool ended = false;
         match.Resolve<CombatSystem>().CombatTurnManager.OnTurnEnd += (team, round) => ended = true;
-        var grid = (GridBehaviour)match.Resolve<IGridAction>().GridManipulation;
-        grid.RequestMove(grid.GetCell(0, 0), grid.GetCell(1, 0));
+        MatchBoot.Swipe(match, 0, 0, 1, 0);
         Engine.RunUntil(() => ended, 900);
         Engine.RunFor(1f);
         lost = enemyBar.Animator.GetCurrentAnimatorStateInfo(0).normalizedTime;

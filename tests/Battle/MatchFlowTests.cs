@@ -82,6 +82,21 @@ public static class MatchBoot
         }
     }
 
+    // A finger put on the tile at from, moved onto to and lifted, a frame each.
+    public static void Swipe(DiContainer match, int fromX, int fromY, int toX, int toY)
+    {
+        MMMGridManager board = (MMMGridManager)match.Resolve<IGridAction>();
+        GridBehaviour grid = (GridBehaviour)board.GridManipulation;
+        Input.SetTouches(new Touch { position = board.GetCellScreenLocation(grid.GetCell(fromX, fromY).CellCoordinate), phase = TouchPhase.Began });
+        Engine.Step();
+        Vector2 target = board.GetCellScreenLocation(grid.GetCell(toX, toY).CellCoordinate);
+        Input.SetTouches(new Touch { position = target, phase = TouchPhase.Moved });
+        Engine.Step();
+        Input.SetTouches(new Touch { position = target, phase = TouchPhase.Ended });
+        Engine.Step();
+        Input.SetTouches();
+    }
+
     // Whether the tile of cell moved onto target lies in a row or column of three there.
     private static bool Matches(GridBehaviour grid, ITileMatchComparison comparison, Cell cell, Cell target)
     {

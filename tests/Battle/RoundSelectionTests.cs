@@ -11,7 +11,6 @@ public class RoundSelectionTests : EngineTest
         SceneContext context;
         var combat = BattleScene.QuickPlayBattle(out context);
         var player = (CharacterTurnController)combat.LeftTeamFacade.CharacterTurnControl;
-        var grid = (GridBehaviour)context.Container.Resolve<IGridAction>().GridManipulation;
 
         player.PrepareTurnAction();
         CombatPlayerRoundSelectionUI round = null;
@@ -20,7 +19,7 @@ public class RoundSelectionTests : EngineTest
         var animator = round.GetComponent<Animator>();
         Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("CombatSelectioUIIn"));
 
-        grid.RequestMove(grid.GetCell(0, 0), grid.GetCell(1, 0));
+        MatchBoot.Swipe(context.Container, 0, 0, 1, 0);
         Assert.True(Engine.RunUntil(() => animator.GetCurrentAnimatorStateInfo(0).IsName("CombatSelectionUIOut"), 300));
         Assert.NotNull(Object.FindObjectOfType<CombatPlayerRoundSelectionUI>());
         Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<CombatPlayerRoundSelectionUI>() == null, 300));

@@ -26,7 +26,6 @@ public class BattleTests : EngineTest
     {
         var combat = BattleScene.QuickPlayBattle(out Zenject.SceneContext context);
 
-        var grid = (DALRARA.SwitchBlade.GameSystems.TileMatchingSystem.GridBehaviour)context.Container.Resolve<IGridAction>().GridManipulation;
         var timer = (MatchTimer)combat.LeftTeamFacade.MatchTimer;
 
         var outcome = combat.StartCombat();
@@ -39,7 +38,7 @@ public class BattleTests : EngineTest
             }
             if (timer.TimeLeftNormalized.Current == 1f && !timer.TimerActive)
             {
-                grid.RequestMove(grid.GetCell(0, 0), grid.GetCell(1, 0));
+                MatchBoot.Swipe(context.Container, 0, 0, 1, 0);
             }
             return !outcome.IsPending();
         }, 18000);

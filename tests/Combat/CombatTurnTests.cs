@@ -160,7 +160,6 @@ public class CombatTurnTests : EngineTest
         var team = combat.LeftTeamFacade.CombatTeam;
         var player = (CharacterTurnController)combat.LeftTeamFacade.CharacterTurnControl;
         Assert.NotNull(player.BeginPreparePhase);
-        var grid = (GridBehaviour)context.Container.Resolve<IGridAction>().GridManipulation;
         var rhythm = team.CurrentCharacterSystem.AttackRhythmSystem;
         var red = new BoardAbilityInstance.Factory().Create(team.CurrentAbilityPowerSystem, new Ability { Cost = 100 }, null, null);
         var blue = new BoardAbilityInstance.Factory().Create(team.CurrentAbilityPowerSystem, new Ability { Colour = DamageType.Blue, Cost = 100 }, null, null);
@@ -173,9 +172,7 @@ public class CombatTurnTests : EngineTest
         var prepared = player.PrepareTurnAction();
         Engine.Run(5);
         Assert.Equal(1f, timer.TimeLeftNormalized.Current);
-        Assert.NotNull(grid.RequestMove(grid.GetCell(1, 1), grid.GetCell(0, 1)));
-        Engine.Run(10);
-        grid.MatchTiles();
+        MatchBoot.Swipe(context.Container, 1, 1, 0, 1);
         Engine.RunUntil(() => firstAttack >= 0, 300);
 
         Assert.Equal(3, firstAttack);

@@ -69,6 +69,8 @@ public class ShopBrowseTests : MenuTest
         var highlighted = Shown(shop).Select(t => t.GetComponent<ShopPurchasableButton>()).Single(b => b != null && b.name.StartsWith("Highlighted"));
         Assert.Equal("<style=\"PremiumCurrency\">50</style>", highlighted.PurchasablePriceText.text);
         Assert.Equal(1, highlighted.transform.GetSiblingIndex());
+        Assert.True(highlighted.Animator.GetCurrentAnimatorStateInfo(0).IsName("ShopPurchasableButtonIdle"));
+        Assert.Null(Field<object>(shop, "ButtonRebuildRoutine"));
         Transform holder = shop.ShopScrollRect.transform.GetChild(0);
         Assert.Equal(-(highlighted.transform.localPosition.y + highlighted.RectTransform.rect.yMax), holder.localPosition.y);
     }
