@@ -31,13 +31,7 @@ public class BoardTouchTests : EngineTest
         int attacks = 0;
         rhythm.AttackAdded += () => attacks++;
 
-        Vector2 from = board.GetCellScreenLocation(new GridCoordinate(0, 0)), to = board.GetCellScreenLocation(new GridCoordinate(1, 0));
-        foreach (Touch touch in new[] { new Touch { position = from, phase = TouchPhase.Began }, new Touch { position = to, phase = TouchPhase.Moved }, new Touch { position = to, phase = TouchPhase.Ended } })
-        {
-            Input.SetTouches(touch);
-            Engine.Step();
-        }
-        Input.SetTouches();
+        MatchBoot.Swipe(match, 0, 0, 1, 0);
 
         Assert.Same(green, grid.GetCell(0, 0).CellTile);
         Assert.True(Engine.RunUntil(() => attacks > 0, 300));

@@ -86,14 +86,12 @@ public static class MatchBoot
     public static void Swipe(DiContainer match, int fromX, int fromY, int toX, int toY)
     {
         MMMGridManager board = (MMMGridManager)match.Resolve<IGridAction>();
-        GridBehaviour grid = (GridBehaviour)board.GridManipulation;
-        Input.SetTouches(new Touch { position = board.GetCellScreenLocation(grid.GetCell(fromX, fromY).CellCoordinate), phase = TouchPhase.Began });
-        Engine.Step();
-        Vector2 target = board.GetCellScreenLocation(grid.GetCell(toX, toY).CellCoordinate);
-        Input.SetTouches(new Touch { position = target, phase = TouchPhase.Moved });
-        Engine.Step();
-        Input.SetTouches(new Touch { position = target, phase = TouchPhase.Ended });
-        Engine.Step();
+        Vector2 from = board.GetCellScreenLocation(new GridCoordinate(fromX, fromY)), to = board.GetCellScreenLocation(new GridCoordinate(toX, toY));
+        foreach (Touch touch in new[] { new Touch { position = from, phase = TouchPhase.Began }, new Touch { position = to, phase = TouchPhase.Moved }, new Touch { position = to, phase = TouchPhase.Ended } })
+        {
+            Input.SetTouches(touch);
+            Engine.Step();
+        }
         Input.SetTouches();
     }
 
