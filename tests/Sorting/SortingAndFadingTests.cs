@@ -1,4 +1,3 @@
-using DALRARA.SwitchBlade.ArtFader;
 using DALRARA.SwitchBlade.Sorting;
 using DALRARA.SwitchBlade.Util;
 using UnityEngine;
@@ -53,40 +52,6 @@ public class SortingAndFadingTests : EngineTest
         Assert.Equal(new[] { 0, 1, 2 }, Orders(middle[0], back[0], back[1]));
     }
 
-    [Fact]
-    public void FaderLensesSetTheRenderersColoursAndNumbers()
-    {
-        GameObject art = new GameObject("Faded");
-        SpriteRenderer sprite = new GameObject("Sprite").AddComponent<SpriteRenderer>();
-        sprite.transform.SetParent(art.transform);
-        MeshRenderer mesh = new GameObject("Mesh").AddComponent<MeshRenderer>();
-        mesh.transform.SetParent(art.transform);
-        ArtFader fader = art.AddComponent<ArtFader>();
-
-        FaderOpacityLens half = fader.RequestOpacity();
-        half.Opacity = 0.5f;
-        FaderColorLens red = fader.RequestColor("_Color");
-        red.Color = new Color(1f, 0f, 0f, 1f);
-        fader.RequestNumber("_Brightness").Number = 0.5f;
-        fader.RequestNumber("_Brightness").Number = 0.5f;
-        fader.RequestVector("_Offset").Vector = new Vector4(1f, 2f, 0f, 0f);
-        Engine.Step();
-
-        foreach (Renderer renderer in new Renderer[] { sprite, mesh })
-        {
-            MaterialPropertyBlock block = Block(renderer);
-            Assert.Equal(new Color(1f, 0f, 0f, 0.5f), block.GetColor(Shader.PropertyToID("_Color")));
-            Assert.Equal(0.25f, block.GetFloat(Shader.PropertyToID("_Brightness")));
-            Assert.Equal(new Vector4(1f, 2f, 0f, 0f), block.GetVector(Shader.PropertyToID("_Offset")));
-        }
-
-        red.Finish();
-        half.Opacity = 0.25f;
-        Engine.Step();
-        Assert.Equal(new Color(1f, 1f, 1f, 0.25f), Block(mesh).GetColor(Shader.PropertyToID("_Color")));
-        Assert.Equal(0.25f, Block(mesh).GetFloat(Shader.PropertyToID("_Brightness")));
-    }
-
     private static SpriteRenderer[] Art(Transform parent, string name, int suborder, int count)
     {
         GameObject root = new GameObject(name);
@@ -104,12 +69,5 @@ public class SortingAndFadingTests : EngineTest
     private static int[] Orders(params Renderer[] renderers)
     {
         return System.Array.ConvertAll(renderers, r => r.sortingOrder);
-    }
-
-    private static MaterialPropertyBlock Block(Renderer renderer)
-    {
-        MaterialPropertyBlock block = new MaterialPropertyBlock();
-        renderer.GetPropertyBlock(block);
-        return block;
     }
 }

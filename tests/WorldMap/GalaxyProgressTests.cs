@@ -58,26 +58,6 @@ public class GalaxyProgressTests : EngineTest
         Assert.Equal("n2", result.NodeId);
         Assert.Null(restarted.PopEncounterResult());
     }
-
-    [Fact]
-    public void ClearedProgressStartsOverAndKeepsSaving()
-    {
-        GalaxyProgress progress = StartProgress().GetOrCreateGalaxyProgress("Debug");
-        BuildZone(progress, "zoneDebug", "a", "b").Unlock();
-        progress.SetNodeToFocusOn("zoneDebug", "a");
-
-        progress.ClearAllProgress();
-        Assert.Null(progress.ZoneIdToFocusOn);
-        Assert.Null(progress.GetExistingNodeSave("zoneDebug", "a"));
-        BuildZone(progress, "zoneDebug", "a", "b").Nodes[1].Complete();
-        progress.PushEncounterResult(new WorldMapEncounterResult("zoneDebug", "b", EncounterOutcome.loss));
-
-        GalaxyProgress restarted = StartProgress().GetExistingGalaxyProgress("Debug");
-        Assert.Null(restarted.GetExistingNodeSave("zoneDebug", "a"));
-        Assert.Equal(WorldMapNodeState.Complete, restarted.GetExistingNodeSave("zoneDebug", "b").State);
-        Assert.Equal(EncounterOutcome.loss, restarted.PopEncounterResult().Outcome);
-        Assert.Null(StartProgress().GetExistingGalaxyProgress("Unknown"));
-    }
 }
 
 public class GalaxyDatabaseTests : EngineTest

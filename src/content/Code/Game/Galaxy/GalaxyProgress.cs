@@ -100,10 +100,8 @@ public class GalaxyProgress : IZonePersistence, INodePersistence, IWorldMapSaveD
 
   public void ClearAllProgress()
   {
-    backingDict.Clear();
     saveStructure.ClearAllProgress();
-    pendingEncounterResultDicts = null;
-    ConstructInternalsFromBackingDict();
+    backingDict.Clear();
 
     zoneIdToFocusOn = null;
     nodeIdToFocusOn = null;

@@ -5,6 +5,18 @@ using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
 
+public struct LotteryChanceRewardComp
+{
+	public List<IUIItemResource> Rewards;
+	public float Chance;
+
+	public LotteryChanceRewardComp(List<IUIItemResource> Rewards, float Chance)
+	{
+		this.Rewards = Rewards;
+		this.Chance = Chance;
+	}
+}
+
 public class ProgressionMapLotteryRewardsVisualizer : SwitchBladeInitializableBehaviour
 {
 	[SerializeField]
