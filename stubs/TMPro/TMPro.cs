@@ -1,4 +1,4 @@
-// Stand-in for TextMeshPro (TMPro): text components, input field and dropdown keep their text and settings, nothing is laid out or drawn.
+// Stand-in for TextMeshPro (TMPro): text components, input field and dropdown keep their text and settings, nothing is laid out or drawn; a pressed dropdown lists its options as items to press.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -131,7 +131,40 @@ namespace TMPro
         }
     }
 
-    public class TMP_Dropdown : UnityEngine.UI.Dropdown
+    public class TMP_Dropdown : UnityEngine.UI.Dropdown, UnityEngine.EventSystems.IPointerClickHandler
     {
+        private GameObject m_Dropdown;
+
+        public virtual void OnPointerClick(UnityEngine.EventSystems.PointerEventData eventData)
+        {
+            Show();
+        }
+
+        public void Show()
+        {
+            if (!IsActive() || !IsInteractable() || m_Dropdown != null)
+            {
+                return;
+            }
+            m_Dropdown = new GameObject("Dropdown List");
+            m_Dropdown.transform.SetParent(transform, false);
+            for (int i = 0; i < options.Count; i++)
+            {
+                int index = i;
+                Button item = new GameObject("Item " + i + ": " + options[i].text).AddComponent<Button>();
+                item.transform.SetParent(m_Dropdown.transform, false);
+                item.onClick.AddListener(() =>
+                {
+                    value = index;
+                    Hide();
+                });
+            }
+        }
+
+        public void Hide()
+        {
+            Destroy(m_Dropdown);
+            m_Dropdown = null;
+        }
     }
 }

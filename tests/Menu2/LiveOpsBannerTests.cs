@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using DALRARA.SwitchBlade.Util.Promise;
 using UnityEngine;
@@ -6,7 +5,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using Zenject;
 
-// The menu started as ProgramBoot starts it, on a day inside the summer event's window of the locally served live ops.
+// The menu started as ProgramBoot starts it, today, inside the summer event's window of the locally served live ops.
 public class LiveOpsBannerTests : MenuTest
 {
     private readonly List<string> log = new List<string>();
@@ -15,7 +14,7 @@ public class LiveOpsBannerTests : MenuTest
     {
         Application.logMessageReceived += (m, st, t) => log.Add(t + " " + m);
         Program.Setup(DataPath);
-        DebugLaunchConfig config = new DebugLaunchConfig { SaveProfileOption = DebugSaveProfileOption.StartAfterTutorial, TimeOverride = new DateTime(2017, 7, 1, 0, 0, 0, DateTimeKind.Utc) };
+        DebugLaunchConfig config = new DebugLaunchConfig { SaveProfileOption = DebugSaveProfileOption.StartAfterTutorial };
         new ZenjectSceneLoader(new DiContainer()).LoadSceneAsync("SceneStart", LoadSceneMode.Single,
             container => container.Bind<DebugLaunchConfig>().FromInstance(config).WhenInjectedInto(typeof(MMMStartSceneInstaller)));
         Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneMenu", 900));

@@ -62,13 +62,13 @@ public class LiveOpsTests : EngineTest
     }
 
     [Fact]
-    public void LocalManifestResolvesWithItsCountryAndNoActivePayloadToday()
+    public void LocalManifestResolvesWithItsCountryAndItsEventActiveToday()
     {
         var deferred = Resolve(new DebugLaunchConfig { JsonBundleModeOverride = LiveOpsManifestSource.Local, ServiceModeOverride = AssetBundleSource.Staging });
         Assert.True(deferred.IsResolved(), deferred.Error?.Message);
         Assert.Equal("US", deferred.Result.GeographicLocation.CountryCode);
         Assert.True(deferred.Result.MeetsMinimumVersion.MeetsMinimumVersion);
-        Assert.Empty(deferred.Result.PayloadCollection.OrderedPayloads);
+        Assert.Single(deferred.Result.PayloadCollection.OrderedPayloads);
     }
 
     [Fact]
@@ -82,7 +82,7 @@ public class LiveOpsTests : EngineTest
         Assert.True(payload.LocalizationBundle.Contains("summer_event_strings"));
         Assert.Contains("double coins", payload.MainBundle.Load<TextAsset>("summer_event_banner").text);
 
-        var late = Resolve(Remote(new DateTime(2017, 9, 2, 0, 0, 0, DateTimeKind.Utc)));
+        var late = Resolve(Remote(new DateTime(2099, 9, 2, 0, 0, 0, DateTimeKind.Utc)));
         Assert.Empty(late.Result.PayloadCollection.OrderedPayloads);
     }
 

@@ -19,8 +19,8 @@ public class DebugLaunchTests : EngineTest
     {
         SceneManager.LoadScene("SceneDebugLaunch");
         Engine.Run(2);
-        Object.FindObjectOfType<DebugSelectLanguage>().Dropdown.value = 1 + Array.IndexOf(Enum.GetValues(typeof(SystemLanguage)), SystemLanguage.French);
-        Object.FindObjectOfType<DebugConfigureDDNAUser>().Dropdown.value = (int)DDNAUserMode.CreateNewId;
+        Pick(Object.FindObjectOfType<DebugSelectLanguage>().Dropdown, "French");
+        Pick(Object.FindObjectOfType<DebugConfigureDDNAUser>().Dropdown, "CreateNewId");
         Object.FindObjectOfType<TimePicker>().Input.text = "2017-07-01 12:00";
         DebugLaunchMenu menu = Object.FindObjectOfType<DebugLaunchMenu>();
         Press(menu.transform.Find("Launch"));
@@ -37,18 +37,29 @@ public class DebugLaunchTests : EngineTest
     }
 
     [Fact]
-    public void StartingFromTheBeginningInTheDebugLaunchMenuDropsTheExistingSave()
+    public void StartingFromTheBeginningInTheDebugMenusDropsTheExistingSaveAndSetsTheLogLevel()
     {
         ProgramBoot.ToMenu(DataPath).Resolve<Inventory>().DepositCurrency(null, CurrencyType.BasicCurrency, 100);
         Engine.Reset(DataPath);
         Program.Setup(DataPath);
         SceneManager.LoadScene("SceneDebugLaunch");
         Engine.Run(2);
-        Object.FindObjectOfType<DebugConfigureSaveProfile>().Dropdown.value = (int)DebugSaveProfileOption.StartFromBeginning;
-        Press(Object.FindObjectOfType<DebugLaunchMenu>().transform.Find("Launch"));
+        Pick(Object.FindObjectOfType<DebugConfigureSaveProfile>().Dropdown, "StartFromBeginning");
+        Press(Object.FindObjectOfType<DebugLaunchMenu>().transform.Find("More"));
+        Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<DebugConfigurationMenu>() != null, 900));
+        Pick(Object.FindObjectOfType<DebugConfigureLoggingLevel>().Dropdown, "Exception");
+        Press(Object.FindObjectOfType<DebugConfigurationMenu>().transform.Find("Launch"));
 
         Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneMenu", 900));
+        Assert.Equal(LogType.Exception, Snitch.LogType);
+        Snitch.LogType = LogType.Log;
         Assert.Equal(500, ProgramBoot.Scene("SceneBootstrap").Resolve<Inventory>().GetCurrency(CurrencyType.BasicCurrency));
         Assert.Equal("open_starter_crystal", Object.FindObjectOfType<TutorialTracker>().ActivePhase.Current.PhaseName);
+    }
+
+    private static void Pick(TMPro.TMP_Dropdown dropdown, string option)
+    {
+        Press(dropdown);
+        Press(dropdown.transform.Find("Dropdown List/Item " + dropdown.options.FindIndex(o => o.text == option) + ": " + option));
     }
 }
