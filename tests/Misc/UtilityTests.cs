@@ -87,31 +87,13 @@ public class UtilityTests : EngineTest
     }
 
     [Fact]
-    public void DebugMenusChooseTheLogLevelsAndALyric()
+    public void DebugLyricSelectorShowsALyric()
     {
-        DebugConfigureLoggingLevel logging = new GameObject("Logging").AddComponent<DebugConfigureLoggingLevel>();
-        logging.Dropdown = logging.gameObject.AddComponent<TMPro.TMP_Dropdown>();
-        DebugConfigureSnitchLevel snitch = new GameObject("Snitch").AddComponent<DebugConfigureSnitchLevel>();
-        snitch.Dropdown = snitch.gameObject.AddComponent<TMPro.TMP_Dropdown>();
         DebugLyricSelector lyric = new GameObject("Lyric").AddComponent<DebugLyricSelector>();
         lyric.Text = lyric.gameObject.AddComponent<TMPro.TextMeshProUGUI>();
         lyric.Lyrics.Add("la la la");
         Engine.Step();
         Assert.Equal("la la la", lyric.Text.text);
-        Assert.Equal((int)LogType.Log, logging.Dropdown.value);
-        try
-        {
-            logging.Dropdown.value = (int)LogType.Warning;
-            snitch.Dropdown.value = (int)SnitchLevel.TightLips;
-            Assert.Equal(LogType.Warning, Snitch.LogType);
-            Assert.Equal(SnitchLevel.TightLips, Snitch.SnitchLevel);
-            Assert.Equal(System.Enum.GetNames(typeof(SnitchLevel)), snitch.Dropdown.options.Select(o => o.text));
-        }
-        finally
-        {
-            Snitch.LogType = LogType.Log;
-            Snitch.SnitchLevel = SnitchLevel.LooseLips;
-        }
     }
 
     [Fact]

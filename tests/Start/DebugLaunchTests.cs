@@ -37,7 +37,7 @@ public class DebugLaunchTests : EngineTest
     }
 
     [Fact]
-    public void StartingFromTheBeginningInTheDebugMenusDropsTheExistingSaveAndSetsTheLogLevel()
+    public void StartingFromTheBeginningInTheDebugMenusDropsTheExistingSaveAndSetsTheLogLevels()
     {
         ProgramBoot.ToMenu(DataPath).Resolve<Inventory>().DepositCurrency(null, CurrencyType.BasicCurrency, 100);
         Engine.Reset(DataPath);
@@ -48,11 +48,14 @@ public class DebugLaunchTests : EngineTest
         Press(Object.FindObjectOfType<DebugLaunchMenu>().transform.Find("More"));
         Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<DebugConfigurationMenu>() != null, 900));
         Pick(Object.FindObjectOfType<DebugConfigureLoggingLevel>().Dropdown, "Exception");
+        Pick(Object.FindObjectOfType<DebugConfigureSnitchLevel>().Dropdown, "TightLips");
         Press(Object.FindObjectOfType<DebugConfigurationMenu>().transform.Find("Launch"));
 
         Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneMenu", 900));
         Assert.Equal(LogType.Exception, Snitch.LogType);
+        Assert.Equal(SnitchLevel.TightLips, Snitch.SnitchLevel);
         Snitch.LogType = LogType.Log;
+        Snitch.SnitchLevel = SnitchLevel.LooseLips;
         Assert.Equal(500, ProgramBoot.Scene("SceneBootstrap").Resolve<Inventory>().GetCurrency(CurrencyType.BasicCurrency));
         Assert.Equal("open_starter_crystal", Object.FindObjectOfType<TutorialTracker>().ActivePhase.Current.PhaseName);
     }
