@@ -17,7 +17,7 @@ public static class Program
         bool quickplay = Array.IndexOf(args, "--quickplay") >= 0;
         bool debugLaunch = quickplay || Array.IndexOf(args, "--debug-launch") >= 0;
         string saveFolder = Array.Find(args, a => !a.StartsWith("--"));
-        Setup(saveFolder ?? Path.Combine(Path.GetTempPath(), "renroria-save"));
+        Setup(Path.GetFullPath(saveFolder ?? Path.Combine(Path.GetTempPath(), "renroria-save")));
         if (debugLaunch)
         {
             SceneManager.LoadScene("SceneDebugLaunch");

@@ -48,7 +48,10 @@ public static class ES2
         }
         foreach (string file in Directory.GetFiles(folder))
         {
-            File.Delete(file);
+            if (file != PlayerPrefs.FilePath)
+            {
+                File.Delete(file);
+            }
         }
         foreach (string directory in Directory.GetDirectories(folder))
         {

@@ -72,11 +72,7 @@ namespace Zenject
         internal GameObject NewGameObject(string name, Transform parentTransform)
         {
             GameObject gameObject = new GameObject(name);
-            Transform target = parentTransform != null ? parentTransform : DefaultParent;
-            if (target != null)
-            {
-                gameObject.transform.SetParent(target, false);
-            }
+            Place(gameObject, parentTransform != null ? parentTransform : DefaultParent);
             return gameObject;
         }
 
@@ -84,11 +80,7 @@ namespace Zenject
         {
             GameObject gameObject = new GameObject(name);
             gameObject.SetActive(false);
-            Transform target = parentTransform != null ? parentTransform : DefaultParent;
-            if (target != null)
-            {
-                gameObject.transform.SetParent(target, false);
-            }
+            Place(gameObject, parentTransform != null ? parentTransform : DefaultParent);
             Component component = InstantiateComponentInternal(type, gameObject, args, request, onCreated);
             gameObject.SetActive(true);
             return component;
@@ -176,10 +168,7 @@ namespace Zenject
             finalParent = parentTransform != null ? parentTransform : DefaultParent;
             holder = new GameObject("PrefabInstantiationHolder");
             holder.SetActive(false);
-            if (finalParent != null)
-            {
-                holder.transform.SetParent(finalParent, false);
-            }
+            Place(holder, finalParent);
             return Object.Instantiate(source, holder.transform, false);
         }
 

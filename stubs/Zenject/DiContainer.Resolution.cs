@@ -421,6 +421,20 @@ namespace Zenject
             }
         }
 
+        // A new object without a parent goes into its context's scene, not the active one, as Zenject places it.
+        private void Place(GameObject gameObject, Transform parentTransform)
+        {
+            Context context = OwningContext();
+            if (parentTransform != null)
+            {
+                gameObject.transform.SetParent(parentTransform, false);
+            }
+            else if (context != null)
+            {
+                Engine.MoveToScene(gameObject, context.gameObject.sceneData);
+            }
+        }
+
         private static Object LoadAsset(string path, Type type)
         {
             Object asset = Resources.Load(path, type);

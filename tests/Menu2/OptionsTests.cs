@@ -42,7 +42,7 @@ public class OptionsTests : MenuTest
     }
 
     [Fact]
-    public void ResetSaveClearsTheSaveFolderAndInventoryAndReloadsTheMenu()
+    public void ResetSaveClearsTheSaveFolderAndInventoryKeepsThePlayerPrefsAndReloadsTheMenu()
     {
         var options = Options(out DiContainer container, out Inventory inventory);
         string menuScene = container.Resolve<RenroRiaSceneDatabase>().Menu.Scene.RuntimePath;
@@ -51,10 +51,14 @@ public class OptionsTests : MenuTest
         inventory.DepositCurrency(null, CurrencyType.BasicCurrency, 500);
         inventory.WriteToSaveFile();
         Assert.NotEmpty(Directory.GetFiles(ES2.DefaultFolder));
+        string user = DeltaDNA.DDNA.Instance.UserID;
+        Assert.NotNull(user);
 
         Choose(options, "ResetSave");
         Assert.Equal(start, inventory.GetCurrency(CurrencyType.BasicCurrency));
         Assert.Equal(start, PlayerDataBoot.Start().Resolve<Inventory>().GetCurrency(CurrencyType.BasicCurrency));
         Assert.True(Engine.RunUntil(() => GameObject.Find("Reloaded") != null, 600));
+        Engine.Reset(DataPath);
+        Assert.Equal(user, DeltaDNA.DDNA.Instance.UserID);
     }
 }

@@ -78,17 +78,4 @@ public class SaveTests : EngineTest
         Assert.Equal(12.5, reloaded.ReadAdTimerDataDict()["coinTimer"]);
         Assert.Equal("z1", ((IDictionary<string, object>)reloaded.ReadGalaxyProgressionDict()["galaxyMainStory"])["zone"]);
     }
-
-    [Fact]
-    public void ResetSaveDeletesTheFilesAndStartsOver()
-    {
-        var inventory = PlayerDataBoot.Start().Resolve<Inventory>();
-        inventory.WithdrawCurrency(null, CurrencyType.BasicCurrency, 100);
-
-        ES2.DeleteDefaultFolder();
-        Assert.Empty(Directory.GetFiles(DataPath));
-        inventory.DebugForceClean();
-
-        Assert.Equal(500, PlayerDataBoot.Start().Resolve<Inventory>().GetCurrency(CurrencyType.BasicCurrency));
-    }
 }

@@ -108,6 +108,15 @@ public class BootTests : EngineTest
     {
         Assert.Equal("SceneMenu", DebugConfigurationChoice(menu => Press(menu.Find("Launch"))));
         Assert.Equal("SceneMatchGame", DebugConfigurationChoice(menu => Press(menu.Find("Quickplay"))));
+        Press(ProgramBoot.Scene("SceneMatchGame").Resolve<BattleHUD>().transform.Find("Pause"));
+        Press(ProgramBoot.Scene("SceneMatchGame").Resolve<PausePanel>().transform.Find("Menu"));
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneMenu", 900));
+        Press(MenuBoot.Open<NavigablePlayPanel>(ProgramBoot.Scene("SceneMenu"), "Play").QuickPlayButton.Button);
+        Engine.Step();
+        Press(Object.FindObjectOfType<QuickplayPanel>().transform.Find("Easy/button"));
+        Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneMatchGame", 900));
+        Assert.Single(Object.FindObjectsOfType<CombatDirector>());
+        Assert.Empty(Object.FindObjectsOfType<QuickplayPanel>());
 
         int before = 0;
         int after = 0;
@@ -150,7 +159,7 @@ public class BootTests : EngineTest
         Application.platform = RuntimePlatform.Android;
         SceneManager.LoadScene("SceneStart");
         Engine.Run(300);
-        Assert.Contains(log, line => line.StartsWith("OBB resolution process failed"));
+        Assert.Contains(log, line => line.StartsWith("OBB resolution process failed: Google Play licensing refused"));
         Assert.DoesNotContain("Commencing live ops resolution process...", log);
         Assert.Equal(1, SceneManager.sceneCount);
     }

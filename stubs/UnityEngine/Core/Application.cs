@@ -151,7 +151,7 @@ namespace UnityEngine
             loadedFrom = null;
         }
 
-        private static string FilePath
+        internal static string FilePath
         {
             get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); }
         }
