@@ -1,4 +1,4 @@
-// Stand-in for the online API gateway: its remote methods are answered in this process; nothing leaves the machine.
+// Stand-in for the online API gateway: its remote methods are answered in this process, on the next frame as a server answers after the call; nothing leaves the machine.
 using System;
 using System.Collections.Generic;
 
@@ -36,23 +36,31 @@ namespace Amazon.APIGateway
         public static void Invoke(string rootUri, string method, string identityId, string body, Action<ApiGatewayResponse> callback)
         {
             CallCount++;
+            Action answer = null;
+            answer = () =>
+            {
+                UnityEngine.Engine.FrameStarted -= answer;
+                callback(Answer(method, identityId, body));
+            };
+            UnityEngine.Engine.FrameStarted += answer;
+        }
+
+        private static ApiGatewayResponse Answer(string method, string identityId, string body)
+        {
             if (!Reachable)
             {
-                callback(new ApiGatewayResponse(0, "unreachable"));
-                return;
+                return new ApiGatewayResponse(0, "unreachable");
             }
             if (string.IsNullOrEmpty(identityId))
             {
-                callback(new ApiGatewayResponse(403, "missing identity"));
-                return;
+                return new ApiGatewayResponse(403, "missing identity");
             }
             Func<string, string, ApiGatewayResponse> handler;
             if (!methods.TryGetValue(method, out handler))
             {
-                callback(new ApiGatewayResponse(404, "no method " + method));
-                return;
+                return new ApiGatewayResponse(404, "no method " + method);
             }
-            callback(handler(identityId, body));
+            return handler(identityId, body);
         }
     }
 }

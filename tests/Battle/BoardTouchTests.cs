@@ -7,7 +7,7 @@ using Zenject;
 public class BoardTouchTests : EngineTest
 {
     [Fact]
-    public void ATouchDraggedAcrossTwoCellsOfTheMatchSceneSwapsTheirTilesAndTheMatchQueuesAnAttack()
+    public void ATouchDraggedAcrossTwoCellsOfTheMatchSceneSwapsTheirTilesAndTheMatchesAttackShowsTheEnemysDodge()
     {
         MutableEncounterInstance encounter;
         DiContainer match = MatchBoot.QuickPlay(DataPath, out encounter);
@@ -27,7 +27,9 @@ public class BoardTouchTests : EngineTest
         board.PopulateGrid(pattern);
         GridBehaviour grid = (GridBehaviour)board.GridManipulation;
         Tile green = grid.GetCell(1, 0).CellTile;
-        AttackRhythmSystem rhythm = match.Resolve<CombatSystem>().LeftTeamFacade.CombatTeam.CurrentCharacterSystem.AttackRhythmSystem;
+        CombatSystem combat = match.Resolve<CombatSystem>();
+        AttackRhythmSystem rhythm = combat.LeftTeamFacade.CombatTeam.CurrentCharacterSystem.AttackRhythmSystem;
+        combat.RightTeamFacade.CombatTeam.CurrentCombatCharacter.StatBag.DodgeChance.RequestModifier(1f);
         int attacks = 0;
         rhythm.AttackAdded += () => attacks++;
 
@@ -36,6 +38,7 @@ public class BoardTouchTests : EngineTest
         Assert.Same(green, grid.GetCell(0, 0).CellTile);
         Assert.True(Engine.RunUntil(() => attacks > 0, 300));
         Assert.Equal(1, attacks);
+        Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<TMPro.TextMeshProUGUI>().Any(t => t.text == "Dodge!"), 900));
     }
 
     [Fact]

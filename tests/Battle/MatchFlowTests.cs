@@ -143,7 +143,7 @@ public class MatchFlowTests : EngineTest
         match.Resolve<BattleEndManager>().OnBattleEndReward += (outcome, collected) => rewards = collected;
 
         VersusPanel versus = Object.FindObjectOfType<VersusPanel>();
-        Assert.Equal(encounter.LeftTeam.Characters[0].CharacterRecipe.Representation.LocalizedName.ToUpper(), versus.TopCharacterName.text);
+        Assert.Equal("BLUE HERO", versus.TopCharacterName.text);
         Assert.Equal(encounter.RightTeam.Characters[0].CharacterRecipe.Representation.LocalizedName.ToUpper(), versus.BottomCharacterName.text);
         Press(versus);
         Assert.Equal(30f, versus.speedMultiplier);
@@ -202,9 +202,8 @@ public class MatchFlowTests : EngineTest
 
         Press(hud.Find("Pause"));
         Press(pause.Find("Menu"));
-        director.FinishCombat(EncounterOutcome.loss);
 
-        Assert.Equal(new[] { "battleWithdrewDispatcher", "combatShowRewardFinishedDispatcher", "combatShowRewardFinishedDispatcher" }, flow);
+        Assert.Equal(new[] { "battleWithdrewDispatcher", "combatShowRewardFinishedDispatcher" }, flow);
         Assert.Equal(EncounterOutcome.withdrew, encounter.CompletionPromise.Result.Outcome);
         Assert.Empty(rewards.collectedCurrencyReward);
         Engine.RunUntil(() => SceneManager.GetActiveScene().name == "SceneMenu", 900);

@@ -28,7 +28,8 @@ public class CodeRedeemPanelTests : MenuTest
     {
         input.text = code;
         Confirm(button);
-        bool shown = Engine.RunUntil(() => Object.FindObjectOfType<RewardPanel>() != null, 60);
+        Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<RewardPanel>() != null || button.FailureComp.fillAmount >= 1f, 60));
+        bool shown = button.FailureComp.fillAmount < 1f;
         Assert.True(Engine.RunUntil(() => !panel.PanelAnimator.GetBool("Sequence"), 900));
         Engine.RunFor(1.5f);
         return shown;

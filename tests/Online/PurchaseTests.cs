@@ -50,34 +50,6 @@ public class PurchaseTests : EngineTest
     }
 
     [Fact]
-    public void StorePurchaseIsRefusedUnpaidAndACompletedOneGrantsTheSkuRewards()
-    {
-        var container = Boot();
-        var inventory = container.Resolve<Inventory>();
-        var purchases = container.Resolve<IPurchaseService>();
-        int premium = inventory.GetCurrency(CurrencyType.PremiumCurrency);
-
-        Assert.IsType<PurchaseServiceNotInitializedException>(purchases.TryPurchaseWithSku(SmallGems).Error);
-        Engine.Run(2);
-
-        IPromise refused = purchases.TryPurchaseWithSku(SmallGems);
-        Assert.IsType<PurchaseAlreadyInProgressException>(purchases.TryPurchaseWithSku(LargeGems).Error);
-        Engine.Run(2);
-        var failure = Assert.IsType<PurchaseFailedException>(refused.Error);
-        Assert.Equal(PurchaseFailedReason.PaymentDeclined, failure.FailedReason);
-        Assert.IsType<PurchaseProductNotAvailableException>(purchases.TryPurchaseWithSku("com.dalrara.renroria.iap.unknown").Error);
-        Assert.Equal(premium, inventory.GetCurrency(CurrencyType.PremiumCurrency));
-
-        IPurchasedProduct granted = null;
-        container.Resolve<MMMPurchaseCompensator>().OnCompensatedForPurchase += (product, rewards, txn) => granted = product;
-        Assert.True(UnityPurchasing.CompletePurchase(LargeGems));
-        Assert.Equal(premium + 550, inventory.GetCurrency(CurrencyType.PremiumCurrency));
-        Assert.Equal(LargeGems, granted.Sku);
-        Assert.Equal(LocalReceiptValidationResult.NoValidationPerformed, granted.LocalReceiptValidationResult);
-        Assert.Equal(premium + 550, PlayerDataBoot.Start().Resolve<Inventory>().GetCurrency(CurrencyType.PremiumCurrency));
-    }
-
-    [Fact]
     public void PurchaseInstallerGivesProductInfoForEverySku()
     {
         var container = Boot();

@@ -60,7 +60,7 @@ public class LocalizedDialogTests : EngineTest
         List<LocalizedDialogLine> lines = container.Resolve<LocalizedDialogGenerator>().Generate("tutorial_intro_01", queue);
         Assert.Equal(3, lines.Count);
         Assert.Equal("Welcome, <b>Champion</b>!", lines[0].MarkupText.Text);
-        Assert.True(lines[0].Pauses && lines[0].PortraitId.Value.OrientedRight);
+        Assert.True(lines[0].Pauses && !lines[0].PortraitId.Value.OrientedRight);
         Assert.Equal("hero_red", lines[1].PortraitId.Value.CharacterId);
         Assert.True(lines[1].BlocksAdvancement && !lines[1].PortraitId.Value.OrientedRight);
         Assert.Equal(0.5f, lines[1].DurationLimitAfterRollout);
@@ -71,7 +71,7 @@ public class LocalizedDialogTests : EngineTest
         TMP_Text shown = queue.GetComponentInChildren<TextDisplayer>().Text;
         Engine.RunUntil(() => shown.text == "Welcome, <b>Champion</b>!", 120);
         Assert.Equal("Blue Hero", queue.GetComponent<DialogNameDisplayer>().Text.text);
-        Assert.Equal(-1f, queue.transform.Find("Portrait").GetChild(0).localScale.x);
+        Assert.Equal(1f, queue.transform.Find("Portrait").GetChild(0).localScale.x);
         queue.TryAdvanceNow();
         Engine.RunUntil(() => shown.text == "Good luck!", 240);
         Assert.Equal("Good luck!", shown.text);

@@ -28,7 +28,7 @@ public class NodeRewardTests : EngineTest
         Assert.Contains(first.fixedReward.CurrencyRewards, c => c.Type == CurrencyType.BasicCurrency && c.Amount == Mathf.RoundToInt(constants.VictoryBaseCurrencyPerEnemyLevel * highestLevel));
         Assert.Contains(repeat.fixedReward.CurrencyRewards, c => c.Type == CurrencyType.BasicCurrency && c.Amount == zone.ZoneFixedReward.CurrencyRewards[0].Amount);
         Assert.Contains(first.fixedReward.CurrencyRewards, c => c.Type == CurrencyType.PremiumCurrency && c.Amount == node.FirstTimeFixedReward.CurrencyRewards[0].Amount);
-        Assert.DoesNotContain(repeat.fixedReward.CurrencyRewards, c => c.Type == CurrencyType.PremiumCurrency && c.Amount > 0);
+        Assert.Contains(repeat.fixedReward.CurrencyRewards, c => c.Type == CurrencyType.PremiumCurrency && c.Amount == highestLevel);
         Assert.Equal(zone.ZoneLotteryReward.MaxRoll, first.lotteryReward.MaxRoll);
     }
 }

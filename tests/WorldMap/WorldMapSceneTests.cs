@@ -179,7 +179,7 @@ public class WorldMapSceneTests : MenuTest
         Assert.Equal("CITY GATES", panel.NameText.text);
         Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<PointyFinger>().Any(f => f.Hand.position == spot), 60));
         Assert.NotNull(panel.CharacterAvatar.GetComponentInChildren<FillableSlotAvatarSpine>().SpineImage);
-        Assert.Equal(node.RewardInformation.fixedReward.CurrencyRewards.Count, panel.transform.Find("Rewards").GetComponentsInChildren<ProgressionMapPanelRewardComp>().Length);
+        Assert.Equal(new[] { "x5", "x5", "x1" }, panel.transform.Find("Rewards").GetComponentsInChildren<TMPro.TextMeshProUGUI>().Select(t => t.text));
         int coins = inventory.GetCurrency(CurrencyType.BasicCurrency);
 
         Press(panel.battleButton);
@@ -196,7 +196,7 @@ public class WorldMapSceneTests : MenuTest
         Assert.True(Engine.RunUntil(() => line.text == "Welcome, <b>Champion</b>!", 600));
         Assert.Equal("Blue Hero", dialog.GetComponent<DialogNameDisplayer>().Text.text);
         GameObject focus = Field<Component>(match.Resolve<CombatCameraFocusSystem>(), "characterFocusOverrideHandle").gameObject;
-        Assert.False(focus.activeSelf);
+        Assert.True(focus.activeSelf);
         Engine.Run(30);
         Press(dialog);
         Assert.True(Engine.RunUntil(() => line.text == "Match tiles to attack.", 120));

@@ -103,11 +103,6 @@ namespace SwitchBlade.Online
 				deferred.Reject(new InvalidOperationException("A code is already being redeemed"));
 				return deferred;
 			}
-			if (locallyUsedCodes.IsCodeUsed(code))
-			{
-				deferred.Resolve(new CodeRedeemValidateResult(code, CodeRedeemState.AlreadyUsedByLocalPlayer));
-				return deferred;
-			}
 
 			busy.UpdateValue(true);
 			string payload = JsonSerializer.Serialize(new Dictionary<string, string> { { "game", gameId }, { "code", code } });
@@ -115,6 +110,11 @@ namespace SwitchBlade.Online
 				.Always(() => busy.UpdateValue(false))
 				.Done(body =>
 				{
+					if (locallyUsedCodes.IsCodeUsed(code))
+					{
+						deferred.Resolve(new CodeRedeemValidateResult(code, CodeRedeemState.AlreadyUsedByLocalPlayer));
+						return;
+					}
 					CodeRedeemValidateResult result;
 					try
 					{

@@ -10,6 +10,7 @@ public class Inventory
     private readonly RenroRiaScriptableDatabase database;
     private readonly GameConstantsScriptable constants;
     private readonly StartingProfileScriptable startingProfile;
+    private readonly MMMLocalizationHelper localization;
 
     private readonly Dictionary<CurrencyType, int> wallet = new Dictionary<CurrencyType, int>();
     private readonly List<InventoryCharacterInstance> characters = new List<InventoryCharacterInstance>();
@@ -20,12 +21,13 @@ public class Inventory
 
     public event WalletChangedDelegate WalletChanged = delegate { };
 
-    public Inventory(InventorySaveManager saveManager, RenroRiaScriptableDatabase database, GameConstantsScriptable constants, StartingProfileScriptable startingProfile)
+    public Inventory(InventorySaveManager saveManager, RenroRiaScriptableDatabase database, GameConstantsScriptable constants, StartingProfileScriptable startingProfile, MMMLocalizationHelper localization)
     {
         this.saveManager = saveManager;
         this.database = database;
         this.constants = constants;
         this.startingProfile = startingProfile;
+        this.localization = localization;
 
         for (int i = 0; i < constants.CharacterLoadoutSize; i++)
         {
@@ -100,7 +102,7 @@ public class Inventory
             return null;
         }
         level = Mathf.Clamp(level, 1, constants.MaxCharacterLevel);
-        var character = new InventoryCharacterInstance(NewInstanceID(), characterBase, starTier, level, 0, true);
+        var character = new InventoryCharacterInstance(NewInstanceID(), characterBase, starTier, level, 0, true, localization);
         characters.Add(character);
 
         foreach (IWeaponSlot slot in character.EquippedWeapons)
@@ -284,7 +286,7 @@ public class Inventory
         {
             return null;
         }
-        var weapon = new InventoryWeaponInstance(NewInstanceID(), weaponBase, starTier, level, isNew, string.Empty);
+        var weapon = new InventoryWeaponInstance(NewInstanceID(), weaponBase, starTier, level, isNew, string.Empty, localization);
         weapons.Add(weapon);
         if (transaction != null)
         {
@@ -531,7 +533,7 @@ public class Inventory
             var weaponBase = database.GetWeaponBase(item.GetStringValue("base"));
             if (weaponBase != null)
             {
-                weapons.Add(new InventoryWeaponInstance(item.GetStringValue("id"), weaponBase, item.GetIntValue("tier", 1), item.GetIntValue("level", 1), item.GetBoolValue("new"), item.GetStringValue("owner")));
+                weapons.Add(new InventoryWeaponInstance(item.GetStringValue("id"), weaponBase, item.GetIntValue("tier", 1), item.GetIntValue("level", 1), item.GetBoolValue("new"), item.GetStringValue("owner"), localization));
             }
         }
 
@@ -542,7 +544,7 @@ public class Inventory
             {
                 continue;
             }
-            var character = new InventoryCharacterInstance(item.GetStringValue("id"), characterBase, item.GetIntValue("tier", 1), item.GetIntValue("level", 1), item.GetIntValue("xp"), item.GetBoolValue("new"));
+            var character = new InventoryCharacterInstance(item.GetStringValue("id"), characterBase, item.GetIntValue("tier", 1), item.GetIntValue("level", 1), item.GetIntValue("xp"), item.GetBoolValue("new"), localization);
             IList<string> slotted = item.GetStringListValue("weapons", new List<string>());
             for (int i = 0; i < slotted.Count && i < character.EquippedWeapons.Count; i++)
             {

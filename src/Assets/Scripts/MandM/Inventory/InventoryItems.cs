@@ -5,9 +5,11 @@ using DALRARA.SwitchBlade.Util;
 public class InventoryCharacterInstance : IInventoryCharacterInstance, ICharacterRepresentation, ICharacterProgress, IInventoryItemInformation
 {
     private readonly List<IWeaponSlot> weaponSlots = new List<IWeaponSlot>();
+    private readonly MMMLocalizationHelper localization;
 
-    public InventoryCharacterInstance(string instanceID, ICharacterBase characterBase, int starTier, int level, int xp, bool isNew)
+    public InventoryCharacterInstance(string instanceID, ICharacterBase characterBase, int starTier, int level, int xp, bool isNew, MMMLocalizationHelper localization)
     {
+        this.localization = localization;
         InstanceID = instanceID;
         CharacterBase = characterBase;
         StarTier = new ObservableStruct<int>(starTier);
@@ -28,7 +30,7 @@ public class InventoryCharacterInstance : IInventoryCharacterInstance, ICharacte
 
     public string InstanceID { get; private set; }
     public ICharacterBase CharacterBase { get; private set; }
-    public string LocalizedName => CharacterBase.LocalizedID;
+    public string LocalizedName => localization.GetLocalizedString(CharacterBase.LocalizedID + "_name", LocalizedTextCategory.content.ToString());
     public ObservableStruct<int> StarTier { get; private set; }
     public ObservableStruct<int> Level { get; private set; }
     public ObservableStruct<int> XP { get; private set; }
@@ -47,8 +49,11 @@ public class InventoryCharacterInstance : IInventoryCharacterInstance, ICharacte
 
 public class InventoryWeaponInstance : IInventoryWeaponInstance, IWeaponRepresentation, IWeaponProgress, IInventoryItemInformation, IWeaponInformation
 {
-    public InventoryWeaponInstance(string instanceID, IWeaponBase weaponBase, int starTier, int level, bool isNew, string owner)
+    private readonly MMMLocalizationHelper localization;
+
+    public InventoryWeaponInstance(string instanceID, IWeaponBase weaponBase, int starTier, int level, bool isNew, string owner, MMMLocalizationHelper localization)
     {
+        this.localization = localization;
         InstanceID = instanceID;
         WeaponBase = weaponBase;
         StarTier = new ObservableStruct<int>(starTier);
@@ -60,7 +65,7 @@ public class InventoryWeaponInstance : IInventoryWeaponInstance, IWeaponRepresen
 
     public string InstanceID { get; private set; }
     public IWeaponBase WeaponBase { get; private set; }
-    public string LocalizedName => WeaponBase.LocalizedID;
+    public string LocalizedName => localization.GetLocalizedString(WeaponBase.LocalizedID + "_name", LocalizedTextCategory.content.ToString());
     public string Owner { get; set; }
     public ObservableStruct<int> StarTier { get; private set; }
     public ObservableStruct<int> Level { get; private set; }
