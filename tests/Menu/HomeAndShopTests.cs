@@ -59,8 +59,11 @@ public class HomeAndShopTests : MenuTest
         Engine.RunFor(1f);
         Assert.Equal(0, inventory.GetCurrency(CurrencyType.PremiumCurrency));
         Assert.Null(inventory.GetCrystal(crystal));
-        Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<UnlockPanel>() != null, 120));
+        UnlockPanel unlock = null;
+        Assert.True(Engine.RunUntil(() => (unlock = Object.FindObjectOfType<UnlockPanel>()) != null && unlock.IsFullyActive(), 120));
+        Press(unlock);
         Assert.True(Engine.RunUntil(() => HudAmount(container, "Gems") == "0", 300));
+        Assert.True(Engine.RunUntil(() => home.EmptyText.gameObject.activeSelf && home.PurchaseOpenButtonSlot.GetComponentInChildren<ConfirmableCurrencyPurchaseButton>() == null, 900));
         Assert.True(errors.Count == 0, string.Join("\n", errors));
     }
 

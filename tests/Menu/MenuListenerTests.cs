@@ -27,6 +27,10 @@ public class MenuListenerTests : MenuTest
             Assert.Equal(tier, b.transform.Find("Stars/Row").childCount);
         }
 
+        var equipped = buttons.First((b) => b.ReferenceElement.InUse);
+        Press(equipped.Button);
+        Press(panel.focusComp.FocusSelectMainButton);
+        Assert.False(equipped.ReferenceElement.InUse);
         Press(hero.Button);
         Press(panel.focusComp.FocusSelectMainButton);
         Engine.RunFor(0.5f);

@@ -23,6 +23,15 @@ public class MenuPanelTests : MenuTest
         return MenuBoot.Menu(bootstrap).Container;
     }
 
+    // An info panel's Info button, then its Dismiss button: its modal shows the description, then the dismissal in its place.
+    private static void ToggleModal(Component panel, UnityEngine.UI.Button dismiss)
+    {
+        Press(panel.transform.Find("Info").GetComponent<UnityEngine.UI.Button>());
+        var modal = panel.GetComponentsInChildren<Animator>(true).Single((a) => a.GetBool("DescriptionActive"));
+        Press(dismiss);
+        Assert.True(modal.GetBool("DismissActive") && !modal.GetBool("DescriptionActive"));
+    }
+
     [Fact]
     public void CharacterInfoLevelsUpForCoinsDismissesForTheTierAndDivesIntoWeapons()
     {
@@ -64,6 +73,7 @@ public class MenuPanelTests : MenuTest
         Assert.Equal(5, inventory.GetCurrency(CurrencyType.BasicCurrency));
         Assert.True(character.Stats.Zip(stats, (a, b) => a >= b).All((b) => b) && character.Stats.Sum() > stats.Sum());
 
+        ToggleModal(panel, panel.DismissPanelButton);
         var dismiss = panel.dismissConfirmButtonArea.GetComponentInChildren<ConfirmableCurrencyPurchaseButton>();
         Confirm(dismiss);
         Engine.RunFor(2f);
@@ -100,6 +110,7 @@ public class MenuPanelTests : MenuTest
         var categories = weapons.Select((w) =>
         {
             var panel = (InfoPanelWeapon)assets.CreateInfoPanel(w, () => { });
+            ToggleModal(panel, panel.dismissModalButton);
             Assert.NotEqual(string.Empty, panel.InfoName.text);
             Assert.Equal("x" + w.Equipment.GetBoardEquipments().Single().Cost, panel.abilityCostText.text);
             return panel.categorySprite.sprite;

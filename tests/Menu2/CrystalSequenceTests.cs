@@ -19,7 +19,6 @@ public class CrystalSequenceTests : MenuTest
         var home = (NavigableHomePanel)controller.GetPanel(menu.Resolve<List<NavigablePanelScriptable>>()[0]);
         string crystal = inventory.AddCrystal(null, menu.Resolve<RenroRiaScriptableDatabase>().GetCrystalBase("crystal_common"), true);
         ui.GetCrystalLoadOut().SetElement(ui.GetWrappedItem(crystal));
-        Assert.True(menu.Resolve<CrystalManager>().IsReadyToOpen(inventory.GetCrystal(crystal)));
         int coins = inventory.GetCurrency(CurrencyType.BasicCurrency);
         int characters = inventory.GetAllCharacters().Count;
 

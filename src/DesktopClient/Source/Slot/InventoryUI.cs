@@ -116,15 +116,7 @@ public class InventoryUI
     {
         if (crystalLoadOut == null)
         {
-            var crystalSlot = new Slot(0);
-            foreach (var crystal in inventory.GetAllCrystals())
-            {
-                if (inventory.IsCrystalEquipped(crystal.InstanceID))
-                {
-                    crystalSlot.Set(crystal.InstanceID);
-                }
-            }
-            crystalLoadOut = crystalSlotFactory.Create(crystalSlot);
+            crystalLoadOut = crystalSlotFactory.Create(inventory.GetCrystalLoadOut());
         }
         return crystalLoadOut;
     }

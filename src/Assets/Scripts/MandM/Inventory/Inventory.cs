@@ -245,7 +245,7 @@ public class Inventory
         {
             return;
         }
-        foreach (var slot in characterLoadout.Where((s) => s.SlotIndex != slotIndex && s.SlottedItem == instanceID))
+        foreach (var slot in characterLoadout.Where((s) => s.SlotIndex != slotIndex && !string.IsNullOrEmpty(instanceID) && s.SlottedItem == instanceID))
         {
             slot.Set(characterLoadout[slotIndex].SlottedItem);
         }
@@ -432,6 +432,11 @@ public class Inventory
         return true;
     }
 
+    public Slot GetCrystalLoadOut()
+    {
+        return crystalSlot;
+    }
+
     public bool IsCrystalInventoryFull()
     {
         return crystals.Count >= constants.CrystalCountLimit;
@@ -450,12 +455,11 @@ public class Inventory
     public bool StartCrystalUnlock(string instanceID, DateTime utcStartDateTime)
     {
         var crystal = FindCrystal(instanceID);
-        if (crystal == null || FindCrystal(crystalSlot.SlottedItem) != null)
+        if (crystal == null || crystalSlot.SlottedItem != instanceID)
         {
             return false;
         }
         crystal.StartUnlock(utcStartDateTime);
-        crystalSlot.Set(instanceID);
         WriteToSaveFile();
         return true;
     }
