@@ -41,6 +41,7 @@ public class HomeAndShopTests : MenuTest
         var wrapper = (SelectableCrystalWrapper)ui.GetCrystalLoadOut().Element.Data;
         Assert.True(wrapper.GetRemainingTime() > 0);
         var button = home.PurchaseOpenButtonSlot.GetComponentInChildren<ConfirmableCurrencyPurchaseButton>();
+        Engine.Step();
         int price = wrapper.Price.Current;
         Assert.True(price > 0);
         Assert.Equal("<style=\"PremiumCurrency\">" + price + "</style>", button.PriceText.text);

@@ -3,8 +3,6 @@ using UnityEngine;
 
 public class TimeService : MonoBehaviour, ITimeService
 {
-    private int lastReportedSecond = -1;
-
     public event TimeChangedDelegate TimeChanged = delegate { };
 
     public DateTime CurrentUTCDateTime
@@ -19,12 +17,7 @@ public class TimeService : MonoBehaviour, ITimeService
 
     private void Update()
     {
-        DateTime now = CurrentUTCDateTime;
-        if (now.Second != lastReportedSecond)
-        {
-            lastReportedSecond = now.Second;
-            TimeChanged(now);
-        }
+        TimeChanged(CurrentUTCDateTime);
     }
 
     public string FormatForText(float timeInSeconds, bool shorten)

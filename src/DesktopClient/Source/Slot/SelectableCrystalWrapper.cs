@@ -206,12 +206,6 @@ public class SelectableCrystalWrapper : ISelectableElement, ISwitchBladeWrapper
         return false;
     }
 
-    [Zenject.Inject]
-    void UpdatePrice()
-    {
-        UpdatePrice(_timeService.CurrentUTCDateTime);
-    }
-
     void UpdatePrice(DateTime UTCNow)
     {
         price.UpdateValue(gameConstants.GetPremiumCurrencyCost(GetRemainingTime()));
