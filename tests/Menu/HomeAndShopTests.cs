@@ -81,10 +81,12 @@ public class HomeAndShopTests : MenuTest
         var shop = Object.FindObjectOfType<ShopPanelFlow>();
         Assert.NotNull(shop);
         Assert.Same(shop, controller.CurrentPanel);
+        Assert.False(((NavigablePanel)home).AnimationHandle.activeSelf);
         Assert.True(errors.Count == 0, string.Join("\n", errors));
         Press(Field<BackButton>(shop, "backButton").Button);
         Engine.RunFor(1f);
         Assert.Same(home, controller.CurrentPanel);
+        Assert.True(((NavigablePanel)home).AnimationHandle.activeSelf);
         Assert.False(shop.gameObject.activeSelf && shop.PanelAnimator.GetBool("Active"));
 
         var elsewhere = bootstrap.InstantiatePrefabResourceForComponent<GameHud>("Prefabs/UI/GameHud");
