@@ -3,7 +3,14 @@ using UnityEngine;
 
 public class TimeService : MonoBehaviour, ITimeService
 {
-    public event TimeChangedDelegate TimeChanged = delegate { };
+    private int lastReportedSecond = -1;
+    private TimeChangedDelegate timeChanged = delegate { };
+
+    public event TimeChangedDelegate TimeChanged
+    {
+        add { timeChanged += value; lastReportedSecond = -1; }
+        remove { timeChanged -= value; }
+    }
 
     public DateTime CurrentUTCDateTime
     {
@@ -17,7 +24,12 @@ public class TimeService : MonoBehaviour, ITimeService
 
     private void Update()
     {
-        TimeChanged(CurrentUTCDateTime);
+        DateTime now = CurrentUTCDateTime;
+        if (now.Second != lastReportedSecond)
+        {
+            lastReportedSecond = now.Second;
+            timeChanged(now);
+        }
     }
 
     public string FormatForText(float timeInSeconds, bool shorten)
