@@ -7,7 +7,6 @@ namespace DALRARA.SwitchBlade.ArtFader
     public class ArtFader : MonoBehaviour
     {
         private readonly List<ArtFaderRendererLens> renderers = new List<ArtFaderRendererLens>();
-        private readonly MaterialPropertyBlock block = new MaterialPropertyBlock();
         private bool propertiesDirty;
 
         private void Awake()
@@ -56,8 +55,6 @@ namespace DALRARA.SwitchBlade.ArtFader
 
         internal void UpdateBlock(ArtFaderRendererLens lens)
         {
-            lens.Renderer.GetPropertyBlock(block);
-            lens.Renderer.SetPropertyBlock(block);
             lens.LastMaterial = lens.Renderer.sharedMaterial;
             lens.IsDirty.UpdateValue(false);
         }
