@@ -424,12 +424,13 @@ namespace Zenject
         // A new object without a parent goes into its context's scene, not the active one, as Zenject places it.
         private void Place(GameObject gameObject, Transform parentTransform)
         {
-            Context context = OwningContext();
             if (parentTransform != null)
             {
                 gameObject.transform.SetParent(parentTransform, false);
+                return;
             }
-            else if (context != null)
+            Context context = OwningContext();
+            if (context != null)
             {
                 Engine.MoveToScene(gameObject, context.gameObject.sceneData);
             }
