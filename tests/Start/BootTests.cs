@@ -91,6 +91,22 @@ public class BootTests : EngineTest
         TutorialTracker tutorial = Object.FindObjectOfType<TutorialTracker>();
         Assert.True(tutorial.IsComplete.Current);
         Assert.Null(tutorial.GetActiveBeg<TutorialBegNavigateToScene>());
+
+        DiContainer menu = ProgramBoot.Scene("SceneMenu");
+        NavigableTeamPanel team = MenuBoot.Open<NavigableTeamPanel>(menu, "Team");
+        Press(System.Array.Find(team.GetComponentsInChildren<FillableSlot>(), s => s.IsEmpty).Button);
+        Engine.RunFor(1f);
+        SelectionPanel selection = (SelectionPanel)menu.Resolve<PanelNavigationController>().CurrentPanel;
+        Press(System.Array.Find(selection.GetComponentsInChildren<SelectionButton>(), b => b.ReferenceElement != null && b.ReferenceElement.InUse).Button);
+        Press(selection.focusComp.FocusSelectMainButton);
+        Assert.Equal(1, ProgramBoot.Scene("SceneBootstrap").Resolve<Inventory>().GetNumEquippedCharacters());
+
+        Engine.Reset(DataPath);
+        Program.Setup(DataPath);
+        ProgramBoot.Start();
+        tutorial = Object.FindObjectOfType<TutorialTracker>();
+        Assert.True(tutorial.IsComplete.Current);
+        Assert.Null(tutorial.ActivePhase.Current);
     }
 
     [Fact]
