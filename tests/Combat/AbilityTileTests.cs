@@ -32,7 +32,7 @@ public class AbilityTileTests : EngineTest
     public void PowerReachingTheCostSpawnsTheAbilityTileWhoseTapRunsItsSequenceOnTheEnemyAndLeavesItsOwnerDodging()
     {
         var bootstrap = BattleScene.Bootstrap();
-        var context = BattleScene.QuickPlay(bootstrap);
+        var context = BattleScene.Build(bootstrap, bootstrap.Resolve<EncounterFactoryQuickPlay>().Create(new QuickPlayEncounterConfig { Difficulty = 10f, MaxOpponents = 1 }));
         var combat = context.Container.Resolve<CombatSystem>();
         context.Container.Resolve<IGridAction>().InitializeGrid(BlueRunOneSwapAway());
         Engine.Run(2);
@@ -70,10 +70,18 @@ public class AbilityTileTests : EngineTest
         Assert.True(blue > 0);
         Assert.Equal(health - blue, enemy.CurrentHealth.Current);
         Assert.Equal(0.25f, team.CurrentCombatCharacter.StatBag.DodgeChance.Current);
-        Assert.Equal(StatusEffectVisualType.Dodge, context.Container.Resolve<BattleHUD>().transform.Find("PlayerSide/StatusEffects").GetComponentInChildren<StatusEffectQueuePlacement>().VisualType);
+        Transform statuses = context.Container.Resolve<BattleHUD>().transform.Find("PlayerSide/StatusEffects");
+        Assert.Equal(StatusEffectVisualType.Dodge, statuses.GetComponentInChildren<StatusEffectQueuePlacement>().VisualType);
         Engine.RunUntil(() => abilityCell() == null, 300);
         Assert.Null(abilityCell());
         Engine.RunUntil(() => !turn.IsPending(), 1200);
         Assert.True(turn.IsResolved());
+
+        var round = combat.CombatTurnManager.ObservableRoundNumber;
+        int started = round.Current;
+        MatchBoot.WinUntil(context.Container, () => round.Current > started);
+        Assert.Equal(started + 1, round.Current);
+        Assert.Equal(0f, team.CurrentCombatCharacter.StatBag.DodgeChance.Current);
+        Assert.Null(statuses.GetComponentInChildren<StatusEffectQueuePlacement>());
     }
 }
