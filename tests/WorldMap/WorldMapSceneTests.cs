@@ -197,7 +197,10 @@ public class WorldMapSceneTests : MenuTest
         Assert.Equal("Blue Hero", dialog.GetComponent<DialogNameDisplayer>().Text.text);
         GameObject focus = Field<Component>(match.Resolve<CombatCameraFocusSystem>(), "characterFocusOverrideHandle").gameObject;
         Assert.True(focus.activeSelf);
+        Transform camera = Object.FindObjectOfType<DALRARA.SwitchBlade.CameraTools.CameraSimulation>().transform;
         Engine.Run(30);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(Field<RectTransform>(match.Resolve<CombatCameraFocusSystem>(), "leftTeamFocusRect").position.x, camera.position.x, 1);
         Press(dialog);
         Assert.True(Engine.RunUntil(() => line.text == "Match tiles to attack.", 120));
         Assert.Equal("Red Hero", dialog.GetComponent<DialogNameDisplayer>().Text.text);
