@@ -68,7 +68,7 @@ public abstract class MenuTest : EngineTest
     }
 
     // Presses the Team tray button, then its first empty slot: the character selection it dives into.
-    protected static SelectionPanel TeamSelection(DiContainer menu)
+    public static SelectionPanel TeamSelection(DiContainer menu)
     {
         NavigableTeamPanel team = MenuBoot.Open<NavigableTeamPanel>(menu, "Team");
         Press(System.Array.Find(team.GetComponentsInChildren<FillableSlot>(), s => s.IsEmpty).Button);

@@ -92,11 +92,7 @@ public class BootTests : EngineTest
         Assert.True(tutorial.IsComplete.Current);
         Assert.Null(tutorial.GetActiveBeg<TutorialBegNavigateToScene>());
 
-        DiContainer menu = ProgramBoot.Scene("SceneMenu");
-        NavigableTeamPanel team = MenuBoot.Open<NavigableTeamPanel>(menu, "Team");
-        Press(System.Array.Find(team.GetComponentsInChildren<FillableSlot>(), s => s.IsEmpty).Button);
-        Engine.RunFor(1f);
-        SelectionPanel selection = (SelectionPanel)menu.Resolve<PanelNavigationController>().CurrentPanel;
+        SelectionPanel selection = MenuTest.TeamSelection(ProgramBoot.Scene("SceneMenu"));
         Press(System.Array.Find(selection.GetComponentsInChildren<SelectionButton>(), b => b.ReferenceElement != null && b.ReferenceElement.InUse).Button);
         Press(selection.focusComp.FocusSelectMainButton);
         Assert.Equal(1, ProgramBoot.Scene("SceneBootstrap").Resolve<Inventory>().GetNumEquippedCharacters());
