@@ -208,7 +208,7 @@ public class AttackRhythmSystem : SwitchBladeInitializableBehaviour, IRhythmSyst
 
             while (punchout.SegmentFinished.IsPending()) yield return null;
 
-            attackQueue.Dequeue();
+            if (attackQueue.Count > 0) attackQueue.Dequeue();
             AttackRemoved();
             attacksInQueue.UpdateValue(attackQueue.Count);
             OnAttackFinishedWithAttacksLeft(attackQueue.Count);
