@@ -146,6 +146,7 @@ public class MMMTile : Tile
 
             // Create the context object
             GameObject logicContainer = instantiator.CreateEmptyGameObject("Logic");
+            logicContainer.transform.SetParent(mmmTile.transform);
             var context = logicContainer.AddComponent<GameObjectContext>();
             // Adding installer
             CombatEquipmentInstance combatEquipmentInstance;
