@@ -27,7 +27,7 @@ public class BreadcrumbPanel : SwitchBladeInitializableBehaviour
         Initialize();
 
         this.listeners = listeners;
-        while (listeners.Count < activeBreadcrumbs.Count)
+        while (listeners.Count < activeBreadcrumbs.Count && activeBreadcrumbs.Count > 1)
         {
             var toDestroy = activeBreadcrumbs[activeBreadcrumbs.Count - 1];
             activeBreadcrumbs.Remove(toDestroy);
