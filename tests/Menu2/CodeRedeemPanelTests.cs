@@ -88,7 +88,10 @@ public class CodeRedeemPanelTests : MenuTest
         Assert.True(Submit(panel, button, input, "ONCEONLY"));
         Assert.False(Submit(panel, button, input, "ONCEONLY"));
         Assert.Contains("That code has already been redeemed.", Messages());
-        CodeRedeemServer.Add("NOTHINGHERE", "weapon-3-red_sword", "SingleUse", 1);
+        CodeRedeemServer.Add("REDSWORD", "weapon-3-red_sword", "SingleUse", 1);
+        Assert.True(Submit(panel, button, input, "REDSWORD"));
+        Assert.Contains(inventory.GetAllWeapons(), (w) => w.Representation.WeaponBase.BaseID == "red_sword" && w.Progress.StarTier.Current == 3);
+        CodeRedeemServer.Add("NOTHINGHERE", "title-3-red_sword", "SingleUse", 1);
         Assert.False(Submit(panel, button, input, "NOTHINGHERE"));
         Assert.Contains("The server sent an answer we could not read.", Messages());
         LocalApiGateway.Reachable = false;

@@ -228,6 +228,12 @@ public class CodeRedeemPanel : DepthPanel
 					pending = rewardManager.GetRewards(GetFixedCrystalRewards(rewardInfo), GetLotteryCrystalRewards(rewardInfo), null);
 				}
                 break;
+            case "weapon":
+                if (ValidateRewardStringForWeapon(rewardInfo))
+                {
+                    pending = rewardManager.GetRewards(GetFixedWeaponRewards(rewardInfo), GetLotteryWeaponRewards(rewardInfo), null);
+                }
+                break;
             default:
                 messageModalFactory.Create(errorInvalidResponse);
                 break;
