@@ -23,6 +23,7 @@ public class OnNodeStateChangeDispatcher : SwitchBladeInitializableBehaviour
 
 	void OnDisable()
 	{
+		nodeView.OnNodeReconfigured -= OnNodeReconfigured;
 		nodeView.OnNodeStateChanged -= OnNodeStateChanged;
 	}
 
