@@ -112,9 +112,12 @@ public class CharacterController : SwitchBladeInitializableBehaviour, ICharacter
 
     public void Update()
     {
-        var inBattle = environmentManager.RequestEnvironmentCharacterLocationData(direction).InBattleLocation;
-        var outOfBattle = environmentManager.RequestEnvironmentCharacterLocationData(direction).OutOfBattleLocation;
-        var support = environmentManager.RequestEnvironmentCharacterLocationData(direction).SupportLocation;
+        var locationData = environmentManager.RequestEnvironmentCharacterLocationData(direction);
+        if (locationData == null)
+            return;
+        var inBattle = locationData.InBattleLocation;
+        var outOfBattle = locationData.OutOfBattleLocation;
+        var support = locationData.SupportLocation;
         var inBattleToOutOfBattle = Vector3.Distance(inBattle.position, outOfBattle.position);
         var supportToOutOfBattle = Vector3.Distance(outOfBattle.position, support.position);
         var summedDistance = inBattleToOutOfBattle + supportToOutOfBattle;
