@@ -64,6 +64,10 @@ public class LocalizedDialogTests : EngineTest
         Assert.Equal("hero_red", lines[1].PortraitId.Value.CharacterId);
         Assert.True(lines[1].BlocksAdvancement && !lines[1].PortraitId.Value.OrientedRight);
         Assert.Equal(0.5f, lines[1].DurationLimitAfterRollout);
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try { Assert.Equal(0.5f, container.Resolve<LocalizedDialogGenerator>().Generate("tutorial_intro_01", queue)[1].DurationLimitAfterRollout); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
         Assert.True(!lines[2].Interrupts && lines[2].PortraitId == null);
         Assert.True(container.Resolve<LocalizedDialogGenerator>().Generate("tutorial_alert_01", queue)[0].Interrupts);
         Assert.Single(container.Resolve<LocalizedDialogGenerator>().Generate("tutorial_intro_02", queue, "block_advancement"));

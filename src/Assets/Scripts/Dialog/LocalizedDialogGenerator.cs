@@ -76,7 +76,7 @@ namespace DALRARA.SwitchBlade.Dialog
 						var attribute = localizationService.GetAttribute("durationLimit", id, this.localizationCategory);
 						if (!String.IsNullOrEmpty(attribute))
 						{
-							durationLimit = float.Parse(attribute);
+							durationLimit = float.Parse(attribute, System.Globalization.CultureInfo.InvariantCulture);
 						}
 					}
 
