@@ -78,6 +78,11 @@ public class HealthBar : SwitchBladeInitializableBehaviour
 
     public void Update()
     {
+        if (currentChartacter == null)
+        {
+            return;
+        }
+
         int currentValue = currentChartacter.CurrentHealth.Current;
         int maxValue = currentChartacter.MaxHealth;
 
