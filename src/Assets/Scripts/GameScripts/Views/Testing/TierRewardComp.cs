@@ -34,6 +34,8 @@ public class TierRewardComp : SwitchBladeInitializableBehaviour, IStarTierProvid
 
 	public void Configure(List<IUIItemResource> avatars, int tier)
 	{
+		Initialize();
+
 		SpacingElement.SetActive(true);
 
 		while (activeAvatarHolders.Count < avatars.Count)
@@ -43,7 +45,7 @@ public class TierRewardComp : SwitchBladeInitializableBehaviour, IStarTierProvid
 			newAvatar.transform.localScale = Vector3.one;
 			activeAvatarHolders.Add(newAvatar);
 		}
-		while (activeAvatarHolders.Count > avatars.Count)
+		while (activeAvatarHolders.Count > avatars.Count && activeAvatarHolders.Count > 1)
 		{
 			int lastIndex = activeAvatarHolders.Count - 1;
 			activeAvatarHolders[lastIndex].gameObject.GameplayDestroy();
