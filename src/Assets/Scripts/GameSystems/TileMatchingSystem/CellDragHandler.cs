@@ -339,6 +339,11 @@ namespace DALRARA.SwitchBlade.GameSystems.TileMatchingSystem
 
         public void OnPointerClick(PointerEventData eventData)
         {
+            var touchInfo = touchManager.GetTouchInfo(eventData.pointerId);
+            if (touchInfo != null && touchInfo.CurrentCell == null)
+            {
+                touchManager.DeregisterTouchInfo(eventData.pointerId);
+            }
             var cell = GetCellAtPointEventData(eventData);
 
             var dragDistance = Vector2.Distance(eventData.pressPosition, eventData.position);
