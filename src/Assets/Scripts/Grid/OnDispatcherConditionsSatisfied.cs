@@ -37,6 +37,8 @@ public class OnDispatcherConditionsSatisfied : BaseDispatcher
             condition.ObservableCondition.OnValueChanged += CheckDispatcherConditionsSatisfied;
         }
 
+        CheckDispatcherConditionsSatisfied();
+
         allConditionsSatisfied.OnValueChanged += DispatchIfAllConditionsSatisfied;
 
         DispatchIfAllConditionsSatisfied();
