@@ -19,7 +19,9 @@ public class CrystalComp:SwitchBladeInitializableBehaviour {
                     if(renderer.materials.Length == 1){
                         renderer.material = materialOverrides[i];
                     }else{
-                        renderer.materials[i] = materialOverrides[i];
+                        Material[] mats = renderer.materials;
+                        mats[i] = materialOverrides[i];
+                        renderer.materials = mats;
                     }
                 }
             }
