@@ -52,7 +52,9 @@ public class FillableSlot:SwitchBladeInitializableBehaviour, IStarTierProvider, 
             }
             linkedSlot = value;
             SetupArt ();
-            linkedSlot.SlotChanged += SetupArt;
+            if (linkedSlot != null) {
+                linkedSlot.SlotChanged += SetupArt;
+            }
         }
     }
     public bool Active {
@@ -95,13 +97,15 @@ public class FillableSlot:SwitchBladeInitializableBehaviour, IStarTierProvider, 
         if (holdOverrides.AnyLensesExist ()) {
             return;
         }
-        if(linkedSlot.Element == null){
+        if(linkedSlot == null || linkedSlot.Element == null){
             OnElementUpdate(null);
         }else{
             OnElementUpdate(linkedSlot.Element.Data);
         }
         OnSlotUpdate (linkedSlot);
-        ConfigureSlotFilledArt ();
+        if(linkedSlot != null){
+            ConfigureSlotFilledArt ();
+        }
         if(linkedSlot == null || !active){
             OnTierUpdate(0);
             return;
