@@ -258,7 +258,7 @@ namespace DALRARA.SwitchBlade.Dialog
 						}
 					}
 
-					if (currentPayload.SkipInformation != null)
+					if (currentPayload.SkipInformation != null && needNewPayload != DisplayPayloadContext.IsFromInterrupt)
 					{
 						if (advanceListeners != null && advanceListeners.Count > 0)
 						{
