@@ -513,6 +513,7 @@ public class MMMWorldMapScrollingController : SwitchBladeInitializableBehaviour
             }
             else
             {
+                isScrolling.UpdateValue(false);
             }
 
             SetScrollPosition(nextOffsetX, false);
