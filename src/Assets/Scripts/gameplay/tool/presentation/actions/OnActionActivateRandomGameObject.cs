@@ -22,6 +22,10 @@ public class OnActionActivateRandomGameObject : SwitchBladeInitializableBehaviou
                 list.AddRange(Objects);
             }
 
+            if(list.Count == 0) {
+                list.AddRange(Objects);
+            }
+
             int index = UnityEngine.Random.Range(0, list.Count);
 
             if(list[index] != null) {
