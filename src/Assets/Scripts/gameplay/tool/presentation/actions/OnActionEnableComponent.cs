@@ -17,7 +17,7 @@ public class OnActionEnableComponent : MonoBehaviour, IActionResponder {
         this.UpdateActiveness(!ReversePolarity);
 
         IPromise promise;
-        if (this.RevertOnExit && provider.TryResolve(out promise)) {
+        if (this.RevertOnExit && provider != null && provider.TryResolve(out promise)) {
             promise.Always(this.Revert);
         }
     }
