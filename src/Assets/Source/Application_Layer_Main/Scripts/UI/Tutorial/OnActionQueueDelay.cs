@@ -13,7 +13,7 @@ public class OnActionQueueDelay : MonoBehaviour, IQueueableActionResponder
 
     public void DispatchEvent(NodeDispatchTrigger trigger, IPriorityActionQueue actionQueue, ISwitchBladeWrapper provider = null)
     {
-        if (trigger == NodeDispatchTrigger.StateChange)
+        if (trigger == NodeDispatchTrigger.StateChange && actionQueue != null)
         {
             var action = new SimplePrioritizedAction("delay", priority);
             action.OnStart += () =>
