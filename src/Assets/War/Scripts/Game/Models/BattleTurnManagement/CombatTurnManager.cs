@@ -114,6 +114,7 @@ public class CombatTurnManager : SwitchBladeInitializableBehaviour
             .Fail(e =>
                   {
                       Snitch.Log("Turn ended because: " + e.Message);
+                      runTurnDeferred.Reject(e);
                   });
 
         return runTurnDeferred;
