@@ -61,7 +61,7 @@ public class MayhemSystem : IMayhemSystemInformation
 
     private void MayhemState_OnValueChanged()
     {
-        if (mayhemState.Current == MayhemSystemState.attack)
+        if (mayhemState.Current == MayhemSystemState.mayhem)
         {
             OnMayhemModeActivate();
         }
