@@ -22,11 +22,27 @@ public class QueueablePriorityActionQueue: IPrioritizedAction, IPriorityActionQu
 
     public event ActionStartedDelegate OnStart;
 
-    public event ActionQueueWillStartExecutionDelegate OnWillStartExecution;
-    public event ActionQueueFinishedExecutionDelegate OnFinishedExecution;
+    public event ActionQueueWillStartExecutionDelegate OnWillStartExecution
+    {
+        add { this.actionQueue.OnWillStartExecution += value; }
+        remove { this.actionQueue.OnWillStartExecution -= value; }
+    }
+    public event ActionQueueFinishedExecutionDelegate OnFinishedExecution
+    {
+        add { this.actionQueue.OnFinishedExecution += value; }
+        remove { this.actionQueue.OnFinishedExecution -= value; }
+    }
 
-    public event ActionQueueWillStartActionDelegate OnWillStartAction;
-    public event ActionQueueFinishedActionDelegate OnFinishedAction;
+    public event ActionQueueWillStartActionDelegate OnWillStartAction
+    {
+        add { this.actionQueue.OnWillStartAction += value; }
+        remove { this.actionQueue.OnWillStartAction -= value; }
+    }
+    public event ActionQueueFinishedActionDelegate OnFinishedAction
+    {
+        add { this.actionQueue.OnFinishedAction += value; }
+        remove { this.actionQueue.OnFinishedAction -= value; }
+    }
 
     public string ActionName { get; private set; }
 
