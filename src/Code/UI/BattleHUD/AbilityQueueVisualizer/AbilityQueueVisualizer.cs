@@ -138,9 +138,20 @@ public class AbilityQueueVisualizer : SwitchBladeInitializableBehaviour
             // Insert or pull placement from the pool
             if (visualPlacements.Count <= placementIndex || visualPlacements[placementIndex].Instance.Guid != segmentVisual.Guid)
             {
-                var newPlacement = placementFactory.Create(segmentVisual, isRightSide, placementIndex, transform);
-                
-                visualPlacements.Insert(placementIndex, newPlacement);
+                var existingIndex = visualPlacements.FindIndex(placementIndex, p => p.Instance.Guid == segmentVisual.Guid);
+                if (existingIndex >= 0)
+                {
+                    var existingPlacement = visualPlacements[existingIndex];
+                    visualPlacements.RemoveAt(existingIndex);
+                    visualPlacements.Insert(placementIndex, existingPlacement);
+                    existingPlacement.transform.SetSiblingIndex(isRightSide ? Mathf.Max(0, transform.childCount - 1 - placementIndex) : placementIndex);
+                }
+                else
+                {
+                    var newPlacement = placementFactory.Create(segmentVisual, isRightSide, placementIndex, transform);
+                    
+                    visualPlacements.Insert(placementIndex, newPlacement);
+                }
             }
             
             placementIndex++;
