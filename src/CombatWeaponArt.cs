@@ -17,6 +17,7 @@ public class CombatWeaponArt : SwitchBladeInitializableBehaviour
 
   public IPromise PreformAnimationState(string animationState)
   {
+    weaponAnimator.enabled = true;
     Deferred animationFinishedCallback = new Deferred();
     StartCoroutine(PlayAnimationState(animationState, animationFinishedCallback));
     return animationFinishedCallback;
@@ -25,6 +26,7 @@ public class CombatWeaponArt : SwitchBladeInitializableBehaviour
   public void StopAllAnimation()
   {
     weaponAnimator.StopPlayback();
+    weaponAnimator.enabled = false;
   }
 
   private IEnumerator PlayAnimationState(string animationState, Deferred resolveWhenFinished)
@@ -33,10 +35,13 @@ public class CombatWeaponArt : SwitchBladeInitializableBehaviour
     if (!currentState.IsName(animationState))
     {
       weaponAnimator.Play(animationState, 0);
+      yield return null;
+      currentState = weaponAnimator.GetCurrentAnimatorStateInfo(0);
     }
-    while (currentState.IsName(animationState) || !weaponAnimator.IsInTransition(0) ||  currentState.IsName(animationState) && currentState.normalizedTime == 1)
+    while (currentState.IsName(animationState) && !weaponAnimator.IsInTransition(0) && currentState.normalizedTime < 1)
     {
       yield return null;  
+      currentState = weaponAnimator.GetCurrentAnimatorStateInfo(0);
     }
     
     resolveWhenFinished.Resolve();
