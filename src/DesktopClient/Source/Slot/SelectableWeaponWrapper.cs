@@ -50,7 +50,12 @@ public class SelectableWeaponWrapper : ISelectableElement, ISwitchBladeWrapper
 
     public bool LevelUp(EconTransaction econTransaction)
     {        
-        _weapon = _inventory.UpdateWeapon(econTransaction, _weapon.ItemInformation.InstanceID, _weapon.Progress.Level.Current + 1, _weapon.Progress.StarTier.Current + 1);
+        IInventoryWeaponInstance updatedWeapon = _inventory.UpdateWeapon(econTransaction, _weapon.ItemInformation.InstanceID, _weapon.Progress.Level.Current + 1, _weapon.Progress.StarTier.Current + 1);
+        if (updatedWeapon == null)
+        {
+            return false;
+        }
+        _weapon = updatedWeapon;
         onChange();
         if (_weapon != null)
         {

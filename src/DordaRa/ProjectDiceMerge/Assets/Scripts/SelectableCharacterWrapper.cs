@@ -115,7 +115,12 @@ public class SelectableCharacterWrapper : ISelectableElement, ISwitchBladeWrappe
 	//Returns true if a level up was successful
 	public bool LevelUp(EconTransaction econTransaction)
 	{
-		_character = _inventory.LevelCharacter(econTransaction, _character.ItemInformation.InstanceID, _character.Progress.Level.Current + 1);
+		IInventoryCharacterInstance updatedCharacter = _inventory.LevelCharacter(econTransaction, _character.ItemInformation.InstanceID, _character.Progress.Level.Current + 1);
+		if (updatedCharacter == null)
+		{
+			return false;
+		}
+		_character = updatedCharacter;
 		levelCost.UpdateValue(_gameConstants.GetLevelUpgradeCost(_character.Progress.Level.Current));
 		return true;
 	}
