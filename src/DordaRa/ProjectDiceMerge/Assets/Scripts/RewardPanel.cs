@@ -42,6 +42,8 @@ public class RewardPanel : SequencePanel, IStarTierProvider, ISelectableElementP
     ISelectableElement info;
     Lens toFinish;
     Coroutine rewardSequenceRoutine;
+    Coroutine characterAnimationRoutine;
+    Action characterCleanup;
 
     public AnimationCurve verticalMotion, horizontalMotion, scaleMotion;
 
@@ -126,6 +128,7 @@ public class RewardPanel : SequencePanel, IStarTierProvider, ISelectableElementP
         }
         var selectableCharacterInfo = (SelectableCharacterWrapper)info;
         var spine = fillableAvatarSpineFactory.Create(selectableCharacterInfo.ComplexAsset,selectableCharacterInfo.SpineZoomUI,selectableCharacterInfo.SpineOffsetUI, CharacterFullScreenRewardArea);
+        characterCleanup = () => spine.ReturnToPool();
         while (!spine.FullyLoaded)
         {
             yield return null;
@@ -146,6 +149,7 @@ public class RewardPanel : SequencePanel, IStarTierProvider, ISelectableElementP
         }
 
         var stars = new List<GameObject>();
+        characterCleanup = () => { spine.ReturnToPool(); foreach (var star in stars) Destroy(star); };
         var starCount = 0;
 
         while (starCount < selectableCharacterInfo.StarRating)
@@ -221,12 +225,13 @@ public class RewardPanel : SequencePanel, IStarTierProvider, ISelectableElementP
         CharacterFullScreenRewardArea.localPosition = originalPosition;
         StarPrefab.SetActive(false);
         stars.Clear();
+        characterCleanup = null;
     }
     
     IEnumerator DoContextualRewardSequence(NavigablePanelScriptable forLocation)
     {
         if (info.GetType() == typeof(SelectableCharacterWrapper))
-            yield return StartCoroutine(PlayCharacterAnimation());
+            yield return characterAnimationRoutine = StartCoroutine(PlayCharacterAnimation());
 
         float timer = 0f;
         while (timer < initialWaitTime)
@@ -280,6 +285,12 @@ public class RewardPanel : SequencePanel, IStarTierProvider, ISelectableElementP
         {
             StopCoroutine(rewardSequenceRoutine);
             rewardSequenceRoutine = null;
+            if (characterAnimationRoutine != null)
+                StopCoroutine(characterAnimationRoutine);
+            characterAnimationRoutine = null;
+            if (characterCleanup != null)
+                characterCleanup();
+            characterCleanup = null;
 		}
         
         focus.Finish();
