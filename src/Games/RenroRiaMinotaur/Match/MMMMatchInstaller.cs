@@ -175,7 +175,7 @@ public class MMMMatchInstaller : MonoInstaller<MMMMatchInstaller>
 		Container.Bind<TimeDilationManager>().FromNewComponentOnNewGameObject().AsSingle();
 
 		Container.Bind<CombatPauseGameService>().FromNewComponentOnNewGameObject().AsSingle();
-		Container.Bind<IPauseGameService>().To<CombatPauseGameService>().FromNewComponentOnNewGameObject().AsSingle();
+		Container.Bind<IPauseGameService>().To<CombatPauseGameService>().FromResolve();
 
 		Container.Bind<PoolingService>().FromNewComponentOnNewGameObject().AsSingle();
 		Container.Bind<Transform>().FromResolveGetter((PoolingService context) => context.transform).AsSingle();
