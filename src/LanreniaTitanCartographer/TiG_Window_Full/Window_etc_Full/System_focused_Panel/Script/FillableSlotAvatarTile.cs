@@ -197,6 +197,7 @@ public class FillableSlotAvatarTile : SwitchBladeInitializableBehaviour, IFillab
         }
 
         assetPath = string.Empty;
+        fullyActive = false;
         resourcesService.RequestUnloadUnusedAsset();
 
         if (resourceRequest != null)
