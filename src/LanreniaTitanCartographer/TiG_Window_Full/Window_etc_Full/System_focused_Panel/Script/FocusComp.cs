@@ -336,7 +336,7 @@ public class FocusComp : MonoBehaviour
     {
         if(isHighlight != null && isHighlight.Current)
         {
-            if(isActive && !isDisabled && waitToBuildPointyFinger == null)
+            if(isActive && !isDisabled)
             {
                 if(pointyFinger == null && waitToBuildPointyFinger == null)
                 {
