@@ -28,13 +28,13 @@ public class TargetSelector : SwitchBladeInitializableBehaviour
                 && Parent.possibleTargets.Except(Condition.PermissibleCaptureTargets.Current).Any())
             {
                 Parent.RecaptureTargets();
+                Parent.UpdateTargetList();
             }
         }
         
         private void PermissibleActiveTargets_OnValueChanged()
         {
-            if (Parent != null 
-                && Parent.CurrentValidTargets.Current.Except(Condition.PermissibleActiveTargets.Current).Any())
+            if (Parent != null)
             {
                 Parent.UpdateTargetList();
             }
