@@ -953,7 +953,7 @@ namespace SwitchBlade.Core.Data {
               }
               dataContainer.SetValue(key, stringList);
             }
-            else if (ambiguousList[0] is long) {
+            else if (ambiguousList[0] is long && !ContainsDouble(ambiguousList)) {
               IList<long> long64List = new List<long>();
               foreach (object obj in ambiguousList) {
                 if (obj != null && obj is long) {
@@ -962,11 +962,14 @@ namespace SwitchBlade.Core.Data {
               }
               dataContainer.SetValue(key, long64List);
             }
-            else if (ambiguousList[0] is double) {
+            else if (ambiguousList[0] is double || ambiguousList[0] is long) {
               IList<double> float64List = new List<double>();
               foreach (object obj in ambiguousList) {
                 if (obj != null && obj is double) {
                   float64List.Add((double) obj);
+                }
+                else if (obj is long) {
+                  float64List.Add((long) obj);
                 }
               }
               dataContainer.SetValue(key, float64List);
@@ -994,6 +997,15 @@ namespace SwitchBlade.Core.Data {
       }
 
       return dataContainer;
+    }
+
+    private static bool ContainsDouble(IList<object> list) {
+      foreach (object obj in list) {
+        if (obj is double) {
+          return true;
+        }
+      }
+      return false;
     }
     /**
      * Convert this mutable data container into the dict<str, obj> version
