@@ -30,6 +30,7 @@ public class CombatPlayerRoundSelectionUI : SwitchBladeInitializableBehaviour
     Coroutine waitToBuildPointyFinger;
     bool isHighlight;
     bool isActive;
+    Deferred selectionDeferred;
 
     protected override void Initialized()
     {
@@ -75,7 +76,7 @@ public class CombatPlayerRoundSelectionUI : SwitchBladeInitializableBehaviour
     
     public IPromise StartSelection()
     {
-        var selectionDeferred = new Deferred();
+        selectionDeferred = new Deferred();
         
         gameObject.SetActive(true);
         UpdateSwitchButtonActive();
@@ -102,6 +103,12 @@ public class CombatPlayerRoundSelectionUI : SwitchBladeInitializableBehaviour
 	// Will destroy once the animation is over
 	public void EndSelection()
 	{
+		if (selectionDeferred != null)
+		{
+			var deferred = selectionDeferred;
+			selectionDeferred = null;
+			deferred.Resolve();
+		}
 		StartCoroutine(ExitCoroutine());
 	}
 
