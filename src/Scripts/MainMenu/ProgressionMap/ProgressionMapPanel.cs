@@ -262,7 +262,7 @@ public class ProgressionMapPanel : SwitchBladeInitializableBehaviour, IStarTierP
         bool hideBackButton = true;
         if (currentReq != null) {
             var beg = tracker.GetActiveBeg<TutorialBegNavigateToScene>();
-            if (beg.Scene == sceneDB.Map) {
+            if (beg == null || beg.Scene == sceneDB.Map) {
                 hideBackButton = false;
                 if (backButtonHighlight != null) {
                     backButtonHighlight = null;
