@@ -78,7 +78,7 @@ public class QuickplayPanel : DepthPanel
         var configSetup = new QuickPlayEncounterConfig();
 
         //Easy Gen
-        configSetup.Difficulty = teamDifficulty+easyDifferential;
+        configSetup.Difficulty = teamDifficulty-easyDifferential;
         configSetup.MaxOpponents = 1;
         var opponent = encounterGen.Create(configSetup);
         easy.Configure(opponent);
