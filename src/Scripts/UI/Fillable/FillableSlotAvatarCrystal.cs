@@ -153,12 +153,13 @@ public class FillableSlotAvatarCrystal : SwitchBladeInitializableBehaviour, IFil
 		if (asyncLoadPrefab != null) {
 			StopCoroutine(asyncLoadPrefab);
 			this.asyncLoadPrefab = null;
-		} else {
+		} else if (AvatarParent.childCount > 0) {
 			Transform child = AvatarParent.GetChild(0);
 			child.SetParent(null);
 			child.gameObject.GameplayDestroy();
 		}
 		assetPath = string.Empty;
+		fullyActive = false;
 
 		resourcesService.RequestUnloadUnusedAsset();
 
