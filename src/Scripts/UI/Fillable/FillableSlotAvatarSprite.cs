@@ -60,6 +60,7 @@ public class FillableSlotAvatarSprite : SwitchBladeInitializableBehaviour, IFill
 
     private void Reconfigure(RectTransform parent) {
         CancelAsyncLoad();
+        fullyActive = false;
 
         transform.SetParent(parent, false);
         transform.localScale = Vector3.one;	
