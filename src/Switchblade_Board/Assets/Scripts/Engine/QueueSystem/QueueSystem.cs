@@ -16,8 +16,12 @@ public class QueueSystem : IQueueSystem
 		public RunningQueueSegment ( IQueueSegment s, System.Action onFinished )
 		{
 			Segment = s;
-			s.SegmentFinished.Always ( OnSegmentComplete );
 			OnFinishedCallback = onFinished;
+		}
+
+		public void WatchCompletion ()
+		{
+			Segment.SegmentFinished.Always ( OnSegmentComplete );
 		}
 
 		public IQueueSegment Segment { get; private set; }
@@ -256,10 +260,12 @@ public class QueueSystem : IQueueSystem
 	{
 
 		SetCurrentQueueSegment ( queueSegment );
+		var item = runningItem;
 		Snitch.Log ( "Queue System: Handling " + queueSegment.SegmentName );
 
 		isRunningAnySegments.UpdateValue(true);
 		queueSegment.StartSegment ();
+		item.WatchCompletion ();
         
     }
 
