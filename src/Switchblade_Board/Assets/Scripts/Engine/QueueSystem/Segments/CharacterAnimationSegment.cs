@@ -82,6 +82,11 @@ public class CharacterAnimationSegment : BaseSegment, IQueueSegment, IQueueSegme
             if (animation == null)
             {
                 Snitch.LogError("CharacterAnimationSegment: " + animationName + " does not exist for " + characterSystem.name);
+                OnQueueSegmentStarted();
+                OnQueueSegmentFinished();
+                segmentFinished.Resolve();
+                finished = true;
+                return;
             }
             var speed = 1f/(timeToComplete/animation.Duration);
             ObservableStruct<float> observableStruct = new ObservableStruct<float>(speed);
