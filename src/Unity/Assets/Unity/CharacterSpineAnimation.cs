@@ -113,18 +113,28 @@ public class CharacterSpineAnimation : SwitchBladeInitializableBehaviour {
         var separatorSlot = CharacterSkeletonAnimation.skeleton.FindSlot("WeaponSlot");
         if (separatorSlot != null)
         {
-            CharacterSkeletonAnimation.separatorSlots.Add(separatorSlot);
-            skeletonRenderSeparator = SkeletonRenderSeparator.AddToSkeletonRenderer(CharacterSkeletonAnimation, 0, 0, 5, 0);
+            if (!CharacterSkeletonAnimation.separatorSlots.Contains(separatorSlot))
+            {
+                CharacterSkeletonAnimation.separatorSlots.Add(separatorSlot);
+            }
+            var createdSeparator = skeletonRenderSeparator == null;
+            if (createdSeparator)
+            {
+                skeletonRenderSeparator = SkeletonRenderSeparator.AddToSkeletonRenderer(CharacterSkeletonAnimation, 0, 0, 5, 0);
+            }
             skeletonRenderSeparator.enabled = false;
             skeletonRenderSeparator.enabled = true;
             skeletonRenderSeparator.partsRenderers[0].MeshRenderer.SetPropertyBlock(materialPropertyBlock);
             skeletonRenderSeparator.partsRenderers[1].MeshRenderer.SetPropertyBlock(materialPropertyBlock);
-            foreach (var partsRenderer in this.skeletonRenderSeparator.partsRenderers)
+            if (createdSeparator)
             {
-                this.CreateGhostEffect(partsRenderer.gameObject);
+                foreach (var partsRenderer in this.skeletonRenderSeparator.partsRenderers)
+                {
+                    this.CreateGhostEffect(partsRenderer.gameObject);
+                }
             }
         }
-        else
+        else if (this.GetComponent<SkeletonGhost>() == null)
         {
             //No Need For Seperator
             this.CreateGhostEffect(this.gameObject);
