@@ -102,6 +102,8 @@ public class GalaxyProgress : IZonePersistence, INodePersistence, IWorldMapSaveD
   {
     saveStructure.ClearAllProgress();
     backingDict.Clear();
+    pendingEncounterResultDicts = new List<IDictionary<string, object>>();
+    backingDict[kKeyPendingEncounterResults] = pendingEncounterResultDicts;
 
     zoneIdToFocusOn = null;
     nodeIdToFocusOn = null;
