@@ -68,14 +68,14 @@ public class BattleEndManager : SwitchBladeInitializableBehaviour
 					playersThatWon.Add(characterInstance.InstanceID);
 				}
 
-				int highestPlayerTeamLevel = 1;
+				int highestEnemyLevel = 1;
 
 				foreach (CombatCharacterInstance characterInstance in combatResults.losingTeam.GetAllCombatCharacters())
 				{
 					// level is 1 based
-					if (highestPlayerTeamLevel < characterInstance.Progress.Level.Current)
+					if (highestEnemyLevel < characterInstance.Progress.Level.Current)
 					{
-						highestPlayerTeamLevel = characterInstance.Progress.Level.Current;
+						highestEnemyLevel = characterInstance.Progress.Level.Current;
 					}
 				}
 
@@ -108,7 +108,7 @@ public class BattleEndManager : SwitchBladeInitializableBehaviour
 					winPendingRewards.pendingCurrencyRewards.Add(CurrencyType.PremiumCurrency, additionalPremiumCurrencyReward);
 				}
 
-				combatRewards = rewardManager.CollectRewards(econTransaction, highestPlayerTeamLevel, playersThatWon.ToArray());
+				combatRewards = rewardManager.CollectRewards(econTransaction, highestEnemyLevel, playersThatWon.ToArray());
 
 				switch (combatResults.encounterInstance.EncounterSource.GameMode)
 				{
