@@ -55,7 +55,7 @@ public class WorldMapPiecesTests : MenuTest
 
         var planet = scene.Resolve<MMMWorldMapPlanetController>();
         planet.OrbitTo(0.5f);
-        Assert.Equal(45f, ((ICameraTargetInfoSource)scene.Resolve<IWorldMapCameraHandleProvider>().PlanetaryCameraHandle).TargetInfo.CaptureEulers.y, 2);
+        Assert.Equal(45f, scene.Resolve<IWorldMapCameraHandleProvider>().PlanetaryCameraHandle.TargetInfo.CaptureEulers.y, 2);
 
         NodeDeselectionReason reason = NodeDeselectionReason.SelectedNewNode;
         Press(view);

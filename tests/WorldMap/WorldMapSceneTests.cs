@@ -189,7 +189,7 @@ public class WorldMapSceneTests : MenuTest
         Assert.Equal(("zone01", "zone01_node01"), (source.ZoneId, source.NodeId));
         var grid = (GridBehaviour)match.Resolve<IGridAction>().GridManipulation;
         MMMTilePattern board = node.EncounterData.EncounterScriptingScriptable.StartingGrid;
-        Assert.All(grid.Grid.GameBoard.Cast<Cell>(), (cell) => Assert.Equal(board[(int)cell.Coords.x, (int)cell.Coords.y].TileID.ID, cell.CellTile.TileID.ID));
+        Assert.All(grid.Grid.GameBoard.Cast<Cell>(), (cell) => Assert.Equal(board[cell.Coords.x, cell.Coords.y].TileID.ID, cell.CellTile.TileID.ID));
 
         DialogQueue dialog = Object.FindObjectOfType<DialogQueue>();
         TMPro.TMP_Text line = dialog.GetComponentInChildren<TextDisplayer>().Text;

@@ -379,7 +379,7 @@ namespace UnityEngine
             {
                 return t.parentTransform.children;
             }
-            return t.gameObject.sceneData != null ? (IList<Transform>)t.gameObject.sceneData.roots : new List<Transform> { t };
+            return t.gameObject.sceneData != null ? t.gameObject.sceneData.roots : new List<Transform> { t };
         }
 
         internal static void Reparent(Transform t, Transform newParent)

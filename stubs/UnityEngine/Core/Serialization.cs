@@ -553,7 +553,7 @@ namespace UnityEngine
                 }
                 return;
             }
-            ((Behaviour)(target as Behaviour))?.SetEnabledSilently((source as Behaviour)?.enabled ?? true);
+            (target as Behaviour)?.SetEnabledSilently((source as Behaviour)?.enabled ?? true);
             bool engineType = source.GetType().Assembly == typeof(Object).Assembly;
             for (Type t = source.GetType(); t != null && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
             {

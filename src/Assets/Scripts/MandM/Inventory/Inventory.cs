@@ -490,7 +490,7 @@ public class Inventory
         {
             IMutableDataContainer item = ItemData(c.InstanceID, c.CharacterBase.BaseID, c.StarTier.Current, c.Level.Current, c.IsNew.Current);
             item.SetValue("xp", c.XP.Current);
-            item.SetValue("weapons", (IList<string>)c.EquippedWeapons.Select((s) => s.SlottedItem).ToList());
+            item.SetValue("weapons", c.EquippedWeapons.Select((s) => s.SlottedItem).ToList());
             return item;
         }).ToList());
 
@@ -508,7 +508,7 @@ public class Inventory
             return item;
         }).ToList());
 
-        data.SetValue("characterLoadout", (IList<string>)characterLoadout.Select((s) => s.SlottedItem).ToList());
+        data.SetValue("characterLoadout", characterLoadout.Select((s) => s.SlottedItem).ToList());
         data.SetValue("crystalSlot", crystalSlot.SlottedItem);
         saveManager.Write(data);
     }
