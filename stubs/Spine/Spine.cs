@@ -235,8 +235,7 @@ namespace Spine
 
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
-            Animation animation = FindOrBlank(animationName);
-            return SetAnimation(trackIndex, animation, loop);
+            return SetAnimation(trackIndex, FindOrBlank(animationName), loop);
         }
 
         public TrackEntry SetAnimation(int trackIndex, Animation animation, bool loop)

@@ -372,8 +372,7 @@ namespace Zenject
                     InjectAttributeBase attribute = AttributeOf(field);
                     if (attribute != null)
                     {
-                        FieldInfo target = field;
-                        info.Members.Add(new InjectableMember(field.FieldType, field.Name, attribute, (o, v) => target.SetValue(o, v)));
+                        info.Members.Add(new InjectableMember(field.FieldType, field.Name, attribute, (o, v) => field.SetValue(o, v)));
                     }
                 }
                 foreach (PropertyInfo property in level.GetProperties(DeclaredInstance))

@@ -172,8 +172,7 @@ namespace UnityEngine
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
-            Vector3 viewport = ScreenToViewportPoint(position);
-            return ViewportToWorldPoint(viewport);
+            return ViewportToWorldPoint(ScreenToViewportPoint(position));
         }
 
         public Vector3 WorldToScreenPoint(Vector3 position)

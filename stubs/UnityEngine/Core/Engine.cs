@@ -230,8 +230,7 @@ namespace UnityEngine
             }
             try
             {
-                object result = method.Invoke(target, null);
-                IEnumerator routine = result as IEnumerator;
+                IEnumerator routine = method.Invoke(target, null) as IEnumerator;
                 MonoBehaviour owner = target as MonoBehaviour;
                 if (routine != null && owner != null)
                 {

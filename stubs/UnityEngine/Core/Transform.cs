@@ -186,8 +186,7 @@ namespace UnityEngine
 
         public int GetSiblingIndex()
         {
-            IList<Transform> siblings = Engine.Siblings(this);
-            return siblings.IndexOf(this);
+            return Engine.Siblings(this).IndexOf(this);
         }
 
         public void SetSiblingIndex(int index)

@@ -58,8 +58,7 @@ public class MMMWaterfallAdManager
 	{
 		if (!PlacementAvailable(placement))
 		{
-			var refused = new Deferred();
-			return refused.Reject(new InvalidOperationException("Placement '" + placement + "' is not available"));
+			return new Deferred().Reject(new InvalidOperationException("Placement '" + placement + "' is not available"));
 		}
 		return waterfall.PreloadRewardedVideoAd(placement, PreloadTimeout);
 	}

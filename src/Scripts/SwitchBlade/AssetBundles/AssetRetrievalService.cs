@@ -45,8 +45,7 @@ public class AssetRetrievalService : IAssetRetrievalService
         {
             return new AssetAsyncLoadRequest(Resources.LoadAsync<T>(ResourcesPath(assetRef.AbsoluteAssetPath)));
         }
-        T asset = LoadAssetFromWeakReference<T>(assetRef);
-        return new AssetAsyncLoadRequest(asset);
+        return new AssetAsyncLoadRequest(LoadAssetFromWeakReference<T>(assetRef));
     }
 
     private bool IsInLiveBundle(string path)
