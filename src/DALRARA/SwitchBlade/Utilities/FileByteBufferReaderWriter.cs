@@ -38,7 +38,7 @@ namespace DALRARA.SwitchBlade.Utilities
                     return FileLoadResult.FileCorrupt;
             }
 
-            int length = BitConverter.ToInt32(raw, 4);
+            int length = BitConverter.ToInt32(raw, kMagic.Length);
             if (length < 0 || length != raw.Length - kHeaderLength - kFooterLength)
                 return FileLoadResult.FileCorrupt;
 
@@ -58,7 +58,7 @@ namespace DALRARA.SwitchBlade.Utilities
             int length = buffer.LengthOfData;
             byte[] raw = new byte[kHeaderLength + length + kFooterLength];
             Buffer.BlockCopy(kMagic, 0, raw, 0, kMagic.Length);
-            BitConverter.GetBytes(length).CopyTo(raw, 4);
+            BitConverter.GetBytes(length).CopyTo(raw, kMagic.Length);
             Buffer.BlockCopy(data, 0, raw, kHeaderLength, length);
             BitConverter.GetBytes(Checksum(raw, kHeaderLength, length)).CopyTo(raw, kHeaderLength + length);
             ES2.SaveRaw(raw, filePath);
