@@ -31,7 +31,7 @@ public class ToolTests : EngineTest
         return context.Container;
     }
 
-    // The bootstrap's ad bindings (ZenjectAdMobInstaller and the DFP placements), with ad unit ids the first commit leaves blank.
+    // The bootstrap's ad bindings (ZenjectAdMobInstaller and the DFP placements), with ad unit ids where DFPPlacementMapper leaves them blank.
     private class AdUnits : Installer<AdUnits>, IAdmobPlacementMapper
     {
         public readonly List<string> Asked = new List<string>();
