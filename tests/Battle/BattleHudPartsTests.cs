@@ -86,6 +86,9 @@ public class BattleHudPartsTests : EngineTest
         rhythm.ClearAllAttacks();
         Assert.Equal(string.Empty, text.text);
         Assert.Equal(1f, growth.localScale.x, 3);
+
+        typeof(TeamFacade).GetProperty("MatchTimer").SetValue(facade, null);
+        Assert.True(Part<MatchTimerUI>(side).IsInitialized);
     }
 
     [Fact]

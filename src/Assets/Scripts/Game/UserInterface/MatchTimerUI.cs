@@ -41,9 +41,8 @@ public class MatchTimerUI : SwitchBladeInitializableBehaviour
         if (teamFacade.MatchTimer != null)
         {
             teamFacade.MatchTimer.TimeLeftNormalized.OnValueChanged += UpdateTimer;
+            UpdateTimer();
         }
-
-        UpdateTimer();
 
 
         battleHUD.OnPiecesChange += BattleHUD_OnPiecesChange;
