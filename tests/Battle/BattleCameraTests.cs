@@ -23,7 +23,7 @@ public class BattleCameraTests : EngineTest
             .AsSingle();
     }
 
-    RectTransformCameraOverrideHandle Handle(Vector3 centre, float priority)
+    RectTransformCameraOverrideHandle Handle(Vector3 centre, float priority, int offsetLayer = -1)
     {
         var frame = new GameObject("Frame", typeof(RectTransform)).GetComponent<RectTransform>();
         frame.sizeDelta = new Vector2(16, 9);
@@ -32,6 +32,7 @@ public class BattleCameraTests : EngineTest
         handleObject.SetActive(false);
         var handle = handleObject.AddComponent<RectTransformCameraOverrideHandle>();
         Set(handle, "priority", priority);
+        Set(handle, "offsetLayer", offsetLayer);
         container.Inject(handle);
         handle.SetRectTransformTarget(frame);
         handleObject.SetActive(true);
@@ -57,5 +58,13 @@ public class BattleCameraTests : EngineTest
         Engine.RunFor(3f);
         Assert.Equal(-5f, camera.transform.position.x, 1);
         Assert.Equal(0f, camera.transform.position.y, 1);
+    }
+
+    [Fact]
+    public void ShiftToOnTheLowestOffsetLayerJumpsAtOnce()
+    {
+        Handle(new Vector3(-5, 3, 0), 1, 0).ShiftTo();
+        Assert.Equal(-5f, camera.transform.position.x, 2);
+        Assert.Equal(3f, camera.transform.position.y, 2);
     }
 }
