@@ -28,6 +28,8 @@ public class AttackDamageTests : EngineTest
         Assert.True(results[0].DamageDealt > 0);
         Assert.Equal(Mathf.Max(0, total - results[0].DamageBlocked), results[0].DamageDealt);
         Assert.Equal(health - results[0].DamageDealt, defender.CombatCharacterInstance.CurrentHealth.Current);
+        var defendingTeam = combat.RightTeamFacade.CombatTeam;
+        Assert.Equal(defendingTeam.TotalMaxHealth - results[0].DamageDealt, defendingTeam.ObservableCurrentHealth.Current);
 
         Engine.RunUntil(() => rhythm.AttacksInQueue.Current == 0, 900);
         defender.CombatCharacterInstance.StatBag.DodgeChance.RequestModifier(1f);

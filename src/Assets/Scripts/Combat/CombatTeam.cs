@@ -93,6 +93,7 @@ public class CombatTeam : SwitchBladeInitializableBehaviour, ICombatTeam
 
     private void UpdateHealth()
     {
+        damageTaken = TotalMaxHealth - characterSystemDatas.Sum(x => x.combatCharacterInstance.CurrentHealth.Current);
         if (damageTaken < 0)
         {
             damageTaken = 0;
@@ -122,6 +123,7 @@ public class CombatTeam : SwitchBladeInitializableBehaviour, ICombatTeam
             if (team.Characters[i] != null)
             {
                 CombatCharacterInstance characterInstance = combatCharacterFactory.Create(team.Characters[i]);
+                characterInstance.CurrentHealth.OnValueChanged += UpdateHealth;
 
                 CharacterController characterController = characterSystemFactory.Create(characterInstance, direction, instantiator);
                 characterController.transform.SetParent(CharacterLocation);
