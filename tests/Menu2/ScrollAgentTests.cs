@@ -14,7 +14,7 @@ public class ScrollAgentTests : EngineTest
     private ScrollAgent agent;
 
     // Viewport 100x100 over content 400x200, magnification 0.5..2. No installer in src binds the agent, so this binds what its injected members ask for.
-    private ScrollAgentPaginationController Build(bool paginate = false)
+    private ScrollAgentPaginationController Build(bool paginate = false, IScrollAgentCoordinateService coordinates = null)
     {
         Screen.SetSize(100, 100);
         Engine.Step();
@@ -27,7 +27,7 @@ public class ScrollAgentTests : EngineTest
         container.Bind<RectTransform>().WithId("viewport").FromInstance(viewport);
         container.Bind<RectTransform>().WithId("content").FromInstance(content);
         container.Bind<RectTransform>().WithId("gridcontent").FromInstance(content);
-        container.Bind<IScrollAgentCoordinateService>().FromInstance(new CoordinateServiceScrollRect(viewport, content, 0.5f, 2f));
+        container.Bind<IScrollAgentCoordinateService>().FromInstance(coordinates ?? new CoordinateServiceScrollRect(viewport, content, 0.5f, 2f));
         container.Bind<IScrollAgentConfigurationService>().FromInstance(new ScrollAgentConfigurationService { TranslationDeceleration = 600f });
         container.Bind<Camera>().FromInstance(new GameObject("Camera").AddComponent<Camera>());
         container.Bind<int>().WithId("increments").FromInstance(10);
@@ -93,6 +93,29 @@ public class ScrollAgentTests : EngineTest
         Engine.RunFor(2f);
         Assert.Equal(150f, agent.FramePosition.Current.x, 1);
         Assert.Equal(0f, agent.FramePosition.Current.y, 3);
+    }
+
+    [Fact]
+    public void AFlingKeepsTheDirectionOfTheMoveThatBeganTheDrag()
+    {
+        Build();
+        agent.OnBeginDrag(new PointerEventData(null) { pointerId = 0, position = new Vector2(-10, 0), delta = new Vector2(-10, 0) });
+        Engine.Step();
+        agent.OnDrag(Pointer(0, -20));
+        agent.OnEndDrag(Pointer(0, -20));
+        Engine.Step();
+        Assert.True(agent.FramePosition.Current.x > 10.5f);
+    }
+
+    [Fact]
+    public void AWorldFrameDragMovesByTheScreensShareOfTheVisibleFrame()
+    {
+        Build(coordinates: new CoordinateServiceXY(new Rect(-500, -500, 1000, 1000), new Vector2(100, 50), true) { MinMagnification = 0.5f, MaxMagnification = 2f });
+        Screen.SetSize(300, 100);
+        agent.OnBeginDrag(Pointer(0, 150, 50));
+        agent.OnDrag(Pointer(0, 120, 30));
+        Assert.Equal(15f, agent.FramePosition.Current.x, 3);
+        Assert.Equal(10f, agent.FramePosition.Current.y, 3);
     }
 
     [Fact]
