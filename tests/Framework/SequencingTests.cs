@@ -15,6 +15,7 @@ public class SequencingTests : EngineTest
         ISequenceItem a = queue.Enqueue("A", 3);
         ISequenceItem b = queue.Enqueue("B", 5);
         ISequenceItem c = queue.Enqueue("C", 3);
+        ISequenceItem d = queue.Enqueue("D");
         Assert.True(a.PromiseOnStart.IsPending());
         suspend.Finish();
         Assert.False(a.PromiseOnStart.IsPending());
@@ -24,10 +25,13 @@ public class SequencingTests : EngineTest
         Assert.True(b.PromiseOnStart.IsPending());
         c.Finish();
         Assert.False(b.PromiseOnStart.IsPending());
+        Assert.True(d.PromiseOnStart.IsPending());
         Assert.Equal(0, finishedEvents);
         bool allDone = false;
         queue.WhenCurrentAndPendingItemsFinished().Done(() => allDone = true);
         b.Finish();
+        Assert.False(d.PromiseOnStart.IsPending());
+        d.Finish();
         Assert.True(allDone);
         Assert.Equal(1, finishedEvents);
         Assert.False(queue.HasExecutingOrPendingItems);
